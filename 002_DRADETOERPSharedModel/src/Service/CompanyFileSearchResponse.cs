@@ -1,0 +1,10 @@
+using Fenvanex.Framework.Net.Core.Model.Service;
+
+namespace DRADETO.ERP.Shared.Model.Service;
+
+/// <summary>
+/// This is the paged result of company files.
+/// </summary>
+public class CompanyFileSearchResponse : BaseSearchResponse<CompanyAppFileToList>
+{
+}

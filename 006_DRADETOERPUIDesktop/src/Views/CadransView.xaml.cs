@@ -1,0 +1,12 @@
+namespace DRADETO.ERP.UI.Desktop.Views;
+
+public partial class CadransView
+{
+    /// <summary>
+    /// Only builds the XAML-defined content; no behaviour is added here.
+    /// </summary>
+    public CadransView()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,24 @@
+using DRADETO.ERP.UI.Desktop.Properties;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace DRADETO.ERP.UI.Desktop.Views.Documents;
+
+/// <summary>
+/// Interaction logic for DevisListView.xaml
+/// </summary>
+public partial class DevisListView : UserControl
+{
+    #region Public Constructors
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="DevisListView"/> class.
+    /// </summary>
+    public DevisListView()
+    {
+        // The list's layout, columns and bindings come entirely from its XAML markup file.
+        this.InitializeComponent();
+    }
+
+    #endregion Public Constructors
+}

@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace DRADETO.ERP.UI.Desktop.Views
+{
+    public partial class InterventionsObservationsView : UserControl
+    {
+        /// <summary>
+        /// Only loads the XAML; the behaviour lives in the markup and its bindings.
+        /// </summary>
+        public InterventionsObservationsView()
+        {
+            InitializeComponent();
+        }
+    }
+}

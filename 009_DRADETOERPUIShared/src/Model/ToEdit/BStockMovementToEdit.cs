@@ -1,0 +1,169 @@
+using DRADETO.ERP.Shared.Enums;
+using Fenvanex.Framework.Net.UI.Core.Model;
+using CommunityToolkit.Mvvm.ComponentModel;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Collections.Specialized;
+using System.ComponentModel;
+using System.Linq;
+
+namespace DRADETO.ERP.UI.Shared.Model.ToEdit
+{
+    public partial class BStockMovementToEdit : BObjectWithId
+    {
+        public int CompanyId { get; set; }
+        [ObservableProperty]
+        private StockMovementType movementType;
+
+        [ObservableProperty]
+        private int? sourceLocationId;
+        [ObservableProperty]
+        private int? destinationLocationId;
+        [ObservableProperty]
+        private DateTime? movementDate;
+        [ObservableProperty]
+        private int? createdByUserId;
+        [ObservableProperty]
+        private string? createdByUserName;
+        [ObservableProperty]
+        private string? reference;
+        [ObservableProperty]
+        private DateTime referenceDate = DateTime.Now;
+        [ObservableProperty]
+        private string? description;
+        private StockMovementStatus _status;
+        /// <summary>
+        /// Moving to Envoyé or Fermeture from another status does not store the value; it only
+        /// raises ChangeStatusConfirmationRequired, and the handler must call ForceStatus to apply
+        /// it. Any other new status is stored directly.
+        /// </summary>
+        public StockMovementStatus Status
+        {
+            get => _status;
+            set
+            {
+                if (_status != value)
+                {
+                    if (value == StockMovementStatus.Envoyé && _status != StockMovementStatus.Envoyé)
+                    {
+                        ChangeStatusConfirmationRequired?.Invoke(this, value);
+                    }
+                    else if (value == StockMovementStatus.Fermeture && _status != StockMovementStatus.Fermeture)
+                    {
+                        ChangeStatusConfirmationRequired?.Invoke(this, value);
+                    }
+                    else
+                        SetProperty(ref _status, value);
+                }
+            }
+        }
+        /// <summary>
+        /// Sets the status without the confirmation check and always raises a change for Status,
+        /// even if the value is the same.
+        /// </summary>
+        public void ForceStatus(StockMovementStatus status)
+        {
+            _status = status;
+            OnPropertyChanged(nameof(Status));
+        }
+        private ObservableCollection<BStockMovementLineToEdit> _lines = default!;
+        public ObservableCollection<BStockMovementLineToEdit> Lines
+        {
+            get => _lines;
+            set
+            {
+                // Handlers are moved from the old collection and its lines to the new one so that
+                // lines of a replaced collection no longer drive this movement's status.
+                if (_lines != value)
+                {
+                    if (_lines != null)
+                    {
+                        _lines.CollectionChanged -= Lines_CollectionChanged;
+                        foreach (var line in _lines)
+                            line.PropertyChanged -= Lines_PropertyChanged;
+                    }
+                    SetProperty(ref _lines, value);
+                    if (_lines != null)
+                    {
+                        _lines.CollectionChanged += Lines_CollectionChanged;
+                        foreach (var line in _lines)
+                            line.PropertyChanged += Lines_PropertyChanged;
+                    }
+                    // A newly assigned collection may already hold received quantities, so the
+                    // status is re-evaluated at once.
+                    CheckUpdateStatus();
+                }
+            }
+        }
+        private void Lines_CollectionChanged(object? sender, NotifyCollectionChangedEventArgs e)
+        {
+            // Only Add and Remove rewire line handlers; a Reset clears the collection without
+            // unhooking the old lines.
+            if (e.Action == NotifyCollectionChangedAction.Remove)
+            {
+                if (e.OldItems != null)
+                {
+                    foreach (BStockMovementLineToEdit line in e.OldItems)
+                        line.PropertyChanged -= Lines_PropertyChanged;
+                }
+            }
+            else if (e.Action == NotifyCollectionChangedAction.Add)
+            {
+                if (e.NewItems != null)
+                {
+                    foreach (BStockMovementLineToEdit line in e.NewItems)
+                        line.PropertyChanged += Lines_PropertyChanged;
+                }
+            }
+            CheckUpdateStatus();
+        }
+        private void Lines_PropertyChanged(object? sender, PropertyChangedEventArgs e)
+        {
+            CheckUpdateStatus();
+        }
+        public delegate void ChangeStatusConfirmationEventHandler(object sender, StockMovementStatus newStatus);
+        public event ChangeStatusConfirmationEventHandler? ChangeStatusConfirmationRequired;
+        /// <summary>
+        /// Keeps the status in step with receipt progress for sent movements; nothing changes while
+        /// there are no lines. From Envoyé, any received quantity gives Réceptionnement, or
+        /// Fermeture if every line is complete, e.g. ordered 10 and 5 with received 10 and 5. From
+        /// Fermeture or Réceptionnement, receiving nothing on any line goes back to Envoyé.
+        /// ForceStatus is used so these automatic changes skip the confirmation prompt.
+        /// </summary>
+        private void CheckUpdateStatus()
+        {
+            if (Lines != null && Lines.Any())
+            {
+                if (Status == StockMovementStatus.Envoyé)
+                {
+                    if (Lines.Any(o => o.QuantityReceived > 0))
+                    {
+                        if (Lines.Any(o => o.QuantityReceived < o.QuantityOrdered))
+                            ForceStatus(StockMovementStatus.Réceptionnement);
+                        else
+                            ForceStatus(StockMovementStatus.Fermeture);
+                    }
+                }
+                else if (Status == StockMovementStatus.Fermeture)
+                {
+                    if (Lines.Any(o => o.QuantityReceived > 0) == false)
+                    {
+                        ForceStatus(StockMovementStatus.Envoyé);
+                    }
+                }
+                else if (Status == StockMovementStatus.Réceptionnement)
+                {
+                    if (Lines.Any(o => o.QuantityReceived > 0) == false)
+                    {
+                        ForceStatus(StockMovementStatus.Envoyé);
+                    }
+                    else if (Lines.Any(o => o.QuantityReceived < o.QuantityOrdered) == false)
+                    {
+                        ForceStatus(StockMovementStatus.Fermeture);
+                    }
+                }
+            }
+        }
+    }
+}

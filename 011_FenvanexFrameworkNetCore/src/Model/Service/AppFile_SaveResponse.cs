@@ -1,0 +1,11 @@
+namespace Fenvanex.Framework.Net.Core.Model.Service
+{
+    public class AppFile_SaveResponse
+    {
+        #region Properties
+
+        public int? AppFileId { get; set; }
+
+        #endregion
+    }
+}

@@ -1,0 +1,14 @@
+namespace Fenvanex.Framework.Net.Core.Model.Service
+{
+    /// <summary>
+    /// Holds only the token to exchange; an empty string is the default when none is sent.
+    /// </summary>
+    public class RefreshTokenRequest
+    {
+        #region Properties
+
+        public string Token { get; set; } = string.Empty;
+
+        #endregion
+    }
+}
