@@ -9,7 +9,7 @@ using System.Linq;
 using System.Threading;
 using System.Windows;
 using System.Windows.Markup;
-using DRADETO.ERP.Shared.Enums;
+using static DRADETO.ERP.Shared.Enums;
 using DRADETO.ERP.Shared.Providers;
 using DevExpress.XtraReports.Security;
 using DevExpress.XtraReports.UI;

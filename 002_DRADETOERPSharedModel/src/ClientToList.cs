@@ -1,5 +1,5 @@
 using Fenvanex.Framework.Net.Core.Model.Base;
-using DRADETO.ERP.Shared.Enums;
+using static DRADETO.ERP.Shared.Enums;
 using static DRADETO.ERP.Shared.Model.Enums.Enums;
 
 namespace DRADETO.ERP.Shared.Model;

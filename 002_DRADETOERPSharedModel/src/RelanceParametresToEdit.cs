@@ -1,6 +1,6 @@
 namespace DRADETO.ERP.Shared.Model
 {
-    using DRADETO.ERP.Shared.Enums;
+    using static DRADETO.ERP.Shared.Enums;
 
     /// <summary>
     /// Settings for one reminder level of overdue invoices.

@@ -7,7 +7,7 @@ using System.Data.SqlTypes;
 using Fenvanex.Framework.Net.Data.Core;
 using Fenvanex.Framework.Net.Core.Model.Data;
 using Fenvanex.Framework.Net.Core.Model.DTO;
-using Fenvanex.Framework.Net.Core.Model.Enums;
+using static Fenvanex.Framework.Net.Core.Model.Enums;
 using Fenvanex.Framework.Net.Core.Model.Service;
 using Fenvanex.Framework.Net.Core.Model.Base;
 using Fenvanex.Framework.Net.Core.Extensions;

@@ -3,7 +3,7 @@ using Fenvanex.Framework.Net.Data.Core;
 using System.Data.Common;
 using Dapper;
 using Npgsql;
-using Fenvanex.Framework.Net.Core.Model.Enums;
+using static Fenvanex.Framework.Net.Core.Model.Enums;
 using Fenvanex.Framework.Net.Core.Model.Service;
 using Fenvanex.Framework.Net.Core.Model.Base;
 using Fenvanex.Framework.Net.Core.Model.Query;

@@ -1,4 +1,4 @@
-using Fenvanex.Framework.Net.Core.Model.Enums;
+using static Fenvanex.Framework.Net.Core.Model.Enums;
 using System;
 
 namespace Fenvanex.Framework.Net.Data.PostgreSQL

@@ -2,7 +2,7 @@ using Fenvanex.Framework.Net.Core.Model;
 using Fenvanex.Framework.Net.Core.Model.Base;
 using Fenvanex.Framework.Net.Core.Model.Data;
 using Fenvanex.Framework.Net.Core.Model.DTO;
-using Fenvanex.Framework.Net.Core.Model.Enums;
+using static Fenvanex.Framework.Net.Core.Model.Enums;
 using Fenvanex.Framework.Net.Core.Model.Service;
 using Fenvanex.Framework.Net.WebApi.Core.Model;
 using System.Data.Common;

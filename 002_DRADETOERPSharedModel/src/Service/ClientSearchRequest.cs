@@ -1,5 +1,5 @@
 using Fenvanex.Framework.Net.Core.Model.Service;
-using DRADETO.ERP.Shared.Enums;
+using static DRADETO.ERP.Shared.Enums;
 
 namespace DRADETO.ERP.Shared.Model.Service;
 

@@ -1,4 +1,4 @@
-using DRADETO.ERP.Shared.Enums;
+using static DRADETO.ERP.Shared.Enums;
 
 namespace DRADETO.ERP.Shared.Model.Service;
 

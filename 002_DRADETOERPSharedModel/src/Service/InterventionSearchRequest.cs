@@ -1,4 +1,4 @@
-using DRADETO.ERP.Shared.Enums;
+using static DRADETO.ERP.Shared.Enums;
 using Fenvanex.Framework.Net.Core.Model.Service;
 
 namespace DRADETO.ERP.Shared.Model.Service;

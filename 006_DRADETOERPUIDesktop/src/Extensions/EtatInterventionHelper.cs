@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Media;
-using DRADETO.ERP.Shared.Enums;
+using static DRADETO.ERP.Shared.Enums;
 using DRADETO.ERP.UI.Shared.Helpers;
 
 

@@ -1,4 +1,4 @@
-using Fenvanex.Framework.Net.Core.Model.Enums;
+using static Fenvanex.Framework.Net.Core.Model.Enums;
 using Fenvanex.Framework.Net.Core.Model.Service;
 using Fenvanex.Framework.Net.Core.Logging;
 using Fenvanex.Framework.Net.Core.Model.Base;

@@ -1,11 +1,11 @@
 using Fenvanex.Framework.Net.Core.Model.Service;
-using Fenvanex.Framework.Net.Core.Model.Enums;
+using static Fenvanex.Framework.Net.Core.Model.Enums;
 using Fenvanex.Framework.Net.UI.WPF.Extensions;
 using Fenvanex.Framework.Net.UI.WPF.Services;
 using Fenvanex.Framework.Net.UI.WPF.Configuration;
 using DRADETO.ERP.UI.Desktop.Views;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;
-using DRADETO.ERP.Shared.Enums;
+using static DRADETO.ERP.Shared.Enums;
 using DRADETO.ERP.Shared.Model;
 using DRADETO.ERP.Shared.Model.Service;
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;

@@ -2,7 +2,7 @@ using Fenvanex.Framework.Net.Core.Logging;
 using Fenvanex.Framework.Net.UI.Core.Model;
 using Fenvanex.Framework.Net.UI.WPF.Configuration;
 using Fenvanex.Framework.Net.UI.WPF.Services;
-using DRADETO.ERP.Shared.Enums;
+using static DRADETO.ERP.Shared.Enums;
 using DRADETO.ERP.Shared.Model;
 using DRADETO.ERP.Shared.Model.Service;
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;

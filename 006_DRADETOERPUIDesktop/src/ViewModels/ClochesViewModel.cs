@@ -5,7 +5,7 @@ using Fenvanex.Framework.Net.UI.WPF.Services;
 using Fenvanex.Framework.Net.UI.WPF.Configuration;
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
 using DRADETO.ERP.UI.Desktop.Views;
-using DRADETO.ERP.Shared.Enums;
+using static DRADETO.ERP.Shared.Enums;
 using DRADETO.ERP.Shared.Model;
 using DRADETO.ERP.Shared.Model.Service;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;

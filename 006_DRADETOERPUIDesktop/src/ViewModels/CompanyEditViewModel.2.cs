@@ -5,7 +5,7 @@ using DRADETO.ERP.UI.Shared.Model.ToEdit;
 using DRADETO.ERP.UI.Shared.Services;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using DRADETO.ERP.Shared.Enums;
+using static DRADETO.ERP.Shared.Enums;
 using Fenvanex.Framework.Net.Core;
 using Fenvanex.Framework.Net.Core.Model;
 using Fenvanex.Framework.Net.UI.Core.Services.Dialog;

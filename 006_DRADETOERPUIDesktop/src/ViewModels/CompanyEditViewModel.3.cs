@@ -1,5 +1,5 @@
 using Fenvanex.Framework.Net.UI.Core.Model;
-using DRADETO.ERP.Shared.Enums;
+using static DRADETO.ERP.Shared.Enums;
 using DRADETO.ERP.Shared.Model;
 using DRADETO.ERP.UI.Desktop.Helpers;
 using DRADETO.ERP.UI.Desktop.Views;

@@ -4,7 +4,7 @@ using Fenvanex.Framework.Net.UI.Core.Files;
 using Fenvanex.Framework.Net.UI.WPF;
 using Fenvanex.Framework.Net.UI.WPF.Extensions;
 using DRADETO.ERP.Common;
-using DRADETO.ERP.Shared.Enums;
+using static DRADETO.ERP.Shared.Enums;
 using DRADETO.ERP.Shared.Enums.InvoicingSettings;
 using DRADETO.ERP.Shared.Model;
 using DRADETO.ERP.Shared.Services.EDocument;

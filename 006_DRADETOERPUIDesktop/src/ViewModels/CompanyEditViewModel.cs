@@ -7,7 +7,7 @@ using Fenvanex.Framework.Net.UI.WPF.Controls;
 using Fenvanex.Framework.Net.UI.WPF.Controls.ViewModels;
 using Fenvanex.Framework.Net.UI.WPF.Services;
 using DRADETO.ERP.Shared;
-using DRADETO.ERP.Shared.Enums;
+using static DRADETO.ERP.Shared.Enums;
 using DRADETO.ERP.Shared.Model;
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;

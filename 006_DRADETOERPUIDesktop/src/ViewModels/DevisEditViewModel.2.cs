@@ -1,4 +1,4 @@
-using DRADETO.ERP.Shared.Enums;
+using static DRADETO.ERP.Shared.Enums;
 using DRADETO.ERP.Shared.Model.Service;
 using DRADETO.ERP.UI.Desktop.Extensions;
 using DRADETO.ERP.UI.Desktop.Invokers;

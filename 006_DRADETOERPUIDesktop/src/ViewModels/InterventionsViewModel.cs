@@ -1,5 +1,5 @@
 using DRADETO.ERP.Shared;
-using DRADETO.ERP.Shared.Enums;
+using static DRADETO.ERP.Shared.Enums;
 using DRADETO.ERP.UI.Desktop.Extensions;
 using DRADETO.ERP.UI.Desktop.Services;
 using DRADETO.ERP.UI.Shared.Controllers;

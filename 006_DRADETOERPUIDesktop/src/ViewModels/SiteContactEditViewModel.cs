@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
 using DRADETO.ERP.UI.Shared.Model;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;
-using DRADETO.ERP.Shared.Enums;
+using static DRADETO.ERP.Shared.Enums;
 using DRADETO.ERP.UI.Shared.Services;
 using Fenvanex.Framework.Net.UI.Core.Services;
 using Fenvanex.Framework.Net.UI.WPF.Services;

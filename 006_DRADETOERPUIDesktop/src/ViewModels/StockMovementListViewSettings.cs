@@ -1,4 +1,4 @@
-using DRADETO.ERP.Shared.Enums;
+using static DRADETO.ERP.Shared.Enums;
 using DRADETO.ERP.UI.Desktop.Configuration;
 
 namespace DRADETO.ERP.UI.Desktop.ViewModels;

@@ -1,4 +1,4 @@
-using Fenvanex.Framework.Net.Core.Enums;
+using static Fenvanex.Framework.Net.Core.Model.Enums;
 using Fenvanex.Framework.Net.Core.Logging;
 using Fenvanex.Framework.Net.Core.Model.DTO;
 using Fenvanex.Framework.Net.Core.Model.Service;

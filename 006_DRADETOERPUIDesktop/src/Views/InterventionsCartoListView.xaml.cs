@@ -11,7 +11,7 @@ using System.Linq;
 using System.Text;
 using System.ComponentModel;
 using DRADETO.ERP.Shared.Constants;
-using DRADETO.ERP.Shared.Enums;
+using static DRADETO.ERP.Shared.Enums;
 using DRADETO.ERP.Shared.Helpers;
 using System.Globalization;
 

@@ -6,7 +6,7 @@ using System.Globalization;
 using CommunityToolkit.Mvvm.DependencyInjection;
 using Microsoft.Web.WebView2.Core;
 using DRADETO.ERP.Shared.Model;
-using DRADETO.ERP.Shared.Enums;
+using static DRADETO.ERP.Shared.Enums;
 using DRADETO.ERP.Shared.Constants;
 using DRADETO.ERP.UI.Desktop.ViewModels;
 using DRADETO.ERP.UI.Shared.Services;

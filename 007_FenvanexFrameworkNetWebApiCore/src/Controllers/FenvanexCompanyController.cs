@@ -1,4 +1,4 @@
-using Fenvanex.Framework.Net.Core.Model.Enums;
+using static Fenvanex.Framework.Net.Core.Model.Enums;
 using Fenvanex.Framework.Net.Core.Model.Service;
 using Fenvanex.Framework.Net.Core.Model.DTO;
 using Fenvanex.Framework.Net.WebApi.Core.Authentication;

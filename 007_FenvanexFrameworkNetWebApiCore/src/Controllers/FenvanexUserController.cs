@@ -3,7 +3,7 @@ using Fenvanex.Framework.Net.Core.Helpers;
 using Fenvanex.Framework.Net.Core.Logging;
 using Fenvanex.Framework.Net.Core.Model.Base;
 using Fenvanex.Framework.Net.Core.Model.DTO;
-using Fenvanex.Framework.Net.Core.Model.Enums;
+using static Fenvanex.Framework.Net.Core.Model.Enums;
 using Fenvanex.Framework.Net.Core.Model.Service;
 using Fenvanex.Framework.Net.Data.Core;
 using Fenvanex.Framework.Net.WebApi.Core.Authentication;

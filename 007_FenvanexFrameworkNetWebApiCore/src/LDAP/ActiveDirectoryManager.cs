@@ -1,5 +1,5 @@
 using Fenvanex.Framework.Net.Core.Model.Data;
-using Fenvanex.Framework.Net.Core.Model.Enums;
+using static Fenvanex.Framework.Net.Core.Model.Enums;
 using Fenvanex.Framework.Net.Core.Model.LDAP;
 using Fenvanex.Framework.Net.Core.Logging;
 using Microsoft.Extensions.Configuration;

@@ -1,6 +1,6 @@
 using Fenvanex.Framework.Net.Core.Model.DTO;
 using Fenvanex.Framework.Net.UI.Core.Services;
-using DRADETO.ERP.Shared.Enums;
+using static DRADETO.ERP.Shared.Enums;
 using DRADETO.ERP.Shared.Model;
 using DRADETO.ERP.UI.Shared.Messages;
 using DRADETO.ERP.UI.Shared.Model;

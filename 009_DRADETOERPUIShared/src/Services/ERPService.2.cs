@@ -12,7 +12,7 @@ using DRADETO.ERP.Shared.Model.Req;
 using DRADETO.ERP.Shared.Model.Login;
 using Fenvanex.Framework.Net.Core.Extensions;
 using DRADETO.ERP.Shared.Model.Contrat;
-using Fenvanex.Framework.Net.Core.Model.Enums;
+using static Fenvanex.Framework.Net.Core.Model.Enums;
 using DRADETO.ERP.Shared.Model.Base;
 using DRADETO.ERP.Shared.Model.Stock;
 using DRADETO.ERP.Shared.Model.Connect;
@@ -33,7 +33,7 @@ using System.Net.Http.Headers;
 using DRADETO.ERP.Shared.Model.Companies;
 using DRADETO.ERP.Shared.Model.Companies.Contact;
 using DRADETO.ERP.Shared.Model.SiteArt;
-using DRADETO.ERP.Shared.Enums;
+using static DRADETO.ERP.Shared.Enums;
 
 namespace DRADETO.ERP.UI.Shared.Services;
 

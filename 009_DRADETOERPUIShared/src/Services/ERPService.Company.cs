@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using Fenvanex.Framework.Net.Core;
-using Fenvanex.Framework.Net.Core.Model.Enums;
+using static Fenvanex.Framework.Net.Core.Model.Enums;
 using Fenvanex.Framework.Net.UI.Core.Model;
-using DRADETO.ERP.Shared.Enums;
+using static DRADETO.ERP.Shared.Enums;
 using DRADETO.ERP.Shared.Model;
 
 namespace DRADETO.ERP.UI.Shared.Services

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Fenvanex.Framework.Net.Core;
-using Fenvanex.Framework.Net.Core.Model.Enums;
+using static Fenvanex.Framework.Net.Core.Model.Enums;
 using Fenvanex.Framework.Net.UI.Core.Model;
 using DRADETO.ERP.Shared.Model;
 

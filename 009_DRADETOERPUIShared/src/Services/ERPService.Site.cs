@@ -1,5 +1,5 @@
 using Fenvanex.Framework.Net.Core;
-using Fenvanex.Framework.Net.Core.Model.Enums;
+using static Fenvanex.Framework.Net.Core.Model.Enums;
 using Fenvanex.Framework.Net.Core.Model.Service;
 using Fenvanex.Framework.Net.UI.Core.Model;
 using DRADETO.ERP.Shared.Model;

@@ -55,3 +55,45 @@ namespace Fenvanex.Framework.Net.Core.Model
         public List<double> Coordinates { get; set; } = new List<double>();
     }
 }
+
+namespace Fenvanex.Framework.Net.Core.Model
+{
+    /// <summary>
+    /// The "properties" object of an address feature.
+    /// </summary>
+    public class PAPIGeocodingProperties
+    {
+        [JsonPropertyName("label")]
+        public string? Label { get; set; }
+
+        [JsonPropertyName("score")]
+        public double Score { get; set; }
+
+        [JsonPropertyName("housenumber")]
+        public string? HouseNumber { get; set; }
+
+        [JsonPropertyName("street")]
+        public string? Street { get; set; }
+
+        [JsonPropertyName("name")]
+        public string? Name { get; set; }
+
+        [JsonPropertyName("postcode")]
+        public string? Postcode { get; set; }
+
+        [JsonPropertyName("citycode")]
+        public string? CityCode { get; set; }
+
+        [JsonPropertyName("city")]
+        public string? City { get; set; }
+
+        [JsonPropertyName("context")]
+        public string? Context { get; set; }
+
+        [JsonPropertyName("type")]
+        public string? Type { get; set; }
+
+        [JsonPropertyName("codepays")]
+        public string? CodePays { get; set; }
+    }
+}

@@ -247,7 +247,7 @@ namespace Fenvanex.Framework.Net.Core.Tools
         {
             // A non-empty Guid wins over baseName; with neither, a new Guid is used as the name.
             var baseFileName = uniqueIdentifier == null || uniqueIdentifier == Guid.Empty ?
-                String.IsNullOrWhiteSpace(baseName) ? Guid.NewGuid().ToString() : FileHelper.RemoveInvalidFileNameChars(baseName) :
+                String.IsNullOrWhiteSpace(baseName) ? Guid.NewGuid().ToString() : FileTools.RemoveInvalidFileNameChars(baseName) :
                 uniqueIdentifier.ToString();
 
             // Adds a leading dot when missing: "pdf" and ".pdf" both give ".pdf".

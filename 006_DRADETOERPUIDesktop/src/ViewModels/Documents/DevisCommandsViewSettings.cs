@@ -1,4 +1,4 @@
-using DRADETO.ERP.Shared.Enums;
+using static DRADETO.ERP.Shared.Enums;
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
 
 namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents

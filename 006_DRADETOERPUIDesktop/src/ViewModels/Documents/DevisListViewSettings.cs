@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
-using DRADETO.ERP.Shared.Enums;
+using static DRADETO.ERP.Shared.Enums;
 
 namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
 {

@@ -1,5 +1,5 @@
 using Fenvanex.Framework.Net.Core.Logging;
-using Fenvanex.Framework.Net.Core.Model.Enums;
+using static Fenvanex.Framework.Net.Core.Model.Enums;
 using Fenvanex.Framework.Net.UI.Core.Services;
 using Fenvanex.Framework.Net.UI.Core.ViewModels;
 using Fenvanex.Framework.Net.UI.WPF.Configuration;

@@ -1,4 +1,4 @@
-using DRADETO.ERP.Shared.Enums;
+using static DRADETO.ERP.Shared.Enums;
 using DRADETO.ERP.UI.Desktop.Controls;
 using DRADETO.ERP.UI.Desktop.Controls.Actions;
 using DRADETO.ERP.UI.Desktop.Models.Actions;

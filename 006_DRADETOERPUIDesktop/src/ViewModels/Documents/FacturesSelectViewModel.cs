@@ -17,7 +17,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 
-using DRADETO.ERP.Shared.Enums;
+using static DRADETO.ERP.Shared.Enums;
 using DRADETO.ERP.UI.Shared.Helpers;
 using Fenvanex.Framework.Net.Core.Model.Base;
 

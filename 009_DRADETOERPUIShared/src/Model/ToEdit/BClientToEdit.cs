@@ -1,6 +1,6 @@
 using Fenvanex.Framework.Net.Core.Model;
 using Fenvanex.Framework.Net.UI.Core.Model;
-using DRADETO.ERP.Shared.Enums;
+using static DRADETO.ERP.Shared.Enums;
 using DRADETO.ERP.Shared.Model;    // for ClientTypeToList
 using DRADETO.ERP.Shared.Model.Enums;
 using CommunityToolkit.Mvvm.ComponentModel;

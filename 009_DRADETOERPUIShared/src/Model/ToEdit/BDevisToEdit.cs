@@ -1,7 +1,7 @@
 using Fenvanex.Framework.Net.UI.Core.ExtensionMethods;
 using Fenvanex.Framework.Net.UI.Core.Model;
 using DRADETO.ERP.Shared;
-using DRADETO.ERP.Shared.Enums;
+using static DRADETO.ERP.Shared.Enums;
 using DRADETO.ERP.Shared.Model;
 using CommunityToolkit.Mvvm.ComponentModel;
 using RtfPipe;

@@ -3,7 +3,7 @@ using System.ComponentModel.DataAnnotations;
 using Fenvanex.Framework.Net.Core.Infrastructure;
 using Fenvanex.Framework.Net.UI.Core.Attributes;
 using Fenvanex.Framework.Net.UI.Core.Model;
-using DRADETO.ERP.Shared.Enums;
+using static DRADETO.ERP.Shared.Enums;
 using CommunityToolkit.Mvvm.ComponentModel;
 
 namespace DRADETO.ERP.UI.Shared.Model.ToEdit

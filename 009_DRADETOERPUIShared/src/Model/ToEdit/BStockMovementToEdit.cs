@@ -1,4 +1,4 @@
-using DRADETO.ERP.Shared.Enums;
+using static DRADETO.ERP.Shared.Enums;
 using Fenvanex.Framework.Net.UI.Core.Model;
 using CommunityToolkit.Mvvm.ComponentModel;
 using System;

@@ -1,4 +1,4 @@
-using Fenvanex.Framework.Net.Core.Enums;
+using static Fenvanex.Framework.Net.Core.Model.Enums;
 using Fenvanex.Framework.Net.Core.Model.Base;
 
 namespace Fenvanex.Framework.Net.Core.Model.DTO

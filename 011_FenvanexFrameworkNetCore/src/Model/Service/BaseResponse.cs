@@ -1,4 +1,4 @@
-using Fenvanex.Framework.Net.Core.Model.Enums;
+using static Fenvanex.Framework.Net.Core.Model.Enums;
 
 namespace Fenvanex.Framework.Net.Core.Model.Service
 {

@@ -1,0 +1,17 @@
+namespace Fenvanex.Framework.Net.Core.Model.DTO
+{
+    public class AppUserToList
+    {
+        public int Id { get; set; }
+        public string FirstName { get; set; }
+        public string LastName { get; set; }
+        public string Email { get; set; }
+        public string PrimaryHexColor { get; set; }
+        public string SecurityIdentifier { get; set; }
+        public string UserName { get; set; }
+        public bool IsActive { get; set; }
+        public DateTime? LockedOutTS { get; set; }
+        public int LoginFailedAttempts { get; set; }
+        public bool MustChangePassword { get; set; }
+    }
+}
