@@ -232,7 +232,7 @@ namespace DRADETO.ERP.UI.Desktop
                 services.AddFenvanexViewModels();
 
                 // ---- ViewModels ----
-                services.AddTransient<DesktopValidationViewModelBase<object>, ConfirmViewModel>();
+                services.AddTransient<DesktopValidationViewModelBase<object>>();
                 // Only these two view models are registered here; the rest come from
                 // AddFenvanexViewModels.
                 services.AddTransient<LoginViewModelBase<BAuthenticatedUser>, LoginViewModel>();

@@ -258,7 +258,7 @@ internal partial class ArticleStockStatusViewModel : ERPListViewModelBase<Articl
         // On passe la quantité actuelle au ViewModel
         var vm = ActivatorUtilities.CreateInstance<StockAdjustmentViewModel>(App.CurrentApp.Services, model, SelectedItem.Quantity);
 
-        UI.OpenWindow<StockAdjustmentView, object>(vm, callBackFunction: async () =>
+        UI.OpenWindow<StockAdjustmentView, object>(vm, onSuccess: async () =>
         {
             NotifySuccess("Ajustement de stock enregistré.");
             await SearchCommand.ExecuteAsync(null);
@@ -275,7 +275,7 @@ internal partial class ArticleStockStatusViewModel : ERPListViewModelBase<Articl
             BArticleToEdit model = new BArticleToEdit { Id = SelectedItem.ArticleId };
 
             var vm = ActivatorUtilities.CreateInstance<ArticleEditViewModel>(App.CurrentApp.Services, model);
-            UI.OpenWindow<ArticleEditView, object>(vm, callBackFunction: () =>
+            UI.OpenWindow<ArticleEditView, object>(vm, onSuccess: () =>
             {
                 // The list is not refreshed directly. This class receives the same message and
                 // reruns the search in Receive.
@@ -328,7 +328,7 @@ internal partial class ArticleStockStatusViewModel : ERPListViewModelBase<Articl
             CompanyId = _accountStore.CurrentCompany?.Id
         };
         ArticleFamilleEditViewModel vm = ActivatorUtilities.CreateInstance<ArticleFamilleEditViewModel>(App.CurrentApp.Services, item);
-        UI.OpenWindow<ArticleFamilleEditView, object>(vm, callBackFunction: async () =>
+        UI.OpenWindow<ArticleFamilleEditView, object>(vm, onSuccess: async () =>
         {
             await LoadFamiliesAsync();
         });
@@ -356,7 +356,7 @@ internal partial class ArticleStockStatusViewModel : ERPListViewModelBase<Articl
             };
 
             ArticleFamilleEditViewModel vm = ActivatorUtilities.CreateInstance<ArticleFamilleEditViewModel>(App.CurrentApp.Services, item);
-            UI.OpenWindow<ArticleFamilleEditView, object>(vm, callBackFunction: async () =>
+            UI.OpenWindow<ArticleFamilleEditView, object>(vm, onSuccess: async () =>
             {
                 await LoadFamiliesAsync();
                 // Unlike AddFamily, editing also broadcasts a family change to other listeners.

@@ -180,7 +180,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 
             var vm = ActivatorUtilities.CreateInstance<CadranEditViewModel>(App.CurrentApp.Services, itemToEdit);
 
-            UI.OpenWindow<CadranEditView, object>(vm, closeAction: () => EditCadranCloseAction(vm));
+            UI.OpenWindow<CadranEditView, object>(vm, onClosed: () => EditCadranCloseAction(vm));
         }
 
         #endregion Add
@@ -205,7 +205,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                     Id = SelectedItem.Id
                 };
                 var vm = ActivatorUtilities.CreateInstance<CadranEditViewModel>(App.CurrentApp.Services, itemToEdit);
-                UI.OpenWindow<CadranEditView, object>(vm, closeAction: () => EditCadranCloseAction(vm));
+                UI.OpenWindow<CadranEditView, object>(vm, onClosed: () => EditCadranCloseAction(vm));
             }
         }
 
@@ -237,7 +237,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 // dial's id, unlike Edit, which passes only the id.
                 var vm = ActivatorUtilities.CreateInstance<CadranEditViewModel>(App.CurrentApp.Services, itemToEdit, true);
 
-                UI.OpenWindow<CadranEditView, object>(vm, closeAction: () => DuplicateClosedAction(vm));
+                UI.OpenWindow<CadranEditView, object>(vm, onClosed: () => DuplicateClosedAction(vm));
             }
         }
 

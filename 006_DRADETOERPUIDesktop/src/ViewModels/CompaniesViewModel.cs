@@ -153,7 +153,7 @@ internal partial class CompaniesViewModel
         var vm = ActivatorUtilities.CreateInstance<CompanyEditViewModel>(App.CurrentApp.Services, dto);
 
         UI.OpenWindow<CompanyEditView, object>(vm,
-            saveAction: () =>
+            onSuccess: () =>
             {
                 // Saving only broadcasts a change message; the refresh happens in Receive, so any
                 // other recipient of this message type also reloads.
@@ -178,7 +178,7 @@ internal partial class CompaniesViewModel
             var vm = ActivatorUtilities.CreateInstance<CompanyEditViewModel>(App.CurrentApp.Services, dto);
 
             UI.OpenWindow<CompanyEditView, object>(vm,
-                saveAction: () =>
+                onSuccess: () =>
                 {
                     WeakReferenceMessenger.Default.Send(new EntityChangedMessage<BAppCompanyToEdit>());
                 });

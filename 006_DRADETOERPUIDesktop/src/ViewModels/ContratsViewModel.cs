@@ -147,7 +147,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 			};
 
 			var vm = ActivatorUtilities.CreateInstance<ContratEditViewModel>(App.CurrentApp.Services, item);
-			UI.OpenWindow<ContratEditView, object>(vm, closeAction: () => EditContratCloseAction(vm));
+			UI.OpenWindow<ContratEditView, object>(vm, onClosed: () => EditContratCloseAction(vm));
 		}
 		#endregion
 
@@ -172,7 +172,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 				};
 
 				var vm = ActivatorUtilities.CreateInstance<ContratEditViewModel>(App.CurrentApp.Services, item);
-				UI.OpenWindow<ContratEditView, object>(vm, closeAction: () => EditContratCloseAction(vm));
+				UI.OpenWindow<ContratEditView, object>(vm, onClosed: () => EditContratCloseAction(vm));
 			}
 		}
 

@@ -310,7 +310,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 // The link type, id and empty item are passed explicitly. The other constructor
                 // arguments come from the application service container.
                 var vm = ActivatorUtilities.CreateInstance<FileAddViewModel>(App.CurrentApp.Services, FileLinkType, FileLinkId, itemToEdit);
-                UI.OpenWindow<FileAddView, object>(vm, closeCallback: () => AddFileCloseAction(vm!));
+                UI.OpenWindow<FileAddView, object>(vm, onClosed: () => AddFileCloseAction(vm!));
             }
         }
 
@@ -350,7 +350,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             }
 
             // Closing the add window always refreshes the list, whether or not anything was saved.
-            UI.OpenWindow<FileAddView, object>(vm, closeCallback: () => AddFileCloseAction(vm));
+            UI.OpenWindow<FileAddView, object>(vm, onClosed: () => AddFileCloseAction(vm));
         }
 
         private void AddFileCloseAction(FileAddViewModel vm)
@@ -377,7 +377,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                     var itemToEdit = new Shared.Model.ToEdit.BERPAppFileToEdit { Id = SelectedItem.Id };
                     var vm = ActivatorUtilities.CreateInstance<FileEditViewModel>(App.CurrentApp.Services, FileLinkType, FileLinkId, itemToEdit);
                     // The list is refreshed when the edit window closes so that changes show up.
-                    UI.OpenWindow<FileEditView, object>(vm, closeCallback: () => EditFileCloseAction(vm!));
+                    UI.OpenWindow<FileEditView, object>(vm, onClosed: () => EditFileCloseAction(vm!));
                 }
 
             }

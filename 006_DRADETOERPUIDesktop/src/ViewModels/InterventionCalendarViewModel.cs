@@ -797,7 +797,7 @@ internal partial class InterventionCalendarViewModel :
 		};
 
 		InterventionEditViewModel editor = ActivatorUtilities.CreateInstance<InterventionEditViewModel>(App.CurrentApp.Services, edit);
-		UI.OpenWindow<InterventionEditView, object>(editor, callbackBeforeClose: () =>
+		UI.OpenWindow<InterventionEditView, object>(editor, onClosed: () =>
 		{
 			// Notifies other views that an intervention may have changed once the editor window
 			// closes.

@@ -375,7 +375,7 @@ internal partial class InterventionToPlanEditViewModel : ERPFormViewModelBase<BI
             // rest itself. Saving it broadcasts a change message so other open views can refresh.
             var vm = ActivatorUtilities.CreateInstance<SiteEditViewModel>(App.CurrentApp.Services, site);
             UI.OpenWindow<SiteEditView, object>(vm,
-                onSave: () => WeakReferenceMessenger.Default.Send(new EntityChangedMessage<BSiteToEdit>()));
+                onSuccess: () => WeakReferenceMessenger.Default.Send(new EntityChangedMessage<BSiteToEdit>()));
         }
     }
 

@@ -99,7 +99,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels {
                 var formViewModel = ActivatorUtilities.CreateInstance<SiteEditViewModel>(App.CurrentApp.Services, item);
                 // The form opens without blocking, so the map list stays usable while a site is
                 // edited.
-                UI.OpenWindow<SiteEditView, object>(formViewModel, null, isModal: false, closeAction: () => {
+                UI.OpenWindow<SiteEditView, object>(formViewModel, null, onClosed: () => {
                     // Manually trigger the send
                     WeakReferenceMessenger.Default.Send(new EntityChangedMessage<BSiteToEdit>());
                 }, null);
@@ -130,7 +130,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels {
                 var formViewModel = ActivatorUtilities.CreateInstance<SiteEditViewModel>(App.CurrentApp.Services, item);
                 // As in Edit, closing the form broadcasts a site change so any open list can
                 // refresh.
-                UI.OpenWindow<SiteEditView, object>(formViewModel, null, isModal: false, closeAction: () => {
+                UI.OpenWindow<SiteEditView, object>(formViewModel, null, onClosed: () => {
                     // Manually trigger the send
                     WeakReferenceMessenger.Default.Send(new EntityChangedMessage<BSiteToEdit>());
                 }, null);

@@ -55,7 +55,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             // target.
             MessageToken = null;
 
-            var settings = _configService.Get();
+            var settings = _configService.Get(null);
             if (settings != null && settings.IsRemembered)
             {
                 // The remembered name is restored only when the saved settings say it was
@@ -170,7 +170,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         private void HandleAuthenticationSuccess(string username, bool isSso = false)
         {
             // Sauvegarde Config
-            var settings = _configService.Get() ?? new ERPUserConfig();
+            var settings = _configService.Get(null) ?? new ERPUserConfig();
             // Turning RememberMe off clears the stored name as well as the flag, so nothing is
             // prefilled next time.
             if (RememberMe)

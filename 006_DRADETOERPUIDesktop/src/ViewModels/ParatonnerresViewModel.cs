@@ -166,7 +166,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 
             // The list is reloaded whenever the window closes, whether the user saved or
             // cancelled.
-            UI.OpenWindow<ParatonnerreEditView>(vm, closedAction: () => EditParatonnerreCloseAction(vm));
+            UI.OpenWindow<ParatonnerreEditView, object>(vm, onClosed: () => EditParatonnerreCloseAction(vm));
         }
         #endregion
 
@@ -189,7 +189,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 
                 var vm = ActivatorUtilities.CreateInstance<ParatonnerreEditViewModel>(App.CurrentApp.Services, requestForAdd);
 
-                UI.OpenWindow<ParatonnerreEditView>(vm, closedAction: () => EditParatonnerreCloseAction(vm));
+                UI.OpenWindow<ParatonnerreEditView, object>(vm, onClosed: () => EditParatonnerreCloseAction(vm));
             }
         }
 
@@ -219,7 +219,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 // this id as a source to copy; dropping it would open the original for editing.
                 var vm = ActivatorUtilities.CreateInstance<ParatonnerreEditViewModel>(App.CurrentApp.Services, requestForAdd, true);
 
-                UI.OpenWindow<ParatonnerreEditView>(vm, closedAction: () => DuplicateClosedAction(vm));
+                UI.OpenWindow<ParatonnerreEditView, object>(vm, onClosed: () => DuplicateClosedAction(vm));
             }
         }
         private void DuplicateClosedAction(ParatonnerreEditViewModel vm)

@@ -178,7 +178,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             // Built through the service container so the edit form gets its logger, services and
             // account store, with the item passed as the extra constructor argument.
             var vm = ActivatorUtilities.CreateInstance<SiteContactEditViewModel>(App.CurrentApp.Services, itemToEdit);
-			UI.OpenWindow<SiteContactEditView, object?>(window: null, viewModel: vm, action: () => { EditSiteContactClosedAction(vm); });
+			UI.OpenWindow<SiteContactEditView, object?>(windowInstance: null, viewModel: vm, onClosed: () => { EditSiteContactClosedAction(vm); });
 		}
 
 		/// <summary>
@@ -205,7 +205,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                     }
                 };
                 var vm = ActivatorUtilities.CreateInstance<SiteContactEditViewModel>(App.CurrentApp.Services, itemToEdit);
-				UI.OpenWindow<SiteContactEditView, object?>(window: null, viewModel: vm, action: () => { EditSiteContactClosedAction(vm); });
+				UI.OpenWindow<SiteContactEditView, object?>(windowInstance: null, viewModel: vm, onClosed: () => { EditSiteContactClosedAction(vm); });
 			}
 		}
 

@@ -287,7 +287,7 @@ internal partial class SitesCartoViewModel :
         var viewModel = ActivatorUtilities.CreateInstance<SiteEditViewModel>(App.CurrentApp.Services, itemToEdit);
         // The callback broadcasts a change message, and Receive below reruns the search on this
         // and any other registered screen.
-        UI.OpenWindow<SiteEditView, object?>(viewModel, refreshCallback: () => WeakReferenceMessenger.Default.Send(new EntityChangedMessage<BSiteToEdit>()));
+        UI.OpenWindow<SiteEditView, object?>(viewModel, onClosed: () => WeakReferenceMessenger.Default.Send(new EntityChangedMessage<BSiteToEdit>()));
     }
 
     public void AddFilesDropped(string[] filePaths)
@@ -318,7 +318,7 @@ internal partial class SitesCartoViewModel :
             });
         }
 
-        UI.OpenWindow<FileAddView, object?>(viewModel, refreshCallback: () => { });
+        UI.OpenWindow<FileAddView, object?>(viewModel, onClosed: () => { });
     }
 
     private bool CanEdit() => SelectedItem != null;
@@ -330,7 +330,7 @@ internal partial class SitesCartoViewModel :
         {
             var itemToEdit = new BSiteToEdit { Id = SelectedItem.Id };
             var viewModel = ActivatorUtilities.CreateInstance<SiteEditViewModel>(App.CurrentApp.Services, itemToEdit);
-            UI.OpenWindow<SiteEditView, object?>(viewModel, refreshCallback: () => WeakReferenceMessenger.Default.Send(new EntityChangedMessage<BSiteToEdit>()));
+            UI.OpenWindow<SiteEditView, object?>(viewModel, onClosed: () => WeakReferenceMessenger.Default.Send(new EntityChangedMessage<BSiteToEdit>()));
         }
     }
 
@@ -345,7 +345,7 @@ internal partial class SitesCartoViewModel :
         {
             var itemToEdit = new BSiteToEdit { Id = site.Id };
             var viewModel = ActivatorUtilities.CreateInstance<SiteEditViewModel>(App.CurrentApp.Services, itemToEdit);
-            UI.OpenWindow<SiteEditView, object?>(viewModel, refreshCallback: () => WeakReferenceMessenger.Default.Send(new EntityChangedMessage<BSiteToEdit>()));
+            UI.OpenWindow<SiteEditView, object?>(viewModel, onClosed: () => WeakReferenceMessenger.Default.Send(new EntityChangedMessage<BSiteToEdit>()));
         }
     }
 

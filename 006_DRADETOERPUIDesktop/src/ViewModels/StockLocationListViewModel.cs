@@ -89,7 +89,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         {
             var toEdit = new BStockLocationToEdit { CompanyId = this._accountStore.CurrentCompany?.Id ?? 0 };
             var vm = ActivatorUtilities.CreateInstance<StockLocationEditViewModel>(App.CurrentApp.Services, toEdit);
-            this.UI.OpenWindow<StockLocationEditView, object>(vm, onValidationActionPerformed: () => WeakReferenceMessenger.Default.Send(new EntityChangedMessage<BStockLocationToEdit>()));
+            this.UI.OpenWindow<StockLocationEditView, object>(vm, onSuccess: () => WeakReferenceMessenger.Default.Send(new EntityChangedMessage<BStockLocationToEdit>()));
         }
 
         private bool CanEdit() => this.SelectedItem != null;
@@ -99,7 +99,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             if (this.SelectedItem == null) return;
             var toEdit = new BStockLocationToEdit { Id = this.SelectedItem.Id };
             var vm = ActivatorUtilities.CreateInstance<StockLocationEditViewModel>(App.CurrentApp.Services, toEdit);
-            this.UI.OpenWindow<StockLocationEditView, object>(vm, onValidationActionPerformed: () => WeakReferenceMessenger.Default.Send(new EntityChangedMessage<BStockLocationToEdit>()));
+            this.UI.OpenWindow<StockLocationEditView, object>(vm, onSuccess: () => WeakReferenceMessenger.Default.Send(new EntityChangedMessage<BStockLocationToEdit>()));
         }
 
         private bool CanDeleteSelection() => this.SelectedItem != null;

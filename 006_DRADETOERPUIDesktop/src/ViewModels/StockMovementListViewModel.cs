@@ -273,8 +273,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             // On success the window broadcasts a change message, which reaches this view's handler
             // and refreshes the list.
             var vm = ActivatorUtilities.CreateInstance<StockMovementEditViewModel>(App.CurrentApp!.Services!, model);
-            UI.OpenWindow<StockMovementEditView, object>(vm, owner: null, showResult: false
-                , onSuccessAction: () => WeakReferenceMessenger.Default.Send(new EntityChangedMessage<BStockMovementToEdit>()));
+            UI.OpenWindow<StockMovementEditView, object>(vm, onSuccess: () => WeakReferenceMessenger.Default.Send(new EntityChangedMessage<BStockMovementToEdit>()));
         }
 
         private bool CanEdit() => SelectedItem != null;
@@ -290,8 +289,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 };
 
                 var vm = ActivatorUtilities.CreateInstance<StockMovementEditViewModel>(App.CurrentApp!.Services!, model);
-                UI.OpenWindow<StockMovementEditView, object>(vm, owner: null, showResult: false
-                    , onSuccessAction: () => WeakReferenceMessenger.Default.Send(new EntityChangedMessage<BStockMovementToEdit>()));
+                UI.OpenWindow<StockMovementEditView, object>(vm, onSuccess: () => WeakReferenceMessenger.Default.Send(new EntityChangedMessage<BStockMovementToEdit>()));
             }
         }
 
@@ -323,8 +321,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 };
 
                 var vm = ActivatorUtilities.CreateInstance<StockMovementReceiptViewModel>(App.CurrentApp!.Services!, model);
-                    UI.OpenWindow<StockMovementReceiptView, object>(vm, owner: null, showResult: false
-                      , onSuccessAction: () => WeakReferenceMessenger.Default.Send(new EntityChangedMessage<BStockMovementToEdit>()));
+                    UI.OpenWindow<StockMovementReceiptView, object>(vm, onSuccess: () => WeakReferenceMessenger.Default.Send(new EntityChangedMessage<BStockMovementToEdit>()));
             }
         }
 

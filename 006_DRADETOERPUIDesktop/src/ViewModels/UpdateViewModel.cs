@@ -14,6 +14,10 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels;
 
 public partial class UpdateViewModel : ERPViewModelBase
 {
+    public static readonly string ViewTitle = "Mise à jour";
+    public static readonly string ViewSubtitle = "Vérification et installation des mises à jour";
+    public static System.Windows.Media.Geometry ViewGeometry => Fenvanex.Framework.Net.UI.WPF.Extensions.ApplicationExtensions.GetGeometry("Update", true);
+
     private readonly ISecurityService<BAuthenticatedUser> _securityService;
 
     public UpdateViewModel(IAppLogger<UpdateViewModel> logger,

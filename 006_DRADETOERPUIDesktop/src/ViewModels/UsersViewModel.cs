@@ -153,7 +153,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             // constructor argument.
             var vm = ActivatorUtilities.CreateInstance<UserEditViewModel>(App.CurrentApp.Services, newUser);
             UI.OpenWindow<UserEditView, object>(
-                data: vm,
+                viewModel: vm,
                 onSuccess: () =>
                 {
                     // Sent only when the window reports success; Receive then refreshes this list.
@@ -183,7 +183,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 
                 var vm = ActivatorUtilities.CreateInstance<UserEditViewModel>(App.CurrentApp.Services, itemToEdit);
                 UI.OpenWindow<UserEditView, object>(
-                    data: vm,
+                    viewModel: vm,
                     onSuccess: () =>
                     {
                         WeakReferenceMessenger.Default.Send(new EntityChangedMessage<BERPUserToEdit>());

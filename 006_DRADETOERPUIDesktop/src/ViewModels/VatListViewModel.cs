@@ -100,7 +100,7 @@ internal partial class VatListViewModel :
 
         UI.OpenWindow<VatEditView, object>(
             vm,
-            onSuccessAction: () =>
+            onSuccess: () =>
             {
                 // Broadcasts the change so every list subscribed to this message reloads,
                 // including this one through Receive.
@@ -123,7 +123,7 @@ internal partial class VatListViewModel :
 
         UI.OpenWindow<VatEditView, object>(
             vm,
-            onSuccessAction: () =>
+            onSuccess: () =>
             {
                 WeakReferenceMessenger.Default.Send(new EntityChangedMessage<BVatToEdit>());
             });

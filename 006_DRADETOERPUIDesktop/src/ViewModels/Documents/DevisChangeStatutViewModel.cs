@@ -157,10 +157,10 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
                                 // The form opens without waiting, so the save carries on and
                                 // several forms may open at once; closing one sends a change
                                 // message so intervention lists can refresh.
-                                UI.OpenWindow<InterventionEditView, object?>(viewModel, closed: () =>
+                                UI.OpenWindow<InterventionEditView, object?>(viewModel, onClosed: () =>
                                 {
                                     WeakReferenceMessenger.Default.Send(new EntityChangedMessage<BInterventionToEdit>());
-                                }, closing: null);
+                                });
                                 // A row that opens a visit form never reaches the removal step
                                 // below.
                                 continue;

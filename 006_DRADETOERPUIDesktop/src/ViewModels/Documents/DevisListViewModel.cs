@@ -599,7 +599,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
 			};
 			var vm = ActivatorUtilities.CreateInstance<DevisEditViewModel>(App.CurrentApp.Services, to);
 
-			UI.OpenWindow<DevisEditView, object?>(vm, callbackAction: () =>
+			UI.OpenWindow<DevisEditView, object?>(vm, onSuccess: () =>
 			{
 				SearchCommand.Execute(null);
 			});
@@ -788,7 +788,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
             var vm = ActivatorUtilities.CreateInstance<DevisEditViewModel>(App.CurrentApp.Services, to);
             // Duplicate mode makes the editor produce a new quote from the loaded one.
             vm.SetDuplicateMode();
-            UI.OpenWindow<DevisEditView, object?>(vm, callbackAction: () =>
+            UI.OpenWindow<DevisEditView, object?>(vm, onSuccess: () =>
             {
                 SearchCommand.Execute(null);
             });
@@ -834,7 +834,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
 
                 var vm = ActivatorUtilities.CreateInstance<DevisChangeStatutViewModel>(App.CurrentApp.Services, to);
 
-                UI.OpenWindow<DevisChangeStatutView, object?>(vm, callbackAction: () =>
+                UI.OpenWindow<DevisChangeStatutView, object?>(vm, onSuccess: () =>
                 {
                     SearchCommand.Execute(null);
                 });
@@ -857,7 +857,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
                     var facture = devis.ToFacture(_accountStore?.FacturationSettings?.FactureEcheanceDefautJours ?? 30);
                     var vm = ActivatorUtilities.CreateInstance<FactureEditViewModel>(App.CurrentApp.Services, facture);
                     
-                    UI.OpenWindow<FactureEditView, object?>(vm, callbackAction: () =>
+                    UI.OpenWindow<FactureEditView, object?>(vm, onSuccess: () =>
                     {
                         SearchCommand.Execute(null);
                     });

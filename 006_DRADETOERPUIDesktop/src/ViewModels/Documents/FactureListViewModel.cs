@@ -323,7 +323,7 @@ internal partial class FactureListViewModel : ERPListViewModelBase<FactureToList
         };
 
         var subWindowVM = ActivatorUtilities.CreateInstance<FactureEditViewModel>(App.CurrentApp.Services, item);
-        UI.OpenWindow<FactureEditView, object>(subWindowVM, onCompleted: () =>
+        UI.OpenWindow<FactureEditView, object>(subWindowVM, onSuccess: () =>
         {
             SearchCommand.Execute(null);
         });
@@ -393,7 +393,7 @@ internal partial class FactureListViewModel : ERPListViewModelBase<FactureToList
         {
             var item = new BFactureToEdit() { Id = SelectedItem.Id };
             var subWindowVM = ActivatorUtilities.CreateInstance<FactureEditViewModel>(App.CurrentApp.Services, item);
-            UI.OpenWindow<FactureEditView, object>(subWindowVM, onCompleted: () =>
+            UI.OpenWindow<FactureEditView, object>(subWindowVM, onSuccess: () =>
             {
                 SearchCommand.Execute(null);
             });
@@ -507,7 +507,7 @@ internal partial class FactureListViewModel : ERPListViewModelBase<FactureToList
         var item = new BFactureToEdit() { Id = SelectedItem.Id };
         var subWindowVM = ActivatorUtilities.CreateInstance<FactureEditViewModel>(App.CurrentApp.Services, item);
         subWindowVM.SetDuplicateMode();
-        UI.OpenWindow<FactureEditView, object>(subWindowVM, onCompleted: () => { SearchCommand.Execute(null); });
+        UI.OpenWindow<FactureEditView, object>(subWindowVM, onSuccess: () => { SearchCommand.Execute(null); });
     }
 
     /// <summary>
@@ -520,7 +520,7 @@ internal partial class FactureListViewModel : ERPListViewModelBase<FactureToList
         var item = new BFactureToEdit() { Id = SelectedItem.Id };
         var subWindowVM = ActivatorUtilities.CreateInstance<FactureEditViewModel>(App.CurrentApp.Services, item);
         subWindowVM.SetCreditNoteMode();
-        UI.OpenWindow<FactureEditView, object>(subWindowVM, onCompleted: () => { SearchCommand.Execute(null); });
+        UI.OpenWindow<FactureEditView, object>(subWindowVM, onSuccess: () => { SearchCommand.Execute(null); });
     }
 
     [RelayCommand(CanExecute = nameof(CanExecuteOnSelection))]
@@ -528,7 +528,7 @@ internal partial class FactureListViewModel : ERPListViewModelBase<FactureToList
     {
         var item = new BReglementToEdit() { CompanyId = _accountStore.CurrentCompanyId };
         var subWindowVM = ActivatorUtilities.CreateInstance<ReglementEditViewModel>(App.CurrentApp.Services, item, SelectedItem);
-        UI.OpenWindow<ReglementEditView, object>(subWindowVM, onCompleted: () => { SearchCommand.Execute(null); });
+        UI.OpenWindow<ReglementEditView, object>(subWindowVM, onSuccess: () => { SearchCommand.Execute(null); });
     }
 
     /// <summary>
@@ -560,7 +560,7 @@ internal partial class FactureListViewModel : ERPListViewModelBase<FactureToList
         var subWindowVM = ActivatorUtilities.CreateInstance<ReglementEditViewModel>(App.CurrentApp.Services, item, itemFacture);
         subWindowVM.SetCreditNote(itemAvoir);
 
-        UI.OpenWindow<ReglementEditView, object>(subWindowVM, onCompleted: () => { SearchCommand.Execute(null); });
+        UI.OpenWindow<ReglementEditView, object>(subWindowVM, onSuccess: () => { SearchCommand.Execute(null); });
     }
 
     /// <summary>
@@ -783,7 +783,7 @@ internal partial class FactureListViewModel : ERPListViewModelBase<FactureToList
             }
 
             var subWindowVM = ActivatorUtilities.CreateInstance<RelanceEditViewModel>(App.CurrentApp.Services, relanceResult.Data, facture);
-            UI.OpenWindow<RelanceEditView, object>(subWindowVM, onCompleted: () =>
+            UI.OpenWindow<RelanceEditView, object>(subWindowVM, onSuccess: () =>
             {
                 SearchCommand.Execute(null);
             });

@@ -202,7 +202,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
 
 					this.UI.OpenWindow<FactureEditView, object>(
 						viewModel,
-						callBack: () =>
+						onSuccess: () =>
 						{
 							// Envoyer un message pour informer que la facture a pu être modifiée
 							WeakReferenceMessenger.Default.Send(new EntityChangedMessage<BFactureToEdit>());
