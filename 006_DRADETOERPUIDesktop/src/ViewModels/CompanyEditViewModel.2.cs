@@ -738,7 +738,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             }
 
             // Sinon en monorepo : concepteur .NET
-            var net = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"..\..\..\..\Desktop.ReportDesigner\bin\Debug\net8.0-windows\Desktop.ReportDesigner.exe"));
+            var net = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"..\..\..\..\001_DesktopReportDesigner\bin\Debug\net8.0-windows\Desktop.ReportDesigner.exe"));
             if (File.Exists(net))
             {
                 return net;
