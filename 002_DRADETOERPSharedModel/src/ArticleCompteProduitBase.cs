@@ -1,4 +1,3 @@
-using Fenvanex.Framework.Net.Core.Interface.Base;
 
 namespace DRADETO.ERP.Shared.Model
 {

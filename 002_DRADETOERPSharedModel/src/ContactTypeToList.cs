@@ -1,3 +1,4 @@
+using Fenvanex.Framework.Net.Core.Model.Base;
 using Fenvanex.Framework.Net.Core.Model.DTO;
 
 namespace DRADETO.ERP.Shared.Model;

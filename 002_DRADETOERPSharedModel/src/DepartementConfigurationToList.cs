@@ -1,3 +1,4 @@
+using Fenvanex.Framework.Net.Core.Model.Base;
 namespace DRADETO.ERP.Shared.Model;
 
 /// <summary>

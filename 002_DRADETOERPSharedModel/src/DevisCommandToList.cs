@@ -1,3 +1,4 @@
+using static DRADETO.ERP.Shared.Enums;
 namespace DRADETO.ERP.Shared.Model;
 
 /// <summary>

@@ -1,3 +1,5 @@
+using Fenvanex.Framework.Net.Core.Tools;
+using Fenvanex.Framework.Net.Core.Model.Base;
 namespace DRADETO.ERP.Shared.Model;
 
 /// <summary>
@@ -6,7 +8,7 @@ namespace DRADETO.ERP.Shared.Model;
 public class ERPAppFileToList : ObjectWithId
 {
 
-    public string SizeDisplay { get { return FileHelper.DisplaySize(Size); } }
+    public string SizeDisplay { get { return Size?.BytesStringFormat(); } }
 
     public long? Size { get; set; }
 

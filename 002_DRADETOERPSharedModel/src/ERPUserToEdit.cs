@@ -1,8 +1,6 @@
 using Fenvanex.Framework.Net.Core;
-using Fenvanex.Framework.Net.Core.Entities;
 using Fenvanex.Framework.Net.Core.Model;
 using Fenvanex.Framework.Net.Core.Model.DTO;
-using DRADETO.ERP.Shared.Entities;
 using System.ComponentModel.DataAnnotations;
 
 namespace DRADETO.ERP.Shared.Model

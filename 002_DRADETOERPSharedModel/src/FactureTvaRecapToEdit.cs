@@ -1,4 +1,3 @@
-using DRADETO.ERP.Shared.Entities;
 
 namespace DRADETO.ERP.Shared.Model
 {

@@ -1,3 +1,5 @@
+using static DRADETO.ERP.Shared.Enums;
+using Fenvanex.Framework.Net.Core.Model.Base;
 using Fenvanex.Framework.Net.Core.Model.DTO;
 using DRADETO.ERP.Shared.Model.Enums;
 
@@ -97,7 +99,7 @@ public  class InterventionToList :ObjectWithId
     {
         get
         {
-            return GetEtatIntervention_HexColor(EtatPlanification) ;
+            return EtatPlanification.GetEtatIntervention_HexColor() ;
         }
     }
 
@@ -105,7 +107,7 @@ public  class InterventionToList :ObjectWithId
     {
         get
         {
-            return InterventionEtatPlanification_GetDescription(EtatPlanification);
+            return EtatPlanification.InterventionEtatPlanification_GetDescription();
         }
     }
 }

@@ -1,3 +1,4 @@
+using Fenvanex.Framework.Net.Core.Model.Base;
 using DRADETO.ERP.Shared.Model.Enums;
 
 namespace DRADETO.ERP.Shared.Model;

@@ -88,7 +88,7 @@ namespace DRADETO.ERP.Shared.Model.ToPrint
         /// </summary>
         public string Type_IEPF_Print => Enums.Enums.TypeIEPF_GetDescription(Type_IEPF);
         /// <summary>
-        /// Only the two PDA variants, PDA_Xm and PDA_XmS, give "PDA". Any other TypeIEPF value
+        /// Only the two PDA standards, NFC_17_102 (1995 and 2011), give "PDA". Any other TypeIEPF value
         /// gives "Tige simple", and so does a null Type_IEPF. A report whose protection type was
         /// never filled in therefore still gets a heading. Adding a new PDA variant to TypeIEPF
         /// means adding it to the test below, or its reports will be titled "Tige simple".
@@ -99,8 +99,8 @@ namespace DRADETO.ERP.Shared.Model.ToPrint
             {
                 if(Type_IEPF.HasValue)
                 {
-                    if (Type_IEPF.Value == TypeIEPF.PDA_Xm
-                    || Type_IEPF.Value == TypeIEPF.PDA_XmS)
+                    if (Type_IEPF.Value == TypeIEPF.NFC_17_102
+                    || Type_IEPF.Value == TypeIEPF.NFC_17_102_2011)
                         return "PDA";
                     else
                         return "Tige simple";

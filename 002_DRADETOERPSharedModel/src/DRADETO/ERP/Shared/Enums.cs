@@ -485,7 +485,7 @@ namespace DRADETO.ERP.Shared
         /// Colours are ARGB hex strings with full opacity. Unknown states share the NonPlannifiee
         /// colour.
         /// </summary>
-        public static string GetEtatIntervention_HexColor(InterventionEtatPlanification etat)
+        public static string GetEtatIntervention_HexColor(this InterventionEtatPlanification etat)
         {
             switch (etat)
             {
