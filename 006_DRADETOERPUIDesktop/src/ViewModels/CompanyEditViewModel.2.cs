@@ -539,7 +539,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 {
                     FileName = designerExePath,
                     WorkingDirectory = Path.GetDirectoryName(designerExePath) ?? AppDomain.CurrentDomain.BaseDirectory,
-                    ArgumentList = { reportPath },
+                    ArgumentList = { reportPath, ((short)companyReport.ReportType).ToString() },
                     UseShellExecute = false,
                     CreateNoWindow = false,
                 };
