@@ -1,5 +1,4 @@
 using Fenvanex.Framework.Net.Core.Logging;
-using Fenvanex.Framework.Net.UI.Core.Args;
 using Fenvanex.Framework.Net.UI.Core.Model;
 using Fenvanex.Framework.Net.UI.Core.Services.Abstractions;
 using CommunityToolkit.Mvvm.ComponentModel;
