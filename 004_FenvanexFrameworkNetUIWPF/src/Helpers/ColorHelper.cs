@@ -1,4 +1,3 @@
-using Fenvanex.Framework.Net.UI.Core.Converters.Resources.Helpers;
 using Fenvanex.Framework.Net.UI.WPF.Extensions;
 using System;
 using System.Globalization;

@@ -1,4 +1,7 @@
 using Fenvanex.Framework.Net.Core.Helpers;
+using Fenvanex.Framework.Net.Core.Tools;
+using System.IO;
+using System.Net.Http;
 
 namespace Fenvanex.Framework.Net.UI.WPF.Helpers;
 
@@ -17,7 +20,7 @@ public static class DownloadHelper
     /// <param name="downloadProgress">Represents the event that update the progress.</param>
     /// <param name="ct">Token used to cancel the download.</param>
     /// <returns>Returns the path to the downloaded file, or null if the download was cancelled.</returns>
-    public static async Task<string?> DownloadFileInTemporaryFolderAsync(string uri, ProgressiveDownloader.ProgressChangedHandler downloadProgress, string? destinationDirectory = null, CancellationToken ct = default)
+    public static async Task<string?> DownloadFileInTemporaryFolderAsync(string uri, Action<long?, long, double?> downloadProgress, string? destinationDirectory = null, CancellationToken ct = default)
     {
         if (string.IsNullOrEmpty(uri))
         {
@@ -42,9 +45,9 @@ public static class DownloadHelper
 
             // Cancellation is reported as a null return and not as an exception; every other
             // failure propagates.
-            using var downloader = new ProgressiveDownloader(uri, pathOnClient, ct);
-            downloader.ProgressChanged += downloadProgress;
-            await downloader.StartDownloadAsync();
+            using var client = new HttpClient();
+            await new FileDownloader(client).StartDownloadAsync(uri, pathOnClient,
+                new Progress<DownloadProgressArgs>(p => downloadProgress?.Invoke(p.TotalSize, p.Downloaded, p.Percentage)), ct);
 
             return pathOnClient;
         }
@@ -77,7 +80,7 @@ public static class DownloadHelper
         return targetPath;
     }
 
-    public static async Task<string?> DownloadAndVerifyFileAsync(string uri, string? expectedHash, ProgressiveDownloader.ProgressChangedHandler downloadProgress, string? destinationDirectory = null, CancellationToken ct = default)
+    public static async Task<string?> DownloadAndVerifyFileAsync(string uri, string? expectedHash, Action<long?, long, double?> downloadProgress, string? destinationDirectory = null, CancellationToken ct = default)
     {
         string? downloadedFilePath = await DownloadFileInTemporaryFolderAsync(uri, downloadProgress, destinationDirectory, ct);
 
@@ -90,7 +93,8 @@ public static class DownloadHelper
         // lower-case hex both match.
         if (!string.IsNullOrEmpty(expectedHash))
         {
-            var actualHash = HashHelper.CalculateSHA256(downloadedFilePath);
+            string actualHash;
+            using (var stream = File.OpenRead(downloadedFilePath)) { actualHash = await stream.GetSha256HashFromStreamAsync(ct); }
             if (!string.Equals(actualHash, expectedHash, StringComparison.OrdinalIgnoreCase))
             {
                 if (File.Exists(downloadedFilePath))

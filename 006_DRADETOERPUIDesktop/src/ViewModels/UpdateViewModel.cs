@@ -123,9 +123,9 @@ public partial class UpdateViewModel : ERPViewModelBase
         string? path = null;
         try
         {
-            path = await DownloadHelper.DownloadAndVerifyFileAsync(fileUri: info.NewAppDownloadUri,
-                                                                   expectedHexHash: info.NewAppFileHash,
-                                                                   progressChanged: (total, downloaded, progress) =>
+            path = await DownloadHelper.DownloadAndVerifyFileAsync(uri: info.NewAppDownloadUri,
+                                                                   expectedHash: info.NewAppFileHash,
+                                                                   downloadProgress: (total, downloaded, progress) =>
                                                                    {
                                                                        DownloadProgress = progress ?? 0;
                                                                    });
