@@ -1,3 +1,4 @@
+using Fenvanex.Framework.Net.UI.Core.Model;
 using DRADETO.ERP.Shared.Model;
 using DRADETO.ERP.Shared.Model.Service;
 using DRADETO.ERP.UI.Shared.Model;

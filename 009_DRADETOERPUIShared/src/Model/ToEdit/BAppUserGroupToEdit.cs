@@ -1,5 +1,4 @@
 using DRADETO.ERP.Shared.Model;
-using Fenvanex.Framework.Net.UI.Core.Core;
 using Fenvanex.Framework.Net.UI.Core.Model;
 using CommunityToolkit.Mvvm.ComponentModel;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using Fenvanex.Framework.Net.Core.Model.DTO;
-using Fenvanex.Framework.Net.UI.Core.Core;
 using CommunityToolkit.Mvvm.ComponentModel;
 
 namespace DRADETO.ERP.UI.Shared.Model.ToEdit

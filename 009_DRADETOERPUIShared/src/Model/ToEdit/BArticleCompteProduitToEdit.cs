@@ -1,4 +1,3 @@
-using Fenvanex.Framework.Net.UI.Core.Core;
 using Fenvanex.Framework.Net.UI.Core.Model;
 using CommunityToolkit.Mvvm.ComponentModel;
 

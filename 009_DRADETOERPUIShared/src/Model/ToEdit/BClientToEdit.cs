@@ -1,4 +1,4 @@
-using Fenvanex.Framework.Net.Core.Model;
+using PAPICompanyResult = Fenvanex.Framework.Net.Core.Model.PAPICompanyResult;
 using Fenvanex.Framework.Net.UI.Core.Model;
 using static DRADETO.ERP.Shared.Enums;
 using DRADETO.ERP.Shared.Model;    // for ClientTypeToList
@@ -87,14 +87,14 @@ namespace DRADETO.ERP.UI.Shared.Model.ToEdit
         /// null, leaving both false.
         /// </summary>
         public bool IsPro { 
-            get => Pro_Particulier == Enums.ProParticulier.PRO;
-            set { if(value) Pro_Particulier = Enums.ProParticulier.PRO; }
+            get => Pro_Particulier == Enums.ProParticulier.Professionnel;
+            set { if(value) Pro_Particulier = Enums.ProParticulier.Professionnel; }
         }
 
         public bool IsParticulier 
         { 
-            get => Pro_Particulier == Enums.ProParticulier.PARTICULIER;
-            set { if(value) Pro_Particulier = Enums.ProParticulier.PARTICULIER; }
+            get => Pro_Particulier == Enums.ProParticulier.Particulier;
+            set { if(value) Pro_Particulier = Enums.ProParticulier.Particulier; }
         }
 
         // Clone deep copy
@@ -141,7 +141,7 @@ namespace DRADETO.ERP.UI.Shared.Model.ToEdit
                 entity.Forme_Juridique = GetFormeJuridiqueFromCode(papi.NatureJuridique);
 
             // PRO / PARTICULIER
-            entity.Pro_Particulier = Enums.ProParticulier.PRO;
+            entity.Pro_Particulier = Enums.ProParticulier.Professionnel;
 
             // ====================== ADRESSE ======================
             if (papi.Siege != null)

@@ -1,8 +1,6 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using DRADETO.ERP.Shared;
-using DRADETO.ERP.Shared.Helpers;
 
-using DRADETO.ERP.UI.Shared.Services.RemoteCall;
 
 using Microsoft.Extensions.DependencyInjection;
 using DRADETO.ERP.Shared.Model;

@@ -1,3 +1,5 @@
+using CommunityToolkit.Mvvm.ComponentModel;
+using Fenvanex.Framework.Net.UI.Core.Model;
 using System.Text.Json;
 using DRADETO.ERP.Shared.Model;
 

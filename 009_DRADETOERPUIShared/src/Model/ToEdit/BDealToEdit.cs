@@ -1,3 +1,5 @@
+using CommunityToolkit.Mvvm.ComponentModel;
+using Fenvanex.Framework.Net.UI.Core.Model;
 using DRADETO.ERP.Shared.Model;
 
 namespace DRADETO.ERP.UI.Shared.Model.ToEdit;

@@ -1,4 +1,3 @@
-using Fenvanex.Framework.Net.UI.Core.ExtensionMethods;
 using Fenvanex.Framework.Net.UI.Core.Model;
 using DRADETO.ERP.Shared;
 using static DRADETO.ERP.Shared.Enums;

@@ -9,7 +9,6 @@ using System.Diagnostics.CodeAnalysis;
 
 
 
-using Attributes = DRADETO.ERP.Shared.Attributes;
 
 namespace DRADETO.ERP.UI.Shared.Model.ToEdit;
 

@@ -1,5 +1,4 @@
 using Fenvanex.Framework.Net.UI.Core.Model;
-using DRADETO.ERP.Shared.Model.Constants.ValidationLibelle;
 using DRADETO.ERP.Shared.Model.Enums;
 using CommunityToolkit.Mvvm.ComponentModel;
 using System.ComponentModel.DataAnnotations;

@@ -1,11 +1,5 @@
 using DRADETO.ERP.Shared.Model;
 using DRADETO.ERP.Shared.Model.Enums;
-using DRADETO.ERP.Shared.Model.Exceptions;
-using DRADETO.ERP.UI.Shared.Model.BTO;
-using DRADETO.ERP.UI.Shared.Model.Constants;
-using Fenvanex.Framework.Net.Core.Abstractions.Mapster;
-using Fenvanex.Framework.Net.Core.Abstractions.Serialization;
-using Fenvanex.Framework.Net.UI.Core.Enums;
 using Fenvanex.Framework.Net.UI.Core.Model;
 using CommunityToolkit.Mvvm.ComponentModel;
 using System.Collections.ObjectModel;

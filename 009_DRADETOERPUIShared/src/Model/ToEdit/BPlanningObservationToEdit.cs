@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
-using Fenvanex.Framework.Net.Core.Infrastructure;
-using Fenvanex.Framework.Net.UI.Core.Attributes;
 using Fenvanex.Framework.Net.UI.Core.Model;
 using DRADETO.ERP.Shared.Model;
 using CommunityToolkit.Mvvm.ComponentModel;

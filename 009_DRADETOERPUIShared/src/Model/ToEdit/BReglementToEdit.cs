@@ -1,7 +1,5 @@
 using System;
 using System.ComponentModel.DataAnnotations;
-using Fenvanex.Framework.Net.Core.Infrastructure;
-using Fenvanex.Framework.Net.UI.Core.Attributes;
 using Fenvanex.Framework.Net.UI.Core.Model;
 using CommunityToolkit.Mvvm.ComponentModel;
 

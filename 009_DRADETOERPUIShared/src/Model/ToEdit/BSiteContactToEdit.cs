@@ -1,5 +1,4 @@
 using System.ComponentModel.DataAnnotations;
-using Fenvanex.Framework.Net.UI.Core.Attributes;
 using Fenvanex.Framework.Net.UI.Core.Model;
 using DRADETO.ERP.Shared;
 using DRADETO.ERP.Shared.Model;

@@ -2,7 +2,6 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.Linq.Expressions;
-using DRADETO.ERP.Shared.Extensions;
 using Fenvanex.Framework.Net.UI.Core.Model;
 
 namespace DRADETO.ERP.UI.Shared.Model.ToEdit
