@@ -1,4 +1,3 @@
-using DRADETO.ERP.Shared.Extensions;
 using DRADETO.ERP.Shared.Model;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;
 using DRADETO.ERP.UI.Shared.Services;
@@ -59,9 +58,9 @@ namespace DRADETO.ERP.UI.Desktop.Extensions
       {
         // A failed download or null data falls through to the same generic error as a missing
         // file.
-        var (success, _, data) = await service.AppFile_DownloadByIdAsync(pdfFile.Id);
-        if(success && data is not null)
-          return await service.PrepareAndOpenEmailAsync(data, report, client, documentNumber, documentDate, selectedSite, defaultSubject, defaultBody);
+        var download = await service.AppFile_DownloadByIdAsync(pdfFile.Id!.Value);
+        if(download.IsSuccess && download.Data is not null)
+          return await service.PrepareAndOpenEmailAsync(download.Data, report, client, documentNumber, documentDate, selectedSite, defaultSubject, defaultBody);
       }
       return (false, "Erreur lors de la lecture de la source");
 
@@ -191,6 +190,12 @@ namespace DRADETO.ERP.UI.Desktop.Extensions
       return entity.Nom ?? "";
     }
 
+
+    /// <summary>
+    /// Remplace chaque clé du dictionnaire par sa valeur dans le modèle.
+    /// </summary>
+    private static string SmartReplace(this string template, Dictionary<string, string> replacements)
+      => replacements.Aggregate(template, (text, kvp) => text.Replace(kvp.Key, kvp.Value));
 
     public static string ReplacePlaceholders(string template, string? documentNumber = null, DateTime? documentDate = null,
                                               string? siteNom = null, string? siteCP = null, string? clientName = null, string? clientCP = null)

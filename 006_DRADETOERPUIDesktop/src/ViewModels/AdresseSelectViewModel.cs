@@ -1,4 +1,3 @@
-using DRADETO.ERP.UI.Desktop.Infrastucture;
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;
 using DRADETO.ERP.UI.Shared.Services;

@@ -1,6 +1,5 @@
 using DRADETO.ERP.Shared.Model;
 using DRADETO.ERP.Shared.Model.Service;
-using DRADETO.ERP.UI.Desktop.ViewModels.ToEdit;
 using DRADETO.ERP.UI.Shared.Services;
 using Fenvanex.Framework.Net.Core.Logging;
 using Fenvanex.Framework.Net.UI.Core.Model;

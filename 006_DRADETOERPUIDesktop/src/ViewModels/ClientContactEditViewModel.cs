@@ -2,8 +2,6 @@ using DRADETO.ERP.UI.Desktop.ViewModels.Base;
 using DRADETO.ERP.UI.Shared.Model;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;
 using DRADETO.ERP.UI.Shared.Services;
-using DRADETO.ERP.UI.Shared.ViewModels.Dialog;
-using DRADETO.ERP.UI.Shared.ViewModels.ToEdit;
 using Fenvanex.Framework.Net.Core.Logging;
 using Fenvanex.Framework.Net.UI.WPF.Services;
 using Fenvanex.Framework.Net.UI.WPF.ViewModels;

@@ -1,11 +1,9 @@
 using Fenvanex.Framework.Net.UI.Core.Model;
 using static DRADETO.ERP.Shared.Enums;
 using DRADETO.ERP.Shared.Model;
-using DRADETO.ERP.UI.Desktop.Helpers;
 using DRADETO.ERP.UI.Desktop.Views;
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;
-using DRADETO.ERP.UI.Shared.Validators;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using FluentValidation;

@@ -1,25 +1,11 @@
-using Fenvanex.Framework.Net.Core.Model.Partouf;
 using Fenvanex.Framework.Net.Core.Model.Service;
 using Fenvanex.Framework.Net.UI.Core.Model;
-using Fenvanex.Framework.Net.UI.WPF.Service;
-using Fenvanex.Framework.Net.UI.WPF.State;
 using static DRADETO.ERP.Shared.Enums;
 using DRADETO.ERP.Shared.Model;
 using DRADETO.ERP.Shared.Model.Service;
-using DRADETO.ERP.UI.Desktop.Common;
 using DRADETO.ERP.UI.Desktop.Services;
-using DRADETO.ERP.UI.Desktop.Services.FrenchAdministrationOne;
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
-using DRADETO.ERP.UI.Desktop.ViewModels.FrenchAdministrationOne;
-using DRADETO.ERP.UI.Desktop.ViewModels.FrenchAdministrationOne.Region;
-using DRADETO.ERP.UI.Desktop.ViewModels.Image;
-using DRADETO.ERP.UI.Desktop.ViewModels.Operator;
-using DRADETO.ERP.UI.Desktop.ViewModels.ProductBranche;
-using DRADETO.ERP.UI.Desktop.Views.Companies;
 using DRADETO.ERP.UI.Shared.Model;
-using DRADETO.ERP.UI.Shared.Model.DropDown;
-using DRADETO.ERP.UI.Shared.Model.Navigation;
-using DRADETO.ERP.UI.Shared.Model.ToAdd;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;
 using DRADETO.ERP.UI.Shared.Services;
 using CommunityToolkit.Mvvm.Input;
@@ -33,8 +19,6 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using System.Windows;
-using DRADETO.ERP.UI.Shared.Services.FrenchAdministrationOne;
-using DRADETO.ERP.UI.Desktop.Common.Helpers;
 
 namespace DRADETO.ERP.UI.Desktop.ViewModels;
 

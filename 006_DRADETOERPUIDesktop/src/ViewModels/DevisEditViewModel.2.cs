@@ -1,24 +1,20 @@
 using static DRADETO.ERP.Shared.Enums;
 using DRADETO.ERP.Shared.Model.Service;
 using DRADETO.ERP.UI.Desktop.Extensions;
-using DRADETO.ERP.UI.Desktop.Invokers;
 using DRADETO.ERP.UI.Desktop.Services;
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
 using DRADETO.ERP.UI.Desktop.Views;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;
 using Fenvanex.Framework.Net.UI.Core;
-using Fenvanex.Framework.Net.UI.Core.Invokers;
 using Fenvanex.Framework.Net.UI.Core.Messages;
 using Fenvanex.Framework.Net.UI.Core.Services;
 using Fenvanex.Framework.Net.UI.Core.ViewModels;
 using Fenvanex.Framework.Net.UI.WPF;
-using Fenvanex.Framework.Net.UI.WPF.Invokers;
 using Fenvanex.Framework.Net.UI.WPF.ViewModels;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using System.Windows;
 using Fenvanex.Framework.Net.UI.WPF.Services;
-using DRADETO.ERP.UI.Desktop.Helpers;
 
 namespace DRADETO.ERP.UI.Desktop.ViewModels;
 

@@ -6,18 +6,14 @@ using Fenvanex.Framework.Net.Core.Model.Service;
 using Fenvanex.Framework.Net.UI.Core.Model;
 using Fenvanex.Framework.Net.UI.WPF.Controls;
 using Fenvanex.Framework.Net.UI.WPF.Controls.Providers;
-using Fenvanex.Framework.Net.UI.WPF.Messages;
 using Fenvanex.Framework.Net.UI.WPF.Services;
 using DRADETO.ERP.Shared;
 using static DRADETO.ERP.Shared.Enums;
 using DRADETO.ERP.Shared.Model;
 using DRADETO.ERP.Shared.Model.Service;
-using DRADETO.ERP.Shared.Services;
 using DRADETO.ERP.UI.Desktop.Services;
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
 using DRADETO.ERP.UI.Desktop.Views;
-using DRADETO.ERP.UI.Desktop.Views.Components;
-using DRADETO.ERP.UI.Desktop.Views.Lists;
 using DRADETO.ERP.UI.Shared.Model;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;
 using DRADETO.ERP.UI.Shared.Services;
@@ -33,7 +29,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
-using static DRADETO.ERP.UI.Shared.Services.IERPService;
 
 namespace DRADETO.ERP.UI.Desktop.ViewModels
 {

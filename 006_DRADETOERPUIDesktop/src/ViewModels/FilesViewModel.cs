@@ -4,7 +4,6 @@ using DRADETO.ERP.Shared.Model.Service;
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
 using DRADETO.ERP.UI.Desktop.Views;
 using DRADETO.ERP.UI.Shared.Helpers;
-using DRADETO.ERP.UI.Shared.Model.Service;
 using Fenvanex.Framework.Net.Core.Logging;
 using Fenvanex.Framework.Net.Core.Model.Service;
 using Fenvanex.Framework.Net.UI.Core.ViewModels;

@@ -5,7 +5,6 @@ using DRADETO.ERP.UI.Desktop.Views;
 using DRADETO.ERP.Shared;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;
 using DRADETO.ERP.Shared.Model.Service;
-using DRADETO.ERP.Shared.Model.Filter;
 using DRADETO.ERP.UI.Shared.Services;
 using Fenvanex.Framework.Net.Core.Extensions;
 using Fenvanex.Framework.Net.Core.Logging;

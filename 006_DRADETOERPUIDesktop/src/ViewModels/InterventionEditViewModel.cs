@@ -1,5 +1,4 @@
 using Fenvanex.Framework.Net.Core;
-using Fenvanex.Framework.Net.Core.Exceptions;
 using Fenvanex.Framework.Net.Core.Logging;
 using Fenvanex.Framework.Net.Core.Model.Base;
 using Fenvanex.Framework.Net.Core.Model.DTO;
@@ -20,7 +19,6 @@ using DRADETO.ERP.UI.Shared;
 using DRADETO.ERP.UI.Shared.Model;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;
 using DRADETO.ERP.UI.Shared.Services;
-using DRADETO.ERP.UI.Shared.ViewModels.Components;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;

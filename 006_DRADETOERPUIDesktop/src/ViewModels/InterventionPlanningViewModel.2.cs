@@ -1,7 +1,6 @@
 using System;
 using DRADETO.ERP.Shared;
 using DRADETO.ERP.Shared.Model;
-using DRADETO.ERP.UI.Desktop.Services.Backend;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;
 using Fenvanex.Framework.Net.Core.Model.DTO;
 using CommunityToolkit.Mvvm.ComponentModel;
@@ -10,8 +9,6 @@ using HandyControl.Controls;
 using System.Collections.ObjectModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
-using Fenvanex.Framework.Net.Core.Common;
-using DRADETO.ERP.UI.Desktop.Services.BusinessLogic;
 using DRADETO.ERP.UI.Shared.Model;
 using Fenvanex.Framework.Net.UI.WPF.Controls.DateRangePicker;
 using System.Windows;
@@ -20,12 +17,7 @@ using System.Collections.Generic;
 using System.Windows.Controls;
 using System.Threading.Tasks;
 using DRADETO.ERP.UI.Desktop.Views;
-using DRADETO.ERP.Shared.Helper;
-using DRADETO.ERP.UI.Desktop.Common;
 using GongSolutions.Wpf.DragDrop;
-using DRADETO.ERP.UI.Shared.Common.Helper;
-using DRADETO.ERP.UI.Desktop.ViewModels.Filter;
-using Fenvanex.Framework.Net.UI.WPF.Extension;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace DRADETO.ERP.UI.Desktop.ViewModels

@@ -1,6 +1,5 @@
 #region Using Directives
 
-using DRADETO.ERP.Shared.Models;
 using DRADETO.ERP.UI.Desktop.Views;
 using System;
 using System.Collections.Generic;
@@ -15,24 +14,15 @@ using Fenvanex.Framework.Net.Core.Logging;
 using Fenvanex.Framework.Net.Core.Model.DTO;
 using Fenvanex.Framework.Net.UI.Core.Messages;
 using Fenvanex.Framework.Net.UI.Core.Model;
-using Fenvanex.Framework.Net.UI.Core.Model.DTO;
 using Fenvanex.Framework.Net.UI.WPF.Controls;
 using DRADETO.ERP.Shared.Model;
-using DRADETO.ERP.UI.Desktop.Model;
-using DRADETO.ERP.UI.Shared.Common;
-using DRADETO.ERP.UI.Shared.Converters;
 using DRADETO.ERP.UI.Shared.Model;
-using DRADETO.ERP.UI.Shared.Model.DTO;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;
-using DRADETO.ERP.UI.Shared.Model.ToSearch;
 using DRADETO.ERP.UI.Shared.Services;
-using DRADETO.ERP.UI.Shared.ViewModels;
-using DRADETO.ERP.UI.WPF.Controls;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using GongSolutions.Wpf.DragDrop;
-using GongSolutions.Wpf.DragDrop.Utilities;
 using HandyControl.Controls;
 using HandyControl.Data;
 using HandyControl.Tools;

@@ -15,7 +15,6 @@ using System.Collections.ObjectModel;
 using GongSolutions.Wpf.DragDrop;
 using System.Linq;
 using Fenvanex.Framework.Net.UI.Core.Services;
-using Fenvanex.Framework.Net.Core.Utils.Serialization;
 using DRADETO.ERP.Shared;
 using Fenvanex.Framework.Net.Core.Extensions;
 using Fenvanex.Framework.Net.UI.Core.Model;

@@ -5,7 +5,6 @@ using Fenvanex.Framework.Net.UI.Core.Messages;
 using Fenvanex.Framework.Net.UI.Core.Model;
 using Fenvanex.Framework.Net.UI.WPF.Services;
 using DRADETO.ERP.Shared.Model;
-using DRADETO.ERP.Shared.Services;
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
 using DRADETO.ERP.UI.Desktop.Views;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;

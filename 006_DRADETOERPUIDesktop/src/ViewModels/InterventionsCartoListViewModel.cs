@@ -11,8 +11,6 @@ using Fenvanex.Framework.Net.Core.Model.Service;
 using Fenvanex.Framework.Net.UI.Core.Messages;
 using Fenvanex.Framework.Net.UI.Core.Model;
 using Fenvanex.Framework.Net.UI.WPF.Configuration;
-using Fenvanex.Framework.Net.UI.WPF.FormManagement.Settings;
-using Fenvanex.Framework.Net.UI.WPF.FormManagement;
 using Fenvanex.Framework.Net.UI.WPF.Services;
 using Fenvanex.Framework.Net.UI.WPF.ViewModels;
 using CommunityToolkit.Mvvm.ComponentModel;

@@ -2,7 +2,6 @@ using DRADETO.ERP.Shared;
 using static DRADETO.ERP.Shared.Enums;
 using DRADETO.ERP.UI.Desktop.Extensions;
 using DRADETO.ERP.UI.Desktop.Services;
-using DRADETO.ERP.UI.Shared.Controllers;
 using DRADETO.ERP.UI.Shared.Model;
 using DRADETO.ERP.UI.Shared.Services;
 using Fenvanex.Framework.Net.Core.Logging;

@@ -103,7 +103,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 if (result.IsSuccess)
                 {
                     // Vérifier si c'est une expiration
-                    if (result.Data?.Status == Fenvanex.Framework.Net.Core.Model.Enums.AuthenticationStatus.Expired)
+                    if (result.Data?.Status == Fenvanex.Framework.Net.Core.Model.Enums.AuthenticationStatus.PasswordChangeRequired)
                     {
                         IsChangePasswordMode = true;
                         NotifyInfo("Votre mot de passe a expiré ! Veuillez le renouveler...");
@@ -232,7 +232,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             {
                 // This relies on _oldPassword from the last LoginAsync; if that attempt never ran,
                 // an empty old password is sent.
-                var ok = await _erpService.CurrentUser_UpdatePasswordAsync(_oldPassword, NewPassword);
+                var ok = await _erpService.CurrentUser_UpdatePasswordAsync(_oldPassword, NewPassword, CancellationToken.None);
                 if (ok)
                 {
                     IsChangePasswordMode = false;

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;
-using DRADETO.ERP.Plugins.AppFramework.Desktop.ViewModels;
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
 using DRADETO.ERP.UI.Desktop.ViewModels.Documents;
 using DRADETO.ERP.UI.Desktop.Views;

@@ -2,7 +2,6 @@ using Fenvanex.Framework.Net.Core.Logging;
 using Fenvanex.Framework.Net.Core.Model.Service;
 using Fenvanex.Framework.Net.UI.Core.Messages;
 using Fenvanex.Framework.Net.UI.Core.Model;
-using Fenvanex.Framework.Net.UI.Core.Model.Base;
 using Fenvanex.Framework.Net.UI.WPF.Configuration;
 using Fenvanex.Framework.Net.UI.WPF.Services;
 using DRADETO.ERP.Shared.Model;

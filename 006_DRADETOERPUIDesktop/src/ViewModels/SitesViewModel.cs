@@ -1,6 +1,5 @@
 using DRADETO.ERP.UI.Desktop.Services;
 using DRADETO.ERP.UI.Shared.Model;
-using DRADETO.ERP.UI.Shared.ViewModels;
 using Fenvanex.Framework.Net.Core.Logging;
 using Fenvanex.Framework.Net.UI.Core.ViewModels;
 using Fenvanex.Framework.Net.UI.WPF.Extensions;

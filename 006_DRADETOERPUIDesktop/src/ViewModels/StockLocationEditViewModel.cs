@@ -1,5 +1,4 @@
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
-using DRADETO.ERP.UI.Shared.EditWrapper;
 using DRADETO.ERP.UI.Shared.Model;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;
 using DRADETO.ERP.UI.Shared.Services;

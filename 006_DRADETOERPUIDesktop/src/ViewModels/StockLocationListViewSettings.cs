@@ -1,14 +1,10 @@
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
 using DRADETO.ERP.UI.Shared;
-using DRADETO.ERP.UI.Shared.EditWrapper;
 using DRADETO.ERP.UI.Shared.Model;
-using DRADETO.ERP.UI.Shared.Model.Selectable;
-using DRADETO.ERP.UI.Shared.Model.ToDisplay;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;
 using DRADETO.ERP.UI.Shared.Services;
 using Fenvanex.Framework.Net.Core.Logging;
 using Fenvanex.Framework.Net.UI.Core.Model;
-using Fenvanex.Framework.Net.UI.WPF.Controls.Data;
 using Fenvanex.Framework.Net.UI.WPF.Services;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;

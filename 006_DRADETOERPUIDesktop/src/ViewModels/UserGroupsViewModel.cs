@@ -7,7 +7,6 @@ using Fenvanex.Framework.Net.UI.WPF.Services;
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
 using DRADETO.ERP.UI.Desktop.Views;
 using DRADETO.ERP.UI.Shared;
-using DRADETO.ERP.UI.Shared.Messages.ToEdit;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;
 using DRADETO.ERP.UI.Shared.Services;
 using CommunityToolkit.Mvvm.ComponentModel;

@@ -1,6 +1,5 @@
 using Fenvanex.Framework.Net.Core.Logging;
 using Fenvanex.Framework.Net.UI.WPF.Services;
-using DRADETO.ERP.Shared.Model.Parameter;
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;
 using DRADETO.ERP.UI.Shared.Services;

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using DRADETO.ERP.UI.Desktop.Constants;
 using DRADETO.ERP.UI.Desktop.Services;
 using DRADETO.ERP.UI.Desktop.ViewModels;
 

@@ -12,7 +12,6 @@ using System.Text;
 using System.ComponentModel;
 using DRADETO.ERP.Shared.Constants;
 using static DRADETO.ERP.Shared.Enums;
-using DRADETO.ERP.Shared.Helpers;
 using System.Globalization;
 
 namespace DRADETO.ERP.UI.Desktop.Views

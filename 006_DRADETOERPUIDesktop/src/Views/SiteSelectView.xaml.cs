@@ -1,7 +1,5 @@
 using DRADETO.ERP.Shared.Model;
-using Fenvanex.Framework.Net.UI.Core.Events;
 using CommunityToolkit.Mvvm.Messaging;
-using DRADETO.ERP.UI.Shared.ViewModels;
 using System.Windows.Controls;
 
 namespace DRADETO.ERP.UI.Desktop.Views

@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using DRADETO.ERP.UI.Desktop.Constants;
 using DRADETO.ERP.UI.Desktop.Services;
 using DRADETO.ERP.UI.Desktop.ViewModels;
 

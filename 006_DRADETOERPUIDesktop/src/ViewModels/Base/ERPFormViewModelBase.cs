@@ -1,4 +1,3 @@
-using DRADETO.ERP.Shared.Helpers;
 using DRADETO.ERP.UI.Desktop.Services;
 using DRADETO.ERP.UI.Shared.Services;
 using Fenvanex.Framework.Net.Core.Logging;

@@ -14,7 +14,6 @@ using Fenvanex.Framework.Net.UI.WPF.Services;
 using static DRADETO.ERP.Shared.Enums;
 using DRADETO.ERP.Shared.Model;
 using DRADETO.ERP.Shared.Model.Service;
-using DRADETO.ERP.UI.Desktop.Model;
 using DRADETO.ERP.UI.Desktop.Services;
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
 using DRADETO.ERP.UI.Desktop.Views;

@@ -1,10 +1,8 @@
 using static DRADETO.ERP.Shared.Enums;
-using DRADETO.ERP.Shared.Extensions;
 using DRADETO.ERP.Shared.Model;
 using DRADETO.ERP.Shared.Model.Service;
 using DRADETO.ERP.UI.Desktop.Extensions;
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
-using DRADETO.ERP.UI.Desktop.ViewModels.Dashboard;
 using DRADETO.ERP.UI.Desktop.Views;
 using DRADETO.ERP.UI.Desktop.Views.Controls;
 using DRADETO.ERP.UI.Desktop.Views.Documents;
@@ -25,7 +23,6 @@ using Fenvanex.Framework.Net.Core.Logging;
 using Fenvanex.Framework.Net.UI.WPF.Configuration;
 using Fenvanex.Framework.Net.UI.WPF.Services;
 using Fenvanex.Framework.Net.UI.WPF.ViewModels;
-using Fenvanex.Framework.Net.UI.WPF.ViewModels.Base;
 using Fenvanex.Framework.Net.Core.Model.DTO;
 using Fenvanex.Framework.Net.Core.Model.Service;
 using Fenvanex.Framework.Net.Core.Model.Base;

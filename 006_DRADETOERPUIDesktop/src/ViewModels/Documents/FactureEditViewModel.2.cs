@@ -3,21 +3,16 @@ using Fenvanex.Framework.Net.UI.WPF.Controls.Providers;
 using DRADETO.ERP.Shared.Model;
 using DRADETO.ERP.Shared.Model.Service;
 using DRADETO.ERP.UI.Desktop.Extensions;
-using DRADETO.ERP.UI.Desktop.Properties;
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
-using DRADETO.ERP.UI.Desktop.ViewModels.Providers;
 using DRADETO.ERP.UI.Desktop.Views;
-using DRADETO.ERP.UI.Desktop.Views.Dialogs.Mail;
 using DRADETO.ERP.UI.Shared.Model;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;
 using DRADETO.ERP.UI.Shared.Services;
-using DRADETO.ERP.UI.Shared.Validation;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using HandyControl.Tools.Extension;
 using Microsoft.Extensions.DependencyInjection;
-using DRADETO.ERP.UI.Desktop.ViewModels.Documents.Print;
 using Fenvanex.Framework.Net.UI.Core.Messages;
 
 namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents

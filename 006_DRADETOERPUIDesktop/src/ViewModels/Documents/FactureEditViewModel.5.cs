@@ -1,13 +1,10 @@
 using static DRADETO.ERP.Shared.Enums;
 using DRADETO.ERP.Shared.Model.Service;
-using DRADETO.ERP.UI.Desktop.Model;
 using DRADETO.ERP.UI.Desktop.Services;
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
 using DRADETO.ERP.UI.Desktop.Views;
-using DRADETO.ERP.UI.Shared.Model.Searching;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;
 using DRADETO.ERP.UI.Shared.Services;
-using Fenvanex.Framework.Net.Core.Utils;
 using Fenvanex.Framework.Net.UI.Core.Messages;
 using Fenvanex.Framework.Net.UI.Core.Model;
 using Fenvanex.Framework.Net.UI.Core.Services;

@@ -2,8 +2,6 @@ using DRADETO.ERP.Shared.Model.Service;
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
 using DRADETO.ERP.UI.Desktop.Views;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;
-using DRADETO.ERP.UI.Shared.Model.ToList;
-using Fenvanex.Framework.Net.UI.WPF.Model;
 using MapsterMapper;
 using Microsoft.Extensions.DependencyInjection;
 using System;

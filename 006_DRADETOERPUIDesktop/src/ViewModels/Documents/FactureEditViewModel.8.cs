@@ -1,16 +1,10 @@
 using DRADETO.ERP.Shared.Model;
 using DRADETO.ERP.Shared.Model.Service;
-using DRADETO.ERP.UI.Desktop.Helpers;
-using DRADETO.ERP.UI.Desktop.Helpers.Print;
-using DRADETO.ERP.UI.Desktop.Models;
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
 using DRADETO.ERP.UI.Desktop.Views;
-using DRADETO.ERP.UI.Shared.DefaultValue;
 using DRADETO.ERP.UI.Shared.Helpers;
-using DRADETO.ERP.UI.Shared.Localization;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;
 using DRADETO.ERP.UI.Shared.Services;
-using DRADETO.ERP.UI.Shared.Services.Print;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;

@@ -1,17 +1,10 @@
-using DRADETO.ERP.Shared.Extensions;
-using DRADETO.ERP.Shared.Helpers;
 using DRADETO.ERP.Shared.Model;
 using DRADETO.ERP.Shared.Model.Enums;
 using DRADETO.ERP.Shared.Model.Service;
-using DRADETO.ERP.Shared.Model.Template;
-using DRADETO.ERP.Shared.Services.Interfaces;
 using DRADETO.ERP.Shared.Tools;
-using DRADETO.ERP.UI.Desktop.Templates.Base;
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
 using DRADETO.ERP.UI.Desktop.Views;
-using DRADETO.ERP.UI.Shared.Data;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;
-using DRADETO.ERP.UI.Shared.Services.Interfaces;
 using Fenvanex.Framework.Net.Core.Services;
 using Fenvanex.Framework.Net.UI.Core.Messages;
 using Fenvanex.Framework.Net.UI.Core.Model;
@@ -25,7 +18,6 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
 using System.Threading.Tasks;
-using DRADETO.ERP.UI.Shared.Model.Extensions;
 using Microsoft.Extensions.DependencyInjection;
 using static DRADETO.ERP.Shared.Model.Enums.Enums;
 

@@ -1,7 +1,6 @@
 using static DRADETO.ERP.Shared.Enums;
 using DRADETO.ERP.Shared.Model;
 using DRADETO.ERP.Shared.Model.Service;
-using DRADETO.ERP.UI.Desktop.Controls.Dialogs;
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
 using DRADETO.ERP.UI.Shared.Model;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;
@@ -18,7 +17,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
-using Fenvanex.Framework.Net.UI.Core.ViewModels.Validation;
 using Fenvanex.Framework.Net.UI.Core.ViewModels;
 
 namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents

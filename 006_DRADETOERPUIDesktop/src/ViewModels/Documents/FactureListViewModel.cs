@@ -5,8 +5,6 @@ using DRADETO.ERP.UI.Desktop.Extensions;
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
 using DRADETO.ERP.UI.Desktop.Views;
 using DRADETO.ERP.UI.Desktop.Views.Documents;
-using DRADETO.ERP.UI.Desktop.Views.Documents.Dialogs;
-using DRADETO.ERP.UI.Desktop.Views.Messages;
 using DRADETO.ERP.UI.Shared.Model;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;
 using DRADETO.ERP.UI.Shared.Services;

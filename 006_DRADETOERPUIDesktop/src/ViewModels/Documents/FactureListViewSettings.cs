@@ -1,9 +1,6 @@
 using static DRADETO.ERP.Shared.Enums;
 using DRADETO.ERP.UI.Desktop.Controls;
-using DRADETO.ERP.UI.Desktop.Controls.Actions;
-using DRADETO.ERP.UI.Desktop.Models.Actions;
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
-using DRADETO.ERP.UI.Desktop.Views.Base;
 using CommunityToolkit.Mvvm.ComponentModel;
 using System;
 using System.Collections.Generic;

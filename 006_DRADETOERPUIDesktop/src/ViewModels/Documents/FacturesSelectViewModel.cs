@@ -1,5 +1,4 @@
 using DRADETO.ERP.Shared.Model;
-using DRADETO.ERP.Shared.Model.DTO;
 using DRADETO.ERP.Shared.Model.Service;
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
 using DRADETO.ERP.UI.Desktop.ViewModels.Documents;

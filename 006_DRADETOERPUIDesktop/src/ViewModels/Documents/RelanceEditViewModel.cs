@@ -1,12 +1,9 @@
 using DRADETO.ERP.Shared;
 using static DRADETO.ERP.Shared.Enums;
-using DRADETO.ERP.Shared.Extensions;
 using DRADETO.ERP.Shared.Model;
 using DRADETO.ERP.Shared.Model.Service;
 using DRADETO.ERP.UI.Desktop.Extensions;
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
-using DRADETO.ERP.UI.Desktop.Views.GenericWindows;
-using DRADETO.ERP.UI.Shared.Extensions;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;
 using DRADETO.ERP.UI.Shared.Services;
 using Fenvanex.Framework.Net.Core.Extensions;

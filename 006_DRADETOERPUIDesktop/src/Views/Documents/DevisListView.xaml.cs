@@ -1,4 +1,3 @@
-using DRADETO.ERP.UI.Desktop.Properties;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using DRADETO.ERP.UI.Desktop.Properties;
 
 namespace DRADETO.ERP.UI.Desktop.Views.Documents;
 
