@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Specialized;
+using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 
@@ -25,6 +26,28 @@ namespace Fenvanex.Framework.Net.UI.WPF.Behaviors
 
     /// <param name="control">付随させるコントロール</param>
     /// <param name="collection">選択が同期されるVMのリスト</param>
+		/// <summary>
+		/// Attached form used by the views: Items="{Binding SelectedItems}" keeps the control's selection and
+		/// the view model's list in step through one binder per control.
+		/// </summary>
+		public static readonly DependencyProperty ItemsProperty =
+			DependencyProperty.RegisterAttached("Items", typeof(IList), typeof(SelectedItemsBinder), new PropertyMetadata(null, OnItemsChanged));
+		private static readonly DependencyProperty BinderProperty =
+			DependencyProperty.RegisterAttached("Binder", typeof(SelectedItemsBinder), typeof(SelectedItemsBinder));
+
+		public static void SetItems(DependencyObject d, IList value) => d.SetValue(ItemsProperty, value);
+		public static IList GetItems(DependencyObject d) => (IList)d.GetValue(ItemsProperty);
+
+		private static void OnItemsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+		{
+			if (d is not Selector control) return;
+			(control.GetValue(BinderProperty) as SelectedItemsBinder)?.UnBind();
+			if (e.NewValue is not IList list) return;
+			var binder = new SelectedItemsBinder(control, list);
+			control.SetValue(BinderProperty, binder);
+			binder.Bind();
+		}
+
 		public SelectedItemsBinder(Selector control, IList collection)
 		{
 			_control = control;
