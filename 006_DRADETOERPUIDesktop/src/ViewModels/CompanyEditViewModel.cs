@@ -15,7 +15,6 @@ using DRADETO.ERP.UI.Shared.Services;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using GongSolutions.Wpf.DragDrop;
-using GongSolutions.Wpf.DragDrop.Utilities;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;

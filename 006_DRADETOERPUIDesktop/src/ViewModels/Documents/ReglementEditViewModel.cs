@@ -9,7 +9,6 @@ using DRADETO.ERP.UI.Shared.Services;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
-using HandyControl.Properties.Langs;
 using Microsoft.Extensions.DependencyInjection;
 using System;
 using System.Collections.Generic;
