@@ -24,7 +24,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
     /// user's list settings come back when the screen is reopened. The screen refreshes when it
     /// receives an EntityChangedMessage for BClientToEdit.
     /// </summary>
-    internal class ClientsListViewModel : ERPListViewModelBase<ClientToList, ClientsListViewSettings>, IRecipient<EntityChangedMessage<BClientToEdit>>
+    internal partial class ClientsListViewModel : ERPListViewModelBase<ClientToList, ClientsListViewSettings>, IRecipient<EntityChangedMessage<BClientToEdit>>
     {
         private readonly ERPAccountStore _accountStore;
 

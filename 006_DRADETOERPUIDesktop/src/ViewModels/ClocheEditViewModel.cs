@@ -14,7 +14,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
     /// <summary>
     /// Modèle de vue pour l'édition d'une cloche (BClocheToEdit)
     /// </summary>
-    internal class ClocheEditViewModel : ERPFormViewModelBase<BClocheToEdit>
+    internal partial class ClocheEditViewModel : ERPFormViewModelBase<BClocheToEdit>
     {
 
         #region Properties générales

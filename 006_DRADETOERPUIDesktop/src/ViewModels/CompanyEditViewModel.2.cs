@@ -226,7 +226,6 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         }
 
 
-        private RelayCommand<TextBox>? insertChampNumAutoCommand;
         public RelayCommand<TextBox> InsertChampNumAutoCommand
             => insertChampNumAutoCommand ?? (insertChampNumAutoCommand = new RelayCommand<TextBox>((tbx) =>
             {
@@ -240,7 +239,6 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             return textBox is not null && !NumbersFromThreeToNineRegex().IsMatch(textBox.Text);
         }
 
-        private RelayCommand<TextBox>? insertChampAnnee2Command;
         public RelayCommand<TextBox> InsertChampAnnee2Command 
             => insertChampAnnee2Command ?? (insertChampAnnee2Command = new RelayCommand<TextBox>((tbx) =>
             {
@@ -252,7 +250,6 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             return textBox is not null;
         }
 
-        private RelayCommand<TextBox>? insertChampAnnee4Command;
         public RelayCommand<TextBox> InsertChampAnnee4Command 
             => insertChampAnnee4Command ?? (insertChampAnnee4Command = new RelayCommand<TextBox>((tbx) =>
             {
@@ -263,7 +260,6 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             return textBox is not null;
         }
 
-        private RelayCommand<TextBox>? insertChampMoisCommand;
         public RelayCommand<TextBox> InsertChampMoisCommand 
             => insertChampMoisCommand ?? (insertChampMoisCommand = new RelayCommand<TextBox>((tbx) =>
             {
@@ -285,7 +281,6 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             NotifyActionsCanExecuteChanged();
         }
 
-        private RelayCommand? _numFormatTextChangedCommand;
         /// <summary>
         /// Bound to text changes so typing a sequence field by hand also disables the insert
         /// button.

@@ -27,14 +27,6 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
     {
         #region ─── Ajouter ici les déclarations instances supplémentaire pur la vue Detail Edit Report ────────────────────────────
 
-        [ObservableProperty]
-        public List<Tuple<DocumentType, string>> documentTypes;
-
-        [ObservableProperty]
-        public List<BDepartementConfigurationToEdit> departementsConfiguration;
-
-        [ObservableProperty]
-        public List<BAppNumberingToEdit> numberings;
         #endregion
 
         #region ─── Relance paramètres ──────────────────────────────────────────────────────────────────────
@@ -71,8 +63,6 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             RefreshCommandsState();
         }
 
-        [ObservableProperty]
-        public bool isEditingRelance;
         #endregion
 
         #region ─── Facturation paramètres ────────────────────────────────────────────────────────────────
@@ -92,9 +82,6 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             IsEditingFacturationParametres = true;
             RefreshCommandsState();
         }
-
-        [ObservableProperty]
-        public bool isEditingFacturationParametres;
 
         private bool CanSaveFacturationParametre()
         {
@@ -169,7 +156,6 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         }
         #endregion
 
-        private bool filterTypesContratsActifs;
         
         public bool FilterTypesContratsActifs
         {
@@ -204,9 +190,6 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 }
             }
         }
-
-        [ObservableProperty]
-        ObservableCollection<BTypeContratToEdit>? companyTypeContrats = null;
 
         [RelayCommand]
         private void AddTypeContrat()
@@ -271,15 +254,6 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 
         #endregion
         #region ─── Ribs ────────────────────────────────────────────────────────────────────────────────────────────────
-
-        [ObservableProperty]
-        ObservableCollection<BAppCompanyRIBToEdit>? companyRibs = null;
-
-        [ObservableProperty]
-        public bool isEditingNumbering;
-
-        [ObservableProperty]
-        public bool isEditingEmail;
 
         /// <summary>
         /// Not a command, unlike the other loaders; it is called after each RIB window closes or a
@@ -366,8 +340,6 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         #endregion
 
         #region ─── Les fichiers ────────────────────────────────────────────────────────────────────────────────────────────────
-        [ObservableProperty]
-        ObservableCollection<CompanyAppFileToList>? companyAppFiles = null;
 
         [RelayCommand]
         protected async Task LoadCompanyAppFilesAsync()
@@ -486,9 +458,6 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         #endregion
 
         #region ─── Paramétrage chorus ────────────────────────────────────────────────────────────────
-
-        [ObservableProperty]
-        public BCompanyChorusSettingsToEdit chorusSettings;
 
         #endregion
 

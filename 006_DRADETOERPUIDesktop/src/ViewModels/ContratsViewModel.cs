@@ -1,3 +1,18 @@
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Messaging;
+using DRADETO.ERP.Shared.Model;
+using DRADETO.ERP.Shared.Model.Service;
+using DRADETO.ERP.UI.Desktop.ViewModels.Base;
+using DRADETO.ERP.UI.Desktop.Views;
+using DRADETO.ERP.UI.Shared.Model.ToEdit;
+using DRADETO.ERP.UI.Shared.Services;
+using Fenvanex.Framework.Net.Core.Logging;
+using Fenvanex.Framework.Net.Core.Model.DTO;
+using Fenvanex.Framework.Net.Core.Model.Service;
+using Fenvanex.Framework.Net.UI.Core.Messages;
+using Fenvanex.Framework.Net.UI.WPF.Configuration;
+using Fenvanex.Framework.Net.UI.WPF.Services;
+using static DRADETO.ERP.Shared.Model.Enums.Enums;
 using CommunityToolkit.Mvvm.Input;
 using HandyControl.Controls;
 using Microsoft.Extensions.DependencyInjection;

@@ -9,7 +9,6 @@ using Fenvanex.Framework.Net.UI.Core.ViewModels;
 using Fenvanex.Framework.Net.UI.WPF.Configuration;
 using Fenvanex.Framework.Net.UI.WPF.Services;
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
-using CommunityToolkit.Diagnostics;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using HandyControl.Tools.Extension;
@@ -72,6 +71,16 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         protected override void RefreshCommandsState()
         {
             base.RefreshCommandsState();
+        }
+
+        /// <summary>
+        /// Les sites proposés sont ceux de la carte : la recherche relance celle de la carte, ce
+        /// dialogue n'ayant pas de liste propre.
+        /// </summary>
+        protected override async Task<BaseSearchResponse<SiteToList>> SearchCoreAsync(CancellationToken token)
+        {
+            await SitesCartoVM.SearchCommand.ExecuteAsync(null);
+            return null;
         }
 
 

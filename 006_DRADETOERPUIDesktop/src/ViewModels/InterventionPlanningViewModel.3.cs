@@ -1,7 +1,6 @@
 using DRADETO.ERP.Shared.Model;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;
 using DRADETO.ERP.UI.Shared.Services;
-using Fenvanex.Framework.Net.Core.Constants;
 using Fenvanex.Framework.Net.Core.Model.DTO;
 using CommunityToolkit.Mvvm.Input;
 using NLog;

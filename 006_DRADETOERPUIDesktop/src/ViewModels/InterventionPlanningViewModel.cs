@@ -18,12 +18,34 @@ using Fenvanex.Framework.Net.UI.Core.Services;
 using DRADETO.ERP.Shared;
 using Fenvanex.Framework.Net.Core.Extensions;
 using Fenvanex.Framework.Net.UI.Core.Model;
-using NLog.LayoutRenderers.Wrappers;
+using DRADETO.ERP.UI.Desktop.Services;
+using Fenvanex.Framework.Net.UI.WPF.Configuration;
 
 namespace DRADETO.ERP.UI.Desktop.ViewModels
 {
     internal partial class InterventionPlanningViewModel : ERPViewModelBase<InterventionPlanningViewSettings>, IDropTarget, IDragSource
     {
+        #region Services et constructeur
+        private readonly IERPService _service;
+        private readonly ERPAccountStore _accountStore;
+        private readonly IAppLogger<InterventionPlanningViewModel> _logger;
+
+        public InterventionPlanningViewModel(IAppLogger<InterventionPlanningViewModel> logger, ErpUIService uiService, IERPService service, ILocalConfigService<InterventionPlanningViewSettings> settingsService, ERPAccountStore accountStore)
+            : base(logger, uiService, settingsService)
+        {
+            _service = service;
+            _accountStore = accountStore;
+            _logger = logger;
+        }
+        #endregion
+
+        #region Modes d'affichage
+        public bool IsInterventionViewLine => InterventionViewMode == InterventionPlanningViewSettings.UnplannedInterventionViewMode.Line;
+        public bool IsInterventionViewCard => InterventionViewMode == InterventionPlanningViewSettings.UnplannedInterventionViewMode.Card;
+        public bool IsSiteViewLine => SiteViewMode == InterventionPlanningViewSettings.SiteToPlanViewMode.Line;
+        public bool IsSiteViewCard => SiteViewMode == InterventionPlanningViewSettings.SiteToPlanViewMode.Card;
+        #endregion
+
         #region Commands
         [RelayCommand]
         private async Task LoadSiteBasketItemsAsync()

@@ -117,7 +117,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 		/// <summary>
 		/// Commande : Supprimer les éléments sélectionnés
 		/// </summary>
-		[RelayCommand(CanExecute = nameof(CanDeleteSelection), IncludeCancelCommand = false)]
+		[RelayCommand(CanExecute = nameof(CanDeleteSelection))]
 		private async Task DeleteSelectionAsync()
 		{
 			if (SelectedItems != null && SelectedItems.Count > 0)
@@ -206,7 +206,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 		/// <summary>
 		/// Commande : Ajout
 		/// </summary>
-		[RelayCommand(CanExecute = nameof(CanAdd), IncludeCancelCommand = false)]
+		[RelayCommand(CanExecute = nameof(CanAdd))]
 		private void Add()
 		{
 			var newItem = new BAppUserGroupToEdit()
@@ -237,7 +237,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 		/// <summary>
 		/// Commande : Edition
 		/// </summary>
-		[RelayCommand(CanExecute = nameof(CanEdit), IncludeCancelCommand = false)]
+		[RelayCommand(CanExecute = nameof(CanEdit))]
 		private void Edit()
 		{
 			if (SelectedItem != null)

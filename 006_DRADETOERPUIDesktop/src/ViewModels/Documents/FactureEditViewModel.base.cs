@@ -1059,75 +1059,19 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
         [RelayCommand(CanExecute = nameof(CanGenerate))]
         private async Task GenerateOnlyAsync()
         {
-            await GenerateInternalAsync(false, false);
+            await Facture_GenerateAsync(false, false);
         }
 
         [RelayCommand(CanExecute = nameof(CanGenerate))]
         private async Task GenerateAndEmailAsync()
         {
-            await GenerateInternalAsync(true, false);
+            await Facture_GenerateAsync(true, false);
         }
 
         [RelayCommand(CanExecute = nameof(CanGenerate))]
         private async Task GenerateAndOpenAsync()
         {
-            await GenerateInternalAsync(false, true);
-        }
-
-        /// <summary>
-        /// openEmail takes precedence. When it is set, the PDF comes from the prepared email URL
-        /// and the generate call plus openPdf are skipped.
-        /// </summary>
-        private async Task GenerateInternalAsync(bool openEmail, bool openPdf)
-        {
-            if (ItemToEdit == null) return;
-
-            IsBusy = true;
-            try
-            {
-                ItemToEdit.Lignes = Lignes.ToList();
-                ItemToEdit.TableTva = TableTva.ToList();
-
-                if (openEmail)
-                {
-                    var result = await _service.Facture_PrepareEmailAsync(ItemToEdit);
-                    if (!HandleApiResult(result))
-                    {
-                        return;
-                    }
-                    
-                    // Le service a déjà préparé l'action email, on l'exécute ici
-                    using var emailClient = new OpenApiServiceClient();
-                    var emailResult = await emailClient.DownloadFileAndSendEmailAsync(
-                        result.Data?.PdfFileUrl ?? "", 
-                        result.Data?.Email?.Clone(), 
-                        false, 
-                        null);
-
-                    // The finally block still resets IsBusy on this early return.
-                    return; // Terminer après l'envoi de l'email
-                }
-
-                // Logique pour Open PDF ou Generate Only sans Email
-                var generateResult = await _service.Facture_GenerateAsync(ItemToEdit);
-                if (!HandleApiResult(generateResult)) return;
-
-                // When openPdf is set but no bytes come back, the success message is shown
-                // instead.
-                if (openPdf && generateResult.Data?.Data != null)
-                {
-                    _service.OpenByteArrayAsPdf(generateResult.Data.FileName ?? "Facture.pdf", generateResult.Data.Data);
-                }
-                else if (generateResult.IsSuccess)
-                {
-                    await UI.ShowMessageBoxAsync("Message_PDFGenere".GetTextLoc("UI.Desktop"), 
-                        "Message_PDFGenere".GetTextLoc("UI.Desktop"));
-                }
-            }
-            finally
-            {
-                IsBusy = false;
-            }
+            await Facture_GenerateAsync(false, true);
         }
 
         private bool CanPrepareMail()

@@ -64,6 +64,11 @@ internal partial class RelanceEditViewModel : ERPFormViewModelBase<BRelanceToEdi
         await LoadReportsAsync();
     }
 
+    /// <summary>
+    /// La relance est préparée par l'appelant (Relance_GetForEdit) : l'entité n'est pas rechargée.
+    /// </summary>
+    protected override Task<BRelanceToEdit> LoadEntityCoreAsync() => Task.FromResult(ItemToEdit);
+
     private async Task LoadReportsAsync()
     {
         IsBusy = true;
