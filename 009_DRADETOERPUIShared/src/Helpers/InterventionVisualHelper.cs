@@ -43,22 +43,10 @@ public static class InterventionVisualHelper
         new()
         {
             // Brouillon
-            [InterventionEtatPlanification.Brouillon] = ("CalendarRemove", "event_busy"),
+            [InterventionEtatPlanification.NonPlannifiee] = ("CalendarRemove", "event_busy"),
 
             // Planifiée
-            [InterventionEtatPlanification.Planifiee] = ("Calendar", "event"),
-
-            // En préparation
-            [InterventionEtatPlanification.En_Attente_Preparation] = ("ClockOutline", "schedule"),
-
-            // En Attente d'Approvisionnement
-            [InterventionEtatPlanification.En_Attente_Approvisionnement] = ("AlertOutline", "warning"),
-
-            // Prête à l'exécution
-            [InterventionEtatPlanification.Prete_Execution] = ("CheckCircleOutline", "check_circle"),
-
-            // Au Dépôt
-            [InterventionEtatPlanification.Au_Depot] = ("ClipboardClockOutline", "pending_actions")
+            [InterventionEtatPlanification.Plannifiee] = ("Calendar", "event"),
         };
 
     /// <summary>

@@ -76,7 +76,7 @@ public class BAuthenticatedUser : AuthenticatedUserBase
     public bool HasPermission(AccessRights requiredRight)
     {
         // Si aucun droit spécifique n'est requis, l'accès est autorisé.
-        if (requiredRight == DRADETO.ERP.Shared.Enums.AccessRights.Aucun)
+        if (requiredRight == DRADETO.ERP.Shared.Enums.AccessRights.None)
         {
             // Aucun is always allowed, even when AccessRights is 0.
             return true;

@@ -108,7 +108,7 @@ public partial class BCadranToEdit : BObjectWithId
         {
             if (this.Type_Montage != null)
             {
-                if (this.Type_Montage == Enums.Type_Montage.Encastré)
+                if (this.Type_Montage == Enums.Type_Montage.encastre)
                 {
                     return true;
                 }

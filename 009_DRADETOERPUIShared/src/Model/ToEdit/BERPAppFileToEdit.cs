@@ -1,3 +1,4 @@
+using Fenvanex.Framework.Net.Core.Tools;
 using Fenvanex.Framework.Net.Core.Helpers;
 using Fenvanex.Framework.Net.UI.Core.Model;
 using static DRADETO.ERP.Shared.Model.Enums.Enums;
@@ -49,7 +50,7 @@ namespace DRADETO.ERP.UI.Shared.Model.ToEdit
         /// </summary>
         public string FullNameDisplay => $"{Name}.{Extension?.TrimStart('.')}";
 
-        public string SizeDisplay => FileHelper.DisplaySize(Size);
+        public string SizeDisplay => Size?.BytesStringFormat();
 
         /// <summary>
         /// The generated partial hook cannot be overridden, so it forwards to a virtual method that

@@ -170,7 +170,7 @@ public partial class BFactureToEdit : BObjectWithId
 
     // --- NOUVELLE LOGIQUE : Statuts (Enum) ---
     [ObservableProperty]
-    private StatutFacture? statut = StatutFacture.Brouillon;
+    private StatutFacture? statut = StatutFacture.EnAttente;
 
     // --- NOUVELLE LOGIQUE : Acompte déjà payé ---
     [ObservableProperty]

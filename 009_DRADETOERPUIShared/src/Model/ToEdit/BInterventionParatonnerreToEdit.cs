@@ -171,7 +171,7 @@ namespace DRADETO.ERP.UI.Shared.Model.ToEdit
 		{
 			get
 			{
-				return Type_Verification == TypeVerification.IEPF && (Type_IEPF == TypeIEPF.Par || Type_IEPF == TypeIEPF.Ionisation);
+				return Type_Verification == TypeVerification.Complete && (Type_IEPF == TypeIEPF.NFC_17_102 || Type_IEPF == TypeIEPF.NFC_17_102_2011);
 			}
 		}
 
@@ -184,7 +184,7 @@ namespace DRADETO.ERP.UI.Shared.Model.ToEdit
 		{
 			get
 			{
-				return Type_IEPF == TypeIEPF.Par || Type_IEPF == TypeIEPF.Ionisation ? "PDA" : "Tige simple";
+				return Type_IEPF == TypeIEPF.NFC_17_102 || Type_IEPF == TypeIEPF.NFC_17_102_2011 ? "PDA" : "Tige simple";
 			}
 		}
 	}

@@ -274,7 +274,7 @@ namespace DRADETO.ERP.UI.Shared.Model.ToEdit
             }
         }
 
-        public string InterventionTermineeColor => Enums.GetEtatIntervention_HexColor(Enums.InterventionEtatPlanification.Effectuee);
+        public string InterventionTermineeColor => Enums.GetEtatIntervention_HexColor(Enums.InterventionEtatPlanification.Terminee);
 
         public string TypeInterventionDisplay
         {

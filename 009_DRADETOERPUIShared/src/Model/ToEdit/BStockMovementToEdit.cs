@@ -45,11 +45,11 @@ namespace DRADETO.ERP.UI.Shared.Model.ToEdit
             {
                 if (_status != value)
                 {
-                    if (value == StockMovementStatus.Envoyé && _status != StockMovementStatus.Envoyé)
+                    if (value == StockMovementStatus.Awaited && _status != StockMovementStatus.Awaited)
                     {
                         ChangeStatusConfirmationRequired?.Invoke(this, value);
                     }
-                    else if (value == StockMovementStatus.Fermeture && _status != StockMovementStatus.Fermeture)
+                    else if (value == StockMovementStatus.Validated && _status != StockMovementStatus.Validated)
                     {
                         ChangeStatusConfirmationRequired?.Invoke(this, value);
                     }
@@ -135,32 +135,32 @@ namespace DRADETO.ERP.UI.Shared.Model.ToEdit
         {
             if (Lines != null && Lines.Any())
             {
-                if (Status == StockMovementStatus.Envoyé)
+                if (Status == StockMovementStatus.Awaited)
                 {
                     if (Lines.Any(o => o.QuantityReceived > 0))
                     {
                         if (Lines.Any(o => o.QuantityReceived < o.QuantityOrdered))
-                            ForceStatus(StockMovementStatus.Réceptionnement);
+                            ForceStatus(StockMovementStatus.PartiallyReceived);
                         else
-                            ForceStatus(StockMovementStatus.Fermeture);
+                            ForceStatus(StockMovementStatus.Validated);
                     }
                 }
-                else if (Status == StockMovementStatus.Fermeture)
+                else if (Status == StockMovementStatus.Validated)
                 {
                     if (Lines.Any(o => o.QuantityReceived > 0) == false)
                     {
-                        ForceStatus(StockMovementStatus.Envoyé);
+                        ForceStatus(StockMovementStatus.Awaited);
                     }
                 }
-                else if (Status == StockMovementStatus.Réceptionnement)
+                else if (Status == StockMovementStatus.PartiallyReceived)
                 {
                     if (Lines.Any(o => o.QuantityReceived > 0) == false)
                     {
-                        ForceStatus(StockMovementStatus.Envoyé);
+                        ForceStatus(StockMovementStatus.Awaited);
                     }
                     else if (Lines.Any(o => o.QuantityReceived < o.QuantityOrdered) == false)
                     {
-                        ForceStatus(StockMovementStatus.Fermeture);
+                        ForceStatus(StockMovementStatus.Validated);
                     }
                 }
             }

@@ -1,0 +1,26 @@
+using DRADETO.ERP.UI.Shared.Model.ToEdit;
+using Fenvanex.Framework.Net.Core.Model.DTO;
+using Fenvanex.Framework.Net.UI.Core.Mapping;
+using Mapster;
+
+namespace DRADETO.ERP.UI.Shared.Mapping
+{
+    /// <summary>
+    /// Mappings Mapster de l'ERP entre les DTO partagés et les modèles éditables B* ;
+    /// seuls les couples dont les noms diffèrent sont déclarés, les autres suivent la convention.
+    /// </summary>
+    public class ERPMappingProfile : BaseMappingProfile
+    {
+        public override void Register(TypeAdapterConfig config)
+        {
+            base.Register(config);
+
+            config.NewConfig<AppCompanyReportToEdit, BAppCompanyReportToEdit>()
+                .Map(dest => dest.Report_Data, src => src.ReportData);
+            config.NewConfig<AppCompanyReportToList, BAppCompanyReportToEdit>()
+                .Ignore(dest => dest.Report_Data);
+            config.NewConfig<BAppCompanyReportToEdit, AppCompanyReportToEdit>()
+                .Map(dest => dest.ReportData, src => src.Report_Data);
+        }
+    }
+}
