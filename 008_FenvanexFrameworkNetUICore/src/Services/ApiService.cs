@@ -96,8 +96,8 @@ namespace Fenvanex.Framework.Net.UI.Core.Services
                 }
                 else
                 {
+                    // L'appelant journalise l'échec métier avec son propre contexte.
                     result.ErrorMessage = await response.Content.ReadAsStringAsync(token);
-                    _logger.Warn($"{method} {url} : {result.StatusCode} - {result.ErrorMessage}");
                 }
                 return result;
             }

@@ -45,7 +45,7 @@ namespace Fenvanex.Framework.Net.UI.Core.Services
                 if (uploadCyphered)
                 {
                     // La clé publique est à usage unique : le serveur retrouve par elle sa clé privée.
-                    var pubKey = await _http.GetStringAsync(Routes.Combine(Routes.SecurityController, Routes.SecurityGetRSAKey), cancelToken);
+                    var pubKey = await _http.GetFromJsonAsync<string>(Routes.Combine(Routes.SecurityController, Routes.SecurityGetRSAKey), cancelToken);
                     using var rsa = RSAHelper.BuildFromXmlString(pubKey);
                     using var aes = Aes.Create();
                     aes.KeySize = AesKeySize;

@@ -2,6 +2,7 @@ using DRADETO.ERP.UI.Shared.Model.ToEdit;
 using Fenvanex.Framework.Net.Core.Model.DTO;
 using Fenvanex.Framework.Net.UI.Core.Mapping;
 using Mapster;
+using static DRADETO.ERP.Shared.Enums;
 
 namespace DRADETO.ERP.UI.Shared.Mapping
 {
@@ -14,6 +15,12 @@ namespace DRADETO.ERP.UI.Shared.Mapping
         public override void Register(TypeAdapterConfig config)
         {
             base.Register(config);
+
+            // Groupes : le masque de droits du serveur devient l'arbre de catégories éditable, et inversement.
+            config.NewConfig<AppUserGroupToEdit, BAppUserGroupToEdit>()
+                .Map(dest => dest.RightCategories, src => RightCategoriesFromLong(src.AccessRights));
+            config.NewConfig<BAppUserGroupToEdit, AppUserGroupToEdit>()
+                .Map(dest => dest.AccessRights, src => RightCategoriesToLong(src.RightCategories));
 
             config.NewConfig<AppCompanyReportToEdit, BAppCompanyReportToEdit>()
                 .Map(dest => dest.Report_Data, src => src.ReportData);

@@ -1,38 +1,16 @@
-using DRADETO.ERP.Shared.Model.Affaires;
 using DRADETO.ERP.UI.Shared.Model;
 using Fenvanex.Framework.Net.UI.Core.Model;
 using Fenvanex.Framework.Net.UI.Core.Services;
 using Fenvanex.Framework.Net.Core;
 using Fenvanex.Framework.Net.Core.Logging;
-using Fenvanex.Framework.Net.UI.Core.Runtime;
 using Mapster;
-using DRADETO.ERP.Shared.Services;
-using DRADETO.ERP.Shared.Model.Art;
-using DRADETO.ERP.Shared.Model.Req;
-using DRADETO.ERP.Shared.Model.Login;
 using Fenvanex.Framework.Net.Core.Extensions;
-using DRADETO.ERP.Shared.Model.Contrat;
 using static Fenvanex.Framework.Net.Core.Model.Enums;
-using DRADETO.ERP.Shared.Model.Base;
-using DRADETO.ERP.Shared.Model.Stock;
-using DRADETO.ERP.Shared.Model.Connect;
-using DRADETO.ERP.Shared.Model.Portal;
-using Fenvanex.Framework.Net.Core.Model.ObjectService;
-using DRADETO.ERP.Shared.Model.TVA;
-using DRADETO.ERP.Shared.Model.Opportunite;
-using DRADETO.ERP.Shared.Model.Parametre;
 using Fenvanex.Framework.Net.Core.Model.Service;
-using DRADETO.ERP.Shared.Model.Sending;
-using DRADETO.ERP.Shared.Model.VAT;
 using Fenvanex.Framework.Net.Core.Model.DTO;
 using System.Security.Cryptography;
 using Fenvanex.Framework.Net.Core.Model.LDAP;
-using DRADETO.ERP.Shared.Model.Affaires.AffaireTimeline;
-using DRADETO.ERP.Shared.Model.Affaires.Affaire;
 using System.Net.Http.Headers;
-using DRADETO.ERP.Shared.Model.Companies;
-using DRADETO.ERP.Shared.Model.Companies.Contact;
-using DRADETO.ERP.Shared.Model.SiteArt;
 using static DRADETO.ERP.Shared.Enums;
 
 namespace DRADETO.ERP.UI.Shared.Services;
@@ -46,7 +24,7 @@ public partial class ERPService : ApiService<BAuthenticatedUser>, IERPService
     /// <summary>
     /// Supprime une RIB (coordonnées bancaires) d'une société.
     /// </summary>
-    public async Task<ApiResult<DeleteResult?>> Company_DeleteRibAsync(int id)
+    public async Task<ApiResult<DeleteResult?>> Rib_DeleteAsync(int id)
     {
         // Unlike the other deletes, this one sends a GET with the id as a query parameter rather
         // than posting a DeleteRequest body, so the server route must accept GET.
@@ -118,7 +96,7 @@ public partial class ERPService : ApiService<BAuthenticatedUser>, IERPService
 	/// <summary>
 	/// Deletes a user group by posting a DeleteRequest that wraps its id.
 	/// </summary>
-	public async Task<ApiResult<DeleteResult?>> UserGroup_DeleteAsync(int userGroupId)
+	public async Task<ApiResult<DeleteResult?>> UserGroup_Delete(int userGroupId)
 
 	{
 		var deleteRequest = new DeleteRequest(userGroupId);
@@ -140,7 +118,7 @@ public partial class ERPService : ApiService<BAuthenticatedUser>, IERPService
 	/// <summary>
 	/// Deletes a user by posting a DeleteRequest that wraps its id.
 	/// </summary>
-	public async Task<ApiResult<DeleteResult?>> User_DeleteAsync(int userId)
+	public async Task<ApiResult<DeleteResult?>> User_Delete(int userId)
 	{
 		var deleteRequest = new DeleteRequest(userId);
 		var result = await PostAsync<DeleteResult?>(Routes.Combine("usercontroller", "userdelete"), deleteRequest);

@@ -13,7 +13,7 @@ namespace DRADETO.ERP.UI.Shared.Services
         /// Both ids travel as query parameters named by nameof, so renaming either parameter
         /// changes what the backend receives.
         /// </summary>
-        public async Task<ApiResult<DeleteResult?>> Company_DeleteAppFileAndDeleteAppFileAsync(int companyId, int appFileId)
+        public async Task<ApiResult<DeleteResult?>> CompanyAppFile_DeleteAsync(int companyId, int appFileId)
         {
             var result = await GetAsync<DeleteResult?>(
                 Routes.Combine("company", "companyappfile/delete"),
@@ -28,11 +28,10 @@ namespace DRADETO.ERP.UI.Shared.Services
 
         public async Task<ApiResult<DeleteResult?>> CompanyReport_DeleteAsync(int companyId, DocumentType reportType)
         {
-            // The DocumentType enum is passed as an object in the query dictionary; how it is
-            // written to the query depends on GetAsync.
+            // The server reads reportType as a number, so the enum goes out as its short value.
             var result = await GetAsync<DeleteResult?>(
                 Routes.Combine("company", "companyreportdelete"),
-                new Dictionary<string, object?> { [nameof(companyId)] = companyId, [nameof(reportType)] = reportType },
+                new Dictionary<string, object?> { [nameof(companyId)] = companyId, [nameof(reportType)] = (short)reportType },
                 CancellationToken.None);
             if (!result.IsSuccess)
                 _logger.Warn($"Échec métier CompanyReport_DeleteAsync (companyId={companyId}, type={reportType}) : {result.ErrorMessage}");

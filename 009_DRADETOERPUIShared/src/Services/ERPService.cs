@@ -1,33 +1,23 @@
+using Fenvanex.Framework.Net.Core.Logging;
 using static Fenvanex.Framework.Net.Core.Model.Enums;
 using Fenvanex.Framework.Net.Core.Model.Service;
 using Fenvanex.Framework.Net.UI.Core.Model;
 using Fenvanex.Framework.Net.UI.Core.Services;
 using DRADETO.ERP.Shared;
-using DRADETO.ERP.Shared.DTO.Cloture;
-using DRADETO.ERP.Shared.DTO.Company;
-using DRADETO.ERP.Shared.DTO.Contrat;
-using DRADETO.ERP.Shared.DTO.Devis;
-using DRADETO.ERP.Shared.DTO.Facture;
-using DRADETO.ERP.Shared.DTO.Finance;
-using DRADETO.ERP.Shared.DTO.GestionComptabilite;
-using DRADETO.ERP.Shared.DTO.Intervention;
-using DRADETO.ERP.Shared.DTO.Planning;
-using DRADETO.ERP.Shared.DTO.Reglement;
-using DRADETO.ERP.Shared.DTO.Releance;
-using DRADETO.ERP.Shared.DTO.Role;
-using DRADETO.ERP.Shared.DTO.SiteDTO;
 using DRADETO.ERP.Shared.Model;
 using DRADETO.ERP.UI.Shared.Model;
 using global::Mapster;
 using MapsterMapper;
 using Microsoft.Extensions.Logging;
 using System.IO.Compression;
-using static Fenvanex.Framework.Net.Core.Model.Service.Requests;
 
 namespace DRADETO.ERP.UI.Shared.Services
 {
     public partial class ERPService : ApiService<BAuthenticatedUser>, IERPService
     {
+        public ERPService(IHttpClientFactory factory, AccountStoreBase<BAuthenticatedUser> accountStore, IAppLogger<ERPService> logger)
+            : base(factory, accountStore, logger) { }
+
         #region CompanyOperation
         /// <summary>Supprime une company.</summary>
         public async Task<ApiResult<DeleteResult?>> Company_DeleteAsync(int companyId)
@@ -84,7 +74,7 @@ namespace DRADETO.ERP.UI.Shared.Services
 
         #region ExportComptaOperation
         /// <summary>Supprime un export comptable.</summary>
-        public async Task<ApiResult<DeleteResult>> Export_DeleteAsync(int exportId)
+        public async Task<ApiResult<DeleteResult>> ExportCompta_DeleteAsync(int exportId)
         {
             return await PostAsync<DeleteResult>(
                 Fenvanex.Framework.Net.Core.Routes.Combine("exportcomptacontroller", "exportcomptadelete"),
