@@ -226,7 +226,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                     {
                         // Any non-success delete result is reported as the family still being used
                         // by articles.
-                        if (result.Data == DeleteResult.Success)
+                        if (result.Data == DeleteResult.Deleted)
                         {
 
                             NotifySuccess("Famille supprimée.");
@@ -290,7 +290,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         protected override async Task<BArticleToEdit?> LoadEntityCoreAsync()
         {
             // 1) On ouvre systématiquement le dossier des fichiers lié à cet article !!!
-            ArticleFilesVM.FileLinkType = DRADETO.ERP.Shared.Model.Enums.Enums.FileLinkType.ProductFile;
+            ArticleFilesVM.FileLinkType = DRADETO.ERP.Shared.Model.Enums.Enums.FileLinkType.Article;
             // Only an existing article that is not being duplicated links to its own files; a new
             // or duplicated article starts with no file link until it is saved.
             ArticleFilesVM.FileLinkId = _isDuplicate == false ? this.ItemToEdit?.Id : null;

@@ -61,7 +61,7 @@ internal partial class ArticleExportDialogViewModel : ERPViewModelBase, HandyCon
             // A missing company id is sent as 0 rather than null. ExportInactives is passed as
             // IsActive, so its true/false/null value goes straight into the request's active
             // filter.
-            ApiResult<ArticlesExportCsvResponse>? getFullPackage = await _service.Articles_ExportCsvAsync(new() { CompanyId = _accountStore.CurrentCompanyId.GetValueOrDefault(), IsActive = ExportInactives });
+            ApiResult<ArticlesExportCsvResponse>? getFullPackage = await _service.Articles_ExportCsvAsync(new() { CompanyId = _accountStore.CurrentCompanyId.GetValueOrDefault(), IsActive = ExportInactives }, default);
             // A null result or an empty line list leaves the dialog open with no file written and
             // no message shown.
             if (getFullPackage?.Data?.CsvLines != null && getFullPackage.Data.CsvLines.Any())

@@ -235,7 +235,7 @@ internal partial class ArticleStockStatusViewModel : ERPListViewModelBase<Articl
         {
             CompanyId = _accountStore.CurrentCompany?.Id ?? 0,
             MovementType = StockMovementType.Adjustment,
-            Status = StockMovementStatus.Completed,
+            Status = StockMovementStatus.Validated,
             DestinationLocationId = SelectedItem.StockLocationId,
             CreatedByUserId = _accountStore.CurrentUser?.Id,
             Reference = $"AJUSTEMENT-{DateTime.Today:yyyyMMdd}",

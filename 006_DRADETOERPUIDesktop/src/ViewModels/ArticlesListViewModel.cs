@@ -250,7 +250,7 @@ internal partial class ArticlesListViewModel
                 {
                     switch (addResult.Data)
                     {
-                        case DeleteResult.DeletedCompletley:
+                        case DeleteResult.Deleted:
                             NotifySuccess("Famille supprimée.");
                             await LoadFamiliesAsync();
                             break;
@@ -327,7 +327,7 @@ internal partial class ArticlesListViewModel
                 {
                     switch (addResult.Data)
                     {
-                        case DeleteResult.DeletedCompletley:
+                        case DeleteResult.Deleted:
                             NotifySuccess("Article supprimé.");
                             await SearchCommand.ExecuteAsync(null);
                             break;

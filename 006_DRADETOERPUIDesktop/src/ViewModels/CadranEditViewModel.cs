@@ -123,7 +123,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 
                 if (_accountStore != null && _accountStore.CurrentUser != null)
                 {
-                    if (_accountStore.CurrentUser.HasPermission(AccessRights.Right12_Sites))
+                    if (_accountStore.CurrentUser.HasPermission(AccessRights.Sites_Edit))
                         return true;
                 }
                 return false;

@@ -52,7 +52,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             {
                 if (_accountStore != null && _accountStore.CurrentUser != null)
                 {
-                    if (_accountStore.CurrentUser.HasPermission(AccessRights.ModifySite))
+                    if (_accountStore.CurrentUser.HasPermission(AccessRights.Sites_Edit))
                     {
                         return true;
                     }
@@ -151,7 +151,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                     IsBusy = true;
                     // The list is searched again after deletion so the removed dial disappears and
                     // the selection is reset.
-                    await _service.Cadran_DeleteAsync(SelectedItem.Id);
+                    await _service.Cadran_DeleteAsync(SelectedItem.Id.Value);
                     IsBusy = false;
                     NotifyInfo("Suppression effectuée !");
                     SearchCommand.Execute(null);
@@ -262,7 +262,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             {
                 // The server decides the new order; the list is reloaded to show it, since local
                 // positions are not updated.
-                await _service.Cadran_MoveAsync(SelectedItem.Id, MoveDirection.Up);
+                await _service.Cadran_MoveAsync(SelectedItem.Id.Value, MoveDirection.Up);
                 SearchCommand.Execute(null);
             }
         }
@@ -281,7 +281,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         {
             if (SelectedItem != null)
             {
-                await _service.Cadran_MoveAsync(SelectedItem.Id, MoveDirection.Down);
+                await _service.Cadran_MoveAsync(SelectedItem.Id.Value, MoveDirection.Down);
                 SearchCommand.Execute(null);
             }
         }

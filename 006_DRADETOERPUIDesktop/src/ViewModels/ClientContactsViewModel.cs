@@ -88,7 +88,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 // simply disabled.
                 if (_accountStore != null
                     && _accountStore.CurrentUser != null
-                    && _accountStore.CurrentUser.HasPermission(AccessRights.GERER_LES_SITE))
+                    && _accountStore.CurrentUser.HasPermission(AccessRights.Sites_Edit))
                 {
                     return true;
                 }
@@ -308,7 +308,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 {
                     // The returned result is not inspected; the list is refreshed whether or not
                     // the change succeeded.
-                    await _service.ClientContact_SetParDefautAsync(SelectedItem.Client_Id.Value, SelectedItem.Contact.Id);
+                    await _service.ClientContact_SetParDefautAsync(SelectedItem.Client_Id.Value, SelectedItem.Contact.Id.Value);
 
                     SearchCommand.Execute(null);
                 }

@@ -138,8 +138,8 @@ internal partial class ClientEditViewModel : ERPFormViewModelBase<BClientToEdit>
     {
         base.OnItemToEditPropertyChanged(e);
 			
-		if (e.PropertyName == nameof(BClient.Nom)
-            || e.PropertyName == nameof(BClient.Siret))
+		if (e.PropertyName == nameof(BClientToEdit.Nom)
+            || e.PropertyName == nameof(BClientToEdit.Siret))
         {
             OnPropertyChanged(nameof(Title));
             OnPropertyChanged(nameof(Subtitle));
@@ -148,25 +148,25 @@ internal partial class ClientEditViewModel : ERPFormViewModelBase<BClientToEdit>
             TryGetInfosEntrepriseCommand.NotifyCanExecuteChanged();
         }
 
-        if (e.PropertyName == nameof(BClient.Adresses)
-            || e.PropertyName == nameof(BClient.MainAdresse))
+        if (e.PropertyName == nameof(BClientToEdit.Adresses)
+            || e.PropertyName == nameof(BClientToEdit.MainAdresse))
         {
             ClientAdressesVM?.SetItems(ItemToEdit?.Adresses);
         }
 
-        if (e.PropertyName == nameof(BClient.Siret))
+        if (e.PropertyName == nameof(BClientToEdit.Siret))
         {
             // The uniqueness checks run without being awaited; each alert flag changes when its
             // server answer arrives.
             CheckSiretCommand?.ExecuteAsync(null);
         }
 
-        if (e.PropertyName == nameof(BClient.Code_Client))
+        if (e.PropertyName == nameof(BClientToEdit.Code_Client))
         {
             CheckCodeClientCommand?.ExecuteAsync(null);
         }
 
-        if (e.PropertyName == nameof(BClient.Code_Compta))
+        if (e.PropertyName == nameof(BClientToEdit.Code_Compta))
         {
             CheckCodeComptaCommand?.ExecuteAsync(null);
         }

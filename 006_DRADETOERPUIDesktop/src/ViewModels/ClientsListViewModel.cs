@@ -234,7 +234,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         {
             if (SelectedItem != null
                 && _accountStore.CurrentUser != null
-                && _accountStore.CurrentUser.HasPermission(AccessRights.ManageOthersArchivesFiles))
+                && _accountStore.CurrentUser.HasPermission(AccessRights.Clients_CreateDelete))
             {
                 return true;
             }
@@ -259,7 +259,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 {
                     IsBusy = true;
 
-                    var Result = await _service.Client_DeleteAsync(SelectedItem.Id);
+                    var Result = await _service.Client_DeleteAsync(SelectedItem.Id.Value);
 
                     // IsBusy is cleared before the result is handled, so the notification is shown
                     // while the list is usable again.
@@ -270,10 +270,10 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                         // value counts as a failure.
                         switch (Result.Data)
                         {
-                            case Fenvanex.Framework.Net.Core.Model.Enums.DeleteResult.Succeeded:
+                            case Fenvanex.Framework.Net.Core.Model.Enums.DeleteResult.Deleted:
                                 NotifyInfo("Suppression effectuée !");
                                 break;
-                            case Fenvanex.Framework.Net.Core.Model.Enums.DeleteResult.OnlyDisabled:
+                            case Fenvanex.Framework.Net.Core.Model.Enums.DeleteResult.Deactivated:
                                 NotifyInfo("Désactivation effectuée !");
                                 break;
                             default:
@@ -292,7 +292,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         {
             if (_service != null
                 && _accountStore.CurrentUser != null
-                && _accountStore.CurrentUser.HasPermission(AccessRights.ManageOthersArchivesFiles))
+                && _accountStore.CurrentUser.HasPermission(AccessRights.Clients_CreateDelete))
             {
                 return true;
             }

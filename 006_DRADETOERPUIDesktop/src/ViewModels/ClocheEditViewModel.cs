@@ -78,7 +78,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         {
             get
             {
-                if (_accountStore is not null && _accountStore.CurrentUser is not null && _accountStore.CurrentUser.HasPermission(AccessRights.Setting_Write))
+                if (_accountStore is not null && _accountStore.CurrentUser is not null && _accountStore.CurrentUser.HasPermission(AccessRights.Sites_Edit))
                     return true;
                 return false;
             }
@@ -121,7 +121,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         {
             // The file list is linked to the source Id even when duplicating, because ItemToEdit
             // still holds the original Id at this point; only the loaded data has its Id cleared.
-            ClocheFilesVM.FileLinkType = Enums.FileLinkType.CLOCHE;
+            ClocheFilesVM.FileLinkType = Enums.FileLinkType.Cloche;
             ClocheFilesVM.FileLinkId = ItemToEdit?.Id;
 
             if (ItemToEdit?.Id is not null)

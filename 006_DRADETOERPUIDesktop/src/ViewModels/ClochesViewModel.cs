@@ -87,7 +87,7 @@ internal partial class ClochesViewModel : ERPListViewModelBase<ClocheToList, Des
         {
             // A missing account store or no logged-in user counts as lacking the right, so every
             // edit command except Edit stays disabled.
-            if (_accountStore != null && _accountStore.CurrentUser != null && _accountStore.CurrentUser.HasPermission(AccessRights.SitesEdit))
+            if (_accountStore != null && _accountStore.CurrentUser != null && _accountStore.CurrentUser.HasPermission(AccessRights.Sites_Edit))
                 return true;
             return false;
         }
@@ -184,7 +184,7 @@ internal partial class ClochesViewModel : ERPListViewModelBase<ClocheToList, Des
                 // The service result is not inspected here; the success notice and refresh follow
                 // whatever the call returns.
                 IsBusy = true;
-                await _service.Cloche_DeleteAsync(SelectedItem.Id);
+                await _service.Cloche_DeleteAsync(SelectedItem.Id.Value);
                 IsBusy = false;
                 // The list is reloaded so the deleted bell disappears and the remaining order
                 // reflects the server.
@@ -318,7 +318,7 @@ internal partial class ClochesViewModel : ERPListViewModelBase<ClocheToList, Des
         {
             // The move is done by the service; the list is searched again afterwards so the
             // displayed order matches the server.
-            await _service.Cloche_MoveAsync(SelectedItem.Id, MoveDirection.Up);
+            await _service.Cloche_MoveAsync(SelectedItem.Id.Value, MoveDirection.Up);
             SearchCommand.Execute(null);
         }
     }
@@ -330,7 +330,7 @@ internal partial class ClochesViewModel : ERPListViewModelBase<ClocheToList, Des
     {
         if (SelectedItem != null)
         {
-            await _service.Cloche_MoveAsync(SelectedItem.Id, MoveDirection.Down);
+            await _service.Cloche_MoveAsync(SelectedItem.Id.Value, MoveDirection.Down);
             SearchCommand.Execute(null);
         }
     }

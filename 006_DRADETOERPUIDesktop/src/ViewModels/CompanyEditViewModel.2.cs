@@ -373,7 +373,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             get
             {
                 BCompanyFacturationSettingsToEdit? result = null;
-                if(DisplayedReport is not null && DisplayedReport.ReportType == DocumentType.Quote)
+                if(DisplayedReport is not null && DisplayedReport.ReportType == DocumentType.Devis)
                 {
                     // Quote and invoice views share one settings object; a fresh instance is
                     // returned when none is loaded so the view always has something to bind to,
@@ -392,7 +392,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             get
             {
                 BCompanyFacturationSettingsToEdit? result = null;
-                if (DisplayedReport is not null && DisplayedReport.ReportType == DocumentType.Invoice)
+                if (DisplayedReport is not null && DisplayedReport.ReportType == DocumentType.Facture)
                 {
                     result = FacturationSettings ?? new();
                 }
@@ -417,7 +417,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 
                 // Always yields exactly two entries, Quote then Invoice; a failed fetch adds an
                 // empty placeholder so DisplayedReport is never null for those two types.
-                foreach (var documentType in new[] { DocumentType.Quote, DocumentType.Invoice })
+                foreach (var documentType in new[] { DocumentType.Devis, DocumentType.Facture })
                 {
                     var result = await _service.CompanyReport_GetForEditAsync(ItemToEdit.Id.Value, documentType);
                     if (result.IsSuccess && result.Data is not null)
@@ -493,7 +493,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                     companyReport = new()
                     {
                         AppCompanyId = ItemToEdit.Id.Value,
-                        ReportType = DocumentType.Quote,
+                        ReportType = DocumentType.Devis,
                     };
                 }
                 // When no report is displayed a Quote placeholder is used only to build the path;

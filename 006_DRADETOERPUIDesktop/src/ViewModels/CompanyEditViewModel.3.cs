@@ -419,7 +419,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 $"Supprimer le fichier '{SelectedCompanyAppFile.Name}' ?");
             if (confirm)
             {
-                var result = await _service.CompanyAppFile_DeleteAsync(SelectedCompanyAppFile.CompanyId.Value, SelectedCompanyAppFile.Id);
+                var result = await _service.CompanyAppFile_DeleteAsync(SelectedCompanyAppFile.CompanyId.Value, SelectedCompanyAppFile.Id.Value);
                 if (HandleApiResult(result))
                     await LoadCompanyAppFilesAsync();
             }
@@ -437,7 +437,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 try
                 {
                     await _service.DownloadAndOpenFileAsync(
-                        SelectedCompanyAppFile.Id,
+                        SelectedCompanyAppFile.Id.Value,
                         SelectedCompanyAppFile?.Name ?? string.Empty,
                         SelectedCompanyAppFile?.Extension ?? ".pdf"
                     );

@@ -131,7 +131,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             {
                 if (this.ItemToEdit.Id != null)
                 {
-                    ApiResult<List<BDepartementConfigurationToEdit>?>? departementsConfiguration = await this._service.DepartementConfigurations_GetAllToEdit(this.ItemToEdit.Id.Value);
+                    ApiResult<List<BDepartementConfigurationToEdit>?>? departementsConfiguration = await this._service.DepartementConfigurations_GetAllToEdit(this.ItemToEdit.Id.Value, default);
 
                     if (departementsConfiguration != null && departementsConfiguration.Data != null && this.HandleApiResult(departementsConfiguration))
                     {
@@ -152,7 +152,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             ApiResult<NumberingSearchResponse?>? numberingSearchResult = await this._service.Numbering_Search(new NumberingSearchRequest()
             {
                 CompanyId = this.ItemToEdit?.Id
-            });
+            }, default);
 
             if (numberingSearchResult != null && numberingSearchResult.Data != null && this.HandleApiResult(numberingSearchResult) && numberingSearchResult.Data.Items != null)
             {
@@ -166,7 +166,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 {
                     if (numbering.Id > 0)
                     {
-                        ApiResult<BAppNumberingToEdit?>? result = await this._service.Numbering_GetForEdit(numbering.Id);
+                        ApiResult<BAppNumberingToEdit?>? result = await this._service.Numbering_GetForEdit(numbering.Id.Value);
 
                         if (result != null && result.Data != null && this.HandleApiResult(result))
                         {

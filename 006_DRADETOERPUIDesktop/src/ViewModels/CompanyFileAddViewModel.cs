@@ -1,3 +1,4 @@
+using DRADETO.ERP.UI.Desktop.Extensions;
 using Fenvanex.Framework.Net.Core.Attributes;
 using Fenvanex.Framework.Net.Core.Logging;
 using Fenvanex.Framework.Net.UI.Core.Model;

@@ -13,6 +13,7 @@ using Fenvanex.Framework.Net.UI.Core.Messages;
 using Fenvanex.Framework.Net.UI.WPF.Configuration;
 using Fenvanex.Framework.Net.UI.WPF.Services;
 using static DRADETO.ERP.Shared.Model.Enums.Enums;
+using static DRADETO.ERP.Shared.Enums;
 namespace DRADETO.ERP.UI.Desktop.ViewModels
 {
 	internal partial class ContratEditViewModel : ERPFormViewModelBase<BContratToEdit>
@@ -54,7 +55,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 			get
 			{
 				// Only users allowed to edit the organisation chart may change a site's contracts.
-				if (_accountStore != null && _accountStore.CurrentUser != null && _accountStore.CurrentUser.HasPermission(AccessRights.EditOrganizationChart))
+				if (_accountStore != null && _accountStore.CurrentUser != null && _accountStore.CurrentUser.HasPermission(AccessRights.Sites_Edit))
 					return true;
 				else
 					return false;
@@ -94,7 +95,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 		{
 			// Pas d'appel direct à la surcharge Initialize() de la base
 			// car on ne connait pas l'Id tant qu'on n'appelle pas LoadEntityAsync();
-			ContratFilesVM.FileLinkType = Shared.Model.Enums.Enums.FileLinkType.Contrat;
+			ContratFilesVM.FileLinkType = DRADETO.ERP.Shared.Model.Enums.Enums.FileLinkType.Contrat;
 			// For a new contract this stays null, so the files sub-view has no contract to attach
 			// files to yet.
 			ContratFilesVM.FileLinkId = ItemToEdit?.Id;

@@ -13,6 +13,7 @@ using Fenvanex.Framework.Net.UI.Core.Messages;
 using Fenvanex.Framework.Net.UI.WPF.Configuration;
 using Fenvanex.Framework.Net.UI.WPF.Services;
 using static DRADETO.ERP.Shared.Model.Enums.Enums;
+using static DRADETO.ERP.Shared.Enums;
 using CommunityToolkit.Mvvm.Input;
 using HandyControl.Controls;
 using Microsoft.Extensions.DependencyInjection;
@@ -69,7 +70,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 		{
 			get
 			{
-				if (_accountStore != null && _accountStore.CurrentUser != null && _accountStore.CurrentUser.HasPermission(AccessRights.EditOrganizationChart))
+				if (_accountStore != null && _accountStore.CurrentUser != null && _accountStore.CurrentUser.HasPermission(AccessRights.Sites_Edit))
 					return true;
 				else
 					return false;
@@ -133,7 +134,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 					IsBusy = true;
 					// The delete result is not checked here: the success message and refresh
 					// follow regardless.
-					await _service.Contrat_DeleteAsync(base.SelectedItem.Id);
+					await _service.Contrat_DeleteAsync(base.SelectedItem.Id.Value);
 					IsBusy = false;
 					NotifyInfo("Suppression effectuée !");
 					// The list is reloaded so the deleted contract disappears.

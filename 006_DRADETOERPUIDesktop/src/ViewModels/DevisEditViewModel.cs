@@ -110,7 +110,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             {
                 // Editing requires the ERP_DEVIS_EDIT right. A missing store or user counts as no
                 // right.
-                return _accountStore?.CurrentUser?.HasPermission(AccessRights.ERP_DEVIS_EDIT) == true;
+                return _accountStore?.CurrentUser?.HasPermission(AccessRights.Devis_Write) == true;
             }
         }
 

@@ -79,7 +79,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             request.CompanyId = _accountStore.CurrentCompanyId;
             request.ClientId = _clientId;
             // Only quotes in progress, including those whose work has started, can be picked.
-            request.StatutList = [DRADETO.ERP.Shared.Enums.StatutDevis.EnCours, DRADETO.ERP.Shared.Enums.StatutDevis.EnCoursChantier];
+            request.StatutList = [DRADETO.ERP.Shared.Enums.StatutDevis.Accepte, DRADETO.ERP.Shared.Enums.StatutDevis.Facture];
 
             ApiResult<DevisSearchResponse?> result = await _service.Devis_SearchAsync(request, cancelToken);
             // A failed call returns null rather than partial data.

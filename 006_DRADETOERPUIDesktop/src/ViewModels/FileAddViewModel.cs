@@ -1,5 +1,6 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
+using DRADETO.ERP.UI.Desktop.Extensions;
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;
 using DRADETO.ERP.UI.Shared.Services;
@@ -163,6 +164,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             file.ItemToEdit.CreatedDate = DateTime.Now;
             file.ItemToEdit.Name = Path.GetFileNameWithoutExtension(file.SelectedFilePath);
             file.ItemToEdit.Extension = Path.GetExtension(file.SelectedFilePath);
+            file.ItemToEdit.FileType = FileTypeHelper.GetFileType(file.ItemToEdit.Extension);
             NotifySuccess($"L'upload du fichier '{fileName}' s'est terminé avec succès !");
           }
           else

@@ -1,3 +1,4 @@
+using System.IO;
 using DRADETO.ERP.Shared.Model;
 using DRADETO.ERP.Shared.Model.Enums;
 using DRADETO.ERP.Shared.Model.Service;
@@ -116,7 +117,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                     // Types liés au site, tous cochés par défaut
                     //
                     var subTypes = new ObservableCollection<Shared.Model.ToEdit.BFileLinkTypeToSelect>(
-                        new[] { FileLinkType.Dial, FileLinkType.Bell, FileLinkType.LightningRod, FileLinkType.Intervention, FileLinkType.Contract }
+                        new[] { FileLinkType.Cadran, FileLinkType.Cloche, FileLinkType.Paratonnerre, FileLinkType.Intervention, FileLinkType.Contrat }
                         .Select(o => new Shared.Model.ToEdit.BFileLinkTypeToSelect
                         {
                             FileLinkType = o,
@@ -133,17 +134,17 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 
                     SubFileLinkTypes = subTypes;
                     break;
-                case FileLinkType.Dial:
+                case FileLinkType.Cadran:
                     Title = "Fichiers cadran";
                     Subtitle = "Liste des fichiers du cadran";
                     SubFileLinkTypes = null;
                     break;
-                case FileLinkType.Bell:
+                case FileLinkType.Cloche:
                     Title = "Fichiers cloche";
                     Subtitle = "Liste des fichiers de la cloche";
                     SubFileLinkTypes = null;
                     break;
-                case FileLinkType.LightningRod:
+                case FileLinkType.Paratonnerre:
                     Title = "Fichiers paratonnerre";
                     Subtitle = "Liste des fichiers du paratonnerre";
                     SubFileLinkTypes = null;
@@ -153,17 +154,17 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                     Subtitle = "Liste des fichiers de l'intervention";
                     SubFileLinkTypes = null;
                     break;
-                case FileLinkType.Contract:
+                case FileLinkType.Contrat:
                     Title = "Fichiers contrat";
                     Subtitle = "Liste des fichiers du contrat";
                     SubFileLinkTypes = null;
                     break;
-                case FileLinkType.Quote:
+                case FileLinkType.Devis:
                     Title = "Fichiers devis";
                     Subtitle = "Liste des fichiers du devis";
                     SubFileLinkTypes = null;
                     break;
-                case FileLinkType.Invoice:
+                case FileLinkType.Facture:
                     Title = "Fichiers facture";
                     Subtitle = "Liste des fichiers de la facture";
                     SubFileLinkTypes = null;
@@ -250,7 +251,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 try
                 {
                     // When the item has no extension, ".pdf" is used for opening.
-                    await _service.DownloadAndOpenFileAsync(SelectedItem.Id, SelectedItem?.Name ?? string.Empty, SelectedItem?.Extension ?? ".pdf");
+                    await _service.DownloadAndOpenFileAsync(SelectedItem.Id.Value, SelectedItem?.Name ?? string.Empty, SelectedItem?.Extension ?? ".pdf");
                 }
                 catch (Exception ex)
                 {
@@ -282,7 +283,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                     IsBusy = true;
                     // Busy is set around the delete call only. The list is refreshed afterwards,
                     // so the deleted row disappears.
-                    await _service.AppFile_DeleteAsync(SelectedItem.Id);
+                    await _service.AppFile_DeleteAsync(SelectedItem.Id.Value);
                     IsBusy = false;
 
                     NotifyInfo("Suppression effectuée !");
@@ -423,7 +424,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 
                 try
                 {
-                    var imageBytes = await LoadPreviewImageBytesAsync(SelectedItem.Id, token);
+                    var imageBytes = await LoadPreviewImageBytesAsync(SelectedItem.Id.Value, token);
                     // Selection or the preview toggle may have changed during the await, so a
                     // stale result is dropped here.
                     if (token.IsCancellationRequested) return;

@@ -165,7 +165,7 @@ internal partial class InterventionCalendarViewModel :
 		get
 		{
 			if (_accountStore?.CurrentUser is not null
-				&& _accountStore.CurrentUser.HasPermission(AccessRights.RecupererPlanningInterventionToutesLesInterventions))
+				&& _accountStore.CurrentUser.HasPermission(AccessRights.Interventions_Read_All))
 			{
 				return true;
 			}
@@ -299,7 +299,7 @@ internal partial class InterventionCalendarViewModel :
 		{
 			IsActive = true,
 			IsTechnicien = true,
-		});
+		}, default);
 		if (result is not null && HandleApiResult(result))
 		{
 			if (result.Data?.Items is not null)
@@ -386,7 +386,7 @@ internal partial class InterventionCalendarViewModel :
 				EndDate = end
 			};
 
-			var result = await _service.InterventionsToPlan_Search(request);
+			var result = await _service.InterventionsToPlan_Search(request, default);
 			// Settings are persisted right after each query so the filters and selected
 			// technicians survive a restart.
 			SaveSettings();
@@ -416,7 +416,7 @@ internal partial class InterventionCalendarViewModel :
 					CompanyId = _accountStore.CurrentCompanyId ?? 0,
 					StartDate = start,
 					EndDate = end
-				});
+				}, default);
 				if (planningObservations.IsSuccess)
 				{
 					// A failed observations call keeps the previously loaded observations instead

@@ -106,7 +106,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             {
                 // Only ids are returned; Result from IDialogResultable is never set by these
                 // commands.
-                ResultSitesIds = new(SitesCartoVM.SelectedItems.Select(o => o.Id));
+                ResultSitesIds = new(SitesCartoVM.SelectedItems.Select(o => o.Id.Value));
                 CloseAction();
             }
         }
@@ -120,7 +120,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             // An empty but non-null list still closes the dialog, returning an empty id list.
             if (SitesCartoVM.CurrentItems != null)
             {
-                ResultSitesIds = SitesCartoVM.CurrentItems?.Select(o => o.Id).ToList();
+                ResultSitesIds = SitesCartoVM.CurrentItems?.Select(o => o.Id.Value).ToList();
                 CloseAction();
             }
         }

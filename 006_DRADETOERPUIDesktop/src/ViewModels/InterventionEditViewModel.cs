@@ -133,7 +133,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 		{
 			get
 			{
-				if(_accountStore is not null && _accountStore.CurrentUser is not null && _accountStore.CurrentUser.HasPermission(DRADETO.ERP.Shared.Enums.AccessRights.InterventionModificationApresCloture))
+				if(_accountStore is not null && _accountStore.CurrentUser is not null && _accountStore.CurrentUser.HasPermission(DRADETO.ERP.Shared.Enums.AccessRights.Interventions_Terminees_Modification))
 				{
 					return true;
 				}
@@ -220,7 +220,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 
 				if(result is not null && result.Data is not null && HandleApiResult(result))
 				{
-					InterventionFilesVM.FileLinkType = Enums.FileLinkType.Interventions;
+					InterventionFilesVM.FileLinkType = Enums.FileLinkType.Intervention;
 					InterventionFilesVM.FileLinkId = result.Data?.Id;
 
 					// Records whether the intervention was already finished at opening;
@@ -288,7 +288,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 
 		private async Task LoadUsersAsync()
 		{
-			var result = await _service.ErpUsers_Search(new ErpUsersSearchRequest() { IsActive = true, IsTechnicien = true });
+			var result = await _service.ErpUsers_Search(new ErpUsersSearchRequest() { IsActive = true, IsTechnicien = true }, default);
 
 			if(result is not null && HandleApiResult(result))
 			{
@@ -331,7 +331,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 		{
 			if(ItemToEdit is not null && ItemToEdit.Site is not null)
 			{
-				var result = await _service.Paratonnerres_Search(new ParatonnerreSearchRequest() { SiteId = ItemToEdit.Site.Id });
+				var result = await _service.Paratonnerres_Search(new ParatonnerreSearchRequest() { SiteId = ItemToEdit.Site.Id }, default);
 
 				if(result is not null && HandleApiResult(result))
 				{
@@ -373,7 +373,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 
 				if(objs.Any())
 				{
-					UsersForResponsable.AddRange(objs.Select(o => o.ItemToSelect));
+					foreach (var obj in objs) UsersForResponsable.Add(obj.ItemToSelect);
 				}
 
 				// ToList takes a snapshot so that removing items below does not modify the
@@ -604,7 +604,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 			{
 				if(SelectedParatonnerre is not null)
 				{
-					var result = await _service.InterventionParatonnerre_GetForEditAsync(ItemToEdit?.Id, SelectedParatonnerre.Id);
+					var result = await _service.InterventionParatonnerre_GetForEditAsync(ItemToEdit?.Id, SelectedParatonnerre.Id.Value);
 
 					if(result is not null)
 					{

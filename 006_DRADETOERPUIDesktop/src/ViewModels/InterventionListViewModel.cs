@@ -30,8 +30,8 @@ internal partial class InterventionListViewModel : ERPListViewModelBase<Interven
     {
         public InterventionEtatPlanification Etat { get; set; }
         public string Nom { get; set; } = null!;
-        public string Description => InterventionEtatPlanification_GetDescription(Etat);
-        public string Color => GetEtatIntervention_HexColor(Etat);
+        public string Description => Etat.InterventionEtatPlanification_GetDescription();
+        public string Color => Etat.GetEtatIntervention_HexColor();
         public string IconName => EtatInterventionHelper.GetIconName(Etat);
         public Geometry IconGeometry => EtatInterventionHelper.GetIconGeometry(Etat);
     }
@@ -177,7 +177,7 @@ internal partial class InterventionListViewModel : ERPListViewModelBase<Interven
     /// any other state gives true.
     /// </summary>
     public bool DisplayPlanificationSelectionDates => AllEtatsInterventionToSelect?.Where(o => o.IsSelected)?.Select(o => o.ItemToSelect.Etat) is IEnumerable<InterventionEtatPlanification> selectedEtats
-        && (!selectedEtats.Any() || selectedEtats.Any(o => o != InterventionEtatPlanification.EnAttenteRappel));
+        && (!selectedEtats.Any() || selectedEtats.Any(o => o != InterventionEtatPlanification.NonPlannifiee));
 
     public string? SearchTerm
     {
@@ -265,7 +265,7 @@ internal partial class InterventionListViewModel : ERPListViewModelBase<Interven
     private async Task LoadUsersAsync()
     {
         var request = new ErpUsersSearchRequest() { IsActive = true, IsTechnicien = true };
-        var result = await _service.ErpUsers_Search(request);
+        var result = await _service.ErpUsers_Search(request, default);
         if (
             result is not null
             && HandleApiResult(result)
@@ -335,7 +335,7 @@ internal partial class InterventionListViewModel : ERPListViewModelBase<Interven
                 // IsBusy is reset only when the delete call returns; an exception from it leaves
                 // the view busy.
                 IsBusy = true;
-                await _service.Intervention_DeleteAsync(SelectedItem.Id);
+                await _service.Intervention_DeleteAsync(SelectedItem.Id.Value);
                 IsBusy = false;
                 NotifyInfo("Suppression effectuée !");
                 // The list is refreshed after the delete so that the removed intervention
@@ -353,7 +353,7 @@ internal partial class InterventionListViewModel : ERPListViewModelBase<Interven
         SiteToList? siteToUse = null;
         if (SiteId is not null)
         {
-            var siteSearchResult = await _service.Sites_SearchByIdsAsync(new() { SitesIdsToSearch = [SiteId.Value] });
+            var siteSearchResult = await _service.Sites_SearchByIdsAsync(new() { SitesIdsToSearch = [SiteId.Value] }, default);
             if (HandleApiResult(siteSearchResult))
             {
                 siteToUse = siteSearchResult.Data?.Items?.FirstOrDefault();
@@ -413,7 +413,7 @@ internal partial class InterventionListViewModel : ERPListViewModelBase<Interven
         IsBusy = true;
         try
         {
-            ApiResult<BInterventionToEdit>? result = await _service.Intervention_GetForEditAsync(SelectedItem.Id);
+            ApiResult<BInterventionToEdit>? result = await _service.Intervention_GetForEditAsync(SelectedItem.Id.Value);
             if (result?.Data is not null)
             {
                 // The current company id is used when known, otherwise 1.

@@ -96,11 +96,11 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 		/// </summary>
 		public WeekSummaryLevel SummaryLevel => TotalCount switch
 		{
-			0 => WeekSummaryLevel.Empty,
-			> 0 when CompletedCount == 0 => WeekSummaryLevel.NoneDone,
-			> 0 when CompletedCount < TotalCount => WeekSummaryLevel.Partial,
-			> 0 when CompletedCount == TotalCount => WeekSummaryLevel.Complete,
-			_ => WeekSummaryLevel.Empty
+			0 => WeekSummaryLevel.AucuneIntervention,
+			> 0 when CompletedCount == 0 => WeekSummaryLevel.AucuneInterventionRealisee,
+			> 0 when CompletedCount < TotalCount => WeekSummaryLevel.CertainesInterventionsNonRealisees,
+			> 0 when CompletedCount == TotalCount => WeekSummaryLevel.ToutesInterventionsRealisees,
+			_ => WeekSummaryLevel.AucuneIntervention
 		};
 		public bool HasInterventions => TotalCount > 0;
 

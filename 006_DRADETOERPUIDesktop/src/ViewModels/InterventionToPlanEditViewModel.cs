@@ -178,13 +178,13 @@ internal partial class InterventionToPlanEditViewModel : ERPFormViewModelBase<BI
 
         // A change to the selected Ids on the entity rebuilds the lead list. It does not retick
         // items in AllUsersToSelect.
-        if (e.PropertyName == nameof(BInterventionToPlan.SelectedUserIds))
+        if (e.PropertyName == nameof(BInterventionToPlan.SelectedUsers))
         {
             RefreshUsersForResponsable();
             OnPropertyChanged(nameof(HasResponsableAlert));
             SaveCommand.NotifyCanExecuteChanged();
         }
-        if (e.PropertyName == nameof(BInterventionToPlan.ResponsableUserId))
+        if (e.PropertyName == nameof(BInterventionToPlan.ResponsableUser))
         {
             OnPropertyChanged(nameof(HasResponsableAlert));
             SaveCommand.NotifyCanExecuteChanged();

@@ -100,7 +100,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels {
                 UI.OpenWindow<SiteEditView, object>(formViewModel, null, onClosed: () => {
                     // Manually trigger the send
                     WeakReferenceMessenger.Default.Send(new EntityChangedMessage<BSiteToEdit>());
-                }, null);
+                });
             }
         }
 
@@ -131,7 +131,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels {
                 UI.OpenWindow<SiteEditView, object>(formViewModel, null, onClosed: () => {
                     // Manually trigger the send
                     WeakReferenceMessenger.Default.Send(new EntityChangedMessage<BSiteToEdit>());
-                }, null);
+                });
             }
         }
 

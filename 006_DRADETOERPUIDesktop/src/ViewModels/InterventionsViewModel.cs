@@ -72,7 +72,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels {
 
             // Gestion des onglets en fonction des permissions de l'utilisateur courant.
             if (accountStore.CurrentUser != null
-                && accountStore.CurrentUser.HasPermission(AccessRights.LISTER_MES_INTERVENTIONS)) {
+                && accountStore.CurrentUser.HasPermission(AccessRights.Interventions_Read_Personnal)) {
                 // The list and planning tabs share one permission, so they appear or are hidden
                 // together.
                 Tabs.Add(listViewModel);
@@ -81,8 +81,8 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels {
 
             if (accountStore.CurrentUser != null) {
                 // Either of the two list-all rights is enough to show the calendar tab.
-                if (accountStore.CurrentUser.HasPermission(AccessRights.LISTER_TOUTES_LES_INTERVENTIONS)
-                    || accountStore.CurrentUser.HasPermission(AccessRights.LISTER_TOUTES_LES_INTERVENTIONS_PLANIFIEES)) {
+                if (accountStore.CurrentUser.HasPermission(AccessRights.Interventions_Read_All)
+                    || accountStore.CurrentUser.HasPermission(AccessRights.Interventions_Read_All)) {
                     Tabs.Add(interCalendarViewModel);
                 }
             }

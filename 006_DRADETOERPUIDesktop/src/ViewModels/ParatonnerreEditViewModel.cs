@@ -235,7 +235,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             {
                 if (_accountStore is not null
                     && _accountStore.CurrentUser is not null
-                    && _accountStore.CurrentUser.HasPermission(AccessRights.Site_AccesTab_Cdc))
+                    && _accountStore.CurrentUser.HasPermission(AccessRights.Sites_Edit))
                 {
                     return true;
                 }

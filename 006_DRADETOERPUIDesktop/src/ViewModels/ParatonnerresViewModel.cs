@@ -60,7 +60,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 // A missing account store or user counts as no right, so add, duplicate, delete
                 // and moves stay disabled instead of throwing.
                 if (_accountStore is not null && _accountStore.CurrentUser is not null
-                        && _accountStore.CurrentUser.HasPermission(AccessRights.CanEditPlanningSites))
+                        && _accountStore.CurrentUser.HasPermission(AccessRights.Sites_Edit))
                 {
                     return true;
                 }
@@ -133,7 +133,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                     // true and the reload below is skipped.
                     IsBusy = true;
 
-                    await _service.Paratonnerre_DeleteAsync(SelectedItem.Id);
+                    await _service.Paratonnerre_DeleteAsync(SelectedItem.Id.Value);
 
                     IsBusy = false;
 
@@ -238,7 +238,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             {
                 // The list order comes from the server, so the move is applied there first and the
                 // reload then shows the new position.
-                await _service.Paratonnerre_MoveAsync(SelectedItem.Id, MoveDirection.Up);
+                await _service.Paratonnerre_MoveAsync(SelectedItem.Id.Value, MoveDirection.Up);
 
                 SearchCommand.Execute(null);
             }
@@ -251,7 +251,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         {
             if (SelectedItem is not null)
             {
-                await _service.Paratonnerre_MoveAsync(SelectedItem.Id, MoveDirection.Down);
+                await _service.Paratonnerre_MoveAsync(SelectedItem.Id.Value, MoveDirection.Down);
 
                 SearchCommand.Execute(null);
             }

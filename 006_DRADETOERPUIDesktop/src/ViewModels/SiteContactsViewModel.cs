@@ -57,7 +57,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 			{
 				// Every edit, add, delete and default command depends on this permission; with no
 				// signed-in user all of them stay disabled.
-				return (_accountStore != null && _accountStore.CurrentUser != null && _accountStore.CurrentUser.HasPermission(AccessRights.CRM_SITE_EDIT));
+				return (_accountStore != null && _accountStore.CurrentUser != null && _accountStore.CurrentUser.HasPermission(AccessRights.Sites_Edit));
 			}
 		}
 
@@ -145,7 +145,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 					IsBusy = true;
 					// The list is not searched again after this call, so the deleted row stays
 					// shown until the next search.
-					await _service.User_Delete(user.Contact.Id);
+					await _service.User_Delete(user.Contact.Id.Value);
 					IsBusy = false;
 					NotifyInfo("Suppression effectuée !");
 				}
@@ -236,7 +236,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 			{
 				// The site and contact must both be known before the default can be set; the list
 				// is then searched again so the new default shows.
-				await _service.SiteContact_SetParDefautAsync(SelectedItem.Site_Id.Value, SelectedItem.Contact.Id);
+				await _service.SiteContact_SetParDefautAsync(SelectedItem.Site_Id.Value, SelectedItem.Contact.Id.Value);
 				SearchCommand.Execute(null);
 			}
 		}

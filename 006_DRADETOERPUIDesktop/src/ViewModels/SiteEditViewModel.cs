@@ -124,7 +124,7 @@ internal partial class SiteEditViewModel : ERPFormViewModelBase<BSiteToEdit>
     private bool CanUserEditSite =>
             _accountStore != null
         && _accountStore.CurrentUser != null
-        && _accountStore.CurrentUser.HasPermission(Shared.Enums.AccessRights.Sites_Edit);
+        && _accountStore.CurrentUser.HasPermission(DRADETO.ERP.Shared.Enums.AccessRights.Sites_Edit);
 
     /// <summary>
     /// The quotes tab needs a saved site and one of the three quote view permissions.
@@ -135,9 +135,9 @@ internal partial class SiteEditViewModel : ERPFormViewModelBase<BSiteToEdit>
         {
             if (ItemToEdit != null && ItemToEdit.Id.HasValue
                 && _accountStore.CurrentUser != null
-                && (_accountStore.CurrentUser.HasPermission(Shared.Enums.AccessRights.Documents_Devis_View_All_Sites)
-                    || _accountStore.CurrentUser.HasPermission(Shared.Enums.AccessRights.Documents_Devis_View_Own_Cabinet_Sites)
-                    || _accountStore.CurrentUser.HasPermission(Shared.Enums.AccessRights.Documents_Devis_View_Own_Sites)))
+                && (_accountStore.CurrentUser.HasPermission(DRADETO.ERP.Shared.Enums.AccessRights.Devis_Read)
+                    || _accountStore.CurrentUser.HasPermission(DRADETO.ERP.Shared.Enums.AccessRights.Devis_Read)
+                    || _accountStore.CurrentUser.HasPermission(DRADETO.ERP.Shared.Enums.AccessRights.Devis_Read)))
             {
                 return true;
             }
@@ -154,8 +154,8 @@ internal partial class SiteEditViewModel : ERPFormViewModelBase<BSiteToEdit>
         {
             if (ItemToEdit != null && ItemToEdit.Id.HasValue
                 && _accountStore.CurrentUser != null
-                && (_accountStore.CurrentUser.HasPermission(Shared.Enums.AccessRights.Documents_Factures_View_All_Sites)
-                    || _accountStore.CurrentUser.HasPermission(Shared.Enums.AccessRights.Documents_Factures_View_Own_Sites)))
+                && (_accountStore.CurrentUser.HasPermission(DRADETO.ERP.Shared.Enums.AccessRights.Facture_Read)
+                    || _accountStore.CurrentUser.HasPermission(DRADETO.ERP.Shared.Enums.AccessRights.Facture_Read)))
             {
                 return true;
             }
@@ -388,7 +388,7 @@ internal partial class SiteEditViewModel : ERPFormViewModelBase<BSiteToEdit>
             var clientSelectResult = await UI.ShowDialogAsync<ClientSelectView, ClientToList>(vm);
             if (clientSelectResult != null)
             {
-                var resulter = await _service.Client_GetForEditAsync(clientSelectResult.Id);
+                var resulter = await _service.Client_GetForEditAsync(clientSelectResult.Id.Value);
                 ItemToEdit.Client = resulter.Data;
             }
         }
@@ -529,7 +529,7 @@ internal partial class SiteEditViewModel : ERPFormViewModelBase<BSiteToEdit>
                 Latitude = ItemToEdit.SiteOrClientLatitude,
                 Longitude = ItemToEdit.SiteOrClientLongitude,
                 RadiusInKm = NearbyRadiusKm
-            });
+            }, default);
 
             if (result != null && result.IsSuccess)
             {

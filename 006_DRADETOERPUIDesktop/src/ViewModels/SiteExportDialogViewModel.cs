@@ -39,14 +39,14 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         /// </summary>
         public bool ExportType_Tous
         {
-            get => ExportType == SiteExportType.All;
+            get => ExportType == SiteExportType.Tous;
             set
             {
                 // Every option's change is raised, not just this one, so the previously selected
                 // option unchecks in the view.
                 if (value)
                 {
-                    ExportType = SiteExportType.All;
+                    ExportType = SiteExportType.Tous;
                     OnPropertyChanged(nameof(ExportType_Tous));
                     OnPropertyChanged(nameof(ExportType_CE_Cloche));
                     OnPropertyChanged(nameof(ExportType_CE_Paratonnerre));
@@ -56,12 +56,12 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         }
         public bool ExportType_CE_Cloche
         {
-            get => ExportType == SiteExportType.CE_cloche;
+            get => ExportType == SiteExportType.CE_Cloche;
             set
             {
                 if (value)
                 {
-                    ExportType = SiteExportType.CE_cloche;
+                    ExportType = SiteExportType.CE_Cloche;
                     OnPropertyChanged(nameof(ExportType_Tous));
                     OnPropertyChanged(nameof(ExportType_CE_Cloche));
                     OnPropertyChanged(nameof(ExportType_CE_Paratonnerre));
@@ -71,12 +71,12 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         }
         public bool ExportType_CE_Paratonnerre
         {
-            get => ExportType == SiteExportType.CE_paratonnerre;
+            get => ExportType == SiteExportType.CE_Paratonnerre;
             set
             {
                 if (value)
                 {
-                    ExportType = SiteExportType.CE_paratonnerre;
+                    ExportType = SiteExportType.CE_Paratonnerre;
                     OnPropertyChanged(nameof(ExportType_Tous));
                     OnPropertyChanged(nameof(ExportType_CE_Cloche));
                     OnPropertyChanged(nameof(ExportType_CE_Paratonnerre));
@@ -86,12 +86,12 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         }
         public bool ExportType_CE_ClocheEtParatonnerre
         {
-            get => ExportType == SiteExportType.CE_cloche_et_paratonnerre;
+            get => ExportType == SiteExportType.CE_ClocheEtParatonnerre;
             set
             {
                 if (value)
                 {
-                    ExportType = SiteExportType.CE_cloche_et_paratonnerre;
+                    ExportType = SiteExportType.CE_ClocheEtParatonnerre;
                     OnPropertyChanged(nameof(ExportType_Tous));
                     OnPropertyChanged(nameof(ExportType_CE_Cloche));
                     OnPropertyChanged(nameof(ExportType_CE_Paratonnerre));
@@ -166,7 +166,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                     {
                         CompanyId = _accountStore.CurrentCompanyId.GetValueOrDefault(),
                         ExportType = ExportType
-                    });
+                    }, default);
                 // An empty or failed result writes no file and keeps the dialog open, so the user
                 // can pick another type and retry.
                 if (apiResult != null && apiResult.Data != null && apiResult.Data.CsvLines != null && apiResult.Data.CsvLines.Any())

@@ -53,7 +53,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             get
             {
                 if (_accountStore != null && _accountStore.CurrentUser != null &&
-                   _accountStore.CurrentUser.HasPermission(Shared.Enums.AccessRights.EDIT_SITE))
+                   _accountStore.CurrentUser.HasPermission(DRADETO.ERP.Shared.Enums.AccessRights.Sites_Edit))
                 {
                     return true;
                 }

@@ -72,7 +72,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             {
                 // A missing account store or user means no edit rights, so Add and Delete stay
                 // disabled.
-                if (_accountStore != null && _accountStore.CurrentUser != null && _accountStore.CurrentUser.HasPermission(AccessRights.EZ))
+                if (_accountStore != null && _accountStore.CurrentUser != null && _accountStore.CurrentUser.HasPermission(AccessRights.Sites_Edit))
                     return true;
 
                 return false;

@@ -174,7 +174,7 @@ internal partial class SitesCartoViewModel :
             UnplannedInterventionsOnly = FilterUplannedInterventionsOnly
         };
 
-        var result = await _service.Sites_GetNearbyFromCoordinatesAsync(request);
+        var result = await _service.Sites_GetNearbyFromCoordinatesAsync(request, default);
         if (HandleApiResult(result))
         {
             return result.Data;

@@ -109,7 +109,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             {
                 // Initialisation errors are only logged, so the screen still opens with an empty
                 // list.
-                _logger?.LogError(ex);
+                Log?.Error(ex);
             }
         }
 
@@ -127,7 +127,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             }
             catch (Exception ex)
             {
-                _logger?.LogError(ex);
+                Log?.Error(ex);
             }
         }
         #endregion Public Methods
@@ -365,7 +365,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         {
             if (SelectedItem != null && _accountStore.CurrentUser != null)
             {
-                if (_accountStore.CurrentUser.HasPermission(AccessRights.SitesUpdate) == true)
+                if (_accountStore.CurrentUser.HasPermission(AccessRights.Sites_Edit) == true)
                 {
                     return true;
                 }
@@ -394,7 +394,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 {
                     // IsBusy is not reset if the delete call throws.
                     IsBusy = true;
-                    var result = await _service.Site_DeleteAsync(SelectedItem.Id);
+                    var result = await _service.Site_DeleteAsync(SelectedItem.Id.Value);
                     IsBusy = false;
 
                     if (HandleApiResult(result))
@@ -404,7 +404,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                         {
                             NotifyInfo("Suppression effectuée !");
                         }
-                        else if (result.Data == DeleteResult.SoftDeleted)
+                        else if (result.Data == DeleteResult.Deactivated)
                         {
                             NotifyInfo("Désactivation effectuée !");
                         }
@@ -425,7 +425,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         {
             if (_service != null && _accountStore.CurrentUser is not null)
             {
-                if (_accountStore.CurrentUser.HasPermission(AccessRights.SitesUpdate))
+                if (_accountStore.CurrentUser.HasPermission(AccessRights.Sites_Edit))
                     return true;
             }
 

@@ -113,11 +113,11 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             if (confirm != true) return;
 
             this.IsBusy = true;
-            var result = await this._service.StockLocation_DeleteAsync(this.SelectedItem!.Id);
+            var result = await this._service.StockLocation_DeleteAsync(this.SelectedItem!.Id.Value);
             this.IsBusy = false;
             if (result?.IsSuccess == true)
             {
-                if (result.Data == DeleteResult.Success)
+                if (result.Data == DeleteResult.Deleted)
                 {
                     NotifySuccess("Lieu de stockage supprimé.");
                     await this.SearchCommand.ExecuteAsync(null);

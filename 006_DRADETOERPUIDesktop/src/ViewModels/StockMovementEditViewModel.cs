@@ -29,7 +29,7 @@ internal partial class StockMovementEditViewModel : DRADETO.ERP.UI.Desktop.ViewM
 	[ObservableProperty] private ObservableCollection<StockMovementType> _movementTypes
 = new ObservableCollection<StockMovementType>(Enum.GetValues(typeof(StockMovementType)).Cast<StockMovementType>());
 	[ObservableProperty] private ObservableCollection<StockMovementStatus> _validationStatuses
-= new ObservableCollection<StockMovementStatus> { StockMovementStatus.Pending, StockMovementStatus.Awaited, StockMovementStatus.Completed };
+= new ObservableCollection<StockMovementStatus> { StockMovementStatus.Awaited, StockMovementStatus.Validated };
 
 	[ObservableProperty] private bool _isSourceRequired;
 	[ObservableProperty] private bool _isDestinationRequired;
@@ -70,7 +70,7 @@ internal partial class StockMovementEditViewModel : DRADETO.ERP.UI.Desktop.ViewM
 		{
 			switch (newStatus)
 			{
-				case StockMovementStatus.Completed:
+				case StockMovementStatus.Validated:
 					if (ItemToEdit != null && ItemToEdit.Lines != null)
 					{
 						// With nothing received at all, confirming fills every line up to its
@@ -98,14 +98,11 @@ internal partial class StockMovementEditViewModel : DRADETO.ERP.UI.Desktop.ViewM
 					}
 					break;
 				case StockMovementStatus.Awaited:
-					ItemToEdit.ForceStatus(newStatus);
-					break;
-				case StockMovementStatus.Pending:
 					// Going back to Pending clears every received quantity, for example a line
 					// ordered 10 and received 6 ends at 0 received.
 					if (await UI.ConfirmAsync<ValidationDialogView>("Passer le mouvement dans l'état 'En attente'?\nCela réinitialisera les quantités reçues.", vm => vm.IconValidationKey = "ProgressQuestion"))
 					{
-						ItemToEdit.ForceStatus(StockMovementStatus.Pending);
+						ItemToEdit.ForceStatus(StockMovementStatus.Awaited);
 						if (ItemToEdit.Lines != null)
 						{
 							foreach (var line in ItemToEdit.Lines)
@@ -198,19 +195,19 @@ internal partial class StockMovementEditViewModel : DRADETO.ERP.UI.Desktop.ViewM
 				IsDestinationRequired = false;
 				IsAwaitedAllowed = false;
 				ItemToEdit.DestinationLocationId = null;
-				ItemToEdit.Status = StockMovementStatus.Completed;
+				ItemToEdit.Status = StockMovementStatus.Validated;
 				break;
 			case StockMovementType.Transfer:
 				IsSourceRequired = true;
 				IsDestinationRequired = true;
 				IsAwaitedAllowed = true; // Souvent les transferts attendent la réception
 				break;
-			case StockMovementType.Inventory:
+			case StockMovementType.Adjustment:
 				IsSourceRequired = false;
 				IsDestinationRequired = true;
 				IsAwaitedAllowed = false;
 				ItemToEdit.SourceLocationId = null;
-				ItemToEdit.Status = StockMovementStatus.Completed;
+				ItemToEdit.Status = StockMovementStatus.Validated;
 				break;
 		}
 	}
@@ -303,7 +300,7 @@ internal partial class StockMovementEditViewModel : DRADETO.ERP.UI.Desktop.ViewM
 		// whatever status the user picked.
 		if (!IsAwaitedAllowed)
 		{
-			ItemToEdit.Status = StockMovementStatus.Completed;
+			ItemToEdit.Status = StockMovementStatus.Validated;
 		}
 
 		var result = await _service.StockMovement_EditAsync(ItemToEdit);

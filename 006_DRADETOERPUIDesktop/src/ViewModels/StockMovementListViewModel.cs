@@ -79,21 +79,21 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 {
                     _availableStatuts =
                         [
-                            new StatutFilterItem<StockMovementStatus>(StockMovementStatus.Draft, StockMovementStatus.Draft.GetLabel())
+                            new StatutFilterItem<StockMovementStatus>(StockMovementStatus.Awaited, StockMovementStatus.Awaited.StockMovementStatus_GetLabel())
                             {
                                 // When the saved settings have no entry for a status, this default
                                 // applies. Draft, Cancelled and Received start checked, and
                                 // Confirmed starts unchecked.
-                                IsSelected = CurrentSettings.AvailableStatuts.FirstOrDefault(o=>o.Item1 == StockMovementStatus.Draft)?.Item2 ?? true},
-                            new StatutFilterItem<StockMovementStatus>(StockMovementStatus.Cancelled, StockMovementStatus.Cancelled.GetLabel())
+                                IsSelected = CurrentSettings.AvailableStatuts.FirstOrDefault(o=>o.Item1 == StockMovementStatus.Awaited)?.Item2 ?? true},
+                            new StatutFilterItem<StockMovementStatus>(StockMovementStatus.Cancelled, StockMovementStatus.Cancelled.StockMovementStatus_GetLabel())
                             {
                                 IsSelected = CurrentSettings.AvailableStatuts.FirstOrDefault(o=>o.Item1 == StockMovementStatus.Cancelled)?.Item2 ?? true},
-                            new StatutFilterItem<StockMovementStatus>(StockMovementStatus.Confirmed, StockMovementStatus.Confirmed.GetLabel())
+                            new StatutFilterItem<StockMovementStatus>(StockMovementStatus.PartiallyReceived, StockMovementStatus.PartiallyReceived.StockMovementStatus_GetLabel())
                             {
-                                IsSelected = CurrentSettings.AvailableStatuts.FirstOrDefault(o=>o.Item1 == StockMovementStatus.Confirmed)?.Item2 ?? false},
-                            new StatutFilterItem<StockMovementStatus>(StockMovementStatus.Received, StockMovementStatus.Received.GetLabel())
+                                IsSelected = CurrentSettings.AvailableStatuts.FirstOrDefault(o=>o.Item1 == StockMovementStatus.PartiallyReceived)?.Item2 ?? false},
+                            new StatutFilterItem<StockMovementStatus>(StockMovementStatus.Validated, StockMovementStatus.Validated.StockMovementStatus_GetLabel())
                             {
-                                IsSelected = CurrentSettings.AvailableStatuts.FirstOrDefault(o=>o.Item1 == StockMovementStatus.Received)?.Item2 ?? true}                           ];
+                                IsSelected = CurrentSettings.AvailableStatuts.FirstOrDefault(o=>o.Item1 == StockMovementStatus.Validated)?.Item2 ?? true}                           ];
                 }
                 return _availableStatuts;
             }
@@ -267,7 +267,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 CreatedByUserId = _accountStore.CurrentUser?.Id,
                 CreatedByUserName = _accountStore.CurrentUserDisplay,
                 ReferenceDate = DateTime.Now,
-                Status = StockMovementStatus.Draft
+                Status = StockMovementStatus.Awaited
             };
 
             // On success the window broadcasts a change message, which reaches this view's handler
@@ -302,9 +302,9 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             if (SelectedItem != null)
             {
                 // On peut réceptionner les entrées confirmées ou brouillons, et les transferts confirmés
-                if ((SelectedItem.Status == StockMovementStatus.Draft || SelectedItem.Status == StockMovementStatus.Confirmed))
+                if ((SelectedItem.Status == StockMovementStatus.Awaited || SelectedItem.Status == StockMovementStatus.Awaited))
                 {
-                    return SelectedItem.MovementType == StockMovementType.EntreeStock || SelectedItem.MovementType == StockMovementType.Transfert;
+                    return SelectedItem.MovementType == StockMovementType.Entry || SelectedItem.MovementType == StockMovementType.Transfer;
                 }
             }
             return false;
@@ -328,7 +328,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         private bool CanCancelMovement()
         {
             // Only Draft or Confirmed movements can be cancelled.
-            return SelectedItem != null && (SelectedItem.Status == StockMovementStatus.Draft || SelectedItem.Status == StockMovementStatus.Confirmed);
+            return SelectedItem != null && (SelectedItem.Status == StockMovementStatus.Awaited || SelectedItem.Status == StockMovementStatus.Awaited);
         }
 
         [RelayCommand(CanExecute = nameof(CanCancelMovement))]

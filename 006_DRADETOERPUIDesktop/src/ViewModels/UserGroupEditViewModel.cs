@@ -154,7 +154,7 @@ internal partial class UserGroupEditViewModel : ERPFormViewModelBase<BAppUserGro
 			{
 				// The search results are not passed to HandleApiResult here, so a failed call only
 				// leaves the membership list without new entries.
-				var allUsers = await _service.ErpUsers_Search(new ErpUsersSearchRequest());
+				var allUsers = await _service.ErpUsers_Search(new ErpUsersSearchRequest(), default);
 				var companies = await _service.Companies_SearchAsync(new CompanySearchRequest());
 
 				if (ItemToEdit.UserGroupMemberships == null)
@@ -175,7 +175,7 @@ internal partial class UserGroupEditViewModel : ERPFormViewModelBase<BAppUserGro
 								ItemToEdit.UserGroupMemberships.Add(new BAppUserGroupMembershipToEdit()
 								{
 									User = user,
-									CompanyId = company.Id,
+									CompanyId = company.Id.Value,
 									UserGroupId = 0, //même en création on laisse 0,
 																 //car le Guid est null comme toEdit na pas chargé de données
 																 //AppUserGroup and on peut pas l'assigner

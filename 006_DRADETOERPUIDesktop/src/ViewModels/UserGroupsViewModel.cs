@@ -185,7 +185,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 							message += $"{nbDeactivated} désactivations effectuées";
 					}
 
-					NotifyInfo(message, notification: false);
+					NotifyInfo(message);
 
 					// Refreshes so that deleted groups disappear and deactivated ones follow the
 					// active filter.

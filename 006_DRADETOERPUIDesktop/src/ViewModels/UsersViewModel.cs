@@ -106,7 +106,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 var question = "Êtes-vous sûr de vouloir supprimer l'utilisateur '" + this.SelectedItem.LastName + "' ?";
                 bool result = await this.UI.ConfirmAsync<ValidationDialogView>(
                     question,
-                    configureVM: vm =>
+                    configure: vm =>
                     {
                         vm.IconValidationKey = "DeleteAlertOutline";
                         vm.LabelForValidation = "Supprimer !";

@@ -151,7 +151,7 @@ internal partial class VatListViewModel :
         // reference shows an error.
         if (result?.IsSuccess != true) return;
 
-        if (result.Data == DeleteResult.Ok)
+        if (result.Data == DeleteResult.Deleted)
         {
             NotifySuccess("Taux TVA supprimé.");
             // Reloads only after a confirmed deletion so the list keeps the removed row until the

@@ -65,10 +65,9 @@ namespace DRADETO.ERP.UI.Desktop.Views
                 return;
             }
 
-            // A change in item count or coordinate availability rebuilds the whole page; a
-            // selection change only runs a script on the page already loaded.
-            if (e.PropertyName == nameof(_viewModel.TotalItemsCount) || 
-                e.PropertyName == nameof(_viewModel.HasCoordinates))
+            // A change in item count rebuilds the whole page; a selection change only runs a
+            // script on the page already loaded.
+            if (e.PropertyName == nameof(_viewModel.TotalItemsCount))
             {
                 UpdateMap();
             }
@@ -253,13 +252,13 @@ namespace DRADETO.ERP.UI.Desktop.Views
                             int niveauBin = 0;
                             int niveauVert = 0;
 
-                            if (point.SiteAlerte.Alerte_Intervention_Cloche == NiveauAlerte.DepassementDelai)
+                            if (point.SiteAlerte.Alerte_Intervention_Cloche == NiveauAlerte.Error)
                             {
                                 niveauBin++;
                                 iconName = "IntClocheErrorIcon";
                                 popupHtml += $"Alerte : <i>{point.SiteAlerte.Alerte_Intervention_Cloche_Html}</i><br/>";
                             }
-                            else if (point.SiteAlerte.Alerte_Intervention_Cloche == NiveauAlerte.AvantDelai)
+                            else if (point.SiteAlerte.Alerte_Intervention_Cloche == NiveauAlerte.Warning)
                             {
                                 niveauBin++;
                                 iconName = "IntClocheWarningIcon";
@@ -278,13 +277,13 @@ namespace DRADETO.ERP.UI.Desktop.Views
                                 popupHtml += $"Attention : <i>{point.SiteAlerte.Info_Intervention_Cloche_Html}</i><br/>";
                             }
 
-                            if (point.SiteAlerte.Alerte_Intervention_Paratonnerre == NiveauAlerte.DepassementDelai)
+                            if (point.SiteAlerte.Alerte_Intervention_Paratonnerre == NiveauAlerte.Error)
                             {
                                 niveauBin++;
                                 iconName = "IntParatErrorIcon";
                                 popupHtml += $"Alerte : <i>{point.SiteAlerte.Alerte_Intervention_Paratonnerre_Html}</i><br/>";
                             }
-                            else if (point.SiteAlerte.Alerte_Intervention_Paratonnerre == NiveauAlerte.AvantDelai)
+                            else if (point.SiteAlerte.Alerte_Intervention_Paratonnerre == NiveauAlerte.Warning)
                             {
                                 niveauBin++;
                                 iconName = "IntParatWarningIcon";
@@ -303,26 +302,26 @@ namespace DRADETO.ERP.UI.Desktop.Views
                                 popupHtml += $"Attention : <i>{point.SiteAlerte.Info_Intervention_Paratonnerre_Html}</i><br/>";
                             }
 
-                            if (point.SiteAlerte.Alerte_Depannage == NiveauAlerte.DepassementDelai)
+                            if (point.SiteAlerte.Alerte_Depannage == NiveauAlerte.Error)
                             {
                                 niveauBin++;
                                 iconName = "DepannageNonPlanifieIcon";
                                 popupHtml += $"Alerte : <i>{point.SiteAlerte.Alerte_Depannage_Html}</i><br/>";
                             }
-                            else if (point.SiteAlerte.Alerte_Depannage == NiveauAlerte.AvantDelai)
+                            else if (point.SiteAlerte.Alerte_Depannage == NiveauAlerte.Warning)
                             {
                                 niveauBin++;
                                 iconName = "DepannagePlanifieIcon";
                                 popupHtml += $"Attention : <i>{point.SiteAlerte.Alerte_Depannage_Html}</i><br/>";
                             }
 
-                            if (point.SiteAlerte.Alerte_Travaux == NiveauAlerte.DepassementDelai)
+                            if (point.SiteAlerte.Alerte_Travaux == NiveauAlerte.Error)
                             {
                                 niveauBin++;
                                 iconName = "TravauxNonPlanifieIcon";
                                 popupHtml += $"Alerte : <i>{point.SiteAlerte.Alerte_Travaux_Html}</i><br/>";
                             }
-                            else if (point.SiteAlerte.Alerte_Travaux == NiveauAlerte.AvantDelai)
+                            else if (point.SiteAlerte.Alerte_Travaux == NiveauAlerte.Warning)
                             {
                                 niveauBin++;
                                 iconName = "TravauxPlanifieIcon";

@@ -121,13 +121,13 @@ namespace DRADETO.ERP.UI.Desktop.Views
                         // --- ANALYSE ALERTES ---
                         if (site.SiteAlerte != null)
                         {
-                            if (site.SiteAlerte.Alerte_Intervention_Cloche == Shared.Enums.NiveauAlerte.Erreur)
+                            if (site.SiteAlerte.Alerte_Intervention_Cloche == DRADETO.ERP.Shared.Enums.NiveauAlerte.Error)
                             {
                                 iErrorCnt++;
                                 finalIconVar = "IntClocheErrorIcon";
                                 siteAlerts += $"Alerte : <i>{site.SiteAlerte.Alerte_Intervention_Cloche_Html}</i><br/>";
                             }
-                            else if (site.SiteAlerte.Alerte_Intervention_Cloche == Shared.Enums.NiveauAlerte.Alerte)
+                            else if (site.SiteAlerte.Alerte_Intervention_Cloche == DRADETO.ERP.Shared.Enums.NiveauAlerte.Warning)
                             {
                                 iErrorCnt++;
                                 finalIconVar = "IntClocheWarningIcon";
@@ -146,13 +146,13 @@ namespace DRADETO.ERP.UI.Desktop.Views
                                 siteAlerts += $"Attention : <i>{site.SiteAlerte.Info_Intervention_Cloche_Html}</i><br/>";
                             }
 
-                            if (site.SiteAlerte.Alerte_Intervention_Paratonnerre == Shared.Enums.NiveauAlerte.Erreur)
+                            if (site.SiteAlerte.Alerte_Intervention_Paratonnerre == DRADETO.ERP.Shared.Enums.NiveauAlerte.Error)
                             {
                                 iErrorCnt++;
                                 finalIconVar = "IntParatErrorIcon";
                                 siteAlerts += $"Alerte : <i>{site.SiteAlerte.Alerte_Intervention_Paratonnerre_Html}</i><br/>";
                             }
-                            else if (site.SiteAlerte.Alerte_Intervention_Paratonnerre == Shared.Enums.NiveauAlerte.Alerte)
+                            else if (site.SiteAlerte.Alerte_Intervention_Paratonnerre == DRADETO.ERP.Shared.Enums.NiveauAlerte.Warning)
                             {
                                 iErrorCnt++;
                                 finalIconVar = "IntParatWarningIcon";
@@ -171,26 +171,26 @@ namespace DRADETO.ERP.UI.Desktop.Views
                                 siteAlerts += $"Attention : <i>{site.SiteAlerte.Info_Intervention_Paratonnerre_Html}</i><br/>";
                             }
 
-                            if (site.SiteAlerte.Alerte_Depannage == Shared.Enums.NiveauAlerte.Erreur)
+                            if (site.SiteAlerte.Alerte_Depannage == DRADETO.ERP.Shared.Enums.NiveauAlerte.Error)
                             {
                                 iErrorCnt++;
                                 finalIconVar = CartoIcons.DepannageNonPlanifie_IconDefinition;
                                 siteAlerts += $"Alerte : <i>{site.SiteAlerte.Alerte_Depannage_Html}</i><br/>";
                             }
-                            else if (site.SiteAlerte.Alerte_Depannage == Shared.Enums.NiveauAlerte.Alerte)
+                            else if (site.SiteAlerte.Alerte_Depannage == DRADETO.ERP.Shared.Enums.NiveauAlerte.Warning)
                             {
                                 iErrorCnt++;
                                 finalIconVar = "IntParatWarningIcon";
                                 siteAlerts += $"Attention : <i>{site.SiteAlerte.Alerte_Depannage_Html}</i><br/>";
                             }
 
-                            if (site.SiteAlerte.Alerte_Travaux == Shared.Enums.NiveauAlerte.Erreur)
+                            if (site.SiteAlerte.Alerte_Travaux == DRADETO.ERP.Shared.Enums.NiveauAlerte.Error)
                             {
                                 iErrorCnt++;
                                 finalIconVar = CartoIcons.TravauxNonPlanifie_IconDefinition;
                                 siteAlerts += $"Alerte : <i>{site.SiteAlerte.Alerte_Travaux_Html}</i><br/>";
                             }
-                            else if (site.SiteAlerte.Alerte_Travaux == Shared.Enums.NiveauAlerte.Alerte)
+                            else if (site.SiteAlerte.Alerte_Travaux == DRADETO.ERP.Shared.Enums.NiveauAlerte.Warning)
                             {
                                 iErrorCnt++;
                                 finalIconVar = "IntParatWarningIcon";

@@ -95,7 +95,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Base
           NotifyError(Status, MessageToken);
           break;
         default:
-          Notify(Status, level: NotificationLevel.Error, isModal: true);
+          Notify(Status, level: NotificationLevel.Error);
           break;
       }
 

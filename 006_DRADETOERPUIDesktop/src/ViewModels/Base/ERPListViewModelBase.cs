@@ -48,7 +48,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Base
       InitPaging();
 
       // --- 4. Initialisation Tri ---
-      InitSort(initialDescending: false);
+      InitSort(defaultDirection: System.ComponentModel.ListSortDirection.Ascending);
 
       // --- 5. Initialisation Directories ---
       InitDirectoryItems();
@@ -99,8 +99,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Base
 
         default:
           Notify(Status,
-                 level: Fenvanex.Framework.Net.UI.Core.Messages.NotificationLevel.Error,
-                 isModal: true);
+                 level: Fenvanex.Framework.Net.UI.Core.Messages.NotificationLevel.Error);
           break;
       }
 

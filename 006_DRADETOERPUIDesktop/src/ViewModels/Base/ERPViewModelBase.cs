@@ -1,6 +1,7 @@
 using DRADETO.ERP.UI.Desktop.Configuration;
 using DRADETO.ERP.UI.Desktop.Services;
 using Fenvanex.Framework.Net.Core.Logging;
+using Fenvanex.Framework.Net.UI.Core.Model;
 using Fenvanex.Framework.Net.UI.WPF.Configuration;
 using Fenvanex.Framework.Net.UI.WPF.Services;
 using Fenvanex.Framework.Net.UI.WPF.ViewModels;
@@ -22,6 +23,30 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
     protected ERPViewModelBase(IAppLogger logger, IDesktopUIService uiService)
         : base(logger, uiService)
     {
+    }
+
+    /// <summary>
+    /// Vrai si l'appel a réussi ; sinon le message du serveur va dans Status et une notification l'annonce.
+    /// </summary>
+    protected virtual bool HandleApiResult<T>(ApiResult<T> result)
+    {
+      if (result.IsSuccess)
+        return true;
+
+      Status = result.ErrorMessage ?? "Une erreur inconnue est survenue.";
+      switch (result.StatusCode)
+      {
+        case 401:
+          NotifyError("Session expirée !");
+          break;
+        case 403:
+          NotifyError("Accès refusé !");
+          break;
+        default:
+          NotifyError(Status, MessageToken);
+          break;
+      }
+      return false;
     }
   }
 

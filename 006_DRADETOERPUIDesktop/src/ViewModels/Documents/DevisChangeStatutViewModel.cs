@@ -144,7 +144,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
                                 var siteResponse = await _service.Sites_SearchByIdsAsync(new DRADETO.ERP.Shared.Model.Service.SiteSearchByIdRequest()
                                 {
                                     SitesIdsToSearch = [o.SiteId.Value],
-                                });
+                                }, default);
 
                                 BInterventionToEdit BInterventionToEdit = new()
                                 {

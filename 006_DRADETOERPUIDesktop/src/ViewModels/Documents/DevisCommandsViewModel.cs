@@ -55,11 +55,11 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
                 {
                     _availableStatuts =
                     [
-                        new StatutFilterItem<StatutDevis>(StatutDevis.Brouillon, StatutDevis.Brouillon.GetLabel()) { IsSelected = true },
-                        new StatutFilterItem<StatutDevis>(StatutDevis.Envoye, StatutDevis.Envoye.GetLabel()) { IsSelected = true },
-                        new StatutFilterItem<StatutDevis>(StatutDevis.Accepte, StatutDevis.Accepte.GetLabel()) { IsSelected = true },
-                        new StatutFilterItem<StatutDevis>(StatutDevis.Refuse, StatutDevis.Refuse.GetLabel()) { IsSelected = false },
-                        new StatutFilterItem<StatutDevis>(StatutDevis.Expire, StatutDevis.Expire.GetLabel()) { IsSelected = false }
+                        new StatutFilterItem<StatutDevis>(StatutDevis.Brouillon, StatutDevis.Brouillon.StatutDevis_GetLabel()) { IsSelected = true },
+                        new StatutFilterItem<StatutDevis>(StatutDevis.Envoye, StatutDevis.Envoye.StatutDevis_GetLabel()) { IsSelected = true },
+                        new StatutFilterItem<StatutDevis>(StatutDevis.Accepte, StatutDevis.Accepte.StatutDevis_GetLabel()) { IsSelected = true },
+                        new StatutFilterItem<StatutDevis>(StatutDevis.Perdu, StatutDevis.Perdu.StatutDevis_GetLabel()) { IsSelected = false },
+                        new StatutFilterItem<StatutDevis>(StatutDevis.Annule, StatutDevis.Annule.StatutDevis_GetLabel()) { IsSelected = false }
                     ];
 
                     // Restore each saved selection by status value. A status missing from the
@@ -69,8 +69,8 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
                     _availableStatuts[0].IsSelected = CurrentSettings.AvailableStatuts.FirstOrDefault(o => o.Item1 == StatutDevis.Brouillon)?.Item2 ?? true;
                     _availableStatuts[1].IsSelected = CurrentSettings.AvailableStatuts.FirstOrDefault(o => o.Item1 == StatutDevis.Envoye)?.Item2 ?? true;
                     _availableStatuts[2].IsSelected = CurrentSettings.AvailableStatuts.FirstOrDefault(o => o.Item1 == StatutDevis.Accepte)?.Item2 ?? true;
-                    _availableStatuts[3].IsSelected = CurrentSettings.AvailableStatuts.FirstOrDefault(o => o.Item1 == StatutDevis.Refuse)?.Item2 ?? false;
-                    _availableStatuts[4].IsSelected = CurrentSettings.AvailableStatuts.FirstOrDefault(o => o.Item1 == StatutDevis.Expire)?.Item2 ?? false;
+                    _availableStatuts[3].IsSelected = CurrentSettings.AvailableStatuts.FirstOrDefault(o => o.Item1 == StatutDevis.Perdu)?.Item2 ?? false;
+                    _availableStatuts[4].IsSelected = CurrentSettings.AvailableStatuts.FirstOrDefault(o => o.Item1 == StatutDevis.Annule)?.Item2 ?? false;
                 }
                 return _availableStatuts;
             }
@@ -98,19 +98,19 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
                     _availableStatutsMovement =
                     [
                         new StatutFilterNullableItem<StockMovementStatus>(null, "Sans") { IsSelected = true },
-                        new StatutFilterNullableItem<StockMovementStatus>(StockMovementStatus.Brouillon, StockMovementStatus.Brouillon.GetLabel()) { IsSelected = true },
-                        new StatutFilterNullableItem<StockMovementStatus>(StockMovementStatus.Valide, StockMovementStatus.Valide.GetLabel()) { IsSelected = true },
-                        new StatutFilterNullableItem<StockMovementStatus>(StockMovementStatus.Recu, StockMovementStatus.Recu.GetLabel()) { IsSelected = true },
-                        new StatutFilterNullableItem<StockMovementStatus>(StockMovementStatus.Annule, StockMovementStatus.Annule.GetLabel()) { IsSelected = true }
+                        new StatutFilterNullableItem<StockMovementStatus>(StockMovementStatus.Awaited, StockMovementStatus.Awaited.StockMovementStatus_GetLabel()) { IsSelected = true },
+                        new StatutFilterNullableItem<StockMovementStatus>(StockMovementStatus.PartiallyReceived, StockMovementStatus.PartiallyReceived.StockMovementStatus_GetLabel()) { IsSelected = true },
+                        new StatutFilterNullableItem<StockMovementStatus>(StockMovementStatus.Validated, StockMovementStatus.Validated.StockMovementStatus_GetLabel()) { IsSelected = true },
+                        new StatutFilterNullableItem<StockMovementStatus>(StockMovementStatus.Cancelled, StockMovementStatus.Cancelled.StockMovementStatus_GetLabel()) { IsSelected = true }
                     ];
 
                     // The null entry stands for lines with no stock movement yet (shown as
                     // "Sans"). It is matched by a missing value, not by an enum member.
                     _availableStatutsMovement[0].IsSelected = CurrentSettings.AvailableStatutsMovement.FirstOrDefault(o => !o.Item1.HasValue)?.Item2 ?? true;
-                    _availableStatutsMovement[1].IsSelected = CurrentSettings.AvailableStatutsMovement.FirstOrDefault(o => o.Item1 == StockMovementStatus.Brouillon)?.Item2 ?? true;
-                    _availableStatutsMovement[2].IsSelected = CurrentSettings.AvailableStatutsMovement.FirstOrDefault(o => o.Item1 == StockMovementStatus.Valide)?.Item2 ?? true;
-                    _availableStatutsMovement[3].IsSelected = CurrentSettings.AvailableStatutsMovement.FirstOrDefault(o => o.Item1 == StockMovementStatus.Recu)?.Item2 ?? true;
-                    _availableStatutsMovement[4].IsSelected = CurrentSettings.AvailableStatutsMovement.FirstOrDefault(o => o.Item1 == StockMovementStatus.Annule)?.Item2 ?? true;
+                    _availableStatutsMovement[1].IsSelected = CurrentSettings.AvailableStatutsMovement.FirstOrDefault(o => o.Item1 == StockMovementStatus.Awaited)?.Item2 ?? true;
+                    _availableStatutsMovement[2].IsSelected = CurrentSettings.AvailableStatutsMovement.FirstOrDefault(o => o.Item1 == StockMovementStatus.PartiallyReceived)?.Item2 ?? true;
+                    _availableStatutsMovement[3].IsSelected = CurrentSettings.AvailableStatutsMovement.FirstOrDefault(o => o.Item1 == StockMovementStatus.Validated)?.Item2 ?? true;
+                    _availableStatutsMovement[4].IsSelected = CurrentSettings.AvailableStatutsMovement.FirstOrDefault(o => o.Item1 == StockMovementStatus.Cancelled)?.Item2 ?? true;
                 }
                 return _availableStatutsMovement;
             }
@@ -311,12 +311,12 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
             {
                 var stockMovement = new BStockMovementToEdit
                 {
-                    MovementType = StockMovementType.Sortie,
+                    MovementType = StockMovementType.Exit,
                     CompanyId = _accountStore.CurrentCompany?.Id ?? 0,
                     CreatedByUserId = _accountStore.CurrentUser?.Id,
                     CreatedByUserName = _accountStore.CurrentUserDisplay,
                     ReferenceDate = DateTime.Now,
-                    Status = StockMovementStatus.Brouillon,
+                    Status = StockMovementStatus.Awaited,
                     Lines = []
                 };
                 foreach (var item in SelectedItems.Where(o => o.StockMovementLineId == null))

@@ -113,65 +113,65 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
 
                     // Default selection is CREE, TRANSMIS, ACCEPTE and VALIDE on, REFUSE and
                     // ABANDONNE off; a saved tuple for a status overrides its default.
-                    var statut_00 = new StatutFilterItem<StatutDevis>(StatutDevis.CREE, StatutDevis.CREE.GetLabel())
+                    var statut_00 = new StatutFilterItem<StatutDevis>(StatutDevis.Brouillon, StatutDevis.Brouillon.StatutDevis_GetLabel())
                     {
                         IsSelected = true
                     };
 
                     // A status missing from the saved settings keeps its default selection, so a
                     // new status shows up without clearing stored preferences.
-                    var settings_statut_00 = CurrentSettings.AvailableStatuts.FirstOrDefault(o => o.Item1 == StatutDevis.CREE);
+                    var settings_statut_00 = CurrentSettings.AvailableStatuts.FirstOrDefault(o => o.Item1 == StatutDevis.Brouillon);
                     if (settings_statut_00 != null) statut_00.IsSelected = settings_statut_00.Item2;
 
                     _availableStatuts.Add(statut_00);
 
 
-                    var statut_01 = new StatutFilterItem<StatutDevis>(StatutDevis.TRANSMIS, StatutDevis.TRANSMIS.GetLabel())
+                    var statut_01 = new StatutFilterItem<StatutDevis>(StatutDevis.Envoye, StatutDevis.Envoye.StatutDevis_GetLabel())
                     {
                         IsSelected = true
                     };
                     
-                    var settings_statut_01 = CurrentSettings.AvailableStatuts.FirstOrDefault(o => o.Item1 == StatutDevis.TRANSMIS);
+                    var settings_statut_01 = CurrentSettings.AvailableStatuts.FirstOrDefault(o => o.Item1 == StatutDevis.Envoye);
                     if (settings_statut_01 != null) statut_01.IsSelected = settings_statut_01.Item2;
 
                     _availableStatuts.Add(statut_01);
 
-                    var statut_02 = new StatutFilterItem<StatutDevis>(StatutDevis.ACCEPTE, StatutDevis.ACCEPTE.GetLabel())
+                    var statut_02 = new StatutFilterItem<StatutDevis>(StatutDevis.Accepte, StatutDevis.Accepte.StatutDevis_GetLabel())
                     {
                         IsSelected = true
                     };
 
-                    var settings_statut_02 = CurrentSettings.AvailableStatuts.FirstOrDefault(o => o.Item1 == StatutDevis.ACCEPTE);
+                    var settings_statut_02 = CurrentSettings.AvailableStatuts.FirstOrDefault(o => o.Item1 == StatutDevis.Accepte);
                     if (settings_statut_02 != null) statut_02.IsSelected = settings_statut_02.Item2;
 
                     _availableStatuts.Add(statut_02);
 
-                    var statut_03 = new StatutFilterItem<StatutDevis>(StatutDevis.VALIDE, StatutDevis.VALIDE.GetLabel())
+                    var statut_03 = new StatutFilterItem<StatutDevis>(StatutDevis.Termine, StatutDevis.Termine.StatutDevis_GetLabel())
                     {
                         IsSelected = true
                     };
 
-                    var settings_statut_03 = CurrentSettings.AvailableStatuts.FirstOrDefault(o => o.Item1 == StatutDevis.VALIDE);
+                    var settings_statut_03 = CurrentSettings.AvailableStatuts.FirstOrDefault(o => o.Item1 == StatutDevis.Termine);
                     if (settings_statut_03 != null) statut_03.IsSelected = settings_statut_03.Item2;
 
                     _availableStatuts.Add(statut_03);
 
-                    var statut_04 = new StatutFilterItem<StatutDevis>(StatutDevis.REFUSE, StatutDevis.REFUSE.GetLabel())
+                    var statut_04 = new StatutFilterItem<StatutDevis>(StatutDevis.Perdu, StatutDevis.Perdu.StatutDevis_GetLabel())
                     {
                         IsSelected = false
                     };
 
-                    var settings_statut_04 = CurrentSettings.AvailableStatuts.FirstOrDefault(o => o.Item1 == StatutDevis.REFUSE);
+                    var settings_statut_04 = CurrentSettings.AvailableStatuts.FirstOrDefault(o => o.Item1 == StatutDevis.Perdu);
                     if (settings_statut_04 != null) statut_04.IsSelected = settings_statut_04.Item2;
 
                     _availableStatuts.Add(statut_04);
 
-                    var statut_05 = new StatutFilterItem<StatutDevis>(StatutDevis.ABANDONNE, StatutDevis.ABANDONNE.GetLabel())
+                    var statut_05 = new StatutFilterItem<StatutDevis>(StatutDevis.Annule, StatutDevis.Annule.StatutDevis_GetLabel())
                     {
                         IsSelected = false
                     };
 
-                    var settings_statut_05 = CurrentSettings.AvailableStatuts.FirstOrDefault(o => o.Item1 == StatutDevis.ABANDONNE);
+                    var settings_statut_05 = CurrentSettings.AvailableStatuts.FirstOrDefault(o => o.Item1 == StatutDevis.Annule);
                     if (settings_statut_05 != null) statut_05.IsSelected = settings_statut_05.Item2;
 
                     _availableStatuts.Add(statut_05);
@@ -573,7 +573,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
 		/// </summary>
 		private bool CanAdd()
 		{
-			if (_service is not null && _accountStore.CurrentUser is not null && _accountStore.CurrentUser.HasPermission(AccessRights.CAN_EDIT_RECORD))
+			if (_service is not null && _accountStore.CurrentUser is not null && _accountStore.CurrentUser.HasPermission(AccessRights.Devis_Write))
 			{
 				return true;
 			}
@@ -619,7 +619,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
             {
                 // A quote with FB_ID_F_DEVIS that has moved past CREE is opened as its stored file
                 // instead of in the editor.
-                if (SelectedItem.FB_ID_F_DEVIS.HasValue && SelectedItem.Statut != StatutDevis.CREE)
+                if (SelectedItem.FB_ID_F_DEVIS.HasValue && SelectedItem.Statut != StatutDevis.Brouillon)
                 {
                     ApiResult<BDevisToEdit> result = await _service.Devis_GetForEditAsync(SelectedItem.Id);
                     if (result is not null && result.IsSuccess && result.Data is not null)
@@ -697,7 +697,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
 		/// </summary>
 		private bool CanDelete()
 		{
-			if (SelectedItem != null && SelectedItem.Statut == StatutDevis.CREE && _accountStore.CurrentUser is not null && _accountStore.CurrentUser.HasPermission(AccessRights.CAN_EDIT_RECORD))
+			if (SelectedItem != null && SelectedItem.Statut == StatutDevis.Brouillon && _accountStore.CurrentUser is not null && _accountStore.CurrentUser.HasPermission(AccessRights.Devis_Write))
 			{
 				return true;
 			}
@@ -723,7 +723,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
 
         private bool CanExecuteOnSelection()
         {
-            if (SelectedItem is not null && _accountStore.CurrentUser is not null && _accountStore.CurrentUser.HasPermission(AccessRights.CAN_EDIT_RECORD))
+            if (SelectedItem is not null && _accountStore.CurrentUser is not null && _accountStore.CurrentUser.HasPermission(AccessRights.Devis_Write))
             {
                 return true;
             }
@@ -751,7 +751,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
                 var result = await _service.Devis_GetMainPdfAsync(SelectedItem.Id, SelectedItem.NumeroDevis);
                 if (result.IsSuccess && result.Data is not null)
                 {
-                    var docResult = await _service.DownloadAndOpenFileAsync(result.Data.Id, result.Data.Name ?? string.Empty, result.Data.Extension ?? ".pdf");
+                    var docResult = await _service.DownloadAndOpenFileAsync(result.Data.Id.Value, result.Data.Name ?? string.Empty, result.Data.Extension ?? ".pdf");
                     if (!docResult.IsSuccess)
                     {
                         NotifyError(docResult.ErrorMessage ?? "Impossible d'ouvrir le fichier PDF original.");
@@ -810,7 +810,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
         /// </summary>
         private bool CanSwitchStates()
         {
-            if (SelectedItems?.Any() == true && SelectedItems.OfType<DevisToList>().All(o => o.Statut != StatutDevis.CREE) && _accountStore.CurrentUser is not null && _accountStore.CurrentUser.HasPermission(AccessRights.CAN_EDIT_RECORD))
+            if (SelectedItems?.Any() == true && SelectedItems.OfType<DevisToList>().All(o => o.Statut != StatutDevis.Brouillon) && _accountStore.CurrentUser is not null && _accountStore.CurrentUser.HasPermission(AccessRights.Devis_Write))
             {
                 return true;
             }

@@ -187,7 +187,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
                 ExportId = SelectedItem.Id               
             };
 
-            var response = await _service.Facture_SearchAsync(request);
+            var response = await _service.Facture_SearchAsync(request, default);
             if (HandleApiResult(response))
             {
                 SelectedExportFactures = response.Data?.Items?.ToList();

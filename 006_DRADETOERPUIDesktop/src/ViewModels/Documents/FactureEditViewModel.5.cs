@@ -116,13 +116,13 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
                             {
                                 var mvts = new BStockMovementToEdit()
                                 {
-                                    MovementType = StockMovementType.Output,
+                                    MovementType = StockMovementType.Exit,
                                     CompanyId = _accountStore.CurrentCompany?.Id ?? 0,
                                     CreatedByUserId = _accountStore.CurrentUser?.Id,
                                     CreatedByUserName = _accountStore.CurrentUserDisplay,
                                     MovementDate = DateTime.Now,
                                     ReferenceDate = DateTime.Now,
-                                    Status = StockMovementStatus.Approved,
+                                    Status = StockMovementStatus.Validated,
                                     Lines = new System.Collections.ObjectModel.ObservableCollection<BStockMovementLineToEdit>()
                                 };
                                 foreach (var l in response2.Data.Lignes)

@@ -134,7 +134,7 @@ internal partial class FactureEditViewModel : ERPFormViewModelBase<BFactureToEdi
                 // Read-only when the invoice is no longer in DRAFT state
                 // OR when the current user lacks edit permission
                 IsReadOnly = facture.Statut != StatutFacture.BROUILLON || !CanUserEditFacture;
-                FactureFilesVM.FileLinkType = DRADETO.ERP.Shared.Model.Enums.Enums.FileLinkType.FACTURE;
+                FactureFilesVM.FileLinkType = DRADETO.ERP.Shared.Model.Enums.Enums.FileLinkType.Facture;
                 // For a copy this is null, because Id was cleared above.
                 FactureFilesVM.FileLinkId = facture.Id;
                 data = facture;

@@ -458,7 +458,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
                     SaveCommand.NotifyCanExecuteChanged();
 
                     // Mettre à jour les FileLinkType/Id du ViewModel de gestion des fichiers
-                    FactureFilesVM.FileLinkType = FileLinkType.FactureFile;
+                    FactureFilesVM.FileLinkType = FileLinkType.Facture;
                     // Files added afterwards are linked to the saved invoice id.
                     FactureFilesVM.FileLinkId = result.Data.Value;
 

@@ -88,7 +88,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
             get
             {
                 if (_accountStore != null && _accountStore.CurrentUser != null
-                    && (_accountStore.CurrentUser.HasPermission(DRADETO.ERP.Shared.Enums.AccessRights.EditFacture)))
+                    && (_accountStore.CurrentUser.HasPermission(DRADETO.ERP.Shared.Enums.AccessRights.Facture_Write)))
                 {
                     return true;
                 }
@@ -191,7 +191,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
                 // editable, so opening an existing deposit document does not rewrite it. The task
                 // is not awaited, so any failure is not seen here.
                 if (_isInitialized && ItemToEdit is not null
-                                   && ItemToEdit.DocumentType == DRADETO.ERP.Shared.Enums.DocumentType.Acompte
+                                   && ItemToEdit.DocumentType == DRADETO.ERP.Shared.Enums.DocumentType.FactureAcompte
                                    && !IsReadOnly)
                 {
                     _ = ApplyAcompteTemplateAsync();
@@ -380,7 +380,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
             CustomersProvider = new AsyncSuggestionProvider(async (text) =>
             {
                 if (_accountStore.CurrentUser != null
-                && !_accountStore.CurrentUser.HasPermission(AccessRights.ListClient))
+                && !_accountStore.CurrentUser.HasPermission(AccessRights.Clients_Read))
                     return null;
 
                 var results = await _service.Client_SearchParameterizedAsync(_accountStore.CurrentCompanyId, text, false);
@@ -390,7 +390,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
             SitesProvider = new AsyncSuggestionProvider(async (text) =>
             {
                 if (_accountStore.CurrentUser != null
-                && !_accountStore.CurrentUser.HasPermission(AccessRights.ListSite))
+                && !_accountStore.CurrentUser.HasPermission(AccessRights.Sites_Read))
                     return null;
 
                 var results = await _service.Site_SearchParameterizedAsync(_accountStore.CurrentCompanyId, text);
@@ -400,7 +400,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
             ArticlesProvider = new AsyncSuggestionProvider(async (text) =>
             {
                 if (_accountStore.CurrentUser != null
-                  && !_accountStore.CurrentUser.HasPermission(AccessRights.ListArticle))
+                  && !_accountStore.CurrentUser.HasPermission(AccessRights.Articles_Read))
                     return null;
 
                 var articles = await _service.Article_SearchParameterized(text ?? string.Empty, false);

@@ -80,11 +80,11 @@ internal partial class FactureListViewModel : ERPListViewModelBase<FactureToList
             {
                 _availableStatuts = new List<StatutFilterItem<StatutFacture>>
                 {
-                    new StatutFilterItem<StatutFacture>(StatutFacture.Provisoire, StatutFacture.Provisoire.GetLabel()) { IsSelected = CurrentSettings.AvailableStatuts.FirstOrDefault(o => o.Item1 == StatutFacture.Provisoire)?.Item2 ?? true },
-                    new StatutFilterItem<StatutFacture>(StatutFacture.Emise, StatutFacture.Emise.GetLabel()) { IsSelected = CurrentSettings.AvailableStatuts.FirstOrDefault(o => o.Item1 == StatutFacture.Emise)?.Item2 ?? true },
-                    new StatutFilterItem<StatutFacture>(StatutFacture.Reglee, StatutFacture.Reglee.GetLabel()) { IsSelected = CurrentSettings.AvailableStatuts.FirstOrDefault(o => o.Item1 == StatutFacture.Reglee)?.Item2 ?? true },
-                    new StatutFilterItem<StatutFacture>(StatutFacture.EnRetard, StatutFacture.EnRetard.GetLabel()) { IsSelected = CurrentSettings.AvailableStatuts.FirstOrDefault(o => o.Item1 == StatutFacture.EnRetard)?.Item2 ?? true },
-                    new StatutFilterItem<StatutFacture>(StatutFacture.Avoir, StatutFacture.Avoir.GetLabel()) { IsSelected = CurrentSettings.AvailableStatuts.FirstOrDefault(o => o.Item1 == StatutFacture.Avoir)?.Item2 ?? true },
+                    new StatutFilterItem<StatutFacture>(StatutFacture.EnAttente, StatutFacture.EnAttente.StatutFacture_GetLabel()) { IsSelected = CurrentSettings.AvailableStatuts.FirstOrDefault(o => o.Item1 == StatutFacture.EnAttente)?.Item2 ?? true },
+                    new StatutFilterItem<StatutFacture>(StatutFacture.Envoye, StatutFacture.Envoye.StatutFacture_GetLabel()) { IsSelected = CurrentSettings.AvailableStatuts.FirstOrDefault(o => o.Item1 == StatutFacture.Envoye)?.Item2 ?? true },
+                    new StatutFilterItem<StatutFacture>(StatutFacture.Payee, StatutFacture.Payee.StatutFacture_GetLabel()) { IsSelected = CurrentSettings.AvailableStatuts.FirstOrDefault(o => o.Item1 == StatutFacture.Payee)?.Item2 ?? true },
+                    new StatutFilterItem<StatutFacture>(StatutFacture.EnRetard, StatutFacture.EnRetard.StatutFacture_GetLabel()) { IsSelected = CurrentSettings.AvailableStatuts.FirstOrDefault(o => o.Item1 == StatutFacture.EnRetard)?.Item2 ?? true },
+                    new StatutFilterItem<StatutFacture>(StatutFacture.Annulee, StatutFacture.Annulee.StatutFacture_GetLabel()) { IsSelected = CurrentSettings.AvailableStatuts.FirstOrDefault(o => o.Item1 == StatutFacture.Annulee)?.Item2 ?? true },
                 };
             }
             return _availableStatuts;
@@ -309,7 +309,7 @@ internal partial class FactureListViewModel : ERPListViewModelBase<FactureToList
     #endregion
 
     #region Commands
-    private bool CanAdd() => _service != null && _accountStore.CurrentUser != null && _accountStore.CurrentUser.HasPermission(AccessRights.BLC_Manage);
+    private bool CanAdd() => _service != null && _accountStore.CurrentUser != null && _accountStore.CurrentUser.HasPermission(AccessRights.Facture_Write);
     [RelayCommand(CanExecute = nameof(CanAdd))]
     private void Add()
     {
@@ -336,7 +336,7 @@ internal partial class FactureListViewModel : ERPListViewModelBase<FactureToList
         // Only issued documents that come from an imported original file are opened as that file;
         // drafts and native invoices open in the editor instead. Both conditions are needed: an
         // issued native invoice has no FB_ID_F_FACTURE and still goes to the editor.
-        if (SelectedItem?.FB_ID_F_FACTURE is not null && SelectedItem.Statut != StatutFacture.Provisoire)
+        if (SelectedItem?.FB_ID_F_FACTURE is not null && SelectedItem.Statut != StatutFacture.EnAttente)
         {
             var itemResult = await _service.Facture_GetForEditAsync(SelectedItem.Id);
             if (itemResult?.IsSuccess == true && itemResult.Data?.OriginalAppFileId is not null)
@@ -401,7 +401,7 @@ internal partial class FactureListViewModel : ERPListViewModelBase<FactureToList
     /// <summary>
     /// Only draft documents can be deleted.
     /// </summary>
-    private bool CanDelete() => SelectedItem != null && SelectedItem.Statut == StatutFacture.Provisoire && _accountStore.CurrentUser != null && _accountStore.CurrentUser.HasPermission(AccessRights.BLC_Manage);
+    private bool CanDelete() => SelectedItem != null && SelectedItem.Statut == StatutFacture.EnAttente && _accountStore.CurrentUser != null && _accountStore.CurrentUser.HasPermission(AccessRights.Facture_Write);
     [RelayCommand(CanExecute = nameof(CanDelete))]
     private async Task DeleteSelectionAsync()
     {
@@ -416,7 +416,7 @@ internal partial class FactureListViewModel : ERPListViewModelBase<FactureToList
         }
     }
 
-    private bool CanExecuteOnSelection() => SelectedItem != null && _accountStore.CurrentUser != null && _accountStore.CurrentUser.HasPermission(AccessRights.BLC_Manage);
+    private bool CanExecuteOnSelection() => SelectedItem != null && _accountStore.CurrentUser != null && _accountStore.CurrentUser.HasPermission(AccessRights.Facture_Write);
     [RelayCommand(CanExecute = nameof(CanExecuteOnSelection))]
     private async Task PrintPreviewAsync()
     {
@@ -453,7 +453,7 @@ internal partial class FactureListViewModel : ERPListViewModelBase<FactureToList
             {
                 var attachment = beaResult.Data;
                 // Utilise la méthode native du service pour éviter les erreurs d'extraction de ZIP
-                var openResult = await _service.DownloadAndOpenFileAsync(attachment.Id, attachment.Name ?? string.Empty, attachment.Extension ?? ".pdf");
+                var openResult = await _service.DownloadAndOpenFileAsync(attachment.Id.Value, attachment.Name ?? string.Empty, attachment.Extension ?? ".pdf");
 
                 if (!openResult.IsSuccess)
                 {
@@ -535,7 +535,7 @@ internal partial class FactureListViewModel : ERPListViewModelBase<FactureToList
     /// </summary>
     private bool CanAddRegulationWithCredit()
     {
-        if (_accountStore.CurrentUser != null && _accountStore.CurrentUser.HasPermission(AccessRights.BLC_Manage))
+        if (_accountStore.CurrentUser != null && _accountStore.CurrentUser.HasPermission(AccessRights.Facture_Write))
         {
             var selectedFactures = SelectedItems.OfType<FactureToList>().ToList();
             if (selectedFactures.Count == 2)
@@ -565,7 +565,7 @@ internal partial class FactureListViewModel : ERPListViewModelBase<FactureToList
     /// The guard accepts any selection, but only the focused SelectedItem is settled; other
     /// selected items are ignored.
     /// </summary>
-    private bool CanRegulateAutomatically() => _accountStore.CurrentUser != null && _accountStore.CurrentUser.HasPermission(AccessRights.BLC_Manage) && SelectedItems.Count > 0;
+    private bool CanRegulateAutomatically() => _accountStore.CurrentUser != null && _accountStore.CurrentUser.HasPermission(AccessRights.Facture_Write) && SelectedItems.Count > 0;
     [RelayCommand(CanExecute = nameof(CanRegulateAutomatically))]
     private async Task RegulateAutomatically()
     {
@@ -668,7 +668,7 @@ internal partial class FactureListViewModel : ERPListViewModelBase<FactureToList
     /// Only issued documents with a number that have no Chorus identifier yet can be deposited, so
     /// a document is not submitted twice.
     /// </summary>
-    private bool CanDepositToChorus() => SelectedItem != null && !string.IsNullOrEmpty(SelectedItem.NumeroDocument) && string.IsNullOrEmpty(SelectedItem.ChorusIdFacture) && SelectedItem.Statut != StatutFacture.Provisoire;
+    private bool CanDepositToChorus() => SelectedItem != null && !string.IsNullOrEmpty(SelectedItem.NumeroDocument) && string.IsNullOrEmpty(SelectedItem.ChorusIdFacture) && SelectedItem.Statut != StatutFacture.EnAttente;
     [RelayCommand(CanExecute = nameof(CanDepositToChorus))]
     private async Task DepositToChorusAsync()
     {
@@ -737,7 +737,7 @@ internal partial class FactureListViewModel : ERPListViewModelBase<FactureToList
 
         // Ne pas relancer un avoir, une facture provisoire ou annulée.
         if (facture.DocumentType == DocumentType.Avoir) return false;
-        if (facture.Statut == StatutFacture.Provisoire || facture.Statut == StatutFacture.Annulée) return false;
+        if (facture.Statut == StatutFacture.EnAttente || facture.Statut == StatutFacture.Annulee) return false;
 
         return true;
     }
@@ -762,7 +762,7 @@ internal partial class FactureListViewModel : ERPListViewModelBase<FactureToList
             var targetParam = paramsResult.Data.FirstOrDefault(p => p.ReportType == nextLevel);
             if (targetParam == null || !targetParam.Id.HasValue)
             {
-                NotifyError($"Aucun paramétrage trouvé pour le niveau de relance {nextLevel.GetDescription()}.");
+                NotifyError($"Aucun paramétrage trouvé pour le niveau de relance {DocumentType_GetDescription(nextLevel)}.");
                 return;
             }
 
@@ -794,11 +794,11 @@ internal partial class FactureListViewModel : ERPListViewModelBase<FactureToList
 
     private bool CanDownloadRelance(FactureToList facture) => CanOpenNextRelance(facture);
     [RelayCommand(CanExecute = nameof(CanDownloadRelance))]
-    private Task DownloadRelance1Async(FactureToList facture) => DownloadRelanceForLevelAsync(facture, DocumentType.Relance_1);
+    private Task DownloadRelance1Async(FactureToList facture) => DownloadRelanceForLevelAsync(facture, DocumentType.Relance1);
     [RelayCommand(CanExecute = nameof(CanDownloadRelance))]
-    private Task DownloadRelance2Async(FactureToList facture) => DownloadRelanceForLevelAsync(facture, DocumentType.Relance_2);
+    private Task DownloadRelance2Async(FactureToList facture) => DownloadRelanceForLevelAsync(facture, DocumentType.Relance2);
     [RelayCommand(CanExecute = nameof(CanDownloadRelance))]
-    private Task DownloadRelance3Async(FactureToList facture) => DownloadRelanceForLevelAsync(facture, DocumentType.Relance_3);
+    private Task DownloadRelance3Async(FactureToList facture) => DownloadRelanceForLevelAsync(facture, DocumentType.Relance3);
 
     /// <summary>
     /// Opens the most recent reminder already sent at the given level, chosen by send date; if none
@@ -832,14 +832,14 @@ internal partial class FactureListViewModel : ERPListViewModelBase<FactureToList
                 if (targetRelance != null && targetRelance.AppFileId.HasValue)
                 {
                     // 3. Télécharger et ouvrir le fichier
-                    await _service.DownloadAndOpenFileAsync(targetRelance.AppFileId.Value, $"Relance_{TypeRelance.GetDescription()}_{facture.NumeroDocument}", ".pdf");
+                    await _service.DownloadAndOpenFileAsync(targetRelance.AppFileId.Value, $"Relance_{DocumentType_GetDescription(TypeRelance)}_{facture.NumeroDocument}", ".pdf");
                     // Returns after the open attempt whether or not it worked; the warning below
                     // is only for the case where no file exists.
                     return; // Trouvé et tenté d'ouvrir, on quitte
                 }
             }
 
-            NotifyWarning($"Aucun fichier de relance trouvé pour le niveau {TypeRelance.GetDescription()}.");
+            NotifyWarning($"Aucun fichier de relance trouvé pour le niveau {DocumentType_GetDescription(TypeRelance)}.");
         }
         finally
         {

@@ -222,7 +222,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
 			List<Tuple<StatutFacture, string>> all_status = StatutFacture_GetAll();
 
 			// Enlever les factures brouillon à l'export comptable :
-			Tuple<StatutFacture, string>? brouillon = all_status.FirstOrDefault(o => o.Item1 == StatutFacture.Brouillon);
+			Tuple<StatutFacture, string>? brouillon = all_status.FirstOrDefault(o => o.Item1 == StatutFacture.EnAttente);
 			if (brouillon != null)
 			{
 				all_status.Remove(brouillon);

@@ -101,7 +101,7 @@ internal partial class RelanceEditViewModel : ERPFormViewModelBase<BRelanceToEdi
         try
         {
             // The preview passes DateEnvoi through unchanged, which may be null, while save falls
-            // back to DateTime.Now. A missing report type defaults to DocumentType.R, as in save.
+            // back to DateTime.Now. A missing report type defaults to DocumentType.Relance1, as in save.
             var request = new RelanceGenerateRequest
             {
                 ItemToSave = new RelanceToEdit
@@ -111,7 +111,7 @@ internal partial class RelanceEditViewModel : ERPFormViewModelBase<BRelanceToEdi
                     AppFileId = ItemToEdit.AppFileId,
                     DateEnvoi = ItemToEdit.DateEnvoi
                 },
-                ReportType = ItemToEdit.RelanceParametres?.ReportType ?? DocumentType.R,
+                ReportType = ItemToEdit.RelanceParametres?.ReportType ?? DocumentType.Relance1,
                 IsPreview = true,
                 CompanyId = SelectedReport.AppCompanyId
             };
@@ -155,7 +155,7 @@ internal partial class RelanceEditViewModel : ERPFormViewModelBase<BRelanceToEdi
                 AppFileId = ItemToEdit.AppFileId,
                 DateEnvoi = ItemToEdit.DateEnvoi ?? DateTime.Now
             },
-            ReportType = ItemToEdit.RelanceParametres?.ReportType ?? DocumentType.R,
+            ReportType = ItemToEdit.RelanceParametres?.ReportType ?? DocumentType.Relance1,
             CompanyId = SelectedReport.AppCompanyId
         };
 
@@ -260,7 +260,7 @@ internal partial class RelanceEditViewModel : ERPFormViewModelBase<BRelanceToEdi
                 AppFileId = ItemToEdit.AppFileId,
                 DateEnvoi = ItemToEdit.DateEnvoi ?? DateTime.Now
             },
-            ReportType = ItemToEdit.RelanceParametres?.ReportType ?? DocumentType.R,
+            ReportType = ItemToEdit.RelanceParametres?.ReportType ?? DocumentType.Relance1,
             CompanyId = SelectedReport.AppCompanyId
         };
 
@@ -292,7 +292,7 @@ internal partial class RelanceEditViewModel : ERPFormViewModelBase<BRelanceToEdi
             // The site is optional. Only the first matching result is used.
             if (Facture.SiteId.HasValue)
             {
-                var siteRes = await _service.Sites_SearchByIdsAsync(new() { SitesIdsToSearch = new List<int> { Facture.SiteId.Value } });
+                var siteRes = await _service.Sites_SearchByIdsAsync(new() { SitesIdsToSearch = new List<int> { Facture.SiteId.Value } }, default);
                 if (siteRes.IsSuccess && siteRes.Data != null && siteRes.Data.Items != null && siteRes.Data.Items.Any())
                 {
                     site = siteRes.Data.Items.First();

@@ -4,6 +4,12 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents;
 
 public partial class StatutFilterItem<TEnum> : ObservableObject where TEnum : struct
 {
+    public StatutFilterItem(TEnum value, string label)
+    {
+        Value = value;
+        Label = label;
+    }
+
     public TEnum Value { get; set; }
     public string Label { get; init; }
 

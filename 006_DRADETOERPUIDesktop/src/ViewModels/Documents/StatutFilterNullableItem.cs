@@ -15,6 +15,12 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
     /// <summary>
     /// A null value is a legitimate filter entry, distinct from any enum member.
     /// </summary>
+    public StatutFilterNullableItem(TEnum? value, string label)
+    {
+      Value = value;
+      Label = label;
+    }
+
     public TEnum? Value { get; set; }
     public string Label { get; init; } = string.Empty;
 

@@ -13,5 +13,6 @@ namespace Fenvanex.Framework.Net.Core.Model.DTO
         public DateTime? LockedOutTS { get; set; }
         public int LoginFailedAttempts { get; set; }
         public bool MustChangePassword { get; set; }
+        public string FullName => $"{FirstName} {LastName}".Trim();
     }
 }
