@@ -1,5 +1,6 @@
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
 using DRADETO.ERP.UI.Desktop.Extensions;
+using DRADETO.ERP.UI.Desktop.Views;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;
 using DRADETO.ERP.UI.Shared.Services;
 using CommunityToolkit.Mvvm.ComponentModel;
@@ -95,7 +96,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 
         private bool CanClearLogo()
         {
-            return ItemToEdit is not null && ItemToEdit.HasLogo;
+            return ItemToEdit is not null && ItemToEdit.Logo_Data is { Length: > 0 };
         }
 
         public void DragOver(IDropInfo dropInfo)
@@ -321,7 +322,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 if (await pAPICompanyService.GetBySiretAsync(ItemToEdit.Siret) is var result
                     && result is not null)
                 {
-                    BAppCompanyToEdit.MapPapiToEntity(result, ItemToEdit);
+                    MapPapiToCompany(result, ItemToEdit);
                 }
             }
         }
@@ -427,7 +428,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                     else
                     {
                         // Si le rapport n'existe pas, créer un rapport vide pour l'affichage
-                        Reports.Add(new BAppCompanyReportToEdit(ItemToEdit.Id.Value, documentType, null));
+                        Reports.Add(new BAppCompanyReportToEdit { AppCompanyId = ItemToEdit.Id.Value, ReportType = documentType });
                     }
                 }
 
@@ -480,7 +481,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                     return;
 
                 // 1. Construire le chemin du fichier .Report
-                var companyName = ItemToEdit.Name ?? "Sans_Nom";
+                var companyName = ItemToEdit.CompanyName ?? "Sans_Nom";
                 var findRepportdocumentType = DisplayedReport;
 
                 BAppCompanyReportToEdit? companyReport;
@@ -505,21 +506,21 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 {
                     // Creates the file from the default template only when it is missing, so an
                     // existing customised report is never overwritten here.
-                    BAppCompanyReportToEdit.EnsureDefaultReportFile(reportPath, findRepportdocumentType);
+                    CompanyReportFiles.EnsureDefaultReportFile(reportPath, findRepportdocumentType);
                 }
 
                 // Checked again because the default template copy can fail silently, leaving
                 // nothing to open.
                 if (!File.Exists(reportPath))
                 {
-                    _ = ShowInformationAsync($"Le modèle par défaut de {findRepportdocumentType.ReportType.GetDescription()} n'a pas pu etre récupéré.");
+                    NotifyInfo($"Le modèle par défaut de {DocumentType_GetDescription(findRepportdocumentType?.ReportType)} n'a pas pu etre récupéré.");
                     return;
                 }
 
                 var designerExePath = FindDesignerExePath();
                 if (string.IsNullOrEmpty(designerExePath) || !File.Exists(designerExePath))
                 {
-                    _ = ShowInformationAsync($"Ce poste ne dispose pas de la permission lancer le concepteur de rapports.");
+                    NotifyInfo($"Ce poste ne dispose pas de la permission lancer le concepteur de rapports.");
                     return;
                 }
 
@@ -544,7 +545,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             }
             catch (Exception ex)
             {
-                _ = ShowErrorAsync($"Erreur lors de l'édition du rapport : {ex.Message}");
+                NotifyError($"Erreur lors de l'édition du rapport : {ex.Message}");
             }
             finally
             {
@@ -565,7 +566,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 if (ItemToEdit?.Id is null)
                     return;
 
-                var companyName = ItemToEdit.Name ?? "Sans_Nom";
+                var companyName = ItemToEdit.CompanyName ?? "Sans_Nom";
 
                 var findRepportdocumentType = DisplayedReport;
 
@@ -589,7 +590,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                     var result = await _service.CompanyReport_EditAsync(current);
                     if (HandleApiResult(result))
                     {
-                        _ = ShowInformationAsync("Rapport importé avec succès.");
+                        NotifyInfo("Rapport importé avec succès.");
                         // Reload so the displayed report reflects what the server now holds.
                         await LoadReportsAsync();
                         RefreshReportCommandsState();
@@ -598,7 +599,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             }
             catch (Exception ex)
             {
-                _ = ShowErrorAsync($"Erreur lors de l'import du rapport : {ex.Message}");
+                NotifyError($"Erreur lors de l'import du rapport : {ex.Message}");
             }
             finally
             {
@@ -619,7 +620,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 if (ItemToEdit?.Id is null)
                     return;
 
-                var companyName = ItemToEdit.Name ?? "Sans_Nom";
+                var companyName = ItemToEdit.CompanyName ?? "Sans_Nom";
                 // Re-reads DisplayedReport at call time; CanExportReport requires
                 // DisplayedReportExists, so it is non-null whenever the command runs through its
                 // CanExecute gate.
@@ -634,14 +635,14 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 var companyReport = resultCompanyReport?.Data;
                 if (companyReport is null)
                 {
-                    _ = ShowInformationAsync("Aucun rapport à exporter.");
+                    NotifyInfo("Aucun rapport à exporter.");
                     return;
                 }
                 var reportPath = companyReport.GetReportPath(companyName);
 
                 if (string.IsNullOrEmpty(reportPath) || !File.Exists(reportPath))
                 {
-                    _ = ShowInformationAsync("Le fichier du rapport n'existe pas en local.");
+                    NotifyInfo("Le fichier du rapport n'existe pas en local.");
                     return;
                 }
 
@@ -655,11 +656,11 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                     return;
 
                 File.Copy(reportPath, dlg.FileName, true);
-                _ = ShowInformationAsync("Rapport exporté avec succès.");
+                NotifyInfo("Rapport exporté avec succès.");
             }
             catch (Exception ex)
             {
-                _ = ShowErrorAsync($"Erreur lors de l'export du rapport : {ex.Message}");
+                NotifyError($"Erreur lors de l'export du rapport : {ex.Message}");
             }
             finally
             {
@@ -682,10 +683,8 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 
                 var findRepportdocumentType = DisplayedReport;
 
-                var confirmed = await _service.ConfirmationAsync(
-                    "Confirmation",
-                    "Êtes-vous certain de vouloir supprimer le modèle de rapport de cette société ?",
-                    ConfirmationLevel.Warning);
+                var confirmed = await UI.ConfirmAsync<ValidationDialogView>(
+                    "Êtes-vous certain de vouloir supprimer le modèle de rapport de cette société ?");
 
                 if (!confirmed)
                 {
@@ -704,7 +703,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                     var result = await _service.CompanyReport_EditAsync(current);
                     if (HandleApiResult(result))
                     {
-                        _ = ShowInformationAsync("Rapport supprimé avec succès.");
+                        NotifyInfo("Rapport supprimé avec succès.");
                         await LoadReportsAsync();
                         RefreshReportCommandsState();
                     }
@@ -712,7 +711,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             }
             catch (Exception ex)
             {
-                _ = ShowErrorAsync($"Erreur lors de la suppression du rapport : {ex.Message}");
+                NotifyError($"Erreur lors de la suppression du rapport : {ex.Message}");
             }
             finally
             {

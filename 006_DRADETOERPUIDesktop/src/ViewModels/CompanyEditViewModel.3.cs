@@ -1,3 +1,4 @@
+using DRADETO.ERP.Shared.Model.Service;
 using Fenvanex.Framework.Net.UI.Core.Model;
 using static DRADETO.ERP.Shared.Enums;
 using DRADETO.ERP.Shared.Model;
@@ -179,14 +180,14 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         protected async Task LoadTypesContratsAsync()
         {
             // A company with no Id yet has no stored contract types, so the list is left as it is.
-            if (Id.HasValue)
+            if (ItemToEdit?.Id is int id)
             {
                 // The filter flag is passed as read here; it changes before each reload triggered
                 // by the setter.
-                var result = await _service.CompanyTypeContrat_LST_GetByCompanyIdAsync(Id!.Value, filterTypesContratsActifs);
-                if (HandleApiResult<ObservableCollection<BTypeContratToEdit>>(result))
+                var result = await _service.TypesContrats_Search(new TypeContratSearchRequest { CompanyId = id, IsActive = filterTypesContratsActifs ? true : null }, default);
+                if (HandleApiResult(result))
                 {
-                    CompanyTypeContrats = result.Data;
+                    CompanyTypeContrats = new ObservableCollection<BTypeContratToEdit>(_service.TryMapTypesContratsList(result.Data?.Items ?? []));
                 }
             }
         }
@@ -261,12 +262,12 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         /// </summary>
         protected async Task LoadRibsAsync()
         {
-            if (Id.HasValue)
+            if (ItemToEdit?.Id is int id)
             {
-                var result = await _service.Rib_LST_GetByCompanyIdAsync(Id!.Value);
-                if (HandleApiResult<ObservableCollection<BAppCompanyRIBToEdit>>(result))
+                var result = await _service.Rib_SearchAsync(id);
+                if (HandleApiResult(result))
                 {
-                    CompanyRibs = result.Data;
+                    CompanyRibs = new ObservableCollection<BAppCompanyRIBToEdit>(_service.TryMapRibsList(result.Data?.Items ?? []));
                 }
             }
         }
@@ -344,12 +345,12 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         [RelayCommand]
         protected async Task LoadCompanyAppFilesAsync()
         {
-            if (Id.HasValue)
+            if (ItemToEdit?.Id is int id)
             {
-                var result = await _service.CompanyAppFile_LST_GetByCompanyIdAsync(Id!.Value);
+                var result = await _service.CompanyAppFile_SearchAsync(new CompanyFileSearchRequest { CompanyId = id });
                 // The result is not checked for success; a null result leaves the list null, which
                 // clears the shown files.
-                CompanyAppFiles = result?.ToObservableCollection<CompanyAppFileToList>();
+                CompanyAppFiles = result?.Data?.Items is { } items ? new ObservableCollection<CompanyAppFileToList>(items) : null;
             }
         }
 

@@ -25,6 +25,11 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels;
 internal partial class CompanyEditViewModel : ERPFormViewModelBase<BAppCompanyToEdit>, IDropTarget
 {
     /// <summary>
+    /// Vrai une fois tous les chargements de l'écran terminés.
+    /// </summary>
+    public bool IsLoaded { get; private set; }
+
+    /// <summary>
     /// Loads run one after another; the company record comes first because the numbering, report,
     /// bank account and file loads filter on ItemToEdit.Id.
     /// </summary>
@@ -32,7 +37,7 @@ internal partial class CompanyEditViewModel : ERPFormViewModelBase<BAppCompanyTo
     {
         // Repeated calls do nothing once initialization has run, so reopening the screen does not
         // reload.
-        if (IsInitialized)
+        if (IsLoaded)
             return;
 
         await base.InitializeAsync();

@@ -1,3 +1,4 @@
+using Fenvanex.Framework.Net.Core.Model;
 using Fenvanex.Framework.Net.Core.Logging;
 using Fenvanex.Framework.Net.Core.Model.Service;
 using Fenvanex.Framework.Net.Core.Services.PAPIs;
@@ -382,5 +383,23 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         /// </summary>
         [ObservableProperty]
         private CompanyAppFileToList? selectedCompanyAppFile = null;
+
+        /// <summary>
+        /// Reprend dans la société les informations du registre des entreprises (raison sociale, SIRET, siège).
+        /// </summary>
+        private static void MapPapiToCompany(PAPICompanyResult papi, BAppCompanyToEdit entity)
+        {
+            entity.RaisonSociale = papi.NomRaisonSociale ?? papi.NomComplet ?? entity.RaisonSociale;
+            if (string.IsNullOrWhiteSpace(entity.CompanyName))
+                entity.CompanyName = entity.RaisonSociale;
+            if (papi.Siege is null)
+                return;
+            entity.Siret = papi.Siege.Siret ?? entity.Siret;
+            entity.Adresse = papi.Siege.Adresse ?? entity.Adresse;
+            entity.CodePostal = papi.Siege.CodePostal ?? entity.CodePostal;
+            entity.Ville = papi.Siege.LibelleCommune ?? entity.Ville;
+            entity.CodePays = papi.Siege.CodePays;
+            entity.CodeApe = papi.Siege.ActivitePrincipale ?? entity.CodeApe;
+        }
     }
 }
