@@ -30,7 +30,7 @@ internal partial class FactureEditViewModel : ERPFormViewModelBase<BFactureToEdi
                         data.ClientId.Value
                     },
 
-                    });
+                    }, default);
 
             data.SelectedClient = clientResult?.Data?.Items?.FirstOrDefault();
 
@@ -48,7 +48,7 @@ internal partial class FactureEditViewModel : ERPFormViewModelBase<BFactureToEdi
                     {
                         data.SiteId.Value
                     },
-            });
+            }, default);
             data.SelectedSite = siteResult?.Data?.Items?.FirstOrDefault();
         }
     }
@@ -100,7 +100,7 @@ internal partial class FactureEditViewModel : ERPFormViewModelBase<BFactureToEdi
                                 // chosenAddr is matched by reference, so the dialog must return
                                 // one of the same instances passed to it; a copy finds nothing and
                                 // leaves no address selected.
-                                selectedAdresse = fullClient.Adresses.FirstOrDefault(o => o == chosenAddr);
+                                selectedAdresse = fullClient.Adresses.FirstOrDefault(o => o.Adresse == chosenAddr);
                             }
                         }
                     }
@@ -141,7 +141,7 @@ internal partial class FactureEditViewModel : ERPFormViewModelBase<BFactureToEdi
                         {
                             ItemToEdit.SiteId.Value
                         },
-                });
+                }, default);
                 // Requires exactly one match; zero or duplicate results leave the site infos
                 // unchanged.
                 if (siteResult?.IsSuccess == true && siteResult.Data != null && siteResult.Data.Items != null && siteResult.Data.Items.Count == 1)

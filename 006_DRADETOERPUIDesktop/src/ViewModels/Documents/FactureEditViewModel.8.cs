@@ -38,7 +38,7 @@ internal partial class FactureEditViewModel : ERPFormViewModelBase<BFactureToEdi
         _isSelectingAdresse = true;
 
         BAdresseToEdit? selectedAdresse = null;
-        var apiResult = await _service.Client_GetForEditAsync(selectedClient.Id);
+        var apiResult = await _service.Client_GetForEditAsync(selectedClient.Id.Value);
         var list = apiResult?.Data?.Adresses;
         // Address priority: the only address, then a single default billing address, then a single
         // default contracting address, then either the first one or the user's choice.
@@ -91,7 +91,7 @@ internal partial class FactureEditViewModel : ERPFormViewModelBase<BFactureToEdi
         {
             // A site is only filled in automatically when none is set and the client has exactly
             // one site. With zero or several sites, SiteId stays null.
-            var apiResultSites = await _service.Sites_SearchByClientIdAsync(new SiteSearchByClientIdRequest { ClientId = selectedClient.Id });
+            var apiResultSites = await _service.Sites_SearchByClientIdAsync(new SiteSearchByClientIdRequest { ClientId = selectedClient.Id }, default);
             var sites = apiResultSites.Data?.Items;
             SiteToList? selectedSite = null;
             if (sites != null && sites.Count() == 1)

@@ -45,7 +45,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
             get
             {
                 return ItemToEdit?.Id > 0
-                    ? $"Client : {SelectedClientName} - {ItemToEdit?.Statut?.GetLabel()}"
+                    ? $"Client : {SelectedClientName} - {ItemToEdit?.Statut?.StatutFacture_GetLabel()}"
                     : "Saisir les informations du document";
             }
         }
@@ -122,7 +122,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
 
         public ObservableCollection<Fenvanex.Framework.Net.Core.Model.DTO.AppCompanyRIBToList> Ribs { get; } = [];
 
-        public List<Tuple<short, string>> StatutsFacture { get; } = DRADETO.ERP.Shared.Enums.StatutFacture_GetAll().Select(x => new Tuple<short, string>(x.Item1.GetId(), x.Item2)).ToList();
+        public List<Tuple<short, string>> StatutsFacture { get; } = DRADETO.ERP.Shared.Enums.StatutFacture_GetAll().Select(x => new Tuple<short, string>((short)x.Item1, x.Item2)).ToList();
 
         public ObservableCollection<BFactureLigneToEdit> Lignes { get; } = new();
 
@@ -263,7 +263,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
                 && !_isSelectingAdresse
                 && ItemToEdit is not null)
             {
-                _ = SelectAdresseForClientAsync(ItemToEdit.SelectedClient, isFacturationOrLivraison: false);
+                _ = SelectedClientIndexChangedAsync(ItemToEdit.SelectedClient);
             }
 
             // The same guard is used for the site address, through its own flag, so a site change
@@ -272,7 +272,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
                 && !_isSelectingSiteAdresse
                 && ItemToEdit is not null)
             {
-                _ = SelectAdresseForSiteAsync(ItemToEdit.SelectedSite, isFacturation: false, isLivraison: false);
+                _ = SelectedSiteChangedAsync(ItemToEdit.SelectedSite);
             }
 
             // The amount already paid takes part in the totals, so they are worked out again as
@@ -298,22 +298,15 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
         }
 
         /// <summary>
-        /// The default VAT rate comes from the loaded billing settings, and only when those are
-        /// missing from the service.
+        /// Les fournisseurs d'autocomplétion sont prêts avant le chargement ; le site, le devis et la
+        /// date d'ouverture sont retenus après chargement pour détecter ensuite leurs changements.
         /// </summary>
         protected override async Task InitializeAsync()
         {
-            if (_accountStore.FacturationSettings is not null)
-            {
-                VatValue = _accountStore.FacturationSettings.DefaultVatValue;
-            }
-            else
-            {
-                VatValue = (await _service.Dropdown_GetVatDefaultValueAsync()).CheckResultAndReturn();
-            }
+            await base.InitializeAsync();
+            InitializeProviders();
 
-            if (!string.IsNullOrWhiteSpace(ItemToEdit?.SiteName))
-                SelectedSiteName = ItemToEdit?.SiteName;
+            await LoadEntityAsync();
 
             // A new or undated document gets a due date counted from today with the default term,
             // not from the document date.
@@ -323,68 +316,23 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
                 ItemToEdit.DateEcheance = System.DateTime.Now.AddDays(defaultEcheanceDays);
             }
 
-            // The site and quotation at opening are kept so later code can compare them with the
-            // current values.
             _initialSiteId = ItemToEdit?.SiteId;
-            _initialContractId = ItemToEdit?.DevisId;
+            _initialContractId = ItemToEdit?.ContractId;
             _lastDateDocument = ItemToEdit?.DateDocument;
-
-            // A document without an Id has no lines to fetch, so lignesData stays null and only
-            // the totals are worked out.
-            var lignesData = ItemToEdit?.Id is int factureId ? await _service.Facture_GetLignesAsync(factureId) : null;
-            if (lignesData != null)
-            {
-                foreach (var l in lignesData)
-                {
-                    var newLigne = new BFactureLigneToEdit
-                    {
-                        FactureId = l.FactureId,
-                        Ordre = l.Ordre,
-                        Description = l.Description,
-                        Quantite = l.Quantite,
-                        PrixUnitaireHT = l.PrixUnitaireHT,
-                        TauxRemisePrct = l.TauxRemisePrct,
-                        DevisLigneId = l.DevisLigneId,
-                        ArticleId = l.ArticleId,
-                        ArticleRef = l.ArticleRef,
-                        TypeLigne = l.TypeLigne,
-                        TauxTva = l.TauxTva,
-                        CodeTva = l.CodeTva,
-                        Sens = l.Sens,
-                        AffairesSelection = l.AffairesSelection
-                    };
-                    // The Id is set through SetId rather than in the initializer, and the selected
-                    // and merged flags are set after creating the line.
-                    newLigne.SetId(l.Id);
-                    newLigne.IsSelected = l.IsSelected;
-                    newLigne.IsMerged = l.IsMerged;
-                    newLigne.ArticleRef = l.ArticleRef;
-                    newLigne.Commentaire = l.Commentaire;
-
-                    // Each loaded line is watched so that editing it can update the totals; the
-                    // order is renumbered once all lines are in.
-                    newLigne.PropertyChanged += Ligne_PropertyChanged;
-                    Lignes.Add(newLigne);
-                }
-                UpdateLignesOrdre();
-                RecalculateTotals();
-            }
-
-            RecalculateTotals();
         }
 
         private void InitializeProviders()
         {
             // Each lookup returns null without calling the service when a signed-in user lacks the
-            // matching list right; with no user signed in, the search still runs.
+            // matching read right; with no user signed in, the search still runs.
             CustomersProvider = new AsyncSuggestionProvider(async (text) =>
             {
                 if (_accountStore.CurrentUser != null
                 && !_accountStore.CurrentUser.HasPermission(AccessRights.Clients_Read))
                     return null;
 
-                var results = await _service.Client_SearchParameterizedAsync(_accountStore.CurrentCompanyId, text, false);
-                return results?.Items;
+                var results = await _service.Clients_SearchAsync(new ClientSearchRequest { SearchTerm = text, CompanyId = _accountStore.CurrentCompanyId }, default);
+                return results?.Data?.Items;
             });
 
             SitesProvider = new AsyncSuggestionProvider(async (text) =>
@@ -393,8 +341,8 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
                 && !_accountStore.CurrentUser.HasPermission(AccessRights.Sites_Read))
                     return null;
 
-                var results = await _service.Site_SearchParameterizedAsync(_accountStore.CurrentCompanyId, text);
-                return results?.Items;
+                var results = await _service.Sites_SearchAsync(new SiteSearchRequest { SearchTerm = text, CompanyId = _accountStore.CurrentCompanyId }, default);
+                return results?.Data?.Items;
             });
 
             ArticlesProvider = new AsyncSuggestionProvider(async (text) =>
@@ -403,8 +351,8 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
                   && !_accountStore.CurrentUser.HasPermission(AccessRights.Articles_Read))
                     return null;
 
-                var articles = await _service.Article_SearchParameterized(text ?? string.Empty, false);
-                return articles?.Items;
+                var articles = await _service.Article_SearchAsync(new ArticleSearchRequest { SearchTerm = text ?? string.Empty, CompanyId = _accountStore.CurrentCompanyId });
+                return articles?.Data?.Items;
             });
         }
 
