@@ -70,82 +70,33 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             if (dropInfo.Data is PlannedDayViewModel &&
                 dropInfo.DragInfo.SourceItem is BInterventionToPlan intervention)
             {
-                await DropInterventionToPlanAsync(intervention, (PlannedDayViewModel)dropInfo.Data);
+                await HandleCalendarDrop(intervention, (PlannedDayViewModel)dropInfo.Data, null);
             }
             else if (dropInfo.Data is PlannedWeekViewModel &&
                 dropInfo.DragInfo.SourceItem is BInterventionToPlan interventionToPlanWeek)
             {
-                await DropInterventionToPlanAsync(interventionToPlanWeek, (PlannedWeekViewModel)dropInfo.Data);
+                await HandleCalendarDrop(interventionToPlanWeek, null, (PlannedWeekViewModel)dropInfo.Data);
             }
             else if (dropInfo.DragInfo.SourceItem is AppUserToList technician)
             {
                 // The drop target is resolved from VisualTargetItem, not dropInfo.Data; any other
-                // target yields an empty set. An intervention with no required type accepts every
-                // technician; otherwise the technician must list that exact type.
+                // target yields an empty set. The technician goes to every intervention of the
+                // week planned over that day.
                 var compatibleInterventions = dropInfo.VisualTargetItem is PlannedDayViewModel day
-                    ? day.Interventions.Where(intervention =>
-                        intervention.Type_Intervention_RequiredNullable == null ||
-                        technician.TypesIntervention.Any(type =>
-                            type.Type_Intervention == intervention.Type_Intervention_RequiredNullable))
+                    ? day.ParentWeek.Interventions.Where(i =>
+                        i.Date_Planifiee_Debut <= day.Date && day.Date <= (i.Date_Planifiee_Fin ?? i.Date_Planifiee_Debut)).ToList()
                     : [];
                 // Interventions are assigned one at a time and each call reloads the plan, so
-                // dropping on a day with three compatible interventions triggers three fetches,
-                // three saves and three reloads in sequence.
-                foreach (var intervention in compatibleInterventions)
+                // dropping on a day with three interventions triggers three fetches, three saves
+                // and three reloads in sequence.
+                foreach (var dayIntervention in compatibleInterventions)
                 {
-                    await DropAppUserAsync(technician, intervention);
+                    await DropAppUserAsync(technician, dayIntervention);
                 }
             }
         }
 
-        /// <summary>
-        /// Planning onto a single day sets start and end to the same date, so the intervention
-        /// spans one day.
-        /// </summary>
-        private async Task DropInterventionToPlanAsync(BInterventionToPlan intervention, PlannedDayViewModel day)
-        {
-            try
-            {
-                intervention.Date_Planifiee_Debut = day.Date;
-                intervention.Date_Planifiee_Fin = day.Date;
-                // The list is reloaded only when the edit succeeds, and through
-                // HandleApiResultAsync; the change message below is sent whatever the API result.
-                await _service.InterventionToPlan_EditAsync(intervention)
-                    .HandleApiResultAsync("Date de planification enregistrée",
-                        () => LoadDataCommand.ExecuteAsync(null));
-                WeakReferenceMessenger.Default.Send(new EntityChangedMessage<BInterventionToPlan>());
-            }
-            catch (Exception ex)
-            {
-                _logger.Error(ex);
-                NotifyError(ex.Message ?? "");
-            }
-        }
 
-        private async Task DropInterventionToPlanAsync(BInterventionToPlan intervention, PlannedWeekViewModel interventionWeek)
-        {
-            try
-            {
-                // Picks the last day of the week whose Weekday equals the intervention's preferred
-                // weekday. If none matches, the dates stay as they were and the intervention is
-                // still saved, so the drop then only refreshes the plan.
-                var day = interventionWeek.Days.LastOrDefault(d => d.Weekday == (int) intervention.Date_Preference_Souhaitee);
-                if (day != null)
-                {
-                    intervention.Date_Planifiee_Debut = day.Date;
-                    intervention.Date_Planifiee_Fin = day.Date;
-                }
-                await _service.InterventionToPlan_EditAsync(intervention)
-                    .HandleApiResultAsync("Date de planification enregistrée",
-                        () => LoadDataCommand.ExecuteAsync(null));
-                WeakReferenceMessenger.Default.Send(new EntityChangedMessage<BInterventionToPlan>());
-            }
-            catch (Exception ex)
-            {
-                _logger.Error(ex);
-                NotifyError(ex.Message ?? "");
-            }
-        }
 
         private async Task DropAppUserAsync(AppUserToList appUser, BInterventionToPlan clickedIntervention)
         {
@@ -225,7 +176,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                     // Get not already added ones to the intervention
                     var appUsersListIds = appUsersList.Select(o => o.Id);
                     List<int> assignedUsersIds = new List<int>();
-                    assignedUsersIds = intervention.SelectedUsers.Select(o => o.Id).ToList();
+                    assignedUsersIds = intervention.SelectedUsers.Select(o => o.Id.Value).ToList();
 
                     // Except also drops duplicate ids, so a technician selected twice is added
                     // only once.

@@ -1,3 +1,5 @@
+using Fenvanex.Framework.Net.Core.Model.DTO;
+using static DRADETO.ERP.Shared.Enums;
 using DRADETO.ERP.UI.Shared.Services;
 using Fenvanex.Framework.Net.UI.Core.Messages;
 using Fenvanex.Framework.Net.Core.Logging;
@@ -36,6 +38,217 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             _service = service;
             _accountStore = accountStore;
             _logger = logger;
+        }
+        #endregion
+
+        #region État du planning
+        private List<BInterventionToPlan> _allPlannedInterventions = [];
+        private List<PlanningObservationToList>? _allPlanningObservations;
+
+        public bool HasDragDropStatus => !string.IsNullOrWhiteSpace(DragDropStatus);
+        public bool IsMonthView => PlanningViewMode == "Month";
+        public bool IsWeekView => PlanningViewMode == "Week";
+        public string PlanningViewTitle => IsWeekView ? "Planning hebdomadaire" : "Planning mensuel";
+        public bool IsInterventionView => BasketViewMode != "Sites";
+        public bool IsSiteView => BasketViewMode == "Sites";
+        public string BasketTitle => IsSiteView ? "Sites à planifier" : "Interventions à planifier";
+        #endregion
+
+        #region Filtres (conservés dans les réglages)
+        public DateTime FilterStartDate { get => CurrentSettings.FilterStartDate; set { CurrentSettings.FilterStartDate = value; OnPropertyChanged(); LoadDataCommand.Execute(null); } }
+        public DateTime FilterEndDate { get => CurrentSettings.FilterEndDate; set { CurrentSettings.FilterEndDate = value; OnPropertyChanged(); LoadDataCommand.Execute(null); } }
+        public string PlanningSearchTerm { get => CurrentSettings.PlanningSearchTerm; set { CurrentSettings.PlanningSearchTerm = value; OnPropertyChanged(); RefreshPlanning(); } }
+        public bool IsSaturdayVisible { get => CurrentSettings.IsSaturdayVisible; set { CurrentSettings.IsSaturdayVisible = value; OnPropertyChanged(); RefreshPlanning(); } }
+        public bool IsSundayVisible { get => CurrentSettings.IsSundayVisible; set { CurrentSettings.IsSundayVisible = value; OnPropertyChanged(); RefreshPlanning(); } }
+
+        public List<int> SiteBasketIdsToLoad { get => CurrentSettings.SiteBasketIdsToLoad; set { CurrentSettings.SiteBasketIdsToLoad = value; OnPropertyChanged(); } }
+        public SiteToList SiteBasketOriginSite { get => CurrentSettings.SiteBasketOriginSite; set { CurrentSettings.SiteBasketOriginSite = value; OnPropertyChanged(); } }
+        public string SiteBasketSearchTerm { get => CurrentSettings.SiteBasketSearchTerm; set { CurrentSettings.SiteBasketSearchTerm = value; OnPropertyChanged(); } }
+        public string SiteBasketCodePostal { get => CurrentSettings.SiteBasketCodePostal; set { CurrentSettings.SiteBasketCodePostal = value; OnPropertyChanged(); } }
+        public string SitesSortMemberPath { get => CurrentSettings.SiteSortMemberPath; set { CurrentSettings.SiteSortMemberPath = value; OnPropertyChanged(); } }
+        public bool SitesIsAscending { get => CurrentSettings.SiteSortIsAscending; set { CurrentSettings.SiteSortIsAscending = value; OnPropertyChanged(); } }
+        public bool SiteFilter_InterventionWarning { get => CurrentSettings.SiteFilter_InterventionWarning; set { CurrentSettings.SiteFilter_InterventionWarning = value; OnPropertyChanged(); } }
+        public bool SiteFilter_InterventionError { get => CurrentSettings.SiteFilter_InterventionError; set { CurrentSettings.SiteFilter_InterventionError = value; OnPropertyChanged(); } }
+        public bool SiteFilter_CECloche { get => CurrentSettings.SiteFilter_CECloche; set { CurrentSettings.SiteFilter_CECloche = value; OnPropertyChanged(); } }
+        public bool SiteFilter_CEParatonnerre { get => CurrentSettings.SiteFilter_CEParatonnerre; set { CurrentSettings.SiteFilter_CEParatonnerre = value; OnPropertyChanged(); } }
+
+        public List<int> UnplannedInterventionsBasketIdsToLoad { get => CurrentSettings.UnplannedInterventionsBasketIdsToLoad; set { CurrentSettings.UnplannedInterventionsBasketIdsToLoad = value; OnPropertyChanged(); } }
+        public SiteToList UnplannedInterventionsBasketOriginSite { get => CurrentSettings.UnplannedInterventionsBasketOriginSite; set { CurrentSettings.UnplannedInterventionsBasketOriginSite = value; OnPropertyChanged(); } }
+        public string InterventionBasketSearchTerm { get => CurrentSettings.InterventionBasketSearchTerm; set { CurrentSettings.InterventionBasketSearchTerm = value; OnPropertyChanged(); } }
+        public string InterventionBasketCodePostal { get => CurrentSettings.InterventionBasketCodePostal; set { CurrentSettings.InterventionBasketCodePostal = value; OnPropertyChanged(); } }
+        public bool InterventionBasketCECloche { get => CurrentSettings.InterventionBasketCECloche; set { CurrentSettings.InterventionBasketCECloche = value; OnPropertyChanged(); } }
+        public bool InterventionBasketCEParatonnerre { get => CurrentSettings.InterventionBasketCEParatonnerre; set { CurrentSettings.InterventionBasketCEParatonnerre = value; OnPropertyChanged(); } }
+        public bool InterventionBasketDepannage { get => CurrentSettings.InterventionBasketDepannage; set { CurrentSettings.InterventionBasketDepannage = value; OnPropertyChanged(); } }
+        public bool InterventionBasketTravaux { get => CurrentSettings.InterventionBasketTravaux; set { CurrentSettings.InterventionBasketTravaux = value; OnPropertyChanged(); } }
+        public string InterventionsSortMemberPath { get => CurrentSettings.InterventionSortMemberPath; set { CurrentSettings.InterventionSortMemberPath = value; OnPropertyChanged(); } }
+        public bool InterventionsIsAscending { get => CurrentSettings.InterventionSortIsAscending; set { CurrentSettings.InterventionSortIsAscending = value; OnPropertyChanged(); } }
+        #endregion
+
+        #region Chargement du planning
+        protected override void InitializeDefaultState()
+        {
+            base.InitializeDefaultState();
+            Title = "Planification";
+            Subtitle = "Planification des interventions";
+            IconKey = ErpIcons.InterventionPlanning;
+            PlanningViewMode = "Month";
+            BasketViewMode = "Interventions";
+            InterventionViewMode = CurrentSettings.InterventionViewMode;
+            SiteViewMode = CurrentSettings.SiteViewMode;
+            // Sans période enregistrée, le mois en cours.
+            if (CurrentSettings.FilterStartDate == default || CurrentSettings.FilterEndDate < CurrentSettings.FilterStartDate)
+            {
+                CurrentSettings.FilterStartDate = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
+                CurrentSettings.FilterEndDate = CurrentSettings.FilterStartDate.AddMonths(1).AddDays(-1);
+            }
+        }
+
+        protected override async Task InitializeAsync()
+        {
+            await base.InitializeAsync();
+            await LoadUsersAsync();
+            await LoadDataAsync();
+            await LoadUnplannedInterventionsAsync();
+        }
+
+        /// <summary>
+        /// Rechargé à l'ouverture de l'onglet.
+        /// </summary>
+        public void RefreshContent() => LoadDataCommand.Execute(null);
+
+        private async Task LoadUsersAsync()
+        {
+            var result = await _service.ErpUsers_Search(new ErpUsersSearchRequest { IsActive = true, PageSize = null }, default);
+            if (!HandleApiResult(result))
+                return;
+            var users = result.Data?.Items?.OrderBy(o => o.FullName).ToList() ?? [];
+            AvailableUsers = new ObservableCollection<AppUserToList>(users);
+            AllUsersToSelect = new ObservableCollection<ModelBaseToSelect<AppUserToList>>(users.Select(u =>
+                new ModelBaseToSelect<AppUserToList>(u, CurrentSettings.SelectedUsersIds?.Contains(u.Id) == true)));
+        }
+
+        /// <summary>
+        /// Charge les interventions planifiées et les observations des semaines affichées.
+        /// </summary>
+        [RelayCommand]
+        private async Task LoadDataAsync()
+        {
+            IsBusy = true;
+            try
+            {
+                var start = GetMonday(DateOnly.FromDateTime(FilterStartDate));
+                var end = DateOnly.FromDateTime(FilterEndDate);
+                var result = await _service.InterventionsToPlan_Search(new InterventionToPlanSearchRequest
+                {
+                    PageSize = null,
+                    CompanyId = _accountStore.CurrentCompanyId,
+                    ClientId = _accountStore.CurrentClientId,
+                    IsActive = true,
+                    IsPlaned = true,
+                    StartDate = start,
+                    EndDate = end
+                }, default);
+                if (!HandleApiResult(result))
+                    return;
+                _allPlannedInterventions = result.Data?.Items?.ToList() ?? [];
+
+                var observations = await _service.PlanningObservations_Search(new PlanningObservationSearchRequest
+                {
+                    CompanyId = _accountStore.CurrentCompanyId ?? 0,
+                    StartDate = start,
+                    EndDate = end
+                }, default);
+                if (observations.IsSuccess)
+                    _allPlanningObservations = observations.Data?.Observations;
+
+                RefreshPlanning();
+            }
+            catch (Exception ex)
+            {
+                _logger.Error(ex, "Erreur lors du chargement du planning");
+                NotifyError("Erreur lors du chargement des interventions.");
+            }
+            finally
+            {
+                IsBusy = false;
+            }
+        }
+
+        /// <summary>
+        /// Reconstruit les semaines affichées à partir des interventions chargées (filtre par technicien et recherche).
+        /// </summary>
+        private void RefreshPlanning()
+        {
+            if (FilterStartDate == default || FilterEndDate < FilterStartDate)
+                return;
+
+            var interventions = _allPlannedInterventions
+                .Where(i => SelectedUser == null || i.SelectedUsers?.Any(u => u.Id == SelectedUser.Id) == true)
+                .Where(i => string.IsNullOrWhiteSpace(PlanningSearchTerm) || MatchesPlanningSearch(i))
+                .ToList();
+
+            var weeks = new List<PlannedWeekViewModel>();
+            var end = DateOnly.FromDateTime(FilterEndDate);
+            for (var monday = GetMonday(DateOnly.FromDateTime(FilterStartDate)); monday <= end; monday = monday.AddDays(7))
+            {
+                var week = new CalendarWeek(monday, monday.AddDays(6));
+                var inWeek = interventions.Where(i => i.Date_Planifiee_Debut <= week.EndDate && i.Date_Planifiee_Fin >= week.StartDate)
+                    .OrderBy(i => i.Date_Planifiee_Debut);
+                weeks.Add(new PlannedWeekViewModel(week, new ObservableCollection<BInterventionToPlan>(inWeek),
+                    _allPlanningObservations ?? [], IsSaturdayVisible, IsSundayVisible));
+            }
+            PlannedWeeks = new ObservableCollection<PlannedWeekViewModel>(weeks);
+        }
+
+        private DateOnly GetMonday(DateOnly date) => date.AddDays(-(((int)date.DayOfWeek + 6) % 7));
+
+        /// <summary>
+        /// Met en couleur les interventions des techniciens choisis ; sans choix, toutes.
+        /// </summary>
+        public void UpdateSelectedUsersHighlight(List<AppUserToList> selectedUsers)
+        {
+            foreach (var planned in PlannedWeeks?.SelectMany(w => w.DisplayInterventions) ?? [])
+            {
+                planned.IsHighlighted = selectedUsers.Count == 0
+                    || planned.Intervention.SelectedUsers?.Any(u => selectedUsers.Any(s => s.Id == u.Id)) == true;
+            }
+        }
+
+        private bool CanQuickMarkAsCompleted(BInterventionToPlan? intervention)
+            => intervention?.Id != null && _accountStore.CurrentUser?.HasPermission(AccessRights.Interventions_PlanificationCreation) == true;
+
+        /// <summary>
+        /// Marque l'intervention comme réalisée aujourd'hui.
+        /// </summary>
+        [RelayCommand(CanExecute = nameof(CanQuickMarkAsCompleted))]
+        private async Task QuickMarkAsCompletedAsync(BInterventionToPlan? intervention)
+        {
+            var current = await _service.InterventionToPlan_GetForEditAsync(intervention!.Id!.Value);
+            if (!HandleApiResult(current) || current.Data is null)
+                return;
+            current.Data.Date_Intervention = DateOnly.FromDateTime(DateTime.Today);
+            if (HandleApiResult(await _service.InterventionToPlan_EditAsync(current.Data)))
+            {
+                NotifyInfo($"Intervention n° {intervention.Id} marquée comme terminée");
+                WeakReferenceMessenger.Default.Send(new EntityChangedMessage<BInterventionToPlan>());
+            }
+            await LoadUnplannedInterventionsAsync();
+        }
+
+        /// <summary>
+        /// Ouvre l'observation du jour (la crée si le jour n'en a pas).
+        /// </summary>
+        [RelayCommand]
+        private async Task EditPlanningObservationAsync(PlannedDayViewModel? day)
+        {
+            if (day is null)
+                return;
+            var observation = day.PlanningObservation is not null
+                ? new BPlanningObservationToEdit { Id = day.PlanningObservation.Id }
+                : new BPlanningObservationToEdit { CompanyId = _accountStore.CurrentCompanyId, DateObservation = day.Date };
+            var editor = ActivatorUtilities.CreateInstance<PlanningObservationEditViewModel>(App.CurrentApp.Services, observation);
+            if (await UI.OpenWindowDialogAsync<PlanningObservationEditView, BPlanningObservationToEdit>(editor) is { Id: not null })
+                await LoadDataAsync();
         }
         #endregion
 
