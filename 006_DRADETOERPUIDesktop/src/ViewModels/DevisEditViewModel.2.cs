@@ -1,3 +1,6 @@
+using DRADETO.ERP.Shared.Model;
+using DRADETO.ERP.UI.Desktop.Views;
+using Microsoft.Extensions.DependencyInjection;
 using static DRADETO.ERP.Shared.Enums;
 using DRADETO.ERP.Shared.Model.Service;
 using DRADETO.ERP.UI.Desktop.Extensions;
@@ -312,7 +315,7 @@ internal partial class DevisEditViewModel : ERPFormViewModelBase<BDevisToEdit>
         try
         {
             ItemToEdit.Lignes = Lignes.ToList();
-            var result = await _service.Devis_PrintPreviewAsync(ItemToEdit, isDuplicata: false, withoutPrices: true);
+            var result = await _service.Devis_PrintPreviewAsync(ItemToEdit, isDuplicata: false, sansPrix: true);
             if (result?.Data?.ReportData != null)
             {
                 string fileName = $"{ItemToEdit.NumeroDevis ?? "Devis"}_Preview.pdf";
@@ -439,9 +442,9 @@ internal partial class DevisEditViewModel : ERPFormViewModelBase<BDevisToEdit>
         );
 
         // A failure to open the mail is only reported; the quote stays generated.
-        if (!mailResult.Success)
+        if (!mailResult.IsSuccess)
         {
-            NotifyError("Erreur lors de l'ouverture du mail : " + mailResult.Error);
+            NotifyError("Erreur lors de l'ouverture du mail : " + mailResult.ResultMessage);
         }
     }
     #endregion
@@ -449,6 +452,224 @@ internal partial class DevisEditViewModel : ERPFormViewModelBase<BDevisToEdit>
     #region Commands Execution checkers
 
     private bool CanAddLigne() => ItemToEdit != null && !IsReadOnly;
+
+    /// <summary>
+    /// Ajoute après la ligne sélectionnée l'article choisi dans le dialogue (TVA par défaut).
+    /// </summary>
+    [RelayCommand(CanExecute = nameof(CanAddLigne))]
+    private async Task AddLigneAsync()
+    {
+        var vm = ActivatorUtilities.CreateInstance<ArticleSelectViewModel>(App.CurrentApp.Services);
+        var article = await UI.ShowDialogAsync<ArticleSelectView, ArticleToList>(vm);
+        if (article is null)
+            return;
+
+        var defaultVat = AvailableVats.FirstOrDefault(v => v.IsDefault) ?? AvailableVats.FirstOrDefault();
+        var ligne = new BDevisLigneToEdit
+        {
+            ArticleId = article.Id,
+            DevisId = ItemToEdit?.Id,
+            Code = article.CodeArticle,
+            Descom = article.Descom,
+            DescomClear = article.DescomClear ?? article.Caption,
+            Quantite = 1,
+            Unite = article.UnitId ?? "U",
+            PrixUnitaireHT = article.SalePriceHt,
+            VatRateId = defaultVat?.Id,
+            TauxTva = defaultVat?.Rate ?? 20.0m,
+            SelectedVatRate = defaultVat,
+            LineLevel = SelectedLigne?.LineLevel ?? 0
+        };
+        InsertLigne(ligne);
+    }
+
+    private void InsertLigne(BDevisLigneToEdit ligne)
+    {
+        if (SelectedLigne != null)
+            Lignes.Insert(Lignes.IndexOf(SelectedLigne) + 1, ligne);
+        else
+            Lignes.Add(ligne);
+        SelectedLigne = ligne;
+        RecalculateTotals();
+    }
+
+    private bool CanDeleteLigne() => SelectedLigne != null && !IsReadOnly;
+
+    [RelayCommand(CanExecute = nameof(CanDeleteLigne))]
+    private void DeleteLigne()
+    {
+        if (SelectedLigne != null)
+            Lignes.Remove(SelectedLigne);
+    }
+
+    public bool IsTransformToTitleLineVisible => CanTransformToTitleLine();
+
+    private bool CanTransformToTitleLine() => SelectedLigne != null && !SelectedLigne.IsTitle && !IsReadOnly;
+
+    /// <summary>
+    /// La ligne devient un titre : plus de quantité, de prix ni de TVA, avec sous-total.
+    /// </summary>
+    [RelayCommand(CanExecute = nameof(CanTransformToTitleLine))]
+    private void TransformToTitleLine()
+    {
+        SelectedLigne!.Quantite = default;
+        SelectedLigne.PrixUnitaireHT = default;
+        SelectedLigne.Unite = "";
+        SelectedLigne.TauxTva = default;
+        SelectedLigne.TauxRemise = default;
+        SelectedLigne.RemiseMontant = default;
+        SelectedLigne.HasSubTotal = true;
+        SelectedLigne.IsTitle = true;
+        RecalculateTotals();
+        RefreshCommandsState();
+    }
+
+    public bool IsTransformToNormalLineVisible => CanTransformToNormalLine();
+
+    private bool CanTransformToNormalLine() => SelectedLigne != null && SelectedLigne.IsTitle && !IsReadOnly;
+
+    [RelayCommand(CanExecute = nameof(CanTransformToNormalLine))]
+    private void TransformToNormalLine()
+    {
+        SelectedLigne!.IsTitle = false;
+        RecalculateTotals();
+        RefreshCommandsState();
+    }
+
+    #endregion
+
+    #region Clients (contractant, facturé) et site
+
+    private bool CanModify() => ItemToEdit != null && !IsReadOnly;
+
+    [RelayCommand(CanExecute = nameof(CanModify))]
+    private Task SelectClientContractantAsync() => SelectClientAsync(BDevisToEdit.ClientInfoType.Contractant);
+
+    [RelayCommand(CanExecute = nameof(CanModify))]
+    private Task SelectClientFactureAsync() => SelectClientAsync(BDevisToEdit.ClientInfoType.Facture);
+
+    private async Task SelectClientAsync(BDevisToEdit.ClientInfoType type)
+    {
+        var vm = ActivatorUtilities.CreateInstance<ClientSelectViewModel>(App.CurrentApp.Services);
+        var client = await UI.ShowDialogAsync<ClientSelectView, ClientToList>(vm);
+        if (client != null)
+            await SelectAdresseForClientAsync(type, client);
+    }
+
+    [RelayCommand(CanExecute = nameof(CanModify))]
+    private void CreateClientContractant() => OpenClient(new BClientToEdit { CompanyId = _accountStore.CurrentCompanyId ?? 0, Nom = "<Nouveau client>" }, null);
+
+    [RelayCommand(CanExecute = nameof(CanModify))]
+    private void CreateClientFacture() => CreateClientContractant();
+
+    private bool CanEditClientContractant() => ItemToEdit?.ClientId_Contractant > 0 && !IsReadOnly;
+    private bool CanEditClientFacture() => ItemToEdit?.ClientId_Facture > 0 && !IsReadOnly;
+
+    [RelayCommand(CanExecute = nameof(CanEditClientContractant))]
+    private void EditClientContractant() => OpenClient(new BClientToEdit { Id = ItemToEdit!.ClientId_Contractant }, () => LoadSelectedClientAsync(ItemToEdit!));
+
+    [RelayCommand(CanExecute = nameof(CanEditClientFacture))]
+    private void EditClientFacture() => OpenClient(new BClientToEdit { Id = ItemToEdit!.ClientId_Facture }, () => LoadSelectedClientAsync(ItemToEdit!));
+
+    private void OpenClient(BClientToEdit client, Func<Task>? onSaved)
+    {
+        var vm = ActivatorUtilities.CreateInstance<ClientEditViewModel>(App.CurrentApp.Services, client);
+        UI.OpenWindow<ClientEditView, object>(vm, onSuccess: onSaved is null ? null : async () => await onSaved());
+    }
+
+    [RelayCommand(CanExecute = nameof(CanEditClientContractant))]
+    private Task RefreshClientContractantAsync() => LoadSelectedClientAsync(ItemToEdit!);
+
+    [RelayCommand(CanExecute = nameof(CanEditClientFacture))]
+    private Task RefreshClientFactureAsync() => LoadSelectedClientAsync(ItemToEdit!);
+
+    /// <summary>
+    /// Pose le client et son adresse : l'unique adresse, sinon celle par défaut du rôle, sinon la première.
+    /// </summary>
+    private async Task SelectAdresseForClientAsync(BDevisToEdit.ClientInfoType type, ClientToList? client)
+    {
+        if (_isSelectingAdresse || ItemToEdit is null)
+            return;
+        _isSelectingAdresse = true;
+        try
+        {
+            BClientToEdit? fullClient = null;
+            BClientAdresseToEdit? adresse = null;
+            if (client?.Id is int clientId)
+            {
+                fullClient = (await _service.Client_GetForEditAsync(clientId))?.Data;
+                var adresses = fullClient?.Adresses;
+                adresse = adresses?.Count == 1 ? adresses[0]
+                    : adresses?.FirstOrDefault(o => type == BDevisToEdit.ClientInfoType.Contractant ? o.IsDefautContractant : o.IsDefautFacture)
+                      ?? adresses?.FirstOrDefault();
+            }
+            if (type == BDevisToEdit.ClientInfoType.Contractant)
+            {
+                ItemToEdit.ClientId_Contractant = client?.Id;
+                ItemToEdit.AdresseId_Contractant = adresse?.Id;
+                ItemToEdit.SelectedClient_Contractant = client;
+            }
+            else
+            {
+                ItemToEdit.ClientId_Facture = client?.Id;
+                ItemToEdit.AdresseId_Facture = adresse?.Id;
+                ItemToEdit.SelectedClient_Facture = client;
+            }
+            ItemToEdit.SetClientInfos(type, fullClient, adresse);
+            UpdateSelectedClientName();
+            RefreshCommandsState();
+        }
+        finally
+        {
+            _isSelectingAdresse = false;
+        }
+    }
+
+    [RelayCommand(CanExecute = nameof(CanModify))]
+    private async Task SelectSiteAsync()
+    {
+        var vm = ActivatorUtilities.CreateInstance<SiteSelectViewModel>(App.CurrentApp.Services);
+        var site = await UI.ShowDialogAsync<SiteSelectView, SiteToList>(vm);
+        if (site != null)
+            await SelectAdresseForSiteAsync(site);
+    }
+
+    [RelayCommand(CanExecute = nameof(CanModify))]
+    private void CreateSite() => OpenSite(new BSiteToEdit { CompanyId = _accountStore.CurrentCompanyId ?? 0, Nom_Site = "<Nouveau site>" }, null);
+
+    private bool CanEditSite() => ItemToEdit?.SiteId > 0 && !IsReadOnly;
+
+    [RelayCommand(CanExecute = nameof(CanEditSite))]
+    private void EditSite() => OpenSite(new BSiteToEdit { Id = ItemToEdit!.SiteId }, () => LoadSelectedClientAsync(ItemToEdit!));
+
+    private void OpenSite(BSiteToEdit site, Func<Task>? onSaved)
+    {
+        var vm = ActivatorUtilities.CreateInstance<SiteEditViewModel>(App.CurrentApp.Services, site);
+        UI.OpenWindow<SiteEditView, object>(vm, onSuccess: onSaved is null ? null : async () => await onSaved());
+    }
+
+    [RelayCommand(CanExecute = nameof(CanEditSite))]
+    private Task RefreshSiteAsync() => LoadSelectedClientAsync(ItemToEdit!);
+
+    private Task SelectAdresseForSiteAsync(SiteToList? site)
+    {
+        if (_isSelectingAdresse || ItemToEdit is null)
+            return Task.CompletedTask;
+        _isSelectingAdresse = true;
+        try
+        {
+            ItemToEdit.SiteId = site?.Id;
+            ItemToEdit.SelectedSite = site;
+            ItemToEdit.SetSiteInfos(site);
+            SelectedSiteName = site?.Nom_Site;
+            RefreshCommandsState();
+        }
+        finally
+        {
+            _isSelectingAdresse = false;
+        }
+        return Task.CompletedTask;
+    }
 
     #endregion
 }

@@ -1,3 +1,4 @@
+using DRADETO.ERP.UI.Desktop.Extensions;
 using Fenvanex.Framework.Net.Core;
 using Fenvanex.Framework.Net.Core.Logging;
 using Fenvanex.Framework.Net.Core.Model;
@@ -69,6 +70,11 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 
         private bool _isDuplicate = false;
 
+        /// <summary>
+        /// Ouverture en consultation : le devis chargé devient un nouveau devis et l'écran est en lecture seule.
+        /// </summary>
+        public bool IsReadOnlyMode { get; set; }
+
         [ObservableProperty]
         private BDevisLigneToEdit? selectedLigne;
 
@@ -83,7 +89,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         public override string IconKey => "Pencil";
 
         public override string Subtitle => ItemToEdit?.Id > 0
-            ? "Client : " + SelectedClientContractantName + " - " + StatutDevis_GetLabel(ItemToEdit.Statut)
+            ? "Client : " + SelectedClientContractantName + " - " + ItemToEdit.Statut.StatutDevis_GetLabel()
             : "Saisir les informations du nouveau devis";
 
         #endregion
@@ -251,51 +257,31 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 
         private void InitializeProviders()
         {
+            // Each suggestion search is limited to the current company and to 30 results.
             CustomersProvider = new AsyncSuggestionProvider(async search =>
-            {
-                // Each suggestion search is limited to the current company and to 30 results. A
-                // null result gives an empty list, so the dropdown clears instead of failing.
-                var request = new ClientSearchRequest { NameLike = search, PageSize = 30, CompanyId = _accountStore.CurrentCompanyId };
-                BSearchResult<BClientToList>? result = await _service.Clients_Search(request);
-                return result?.Items ?? [];
-            });
+                (await _service.Clients_SearchAsync(new ClientSearchRequest { SearchTerm = search, PageSize = 30, CompanyId = _accountStore.CurrentCompanyId }, default))?.Data?.Items);
 
             SitesProvider = new AsyncSuggestionProvider(async search =>
-            {
-                var request = new SiteSearchRequest { NameLike = search, PageSize = 30, CompanyId = _accountStore.CurrentCompanyId };
-                BSearchResult<BSiteToList>? result = await _service.Site_Search(request);
-                return result?.Items ?? [];
-            });
-
-            ItemsProvider = new AsyncSuggestionProvider(async search =>
-            {
-                var request = new ArticlesSearchRequest { NameLike = search, PageSize = 30, CompanyId = _accountStore.CurrentCompanyId };
-                BSearchResult<BArticleToList>? result = await _service.Articles_Search(request);
-                return result?.Items ?? [];
-            });
+                (await _service.Sites_SearchAsync(new SiteSearchRequest { SearchTerm = search, PageSize = 30, CompanyId = _accountStore.CurrentCompanyId }, default))?.Data?.Items);
 
             // ArticlesProvider runs exactly the same search as ItemsProvider. Each one is bound
             // separately.
-            ArticlesProvider = new AsyncSuggestionProvider(async search =>
-            {
-                var request = new ArticlesSearchRequest { NameLike = search, PageSize = 30, CompanyId = _accountStore.CurrentCompanyId };
-                BSearchResult<BArticleToList>? result = await _service.Articles_Search(request);
-                return result?.Items ?? [];
-            });
+            ItemsProvider = new AsyncSuggestionProvider(async search =>
+                (await _service.Article_SearchAsync(new ArticleSearchRequest { SearchTerm = search, PageSize = 30, CompanyId = _accountStore.CurrentCompanyId }))?.Data?.Items);
+            ArticlesProvider = ItemsProvider;
         }
 
         protected override async Task<BDevisToEdit?> LoadEntityCoreAsync()
         {
             // ItemId must be set before this runs, because it is dereferenced with the
             // null-forgiving operator.
-            var result = await _service.Devis_GetForEditionAsync(ItemId!.Value, retrieveXml: true);
+            if (ItemToEdit?.Id is not int devisId)
+                return ItemToEdit;
+            var result = await _service.Devis_GetForEditAsync(devisId);
             if (result != null && HandleApiResult(result))
             {
                 if (result.Data != null)
                 {
-                    // IMPOSER ICI : Les actions de Saisie ne doivent pas régénérer le PDF ou envoyer un Email
-                    result.Data.SkipPdfGeneration = true;
-
                     // The duplicate flag is consumed on the first load, so a later reload of the
                     // same view model opens the quote as itself, not as a copy.
                     if (_isDuplicate)
@@ -331,50 +317,30 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 
         private async Task LoadSelectedClientAsync(BDevisToEdit data)
         {
-            // Charger le client contractant
-            if (data.ClientId_Contractant.HasValue)
+            // Les deux clients sont cherchés en une fois ; sans client facturé, c'est le contractant.
+            var ids = new[] { data.ClientId_Contractant, data.ClientId_Facture }.OfType<int>().Distinct().ToList();
+            if (ids.Count > 0)
             {
-                var contractantResult = await _service.Client_GetByIdAsync(data.ClientId_Contractant.Value);
-                if (contractantResult != null && HandleApiResult(contractantResult) && contractantResult.Data != null)
+                var clients = await _service.Clients_SearchAsync(new ClientSearchRequest
                 {
-                    data.SelectedClient_Contractant = contractantResult.Data;
-                    data.SetClientContractant(contractantResult.Data);
+                    PageSize = int.MaxValue,
+                    CompanyId = data.CompanyId ?? _accountStore.CurrentCompanyId,
+                    ClientIdsToSearch = ids
+                }, default);
+                if (HandleApiResult(clients))
+                {
+                    data.SelectedClient_Contractant = clients.Data?.Items?.FirstOrDefault(o => o.Id == data.ClientId_Contractant);
+                    data.SelectedClient_Facture = data.ClientId_Facture.HasValue
+                        ? clients.Data?.Items?.FirstOrDefault(o => o.Id == data.ClientId_Facture)
+                        : data.SelectedClient_Contractant;
                 }
             }
 
-            // Charger le client facture
-            if (data.ClientId_Facture.HasValue)
+            if (data.SiteId is int siteId)
             {
-                // Même client que contractant → pas de re-appel API
-                if (data.ClientId_Facture == data.ClientId_Contractant && data.SelectedClient_Contractant != null)
-                {
-                    data.SelectedClient_Facture = data.SelectedClient_Contractant;
-                    data.SetClientFacture(data.SelectedClient_Contractant);
-                }
-                else
-                {
-                    var factureResult = await _service.Client_GetByIdAsync(data.ClientId_Facture.Value);
-                    if (factureResult != null && HandleApiResult(factureResult) && factureResult.Data != null)
-                    {
-                        data.SelectedClient_Facture = factureResult.Data;
-                        data.SetClientFacture(factureResult.Data);
-                    }
-                }
-            }
-            else
-            {
-                // Fallback : client facture = client contractant
-                data.SelectedClient_Facture = data.SelectedClient_Contractant;
-                data.SetClientFacture(data.SelectedClient_Contractant);
-            }
-
-
-            // The site is always requested, with no HasValue check, unlike the client ids above.
-            var siteResult = await _service.Site_GetByIdAsync(data.SiteId);
-            if (siteResult != null && HandleApiResult(siteResult) && siteResult.Data != null)
-            {
-                data.SelectedSite = siteResult.Data;
-                data.ReloadSite(siteResult.Data);
+                var sites = await _service.Sites_SearchByIdsAsync(new SiteSearchByIdRequest { SitesIdsToSearch = [siteId] }, default);
+                if (HandleApiResult(sites))
+                    data.SelectedSite = sites.Data?.Items?.FirstOrDefault();
             }
         }
 

@@ -1,0 +1,35 @@
+using DRADETO.ERP.UI.Shared.Model.ToEdit;
+using static DRADETO.ERP.Shared.Enums;
+
+namespace DRADETO.ERP.UI.Desktop.Extensions
+{
+  /// <summary>
+  /// Devis chargé repris comme nouveau devis : l'enregistrement crée un devis au lieu de modifier l'existant.
+  /// </summary>
+  public static class DevisExtensions
+  {
+    /// <summary>
+    /// Retire les identifiants du devis et de ses lignes.
+    /// </summary>
+    public static void SetAsNew(this BDevisToEdit devis)
+    {
+      devis.Id = null;
+      foreach (var ligne in devis.Lignes)
+      {
+        ligne.Id = null;
+        ligne.DevisId = null;
+      }
+    }
+
+    /// <summary>
+    /// Nouveau devis brouillon, sans numéro, daté du jour.
+    /// </summary>
+    public static void SetAsDuplicata(this BDevisToEdit devis)
+    {
+      devis.SetAsNew();
+      devis.NumeroDevis = null;
+      devis.Statut = StatutDevis.Brouillon;
+      devis.DateDevis = DateTime.Today;
+    }
+  }
+}
