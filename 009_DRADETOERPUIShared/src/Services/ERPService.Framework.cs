@@ -27,22 +27,41 @@ namespace DRADETO.ERP.UI.Shared.Services
             Data = result.Data == null ? default : result.Data.Adapt<TDest>()
         };
 
+        /// <summary>
+        /// Reporte le résultat d'un appel en n'en gardant qu'une partie (réponse enveloppée du serveur).
+        /// </summary>
+        private static ApiResult<TDest> MapResult<TSource, TDest>(ApiResult<TSource> result, Func<TSource, TDest> select) => new()
+        {
+            IsSuccess = result.IsSuccess,
+            StatusCode = result.StatusCode,
+            ErrorMessage = result.ErrorMessage,
+            Data = result.Data == null ? default : select(result.Data)
+        };
+
         private ApiResult<T> LogOnFailure<T>(ApiResult<T> result, string operation)
         {
             if (!result.IsSuccess) _logger.Warn($"Échec métier {operation} : {result.ErrorMessage}");
             return result;
         }
 
+        private async Task<ApiResult<T>> PostRouteAsync<T>(string controller, string action, object body, string operation, CancellationToken cancelToken = default)
+            => LogOnFailure(await PostAsync<T>(Routes.Combine(controller, action), body, cancelToken), operation);
+
+        private async Task<ApiResult<T>> PostQueryRouteAsync<T>(string controller, string action, Dictionary<string, object> queryParams, string operation, CancellationToken cancelToken = default)
+            => LogOnFailure(await PostAsync<T>(Routes.Combine(controller, action), queryParams, cancelToken), operation);
+
+        private async Task<ApiResult<T>> GetRouteAsync<T>(string controller, string action, Dictionary<string, object> queryParams, string operation, CancellationToken cancelToken = default)
+            => LogOnFailure(await GetAsync<T>(Routes.Combine(controller, action), queryParams, cancelToken), operation);
+
         #region Company
         public async Task<ApiResult<CompanySearchResponse?>> Companies_SearchAsync(CompanySearchRequest searchRequest, CancellationToken cancelToken = default)
-            => LogOnFailure(await PostAsync<CompanySearchResponse?>(Routes.Combine(Routes.CompanyController, Routes.CompaniesSearch), searchRequest, cancelToken), nameof(Companies_SearchAsync));
+            => await PostRouteAsync<CompanySearchResponse?>(Routes.CompanyController, Routes.CompaniesSearch, searchRequest, nameof(Companies_SearchAsync), cancelToken);
 
         public async Task<ApiResult<BAppCompanyToEdit?>> Company_GetForEditAsync(int companyId)
-            => LogOnFailure(MapResult<AppCompanyToEdit, BAppCompanyToEdit?>(await GetAsync<AppCompanyToEdit>(Routes.Combine(Routes.CompanyController, Routes.Company_GetForEdit),
-                new Dictionary<string, object> { [nameof(companyId)] = companyId })), $"{nameof(Company_GetForEditAsync)} (id={companyId})");
+            => MapResult<AppCompanyToEdit, BAppCompanyToEdit?>(await GetRouteAsync<AppCompanyToEdit>(Routes.CompanyController, Routes.Company_GetForEdit, new Dictionary<string, object> { [nameof(companyId)] = companyId }, $"{nameof(Company_GetForEditAsync)} (id={companyId})"));
 
         public async Task<ApiResult<int?>> Company_EditAsync(BAppCompanyToEdit company)
-            => LogOnFailure(await PostAsync<int?>(Routes.Combine(Routes.CompanyController, Routes.Company_Edit), company.Adapt<AppCompanyToEdit>()), nameof(Company_EditAsync));
+            => await PostRouteAsync<int?>(Routes.CompanyController, Routes.Company_Edit, company.Adapt<AppCompanyToEdit>(), nameof(Company_EditAsync));
         #endregion
 
         #region CompanyReport
@@ -59,9 +78,7 @@ namespace DRADETO.ERP.UI.Shared.Services
         }
 
         public async Task<ApiResult<BAppCompanyReportToEdit?>> CompanyReport_GetForEditAsync(int companyId, DocumentType reportType)
-            => LogOnFailure(MapResult<AppCompanyReportToEdit, BAppCompanyReportToEdit?>(await GetAsync<AppCompanyReportToEdit>(Routes.Combine(Routes.CompanyController, Routes.CompanyReport_GetForEdit),
-                new Dictionary<string, object> { [nameof(companyId)] = companyId, [nameof(reportType)] = (short)reportType })),
-                $"{nameof(CompanyReport_GetForEditAsync)} (companyId={companyId}, type={reportType})");
+            => MapResult<AppCompanyReportToEdit, BAppCompanyReportToEdit?>(await GetRouteAsync<AppCompanyReportToEdit>(Routes.CompanyController, Routes.CompanyReport_GetForEdit, new Dictionary<string, object> { [nameof(companyId)] = companyId, [nameof(reportType)] = (short)reportType }, $"{nameof(CompanyReport_GetForEditAsync)} (companyId={companyId}, type={reportType})"));
 
         public async Task<ApiResult<bool>> CompanyReport_EditAsync(BAppCompanyReportToEdit report)
         {
@@ -78,11 +95,10 @@ namespace DRADETO.ERP.UI.Shared.Services
                 new CompanyRIBSearchRequest { CompanyId = companyId }), $"{nameof(Rib_SearchAsync)} (companyId={companyId})");
 
         public async Task<ApiResult<BAppCompanyRIBToEdit?>> Rib_GetForEditAsync(int id)
-            => LogOnFailure(MapResult<AppCompanyRIBToEdit, BAppCompanyRIBToEdit?>(await GetAsync<AppCompanyRIBToEdit>(Routes.Combine(Routes.CompanyController, Routes.CompanyRIB_GetForEdit),
-                new Dictionary<string, object> { ["companyRIBId"] = id })), $"{nameof(Rib_GetForEditAsync)} (id={id})");
+            => MapResult<AppCompanyRIBToEdit, BAppCompanyRIBToEdit?>(await GetRouteAsync<AppCompanyRIBToEdit>(Routes.CompanyController, Routes.CompanyRIB_GetForEdit, new Dictionary<string, object> { ["companyRIBId"] = id }, $"{nameof(Rib_GetForEditAsync)} (id={id})"));
 
         public async Task<ApiResult<int?>> Rib_EditAsync(BAppCompanyRIBToEdit rib)
-            => LogOnFailure(await PostAsync<int?>(Routes.Combine(Routes.CompanyController, Routes.CompanyRIB_Edit), rib.Adapt<AppCompanyRIBToEdit>()), nameof(Rib_EditAsync));
+            => await PostRouteAsync<int?>(Routes.CompanyController, Routes.CompanyRIB_Edit, rib.Adapt<AppCompanyRIBToEdit>(), nameof(Rib_EditAsync));
 
         /// <summary>
         /// Convertit chaque RIB de la liste ; une ligne qui ne se convertit pas donne null.
@@ -106,26 +122,24 @@ namespace DRADETO.ERP.UI.Shared.Services
 
         #region Numbering
         public async Task<ApiResult<NumberingSearchResponse?>> Numbering_Search(NumberingSearchRequest searchRequest, CancellationToken cancelToken)
-            => LogOnFailure(await PostAsync<NumberingSearchResponse?>(Routes.Combine(Routes.NumberingController, Routes.Numbering_Search), searchRequest, cancelToken), nameof(Numbering_Search));
+            => await PostRouteAsync<NumberingSearchResponse?>(Routes.NumberingController, Routes.Numbering_Search, searchRequest, nameof(Numbering_Search), cancelToken);
 
         public async Task<ApiResult<BAppNumberingToEdit?>> Numbering_GetForEdit(int numberingId)
-            => LogOnFailure(MapResult<AppNumberingToEdit, BAppNumberingToEdit?>(await GetAsync<AppNumberingToEdit>(Routes.Combine(Routes.NumberingController, Routes.Numbering_GetForEdit),
-                new Dictionary<string, object> { [nameof(numberingId)] = numberingId })), $"{nameof(Numbering_GetForEdit)} (id={numberingId})");
+            => MapResult<AppNumberingToEdit, BAppNumberingToEdit?>(await GetRouteAsync<AppNumberingToEdit>(Routes.NumberingController, Routes.Numbering_GetForEdit, new Dictionary<string, object> { [nameof(numberingId)] = numberingId }, $"{nameof(Numbering_GetForEdit)} (id={numberingId})"));
 
         public async Task<ApiResult<int?>> Numbering_Edit(BAppNumberingToEdit numbering)
-            => LogOnFailure(await PostAsync<int?>(Routes.Combine(Routes.NumberingController, Routes.Numbering_Edit), numbering.Adapt<AppNumberingToEdit>()), nameof(Numbering_Edit));
+            => await PostRouteAsync<int?>(Routes.NumberingController, Routes.Numbering_Edit, numbering.Adapt<AppNumberingToEdit>(), nameof(Numbering_Edit));
         #endregion
 
         #region UserGroup
         public async Task<ApiResult<UserGroupSearchResponse?>> UserGroups_Search(UserGroupSearchRequest searchRequest, CancellationToken cancelToken)
-            => LogOnFailure(await PostAsync<UserGroupSearchResponse?>(Routes.Combine(Routes.UserGroupController, Routes.UserGroupsSearch), searchRequest, cancelToken), nameof(UserGroups_Search));
+            => await PostRouteAsync<UserGroupSearchResponse?>(Routes.UserGroupController, Routes.UserGroupsSearch, searchRequest, nameof(UserGroups_Search), cancelToken);
 
         public async Task<ApiResult<BAppUserGroupToEdit?>> UserGroup_GetForEdit(int userGroupId)
-            => LogOnFailure(MapResult<AppUserGroupToEdit, BAppUserGroupToEdit?>(await GetAsync<AppUserGroupToEdit>(Routes.Combine(Routes.UserGroupController, Routes.UserGroup_GetForEdit),
-                new Dictionary<string, object> { [nameof(userGroupId)] = userGroupId })), $"{nameof(UserGroup_GetForEdit)} (id={userGroupId})");
+            => MapResult<AppUserGroupToEdit, BAppUserGroupToEdit?>(await GetRouteAsync<AppUserGroupToEdit>(Routes.UserGroupController, Routes.UserGroup_GetForEdit, new Dictionary<string, object> { [nameof(userGroupId)] = userGroupId }, $"{nameof(UserGroup_GetForEdit)} (id={userGroupId})"));
 
         public async Task<ApiResult<int?>> UserGroup_Edit(BAppUserGroupToEdit userGroup)
-            => LogOnFailure(await PostAsync<int?>(Routes.Combine(Routes.UserGroupController, Routes.UserGroup_Edit), userGroup.Adapt<AppUserGroupToEdit>()), nameof(UserGroup_Edit));
+            => await PostRouteAsync<int?>(Routes.UserGroupController, Routes.UserGroup_Edit, userGroup.Adapt<AppUserGroupToEdit>(), nameof(UserGroup_Edit));
         #endregion
 
         #region Security
@@ -147,7 +161,7 @@ namespace DRADETO.ERP.UI.Shared.Services
             if (pubKey == null) return false;
             using var rsa = RSAHelper.BuildFromXmlString(pubKey);
             var request = new UpdatePasswordRequest(pubKey, RSAHelper.Encrypt<string>(rsa, oldPassword), RSAHelper.Encrypt<string>(rsa, newPassword));
-            var result = LogOnFailure(await PostAsync<bool>(Routes.Combine(Routes.UserController, Routes.CurrentUser_UpdatePassword), request, cancelToken), nameof(CurrentUser_UpdatePasswordAsync));
+            var result = await PostRouteAsync<bool>(Routes.UserController, Routes.CurrentUser_UpdatePassword, request, nameof(CurrentUser_UpdatePasswordAsync), cancelToken);
             return result.IsSuccess && result.Data;
         }
 
@@ -157,7 +171,7 @@ namespace DRADETO.ERP.UI.Shared.Services
             if (pubKey == null) return false;
             using var rsa = RSAHelper.BuildFromXmlString(pubKey);
             var request = new ResetPasswordRequest(pubKey, userId, RSAHelper.Encrypt<string>(rsa, tempPassword));
-            var result = LogOnFailure(await PostAsync<bool>(Routes.Combine(Routes.UserController, Routes.AdminResetPasswordForUser), request, cancelToken), $"{nameof(ResetPasswordForUser)} (id={userId})");
+            var result = await PostRouteAsync<bool>(Routes.UserController, Routes.AdminResetPasswordForUser, request, $"{nameof(ResetPasswordForUser)} (id={userId})", cancelToken);
             return result.IsSuccess && result.Data;
         }
 
