@@ -1,5 +1,4 @@
 using Fenvanex.Framework.Net.Core.Model.Base;
-using Fenvanex.Framework.Net.WebApi.Core.Interface;
 using Fenvanex.Framework.Net.WebApi.Core.Model;
 using Microsoft.Extensions.Options;
 using Microsoft.IdentityModel.JsonWebTokens;

@@ -43,7 +43,7 @@ namespace Fenvanex.Framework.Net.WebApi.Core.Controllers
                 RSAHelper.CreateNewKeys(out string publicKey, out string privateKey, 2048);
                 if (string.IsNullOrEmpty(publicKey))
                     return StatusCode(500, "Erreur lors de la génération des clés de chiffrement !");
-                _cacheManager.Add<string>(publicKey, privateKey, TimeSpan.FromSeconds(60));
+                _cacheManager.Add(publicKey, privateKey, TimeSpan.FromSeconds(60));
                 _logger.Info("New RSA key was added to cache !");
                 return Ok(publicKey);
             }
@@ -72,7 +72,7 @@ namespace Fenvanex.Framework.Net.WebApi.Core.Controllers
                 return StatusCode(StatusCodes.Status410Gone, new ErrorMessage("Clé RSA expirée ou inconnue !"));
             }
 
-            _cacheManager.Remove(req.RsaXmlPublicKey, reSaveCacheData: false);
+            _cacheManager.Remove(req.RsaXmlPublicKey);
             RSA rsa = RSAHelper.BuildFromXmlString(privateKeyXml);
 
             try
@@ -104,7 +104,7 @@ namespace Fenvanex.Framework.Net.WebApi.Core.Controllers
                 {
                     signInResult = await _dataRepository.AuthenticateApplicationUserAsync(req.UserName, req.Password);
 
-                    if (signInResult == null || signInResult.Status == AuthenticationStatus.InvalidPassword || signInResult.Status == AuthenticationStatus.InvalidUserName)
+                    if (signInResult == null || signInResult.Status == AuthenticationStatus.IncorrectPassword || signInResult.Status == AuthenticationStatus.UnknonwUser)
                     {
                         LDAPSignInResult? ldapResult = _ldapManager.AuthenticateUserInLdap(req.UserName, req.Password);
 
@@ -112,11 +112,11 @@ namespace Fenvanex.Framework.Net.WebApi.Core.Controllers
                         {
                             if (ldapResult.Status == AuthenticationStatus.Success)
                                 signInResult = await _dataRepository.AuthenticateLDAPUserAsync(ldapResult.UserSID);
-                            else if (ldapResult.Status == AuthenticationStatus.Fail)
+                            else if (ldapResult.Status == AuthenticationStatus.IncorrectPassword)
                             {
                                 signInResult = await _dataRepository.AuthenticateLDAPUserAsync(ldapResult.UserSID);
-                                if (signInResult != null && signInResult.Status != AuthenticationStatus.UserNotFound && signInResult.Status != AuthenticationStatus.Locked)
-                                    signInResult.Status = AuthenticationStatus.Fail;
+                                if (signInResult != null && signInResult.Status != AuthenticationStatus.UnknonwUser && signInResult.Status != AuthenticationStatus.UserLocked)
+                                    signInResult.Status = AuthenticationStatus.IncorrectPassword;
                             }
                         }
                     }
@@ -124,20 +124,20 @@ namespace Fenvanex.Framework.Net.WebApi.Core.Controllers
 
                 if (signInResult != null && signInResult is AppSignInResult authResult)
                 {
-                    if (authResult.Status == AuthenticationStatus.Locked)
+                    if (authResult.Status == AuthenticationStatus.UserLocked)
                     {
                         return StatusCode(StatusCodes.Status401Unauthorized, "Le compte utilisateur est bloqué. Contactez l'administrateur de votre système.");
                     }
                     else
                     {
-                        if (authResult.Status == AuthenticationStatus.Fail && authResult.UserId != null)
+                        if (authResult.Status == AuthenticationStatus.IncorrectPassword && authResult.UserId != null)
                         {
                             await HandleFailedAttemptAsync((int)authResult.UserId, req.UserName!, auditTrailsToSave);
                             await SaveAuditTrailsAsync(auditTrailsToSave);
                             return Unauthorized();
                         }
 
-                        if (authResult.Status == AuthenticationStatus.Success || authResult.Status == AuthenticationStatus.ChangePassword)
+                        if (authResult.Status == AuthenticationStatus.Success || authResult.Status == AuthenticationStatus.PasswordChangeRequired)
                         {
                             if (authResult.UserId != null)
                             {
@@ -179,9 +179,9 @@ namespace Fenvanex.Framework.Net.WebApi.Core.Controllers
                 await _dataRepository.UserResetFailedAttempsAsync(userId);
                 SetTokenCookie(refreshToken.Token);
 
-                audits.Add(new AuditTrail(user.Id, AuditTrail.EventCategory.Authentication, "Authenticate.Success", detail: $"Authentification réussie pour l'utilisateur '{userName}'"));
-                if (status == AuthenticationStatus.ChangePassword)
-                    audits.Add(new AuditTrail(user.Id, AuditTrail.EventCategory.Authentication, "Authenticate.PasswordChangeRequired", detail: $"L'utilisateur '{userName}' doit changer son mot de passe à la prochaine connexion !"));
+                audits.Add(new AuditTrail(user.Id, AuditTrail.EventCategory.Authenticate, "Authenticate.Success", null, null, eventSummary: $"Authentification réussie pour l'utilisateur '{userName}'"));
+                if (status == AuthenticationStatus.PasswordChangeRequired)
+                    audits.Add(new AuditTrail(user.Id, AuditTrail.EventCategory.Authenticate, "Authenticate.PasswordChangeRequired", null, null, eventSummary: $"L'utilisateur '{userName}' doit changer son mot de passe à la prochaine connexion !"));
 
 
                 return new AuthenticateResponse<TAuthenticatedUser>
@@ -199,13 +199,13 @@ namespace Fenvanex.Framework.Net.WebApi.Core.Controllers
 
         private async Task HandleFailedAttemptAsync(int userId, string userName, List<AuditTrail> audits)
         {
-            audits.Add(new AuditTrail(userId, AuditTrail.EventCategory.Authentication, "Authenticate.Failed", detail: $"Echec de l'authentification pour l'utilisateur '{userName}'"));
+            audits.Add(new AuditTrail(userId, AuditTrail.EventCategory.Authenticate, "Authenticate.Failed", null, null, eventSummary: $"Echec de l'authentification pour l'utilisateur '{userName}'"));
 
             int attempts = await _dataRepository.UserIncreaseLoginFailedAttemptsAsync(userId);
             if (attempts >= _settings.MaxFailedLoginAttempts)
             {
                 await _dataRepository.UserLockoutAsync(userId);
-                audits.Add(new AuditTrail(userId, AuditTrail.EventCategory.DataModified, "Authenticate.Blocked", detail: $"Blocage de l'utilisateur '{userName}'"));
+                audits.Add(new AuditTrail(userId, AuditTrail.EventCategory.Edit, "Authenticate.Blocked", null, null, eventSummary: $"Blocage de l'utilisateur '{userName}'"));
             }
         }
 
@@ -304,7 +304,7 @@ namespace Fenvanex.Framework.Net.WebApi.Core.Controllers
         }
 
         [HttpPut("tokenrevoke")]
-        public virtual async Task<IActionResult> RevokeToken([FromBody] string? token)
+        public virtual async Task<IActionResult> RevokeToken([FromBody(EmptyBodyBehavior = Microsoft.AspNetCore.Mvc.ModelBinding.EmptyBodyBehavior.Allow)] string? token)
         {
             if (token == null)
                 token = Request.Cookies["refreshToken"];

@@ -34,7 +34,7 @@ public static class ServiceCollectionExtensions
         where TRepo : DbAppRepositoryBase<TSettings, TAuthenticatedUser>
     {
         // ================= NLog =================
-        NLog.LogManager.Configuration = NLogConfigurationBuilder.CreateConfig("webapi-core");
+        NLog.LogManager.Configuration = NLogConfigurationBuilder.CreateConfig("webapi-core", new[] { new LogRule("*", NLog.LogLevel.Info) });
 
         services.AddLogging(loggingBuilder =>
         {

@@ -29,7 +29,7 @@ public class ActiveDirectoryManager : ILdapManager
         try
         {
             // Binding with the caller's own credentials is the password check. Any failure lands
-            // in the catch and ends as BadIdentifier, unless the password-change check below
+            // in the catch and ends as IncorrectPassword, unless the password-change check below
             // applies.
             using var directoryEntry = new DirectoryEntry(_ldapServer, userName, password, AuthenticationTypes.Secure);
             // Bind => Accessing NativeObject
@@ -45,11 +45,11 @@ public class ActiveDirectoryManager : ILdapManager
             directorySearcher.PropertiesToLoad.AddRange(new[] { "sn", "givenName", "objectSid" });
 
             // If the bind succeeds but no matching person is found, the code falls through to
-            // BadIdentifier.
+            // IncorrectPassword.
             var searchResult = directorySearcher.FindOne();
             if (searchResult != null)
             {
-                var signInResult = new LDAPSignInResult(AuthenticationStatus.Succeed)
+                var signInResult = new LDAPSignInResult(AuthenticationStatus.Success)
                 {
                     LastName = GetProperty<string>(searchResult, "sn"),
                     FirstName = GetProperty<string>(searchResult, "givenName"),
@@ -68,14 +68,14 @@ public class ActiveDirectoryManager : ILdapManager
                 string userSid = SearchUserSidInLdap(userName);
                 if (userSid != null)
                 {
-                    return new LDAPSignInResult(AuthenticationStatus.PasswordChangedRequired)
+                    return new LDAPSignInResult(AuthenticationStatus.PasswordChangeRequired)
                     {
                         UserSID = userSid,
                     };
                 }
             }
         }
-        return new LDAPSignInResult(AuthenticationStatus.BadIdentifier);
+        return new LDAPSignInResult(AuthenticationStatus.IncorrectPassword);
     }
     /// <summary>
     /// Binds with the process's default credentials, because the user's own bind has just failed.
@@ -181,13 +181,13 @@ public class ActiveDirectoryManager : ILdapManager
             return null;
 
         return new UserLdap(
-            lastName: lastName,
-            firstName: firstName ?? "",
-            login: login,
+            sn: lastName,
+            givenName: firstName ?? "",
+            sAMAccountName: login,
             sid: sid,
-            mailAddress: GetProperty<string>(res, "mail"),
-            domains: null,
-            structure: GetProperty<string>(res, "description")
+            mail: GetProperty<string>(res, "mail"),
+            primaryHexColor: null,
+            description: GetProperty<string>(res, "description")
         );
     }
     /// <summary>

@@ -7,6 +7,8 @@ namespace Fenvanex.Framework.Net.Core.Model.Service
     {
         #region Properties
 
+        // Les clients envoient { RefreshToken = ... }.
+        [System.Text.Json.Serialization.JsonPropertyName("refreshToken")]
         public string Token { get; set; } = string.Empty;
 
         #endregion
