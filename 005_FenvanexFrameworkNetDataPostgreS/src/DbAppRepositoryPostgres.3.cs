@@ -11,27 +11,50 @@ using static Fenvanex.Framework.Net.Core.Model.Enums;
 using Fenvanex.Framework.Net.Core.Model.Service;
 using Fenvanex.Framework.Net.Core.Model.Base;
 using Fenvanex.Framework.Net.Core.Extensions;
+using Fenvanex.Framework.Net.Core.Logging;
 
 namespace Fenvanex.Framework.Net.Data.PostgreSQL {
 
-    public partial class DbAppRepositoryPostgres<TSettings, TAuthenticatedUser>(TSettings settings, IPasswordHasher<TAuthenticatedUser> passwordHasher, ILogger<DbAppRepositoryPostgres<TSettings, TAuthenticatedUser>> logger, IDbConnectionFactory? factory = null) :
-        DbAppRepositoryBase<TSettings, TAuthenticatedUser>(settings, passwordHasher, logger, factory)
+    public partial class DbAppRepositoryPostgres<TSettings, TAuthenticatedUser> :
+        DbAppRepositoryBase<TSettings, TAuthenticatedUser>
             where TSettings : DataSettingsBase
             where TAuthenticatedUser : AuthenticatedUserBase {
+        #region constructor
+
+        public DbAppRepositoryPostgres(string connectionString,
+            TSettings settings, IPasswordHasher<TAuthenticatedUser> passwordHasher, IAppLogger logger) : base(connectionString, settings, passwordHasher, logger)
+        {
+        }
+
+        #endregion
+
+        #region Protected Methods
+
+        /// <summary>
+        /// Every data method here opens its connection through this factory, so all queries run against
+        /// the single connection string given to the constructor.
+        /// </summary>
+        protected override DbConnection CreateDbConnection()
+        {
+            return new NpgsqlConnection(_connectionString);
+        }
+
+        #endregion
+
         #region Connexion
 
-        public async Task<AppSignInResult> AuthenticateApplicationUserAsync(string userName, string password, DbTransaction? transaction = null) {
+        public override async Task<AppSignInResult> AuthenticateApplicationUserAsync(string userName, string password, DbTransaction? transaction = null) {
             // Stored user names are encrypted, so the lookup compares against the encrypted form;
             // this only matches if Encrypt gives the same output for the same input each time.
             var UserName2Search = Encrypt(userName);
             // Rows with a security identifier belong to directory sign-in and are excluded, so a
             // directory user can never sign in with a name and password here.
             var sql = "SELECT * FROM app_user WHERE security_identifier IS NULL AND user_name = @UserName";
-            var users = (await QueryAsync<TAuthenticatedUser>(sql, new { UserName = UserName2Search }, transaction: transaction, from: nameof(AuthenticateApplicationUserAsync))).ToList();
-            if (users.Count == 0) return new AppSignInResult(AuthenticationStatus.UsernameNotFound);
+            var users = (await QueryAsync<TAuthenticatedUser>(sql, new { UserName = UserName2Search }, transaction: transaction, member: nameof(AuthenticateApplicationUserAsync))).ToList();
+            if (users.Count == 0) return new AppSignInResult(AuthenticationStatus.UnknonwUser);
             // More than one row with the same encrypted name is refused outright rather than
             // picking one.
-            if (users.Count > 1) return new AppSignInResult(AuthenticationStatus.AmbiguousUserCredential); // Username ambigu en base.
+            if (users.Count > 1) return new AppSignInResult(AuthenticationStatus.MultipleUsers); // Username ambigu en base.
             var user = users[0];
             // Fields are decrypted before the checks so the result carries readable values; a null
             // from Decrypt becomes an empty string.
@@ -40,20 +63,20 @@ namespace Fenvanex.Framework.Net.Data.PostgreSQL {
             user.LastName = Decrypt(user.LastName) ?? string.Empty;
             // Contrôles utilisateur
             if (!user.IsActive) return new AppSignInResult(AuthenticationStatus.UserInactive);
-            if (user.IsLockedOut) return new AppSignInResult(AuthenticationStatus.UserLockedOut);
+            if (user.IsLockedOut) return new AppSignInResult(AuthenticationStatus.UserLocked);
             // A user without a stored hash cannot pass password sign-in; this also keeps an empty
             // hash away from the hasher.
-            if (string.IsNullOrWhiteSpace(user.PasswordHash)) return new AppSignInResult(AuthenticationStatus.InvalidPassword);
+            if (string.IsNullOrWhiteSpace(user.PasswordHash)) return new AppSignInResult(AuthenticationStatus.IncorrectPassword);
 
             // Vérif password
             var verify = _passwordHasher.VerifyHashedPassword(user, user.PasswordHash, password);
             // Only Failed is rejected, so SuccessRehashNeeded counts as a valid password; the
             // stored hash is not refreshed here.
-            if (verify == PasswordVerificationResult.Failed) return new AppSignInResult(AuthenticationStatus.InvalidPassword);
+            if (verify == PasswordVerificationResult.Failed) return new AppSignInResult(AuthenticationStatus.IncorrectPassword) { UserId = user.Id }; // l'Id permet de compter l'échec
 
             // A correct password with MustChangePassword set still returns the user's details, but
             // with a status the caller must act on.
-            return new AppSignInResult(user.MustChangePassword ? AuthenticationStatus.MustChangePassword : AuthenticationStatus.Success) {
+            return new AppSignInResult(user.MustChangePassword ? AuthenticationStatus.PasswordChangeRequired : AuthenticationStatus.Success) {
                 UserId = user.Id,
                 UserName = user.UserName,
                 FirstName = user.FirstName,
@@ -61,21 +84,21 @@ namespace Fenvanex.Framework.Net.Data.PostgreSQL {
             };
         }
 
-        public async Task<AppSignInResult> AuthenticateLDAPUserAsync(string userSID, DbTransaction? transaction = null) {
+        public override async Task<AppSignInResult> AuthenticateLDAPUserAsync(string userSID, DbTransaction? transaction = null) {
             // An empty identifier is treated as an unknown user rather than queried.
-            if (string.IsNullOrEmpty(userSID)) return new AppSignInResult(AuthenticationStatus.UsernameNotFound);
+            if (string.IsNullOrEmpty(userSID)) return new AppSignInResult(AuthenticationStatus.UnknonwUser);
             // The identifier is stored encrypted, so the search value is encrypted the same way.
             var SIDEncrypt = Encrypt(userSID);
             var sql = "SELECT * FROM app_user WHERE security_identifier = @SID";
-            var users = (await QueryAsync<TAuthenticatedUser>(sql, new { SID = SIDEncrypt }, transaction: transaction, from: nameof(AuthenticateLDAPUserAsync))).ToList();
-            if (users.Count == 0) return new AppSignInResult(AuthenticationStatus.UsernameNotFound);
-            if (users.Count > 1) return new AppSignInResult(AuthenticationStatus.AmbiguousUserCredential); // Username ambigu en base.
+            var users = (await QueryAsync<TAuthenticatedUser>(sql, new { SID = SIDEncrypt }, transaction: transaction, member: nameof(AuthenticateLDAPUserAsync))).ToList();
+            if (users.Count == 0) return new AppSignInResult(AuthenticationStatus.UnknonwUser);
+            if (users.Count > 1) return new AppSignInResult(AuthenticationStatus.MultipleUsers); // Username ambigu en base.
             var user = users[0];
             // Contrôles utilisateur
             if (!user.IsActive) return new AppSignInResult(AuthenticationStatus.UserInactive);
-            if (user.IsLockedOut) return new AppSignInResult(AuthenticationStatus.UserLockedOut);
+            if (user.IsLockedOut) return new AppSignInResult(AuthenticationStatus.UserLocked);
             // Un user AD ne peut pas se connecter si MustChangePassword == true
-            if (user.MustChangePassword) return new AppSignInResult(AuthenticationStatus.UserLockedOut);
+            if (user.MustChangePassword) return new AppSignInResult(AuthenticationStatus.UserLocked);
 
             // OK
             return new AppSignInResult(AuthenticationStatus.Success) {
@@ -90,7 +113,7 @@ namespace Fenvanex.Framework.Net.Data.PostgreSQL {
 
         #region Companies
 
-        public async Task<CompanySearchResponse> Companies_SearchAsync(CompanySearchRequest request, DbTransaction? transaction = null) {
+        public override async Task<CompanySearchResponse> Companies_Search(CompanySearchRequest request, DbTransaction? transaction = null) {
             var response = new CompanySearchResponse();
 
             var sql = @"
@@ -121,7 +144,7 @@ SELECT C.id, C.company_name, C.is_active, C.raison_sociale,
                         UserId = request.AppUserId
                     },
                     transaction: transaction,
-                    from: "Companies_Search");
+                    member: "Companies_Search");
 
             // Paging or shaping of the rows is left to FillFromQuery together with the request.
             response.FillFromQuery(request, data);
@@ -130,12 +153,12 @@ SELECT C.id, C.company_name, C.is_active, C.raison_sociale,
         }
 
         /// <summary>
-        /// Returns NotFound when no row has the id, Success after a hard delete, Soft when the
-        /// delete throws but deactivation succeeds, and DeleteFailed when both statements throw.
+        /// Returns NotFound when no row has the id, Deleted after a hard delete, Deactivated when the
+        /// delete throws but deactivation succeeds, and Failed when both statements throw.
         /// </summary>
-        public async Task<DeleteResult> CompanyRIB_DeleteAsync(int companyRIBId, DbTransaction? transaction = null) {
+        public override async Task<DeleteResult> CompanyRIB_Delete(int companyRIBId, DbTransaction? transaction = null) {
             // Hard
-            var result = DeleteResult.DeleteFailed;
+            var result = DeleteResult.Failed;
 
             // The existence check runs first so a missing id is reported as NotFound instead of
             // being treated as a successful delete of zero rows.
@@ -143,7 +166,7 @@ SELECT C.id, C.company_name, C.is_active, C.raison_sociale,
             var count = await ExecuteScalarAsync<int>(
                 queryCheck,
                 new { Id = companyRIBId },
-                from: "CompanyRIB_Delete");
+                member: "CompanyRIB_Delete");
 
             if (count == 0) return DeleteResult.NotFound;
 
@@ -153,23 +176,23 @@ SELECT C.id, C.company_name, C.is_active, C.raison_sociale,
                 await ExecuteAsync(
                         query1,
                         new { Id = companyRIBId },
-                        from: "CompanyRIB_Delete");
+                        member: "CompanyRIB_Delete");
 
-                result = DeleteResult.Success;
+                result = DeleteResult.Deleted;
             }
             catch
             {
                 // The soft delete keeps the row and only clears is_active; an exception here is
-                // swallowed and the method reports DeleteFailed.
+                // swallowed and the method reports Failed.
                 try {
                     // Soft
                     var query2 = @"UPDATE app_company_rib SET is_active=false WHERE id=@Id;";
                     await ExecuteAsync(
                             query2,
                             new { Id = companyRIBId },
-                            from: "CompanyRIB_Delete");
+                            member: "CompanyRIB_Delete");
 
-                    result = DeleteResult.Soft;
+                    result = DeleteResult.Deactivated;
                 }
                 catch {
                     // Ignore
@@ -180,7 +203,7 @@ SELECT C.id, C.company_name, C.is_active, C.raison_sociale,
             return result;
         }
 
-        public async Task<int?> CompanyRIB_SaveAsync(AppCompanyRIBToEdit companyRIB, DbTransaction? transaction = null) {
+        public override async Task<int?> CompanyRIB_Edit(AppCompanyRIBToEdit companyRIB, DbTransaction? transaction = null) {
             // Encryption changes companyRIB in place before the parameters are read, so the values
             // written are the encrypted ones.
             ProcessEncrypt(companyRIB);
@@ -219,7 +242,7 @@ INSERT INTO app_company_rib(app_company_id,
                         companyRIB?.IBAN,
                         companyRIB?.BicSwift
                     },
-                    from: "CompanyRIB_Edit");
+                    member: "CompanyRIB_Edit");
             } else {
                 sql = @"
 UPDATE app_company_rib
@@ -254,12 +277,13 @@ UPDATE app_company_rib
                         companyRIB?.IBAN,
                         companyRIB?.BicSwift
                     },
-                    from: "CompanyRIB_Edit");
+                    member: "CompanyRIB_Edit");
             }
 
             return companyRIB?.Id;
         }
 
+#if OTHER_VERSION // double de CompanyRIB_GetForEdit (_PostgreSQL), écrit contre QuerySingleAsync qui n'existe pas
         public async Task<AppCompanyRIBToEdit> Company_FindRIBByIdAsync(int companyRIBId, DbTransaction? transaction = null) {
             var sql = $@"
                 SELECT id, app_company_id, name, banque, code, guichet, compte, cle, 
@@ -274,7 +298,7 @@ UPDATE app_company_rib
                 sql,
                 new { Id = companyRIBId },
                 transaction: transaction,
-                from: nameof(Company_FindRIBByIdAsync));
+                member: nameof(Company_FindRIBByIdAsync));
 
             // Decryption is applied to the returned object in place, mirroring the encryption done
             // on save.
@@ -282,6 +306,7 @@ UPDATE app_company_rib
             
             return result;
         }
+#endif
         #endregion
     }
 }

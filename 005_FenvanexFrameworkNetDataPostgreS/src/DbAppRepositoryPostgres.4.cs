@@ -3,7 +3,6 @@ using Fenvanex.Framework.Net.Core.Model.DTO;
 using static Fenvanex.Framework.Net.Core.Model.Enums;
 using Fenvanex.Framework.Net.Core.Model.Service;
 using Fenvanex.Framework.Net.Data.Core;
-using Fenvanex.Framework.Net.Data.Core.ExportData.Prime;
 using Microsoft.AspNetCore.Identity;
 using System;
 using System.Data.Common;
@@ -19,7 +18,7 @@ namespace Fenvanex.Framework.Net.Data.PostgreSQL
         /// Inserts when Id is null and updates the row with that Id otherwise, so the caller
         /// decides insert or update through Id alone.
         /// </summary>
-        public async Task<int?> CompanyEditAsync(AppCompanyToEdit company)
+        public override async Task<int?> Company_Edit(AppCompanyToEdit company, DbTransaction? transaction = null)
         {
             // Runs before any parameter object is built, so both statements bind whatever values
             // it leaves on the company.
@@ -43,7 +42,7 @@ INSERT INTO app_company(company_name, is_active, raison_sociale,
                         rtf_available_fontfamilies, rtf_limit_fontfamilies,
                         rtf_available_fontsizes, rtf_limit_fontsizes)
   VALUES (@CompanyName, @IsActive, @RaisonSociale, 
-          @Adresse, @Code_postal, @Ville, @CodePays, 
+          @Adresse, @CodePostal, @Ville, @CodePays, 
           @Siret, @NumeroTVAIntra, @Telephone, @Email,
           @Logo_Data, @PrimaryHexColor, @ComptaConnectionString,
           @FormeJuridique, @CapitalSocial, @RcsVille, @RmNumero,
@@ -103,7 +102,7 @@ UPDATE app_company
       is_active=@IsActive,
       raison_sociale=@RaisonSociale,
       adresse=@Adresse,
-      code_postal=@Code_postal,
+      code_postal=@CodePostal,
       ville=@Ville,
       code_pays=@CodePays,
       siret=@Siret,
@@ -179,7 +178,7 @@ UPDATE app_company
         /// <summary>
         /// Runs inside the given transaction, if any.
         /// </summary>
-        public async Task<AppCompanyToEdit> CompanyGetForEditAsync(int companyId, DbTransaction transaction)
+        public override async Task<AppCompanyToEdit> Company_GetForEdit(int companyId, DbTransaction transaction = null)
         {
             string sql = @"
 SELECT C.id, C.company_name, C.is_active, C.raison_sociale, 
@@ -204,20 +203,20 @@ SELECT C.id, C.company_name, C.is_active, C.raison_sociale,
         /// Tries a hard delete first and falls back to deactivating the company when the delete
         /// throws, for example when other rows still reference it.
         /// </summary>
-        public async Task<DeleteResult> CompanyDeleteAsync(int companyId)
+        public override async Task<DeleteResult> Company_Delete(int companyId, DbTransaction? transaction = null)
         {
-            // Stays Error only when both the delete and the deactivation throw.
-            var result = DeleteResult.Error;
+            // Stays Failed only when both the delete and the deactivation throw.
+            var result = DeleteResult.Failed;
 
             string sql = "SELECT COUNT(id) FROM app_company WHERE id=@Id;";
 
             // A missing id gives a count of 0, which is the int default tested below.
             int value = await ExecuteScalarAsync<int>(sql, new { Id = companyId }, null, "Company_Delete");
 
-            // No row found: nothing is deleted or deactivated and the result is Inexistant.
+            // No row found: nothing is deleted or deactivated and the result is NotFound.
             if (value == default)
             {
-                result = DeleteResult.Inexistant;
+                result = DeleteResult.NotFound;
             }
             else
             {
@@ -229,11 +228,11 @@ SELECT C.id, C.company_name, C.is_active, C.raison_sociale,
 
                     await ExecuteAsync(sql, new { Id = companyId }, null, "Company_Delete");
 
-                    result = DeleteResult.Success;
+                    result = DeleteResult.Deleted;
                 }
                 catch
                 {
-                    // Failures here are swallowed, so the only signal to the caller is the Error
+                    // Failures here are swallowed, so the only signal to the caller is the Failed
                     // result.
                     try
                     {
@@ -241,7 +240,7 @@ SELECT C.id, C.company_name, C.is_active, C.raison_sociale,
 
                         await ExecuteAsync(sql, new { Id = companyId }, null, "Company_Delete");
 
-                        result = DeleteResult.Disabled;
+                        result = DeleteResult.Deactivated;
                     }
                     catch
                     {
@@ -252,7 +251,7 @@ SELECT C.id, C.company_name, C.is_active, C.raison_sociale,
 
             return result;
         }
-        public async Task<AppSoftwareSettingToList> SoftwareSettingAsync(DbTransaction transaction = null)
+        public override async Task<AppSoftwareSettingToList> GetSoftwareSettingAsync(DbTransaction transaction = null)
         {
             // LIMIT 1 without ORDER BY: with several rows, which one comes back is not fixed.
             string sql = @"
@@ -268,7 +267,7 @@ SELECT *
         /// <summary>
         /// Returns the number of rows deleted.
         /// </summary>
-        public async Task<int> DeleteOldRefreshTokensAsync(int daysToKeep, DbTransaction transaction = null)
+        public override async Task<int> DeleteOldRefreshTokensAsync(int daysToKeep = 30, DbTransaction transaction = null)
         {
             // The cut-off is in UTC. With daysToKeep = 30, every token that expired, or was
             // revoked, more than 30 days before now is removed. Zero removes all tokens expired or
@@ -285,7 +284,7 @@ DELETE FROM public.app_refresh_token
             return await ExecuteAsync(deleteSql, deleteParam, transaction, nameof(DeleteOldRefreshTokensAsync));
         }
 
-        public async Task<bool> ForcePasswordResetAsync(int userId, string temporaryPassword)
+        public override async Task<bool> ForcePasswordResetAsync(int userId, string temporaryPassword)
         {
             // 1. Récupérer le user
             var user = await GetAuthenticatedUserDetailsAsync(userId);
@@ -323,7 +322,7 @@ DELETE FROM public.app_refresh_token
         /// Returns the type's default, null for a class, when the user does not exist or is
         /// inactive.
         /// </summary>
-        public async Task<TAuthenticatedUser> GetAuthenticatedUserDetailsAsync(int userId, DbTransaction transaction = null)
+        public override async Task<TAuthenticatedUser> GetAuthenticatedUserDetailsAsync(int userId, DbTransaction transaction = null)
         {
             string sql = @"
 SELECT id, first_name, last_name, email, primary_hex_color, security_identifier, user_name, is_active, must_change_password

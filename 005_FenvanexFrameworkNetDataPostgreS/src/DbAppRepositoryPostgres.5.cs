@@ -4,7 +4,7 @@ using Fenvanex.Framework.Net.Core.Extensions;
 
 namespace Fenvanex.Framework.Net.Data.PostgreSQL;
 
-public class DbAppRepositoryPostgres<TSettings, TAuthenticatedUser> : Core.DbAppRepositoryBase<TSettings, TAuthenticatedUser>
+public partial class DbAppRepositoryPostgres<TSettings, TAuthenticatedUser> : Core.DbAppRepositoryBase<TSettings, TAuthenticatedUser>
     where TSettings : Fenvanex.Framework.Net.Core.Model.Service.DataSettingsBase
     where TAuthenticatedUser : Fenvanex.Framework.Net.Core.Model.Base.AuthenticatedUserBase
 {
@@ -16,7 +16,7 @@ public class DbAppRepositoryPostgres<TSettings, TAuthenticatedUser> : Core.DbApp
     WHERE (S.is_default=true)
     LIMIT 1";
 
-        var result = await QueryFirstOrDefaultAsync<Fenvanex.Framework.Net.Core.Model.DTO.AppStorageDirectoryToList>(sql, new { }, transaction: transaction, methodName: nameof(this.StorageDirectoryGetDefaultAsync));
+        var result = await QueryFirstOrDefaultAsync<Fenvanex.Framework.Net.Core.Model.DTO.AppStorageDirectoryToList>(sql, new { }, transaction: transaction, member: nameof(this.StorageDirectoryGetDefaultAsync));
 
         // A missing or empty path skips directory creation, and the row is still returned.
         if (result != null && !string.IsNullOrEmpty(result.Path))
@@ -35,18 +35,18 @@ public class DbAppRepositoryPostgres<TSettings, TAuthenticatedUser> : Core.DbApp
         return result!;
     }
 
-    public override async Task Refresh_TokenAddAsync(WebApi.Core.Model.RefreshToken refreshToken, System.Data.Common.DbTransaction? transaction)
+    public override async Task TokenAddAsync(WebApi.Core.Model.RefreshToken refreshToken, System.Data.Common.DbTransaction? transaction)
     {
         var sqlr = @"
 INSERT INTO public.app_refresh_token (user_id, token, expires_at, created_at, created_by_ip)
   VALUES (@UserId, @Token, @Expires, @Created, @CreatedByIp)
   RETURNING id";
         // RETURNING id gives the generated key, which is written back onto the passed token.
-        var iresult = await this.ExecuteScalarAsync<int>(sqlr, refreshToken, transaction: transaction, methodName: "TokenAddAsync");
+        var iresult = await this.ExecuteScalarAsync<int>(sqlr, refreshToken, transaction: transaction, member: "TokenAddAsync");
         refreshToken.Id = iresult;
     }
 
-    public override async Task<WebApi.Core.Model.RefreshToken?> Refresh_TokenGetByValueAsync(string tokenValue, System.Data.Common.DbTransaction? transaction)
+    public override async Task<WebApi.Core.Model.RefreshToken?> TokenGetByValueAsync(string tokenValue, System.Data.Common.DbTransaction? transaction)
     {
         // The column aliases map snake_case columns onto the RefreshToken property names. Without
         // a match on the token value, the result is null.
@@ -56,10 +56,10 @@ SELECT id AS Id, user_id AS UserId, token AS Token, expires_at AS Expires,
        revoked_at AS Revoked, revoked_by_ip AS RevokedByIp, replaced_by_token AS ReplacedByToken
   FROM app_refresh_token 
   WHERE token = @token
-", new { token = tokenValue }, transaction, methodName: "TokenGetByValueAsync");
+", new { token = tokenValue }, transaction, member: "TokenGetByValueAsync");
     }
 
-    public override async Task Refresh_TokenUpdateAsync(WebApi.Core.Model.RefreshToken refreshToken, System.Data.Common.DbTransaction? transaction)
+    public override async Task TokenUpdateAsync(WebApi.Core.Model.RefreshToken refreshToken, System.Data.Common.DbTransaction? transaction)
     {
         // Only the revocation fields are written. Expiry, creation data and the token value are
         // left unchanged.
@@ -68,14 +68,14 @@ UPDATE app_refresh_token
   SET revoked_at = @Revoked, 
       revoked_by_ip = @RevokedByIp, 
       replaced_by_token = @ReplacedByToken 
-  WHERE id = @Id", refreshToken, transaction, methodName: "TokenUpdateAsync");
+  WHERE id = @Id", refreshToken, transaction, member: "TokenUpdateAsync");
     }
 
     public override async Task<bool> UpdatePasswordForUserAsync(int userId, string oldPassword, string newPassword, System.Data.Common.DbTransaction? transaction)
     {
         // 1. Charger l'utilisateur par son ID
         var sqlSelect = "SELECT * FROM app_user WHERE id = @Id";
-        var user = await QueryFirstOrDefaultAsync<TAuthenticatedUser>(sqlSelect, new { Id = userId }, transaction, methodName: nameof(this.UpdatePasswordForUserAsync));
+        var user = await QueryFirstOrDefaultAsync<TAuthenticatedUser>(sqlSelect, new { Id = userId }, transaction, member: nameof(this.UpdatePasswordForUserAsync));
 
         // Users with a security identifier are skipped and the method returns false. Their
         // password is not stored here.
@@ -100,28 +100,28 @@ UPDATE app_refresh_token
 
         // The audit entry is written before the UPDATE and without the transaction. It is
         // therefore recorded even if the update later affects no rows.
-        await this.AuditTrailAddAsync(new Fenvanex.Framework.Net.Core.Model.AuditTrail(userId, Fenvanex.Framework.Net.Core.Model.AuditTrail.EventCategory.PasswordChanged, "Changement de mot de passe", null, null, $"Mot de passe changé app_user={user.UserName}, id={userId}"));
+        await this.AuditTrailAddAsync(new Fenvanex.Framework.Net.Core.Model.AuditTrail(userId, Fenvanex.Framework.Net.Core.Model.AuditTrail.EventCategory.Edit, "Changement de mot de passe", null, null, $"Mot de passe changé app_user={user.UserName}, id={userId}"));
 
-        var affected = await ExecuteAsync(sqlUpdate, new { NewHash = hashedPassword, Id = userId }, transaction, methodName: nameof(this.UpdatePasswordForUserAsync));
+        var affected = await ExecuteAsync(sqlUpdate, new { NewHash = hashedPassword, Id = userId }, transaction, member: nameof(this.UpdatePasswordForUserAsync));
         // The method returns false when no row matched the id.
         return affected > 0;
     }
 
     #region usergroup
 
-    public override async Task<Fenvanex.Framework.Net.Core.Model.Enums.DeleteResult> UserGroup_DeleteAsync(int userGroupId)
+    public override async Task<Fenvanex.Framework.Net.Core.Model.Enums.DeleteResult> UserGroup_Delete(int userGroupId, System.Data.Common.DbTransaction? transaction = null)
     {
-        // The result stays "error" only when both the delete and the deactivation throw.
-        Fenvanex.Framework.Net.Core.Model.Enums.DeleteResult result = Fenvanex.Framework.Net.Core.Model.Enums.DeleteResult.error;
+        // The result stays Failed only when both the delete and the deactivation throw.
+        Fenvanex.Framework.Net.Core.Model.Enums.DeleteResult result = Fenvanex.Framework.Net.Core.Model.Enums.DeleteResult.Failed;
 
         // 1. vérifier l'existence
         var sqlExist = "SELECT COUNT(id) FROM app_user_group WHERE id=@Id;";
         // This check, the delete and the fallback run without a transaction. Each statement
         // commits on its own.
-        int countExist = await this.ExecuteScalarAsync<int>(sqlExist, new { Id = userGroupId }, null, methodName: "UserGroup_Delete");
+        int countExist = await this.ExecuteScalarAsync<int>(sqlExist, new { Id = userGroupId }, null, member: "UserGroup_Delete");
         if (countExist == 0)
         {
-            return Fenvanex.Framework.Net.Core.Model.Enums.DeleteResult.id_not_found;
+            return Fenvanex.Framework.Net.Core.Model.Enums.DeleteResult.NotFound;
         }
 
         // 2. tentative de suppression physique du groupe
@@ -132,8 +132,8 @@ UPDATE app_refresh_token
         try
         {
             var sqlDelete = "DELETE FROM app_user_group WHERE id=@Id;";
-            await this.ExecuteAsync(sqlDelete, new { Id = userGroupId }, null, methodName: "UserGroup_Delete");
-            result = Fenvanex.Framework.Net.Core.Model.Enums.DeleteResult.done;
+            await this.ExecuteAsync(sqlDelete, new { Id = userGroupId }, null, member: "UserGroup_Delete");
+            result = Fenvanex.Framework.Net.Core.Model.Enums.DeleteResult.Deleted;
         }
         catch
         {
@@ -146,9 +146,9 @@ UPDATE app_refresh_token
         try
         {
             var sqlDesactive = "UPDATE app_user_group SET is_active=false WHERE id=@Id;";
-            await this.ExecuteAsync(sqlDesactive, new { Id = userGroupId }, null, methodName: "UserGroup_Delete");
-            // The row is kept but marked inactive, so callers see "disabled" rather than "done".
-            result = Fenvanex.Framework.Net.Core.Model.Enums.DeleteResult.disabled;
+            await this.ExecuteAsync(sqlDesactive, new { Id = userGroupId }, null, member: "UserGroup_Delete");
+            // The row is kept but marked inactive, so callers see Deactivated rather than Deleted.
+            result = Fenvanex.Framework.Net.Core.Model.Enums.DeleteResult.Deactivated;
         }
         catch
         {
@@ -161,6 +161,7 @@ UPDATE app_refresh_token
 
     #region user group edit
 
+#if OTHER_VERSION // autre version de UserGroup_Edit (colonnes code/*_p, StorageProvider, IdRow, Memberships absents) : celle de .6 est construite
     public override async Task<int?> UserGroup_SaveAsync(Fenvanex.Framework.Net.Core.Model.DTO.AppUserGroupToEdit userGroup, System.Data.Common.DbTransaction? transaction)
     {
         // Upsert du groupe (profil d'autorisation)
@@ -172,7 +173,7 @@ UPDATE app_refresh_token
             WHERE id = @Id_p
             RETURNING id";
 
-        int? iid = await this.ExecuteScalarAsync<int?>(sqlSave, userGroup, transaction, methodName: nameof(this.UserGroup_SaveAsync));
+        int? iid = await this.ExecuteScalarAsync<int?>(sqlSave, userGroup, transaction, member: nameof(this.UserGroup_SaveAsync));
 
         // The UPDATE returns null when no row has that id, including when Id_p is null. The INSERT
         // then runs and its generated id is used. For example, a new group with Id_p null gets
@@ -186,7 +187,7 @@ UPDATE app_refresh_token
                     @Code_p, @Description_p, @IsActive_p
                 )
                 RETURNING id";
-            int created_iid = await this.ExecuteScalarAsync<int>(sqlSave, userGroup, transaction, methodName: nameof(this.UserGroup_SaveAsync));
+            int created_iid = await this.ExecuteScalarAsync<int>(sqlSave, userGroup, transaction, member: nameof(this.UserGroup_SaveAsync));
             iid = created_iid;
         }
         // IdRow is set before memberships are synced because both the SELECT and the provider
@@ -202,7 +203,7 @@ UPDATE app_refresh_token
             // This path runs only when Memberships is non-null. A null list leaves stored
             // memberships untouched, while an empty list makes every existing membership a
             // candidate for removal.
-            var existingMembershipsList = (await this.QueryAsync<CompanyMembershipComplexResult>(sqlGetMemberships, new { Id = userGroup.IdRow }, transaction, methodName: nameof(this.UserGroup_SaveAsync))).ToList();
+            var existingMembershipsList = (await this.QueryAsync<CompanyMembershipComplexResult>(sqlGetMemberships, new { Id = userGroup.IdRow }, transaction, member: nameof(this.UserGroup_SaveAsync))).ToList();
 
             // Provider memberships are added to the stored ones so that they are also removed when
             // they are absent from the incoming list.
@@ -233,7 +234,7 @@ UPDATE app_refresh_token
                 }
 
                 var sqlRemove = @"DELETE FROM app_user_group_membership WHERE id=@IdMembership;";
-                await this.ExecuteScalarAsync<int>(sqlRemove, membershipToRemove, transaction, methodName: nameof(this.UserGroup_SaveAsync));
+                await this.ExecuteScalarAsync<int>(sqlRemove, membershipToRemove, transaction, member: nameof(this.UserGroup_SaveAsync));
             }
 
             // Save provider memberships for this group
@@ -250,6 +251,7 @@ UPDATE app_refresh_token
 
         return iid;
     }
+#endif
 
     #endregion
 }

@@ -23,7 +23,7 @@ public partial class DbAppRepositoryPostgres<TSettings,TAuthenticatedUser> : DbA
 
         #region User Groups
 
-public async Task<UserGroupSearchResponse> SearchUserGroupsAsync(UserGroupSearchRequest request, DbTransaction transaction = null)
+public override async Task<UserGroupSearchResponse> UserGroups_Search(UserGroupSearchRequest request, DbTransaction transaction = null)
 {
     // A null IsActive matches every group, whether it is active or inactive.
     var sql = @"
@@ -47,7 +47,7 @@ SELECT UG.id, UG.name, UG.description, UG.access_rights, UG.is_active
     return response;
 }
 
-public async Task<int?> SaveUserGroup(AppUserGroupToEdit userGroup, DbTransaction transaction = null)
+public override async Task<int?> UserGroup_Edit(AppUserGroupToEdit userGroup, DbTransaction transaction = null)
 {
     // The values are encrypted before any of them are bound to the insert or update parameters.
     ProcessEncrypt(userGroup);
@@ -148,7 +148,7 @@ DELETE FROM app_company_membership
     return userGroup?.Id;
 }
 
-public async Task<AppUserGroupToEdit?> GetUserGroupForEdit(int userGroupId, DbTransaction transaction = null)
+public override async Task<AppUserGroupToEdit?> UserGroup_GetForEdit(int userGroupId, DbTransaction transaction = null)
 {
     var sqlUserGroup = @"
 SELECT UG.id, UG.name, UG.description, UG.access_rights, UG.is_active
@@ -221,7 +221,7 @@ SELECT CM.*
     /// Increases the failed login attempts of the user.
     /// </summary>
     /// <param name="userId">User identifier.</param>
-    public async Task<int> UserIncreaseLoginFailedAttemptsAsync(int userId, DbTransaction transaction = null)
+    public override async Task<int> UserIncreaseLoginFailedAttemptsAsync(int userId, DbTransaction transaction = null)
     {
         // The increment and read happen in one statement, so the returned count already includes
         // this failure.
@@ -242,7 +242,7 @@ UPDATE app_user
     /// Locks out the user for a fixed amount of time.
     /// </summary>
     /// <param name="userId">User identifier.</param>
-    public async Task UserLockoutAsync(int userId, DbTransaction transaction = null)
+    public override async Task UserLockoutAsync(int userId, DbTransaction transaction = null)
     {
         string sql = @"
 UPDATE app_user 

@@ -6,7 +6,6 @@ using Npgsql;
 using static Fenvanex.Framework.Net.Core.Model.Enums;
 using Fenvanex.Framework.Net.Core.Model.Service;
 using Fenvanex.Framework.Net.Core.Model.Base;
-using Fenvanex.Framework.Net.Core.Model.Query;
 
 namespace Fenvanex.Framework.Net.Data.PostgreSQL;
 
@@ -19,9 +18,9 @@ public partial class DbAppRepositoryPostgres<TSettings, TAuthenticatedUser>
     /// Clears the failed login counter and lockout time together so the user can sign in again at
     /// once.
     /// </summary>
-    public virtual async Task UserResetFailedAttempsAsync(
+    public override async Task UserResetFailedAttempsAsync(
         int userId,
-        DbTransaction? transaction
+        DbTransaction? transaction = null
     )
     {
         const string sql =
@@ -38,7 +37,7 @@ UPDATE app_user
                 userId
             },
             transaction,
-            methodName: nameof(UserResetFailedAttempsAsync)
+            member: nameof(UserResetFailedAttempsAsync)
         );
     }
 
@@ -46,10 +45,11 @@ UPDATE app_user
     /// Adds the company/group membership for a user unless that exact triple already exists;
     /// returns true when the membership is present afterwards.
     /// </summary>
-    public virtual async Task<bool> User_AddMembershipAsync(
+    public override async Task<bool> User_AddMembership(
         int companyId,
         int userGroupId,
-        int userId
+        int userId,
+        DbTransaction? transaction = null
     )
     {
         bool result = false;
@@ -69,7 +69,7 @@ SELECT COUNT(id)
                 UserGroupId = userGroupId,
                 UserId = userId
             },
-            methodName: "User_AddMembership"
+            member: "User_AddMembership"
         );
         // Only a count of 0 inserts; a count above 1 matches no case and returns false without
         // writing.
@@ -92,7 +92,7 @@ INSERT INTO app_company_membership (company_id, user_group_id, user_id)
                         UserGroupId = userGroupId,
                         UserId = userId
                     },
-                    methodName: "User_AddMembership"
+                    member: "User_AddMembership"
                 );
                 result = true;
                 break;
@@ -101,36 +101,37 @@ INSERT INTO app_company_membership (company_id, user_group_id, user_id)
         return result;
     }
 
-    public virtual async Task<DeleteResult> User_DeleteAsync(
-        int userId
+    public override async Task<DeleteResult> User_Delete(
+        int userId,
+        DbTransaction? transaction = null
     )
     {
-        DeleteResult result = DeleteResult.Error;
+        DeleteResult result = DeleteResult.Failed;
 
         const string sql1 = @"SELECT COUNT(id) FROM app_user WHERE id=@Id;";
-        int resultCountUser = await ExecuteScalarAsync<int>(sql1, new { Id = userId}, methodName: "User_Delete");
+        int resultCountUser = await ExecuteScalarAsync<int>(sql1, new { Id = userId}, member: "User_Delete");
 
-        // A missing user is reported as ResourceNotFound rather than attempting the delete.
+        // A missing user is reported as NotFound rather than attempting the delete.
         if (resultCountUser > 0)
         {
             try
             {
                 const string sql2 = @"DELETE FROM app_user WHERE id=@Id;";
-                _ = await ExecuteAsync(sql2, new { Id = userId }, methodName: "User_Delete");
-                result = DeleteResult.Ok;
+                _ = await ExecuteAsync(sql2, new { Id = userId }, member: "User_Delete");
+                result = DeleteResult.Deleted;
 
             }
             catch
             {
                 // Deletion failing is taken to mean child rows still point at the user, so the
                 // user is kept and marked inactive instead; if that update also fails the result
-                // stays Error.
+                // stays Failed.
                 try
                 {
                     //This means there are child items
                     const string sql3 = @"UPDATE app_user SET is_active=false WHERE id=@Id;";
-                    _ = await ExecuteAsync(sql3, new { Id = userId }, methodName: "User_Delete");
-                    result = DeleteResult.OkDisabled;
+                    _ = await ExecuteAsync(sql3, new { Id = userId }, member: "User_Delete");
+                    result = DeleteResult.Deactivated;
                 }
                 catch
                 {
@@ -140,19 +141,19 @@ INSERT INTO app_company_membership (company_id, user_group_id, user_id)
         }
         else
         {
-            result = DeleteResult.ResourceNotFound;
+            result = DeleteResult.NotFound;
         }
         return result;
     }
 
-    public virtual async Task<int?> User_EditAsync(
+    public override async Task<int?> User_Edit(
         AppUserToEdit user,
-        DbTransaction? transaction
+        DbTransaction? transaction = null
     )
     {
         // Encryption runs before either branch so the stored columns always carry the processed
         // values; User_ForEditAsync reverses it with ProcessDecrypt after loading.
-        _ = ProcessEncrypt(user);
+        ProcessEncrypt(user);
         // A null Id means a new user: the insert's RETURNING id fills user.Id, which the
         // membership sync below needs as its user_id.
         if (user.Id == null) //ADD
@@ -181,7 +182,7 @@ INSERT INTO app_user (first_name, last_name, email, primary_hex_color, security_
                     user.LoginFailedAttempts,
                     user.MustChangePassword
                 },
-                methodName: "User_Edit"
+                member: "User_Edit"
             );
         }
 
@@ -219,7 +220,7 @@ UPDATE app_user
                     user.LoginFailedAttempts,
                     user.MustChangePassword
                 },
-                methodName: "User_Edit"
+                member: "User_Edit"
             );
         }
 
@@ -241,13 +242,13 @@ SELECT CM.*
                 QueryAsync<CompanyMembershipComplexResult>(sqlMemberships
                 , new { UserId = user.Id },
                 transaction,
-                methodName: "User_Edit");
+                member: "User_Edit");
 
             // Only pairs not yet stored are inserted, so saving the same list twice adds no
             // duplicate rows; a null UserMemberships inserts nothing.
             var membershipsToEdit = user.UserMemberships?.Where(
-                m => currentMemberships == null
-                     || !currentMemberships.Any(cms => cms.CompanyId == m.CompanyId && cms.UserGroupId == m.UserGroup?.Id));
+                m => m.IsInGroup && (currentMemberships == null
+                     || !currentMemberships.Any(cms => cms.CompanyId == m.CompanyId && cms.UserGroupId == m.UserGroup?.Id)));
             if (membershipsToEdit != null
                 && membershipsToEdit.Any())
             {
@@ -266,7 +267,7 @@ INSERT INTO app_company_membership(company_id, user_group_id, user_id)
                             UserGroupId = mte.UserGroup.Id,
                             UserId = user.Id
                         },
-                        methodName: "User_Edit"
+                        member: "User_Edit"
                     );
                 }
             }
@@ -276,7 +277,7 @@ INSERT INTO app_company_membership(company_id, user_group_id, user_id)
             // that mean "leave memberships alone" must pass the loaded list back rather than null.
             var membershipsToDelete = currentMemberships?.Where(
                 cms => user.UserMemberships == null
-                       || !user.UserMemberships.Any(m => m.CompanyId == cms.CompanyId && m.UserGroup?.Id == cms.UserGroupId));
+                       || !user.UserMemberships.Any(m => m.IsInGroup && m.CompanyId == cms.CompanyId && m.UserGroup?.Id == cms.UserGroupId));
             if (membershipsToDelete != null
                 && membershipsToDelete.Any())
             {
@@ -297,7 +298,7 @@ DELETE FROM app_company_membership
                             UserGroupId = mtd.UserGroupId,
                             UserId = user.Id
                         },
-                        methodName: "User_Edit"
+                        member: "User_Edit"
                     );
                 }
             }
@@ -306,10 +307,10 @@ DELETE FROM app_company_membership
         return user?.Id;
     }
 
-    public virtual async Task<List<long>?> GetAllRights(
+    public override async Task<List<long>?> User_GetAllRights(
         int userId,
         int companyId,
-        DbTransaction? transaction
+        DbTransaction? transaction = null
     )
     {
         // Each active group the user belongs to in an active company contributes its access_rights
@@ -330,12 +331,13 @@ SELECT DISTINCT UG.access_rights
    AND (@CompanyId IS NULL OR CM.company_id = @CompanyId)",
             new { UserId = userId, CompanyId = companyId },
             transaction: transaction,
-            methodName: "User_GetAllRights"
+            member: "User_GetAllRights"
         ))?.ToList();
 
         return result;
     }
 
+#if OTHER_VERSION // autre version de User_GetForEdit (type AppUser absent) : celle de .8 est construite
     public virtual async Task<AppUserToEdit> User_ForEditAsync(
         int userId,
         DbTransaction? transaction
@@ -385,7 +387,7 @@ select company_id, user_group_id
             QueryAsync<CompanyMembershipComplexResult>(
                 sqlMem,
                 new { UserId = userId },
-                methodName: nameof(User_ForEditAsync)
+                member: nameof(User_ForEditAsync)
                 );
 
         // Memberships are rebuilt with only the group Id filled, which is all User_EditAsync
@@ -402,4 +404,5 @@ select company_id, user_group_id
 
         return user;
     }
+#endif
 }

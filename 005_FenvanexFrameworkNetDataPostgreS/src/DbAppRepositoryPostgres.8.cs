@@ -18,7 +18,7 @@ public partial class DbAppRepositoryPostgres<TSettings, TAuthenticatedUser>
     /// Loads the user and builds one membership row for every company and group pair, so the editor
     /// can show unchecked pairs too. Returns null when no user has this id.
     /// </summary>
-    public async Task<AppUserToEdit?> GetUserToEdit(int userId, DbTransaction? transaction)
+    public override async Task<AppUserToEdit?> User_GetForEdit(int userId, DbTransaction transaction = null)
     {
         string sqlUser = @"
 SELECT U.id, U.first_name, U.last_name, U.email, U.primary_hex_color, U.security_identifier,
@@ -96,7 +96,7 @@ SELECT CM.*
     /// Returns true only when exactly one matching row exists and the delete raises no exception;
     /// zero or several matches leave the table untouched.
     /// </summary>
-    public async Task<bool> Membership_Delete(int companyId, int userGroupId, int userId)
+    public override async Task<bool> User_RemoveMembership(int companyId, int userGroupId, int userId, DbTransaction? transaction = null)
     {
         bool response = false;
 
@@ -138,7 +138,7 @@ DELETE
     /// <summary>
     /// Company and active filters run in SQL; the text filter runs in memory on the returned rows.
     /// </summary>
-    public async Task<UserSearchResponse> SearchUsers(UserSearchRequest request, DbTransaction? transaction)
+    public override async Task<UserSearchResponse> Users_Search(UserSearchRequest request, DbTransaction? transaction = null)
     {
         string sql = @"
 SELECT DISTINCT U.id, U.first_name, U.last_name, U.email, U.primary_hex_color,

@@ -14,7 +14,7 @@ namespace Fenvanex.Framework.Net.Data.PostgreSQL
     {
         #region Company RIB
 
-        public async Task<CompanyRIBSearchResponse?> GetCompanyRIBSearchAsync(CompanyRIBSearchRequest request, System.Data.Common.DbTransaction? transaction)
+        public override async Task<CompanyRIBSearchResponse?> CompanyRIBs_Search(CompanyRIBSearchRequest request, System.Data.Common.DbTransaction? transaction = null)
         {
             string selectSql = @"
 SELECT CR.id, CR.app_company_id, 
@@ -40,7 +40,7 @@ SELECT CR.id, CR.app_company_id,
         }
 
 
-        public async Task<AppCompanyRIBToEdit?> GetCompanyRIBForEditAsync(int companyRIBId, System.Data.Common.DbTransaction? transaction)
+        public override async Task<AppCompanyRIBToEdit?> CompanyRIB_GetForEdit(int companyRIBId, System.Data.Common.DbTransaction transaction = null)
         {
             string selectSql = @"
 SELECT CR.id, CR.app_company_id, 
@@ -60,7 +60,7 @@ SELECT CR.id, CR.app_company_id,
 
         #region Company Report
 
-        public async Task<List<AppCompanyReportToList>?> GetCompanyReportSearchAsync(CompanyReportSearchRequest request, System.Data.Common.DbTransaction? transaction)
+        public override async Task<List<AppCompanyReportToList>?> CompanyReports_Search(CompanyReportSearchRequest request, System.Data.Common.DbTransaction? transaction = null)
         {
             // report_data is left out of the list query, so listed items carry only the flags and
             // e-mail text.
@@ -78,7 +78,7 @@ SELECT CR.app_company_id, CR.report_type, CR.is_active, CR.email_subject, CR.ema
         }
 
 
-        public async Task<AppCompanyReportToEdit?> GetCompanyReportForEditAsync(int companyId, short reportType, System.Data.Common.DbTransaction? transaction)
+        public override async Task<AppCompanyReportToEdit?> CompanyReport_GetForEdit(int companyId, short reportType, System.Data.Common.DbTransaction transaction = null)
         {
             string selectSql = @"
 SELECT CR.app_company_id, CR.report_type, CR.report_data, CR.is_active, CR.email_subject, CR.email_body
@@ -92,7 +92,7 @@ SELECT CR.app_company_id, CR.report_type, CR.report_data, CR.is_active, CR.email
         }
 
 
-        public async Task UpdateCompanyReportAsync(AppCompanyReportToEdit companyReport)
+        public override async Task CompanyReport_Edit(AppCompanyReportToEdit companyReport, System.Data.Common.DbTransaction? transaction = null)
         {
             // Runs before any parameter is built, so the values written below are the ones as they
             // stand after ProcessEncrypt.
@@ -124,7 +124,7 @@ INSERT INTO app_company_report(app_company_id, report_type, report_data, is_acti
                 {
                     CompanyId = companyReport?.AppCompanyId,
                     ReportType = companyReport?.ReportType,
-                    ReportData = companyReport?.Report_Data,
+                    ReportData = companyReport?.ReportData,
                     IsActive = companyReport?.IsActive,
                     EmailSubject = companyReport?.EmailSubject,
                     EmailBody = companyReport?.EmailBody
@@ -147,7 +147,7 @@ UPDATE app_company_report
                 {
                     CompanyId = companyReport?.AppCompanyId,
                     ReportType = companyReport?.ReportType,
-                    ReportData = companyReport?.Report_Data,
+                    ReportData = companyReport?.ReportData,
                     IsActive = companyReport?.IsActive,
                     EmailSubject = companyReport?.EmailSubject,
                     EmailBody = companyReport?.EmailBody
@@ -155,7 +155,7 @@ UPDATE app_company_report
             }
         }   
 
-        public async Task<DeleteResult> DeleteCompanyReportAsync(int companyId, short reportType)
+        public override async Task<DeleteResult> CompanyReport_Delete(int companyId, short reportType, System.Data.Common.DbTransaction? transaction = null)
         {
             // Starts as Failed, so if both the DELETE and the fallback UPDATE throw, the caller
             // receives Failed rather than an exception.
@@ -178,7 +178,7 @@ SELECT COUNT(*)
                 return DeleteResult.NotFound;
 
             // Any exception from the DELETE is taken as "cannot be deleted", and the row is marked
-            // inactive instead. Callers can tell the two outcomes apart through Succeed and
+            // inactive instead. Callers can tell the two outcomes apart through Deleted and
             // Deactivated.
             try
             {
@@ -193,8 +193,8 @@ DELETE FROM app_company_report
                     ReportType = reportType
                 }, null, "CompanyReport_Delete");
 
-                // Succeed is set only after the DELETE statement completes without throwing.
-                rc = DeleteResult.Succeed;
+                // Deleted is set only after the DELETE statement completes without throwing.
+                rc = DeleteResult.Deleted;
             }
             catch
             {

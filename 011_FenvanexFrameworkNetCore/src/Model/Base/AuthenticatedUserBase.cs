@@ -14,7 +14,10 @@ namespace Fenvanex.Framework.Net.Core.Model.Base
         public string SecurityIdentifier { get; set; }
         public string PasswordHash { get; set; }
         public bool IsActive { get; set; }
-        public bool IsLockedOut { get; set; }
+        /// <summary>
+        /// Bloqué tant que locked_out_ts est posé (UserLockoutAsync), jusqu'à sa remise à zéro.
+        /// </summary>
+        public bool IsLockedOut => LockedOutTS != null;
         public DateTime? LockedOutTS { get; set; }
         public int LoginFailedAttempts { get; set; }
         public bool MustChangePassword { get; set; }
