@@ -331,7 +331,10 @@ SELECT id, first_name, last_name, email, primary_hex_color, security_identifier,
 
             // The anonymous member name userId supplies the @userId parameter, so renaming one
             // means renaming the other.
-            return await QueryFirstOrDefaultAsync<TAuthenticatedUser>(sql, new { userId }, transaction, nameof(GetAuthenticatedUserDetailsAsync));
+            var user = await QueryFirstOrDefaultAsync<TAuthenticatedUser>(sql, new { userId }, transaction, nameof(GetAuthenticatedUserDetailsAsync));
+            // Comme à la connexion, les champs chiffrés en base sont rendus lisibles.
+            if (user != null) { user.UserName = Decrypt(user.UserName); user.Email = Decrypt(user.Email); user.SecurityIdentifier = Decrypt(user.SecurityIdentifier); }
+            return user;
         }
     }
 }

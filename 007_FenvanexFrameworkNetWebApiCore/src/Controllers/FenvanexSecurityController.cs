@@ -36,6 +36,7 @@ namespace Fenvanex.Framework.Net.WebApi.Core.Controllers
         }
 
         [HttpGet("getrsakey")]
+        [Produces("application/json")] // le client lit la clé par GetFromJsonAsync<string>
         public virtual ActionResult<string> GetRsaKey()
         {
             try

@@ -1,0 +1,1 @@
+Fenvanex.Example.Server.ExampleServer.Build(args).Run();
