@@ -22,7 +22,7 @@ public static class ExampleServer
 
         builder.Services.AddFenvanexAuth<AuthenticatedUser, ExampleSettings, DbAppRepositoryPostgres<ExampleSettings, AuthenticatedUser>>(builder.Configuration, "ERP");
         builder.Services.AddScoped<AppFileService<AuthenticatedUser, ExampleSettings>>();
-        builder.Services.AddControllers();
+        builder.Services.AddControllers().AddApplicationPart(typeof(ExampleServer).Assembly); // aussi quand un test démarre l'hôte
 
         var app = builder.Build();
         app.UseAuthentication();

@@ -191,12 +191,12 @@ namespace Fenvanex.Framework.Net.WebApi.Core.Controllers
             }
         }
 
-        [HttpPost("companyribdelete")]
-        public virtual async Task<ActionResult<DeleteResult?>> CompanyRIB_Delete(DeleteRequest deleteRequest)
+        [HttpGet("companyribdelete")] // le client (ERPService.Company_DeleteRibAsync) envoie GET ?id=
+        public virtual async Task<ActionResult<DeleteResult?>> CompanyRIB_Delete(int id)
         {
             try
             {
-                var result = await _dataRepository.CompanyRIB_Delete(deleteRequest.ItemIdToDelete);
+                var result = await _dataRepository.CompanyRIB_Delete(id);
                 return Ok(result);
             }
             catch (Exception ex)

@@ -1,0 +1,187 @@
+using System.Net;
+using System.Net.Http.Json;
+using System.Net.Sockets;
+using DRADETO.ERP.Shared.Model;
+using Fenvanex.Example.Server;
+using Fenvanex.Framework.Net.Core.Helpers;
+using Fenvanex.Framework.Net.Core.Model.DTO;
+using Fenvanex.Framework.Net.Core.Model.Service;
+using Fenvanex.Framework.Net.Data.Core;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
+using Npgsql;
+using Xunit;
+using static Fenvanex.Framework.Net.Core.Model.Enums;
+
+namespace Tests.Server;
+
+/// <summary>
+/// Une base neuve créée depuis 005/sql/schema.sql et l'hôte d'exemple démarré sur 127.0.0.1 (port libre).
+/// </summary>
+public sealed class ServerFixture : IAsyncLifetime
+{
+    private const string Admin = "Host=localhost;Port=5432;Username=erp;Password=erp;Database=postgres";
+    private readonly string _db = "erp_test_" + Guid.NewGuid().ToString("N")[..12];
+    private WebApplication _app;
+    public string ConnectionString => $"Host=localhost;Port=5432;Username=erp;Password=erp;Database={_db}";
+    public Uri BaseAddress { get; private set; }
+    public const int MaxFailedLoginAttempts = 3;
+
+    public async Task InitializeAsync()
+    {
+        await using (var admin = new NpgsqlConnection(Admin))
+        {
+            await admin.OpenAsync();
+            await new NpgsqlCommand($"CREATE DATABASE {_db}", admin).ExecuteNonQueryAsync();
+        }
+        var dir = new DirectoryInfo(AppContext.BaseDirectory);
+        while (!File.Exists(Path.Combine(dir.FullName, "005_FenvanexFrameworkNetDataPostgreS", "sql", "schema.sql"))) dir = dir.Parent;
+        await using (var conn = new NpgsqlConnection(ConnectionString))
+        {
+            await conn.OpenAsync();
+            await new NpgsqlCommand(File.ReadAllText(Path.Combine(dir.FullName, "005_FenvanexFrameworkNetDataPostgreS", "sql", "schema.sql")), conn).ExecuteNonQueryAsync();
+        }
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        BaseAddress = new Uri($"http://127.0.0.1:{port}/");
+        _app = ExampleServer.Build([$"--urls={BaseAddress}", $"--ConnectionStrings:ERP={ConnectionString}", $"--AppSettings:MaxFailedLoginAttempts={MaxFailedLoginAttempts}"]);
+        await _app.StartAsync();
+    }
+
+    public async Task DisposeAsync()
+    {
+        await _app.StopAsync();
+        await _app.DisposeAsync();
+        NpgsqlConnection.ClearAllPools();
+        await using var admin = new NpgsqlConnection(Admin);
+        await admin.OpenAsync();
+        await new NpgsqlCommand($"DROP DATABASE IF EXISTS {_db} WITH (FORCE)", admin).ExecuteNonQueryAsync();
+    }
+
+    /// <summary>
+    /// Le repository de l'hôte, comme les contrôleurs le reçoivent.
+    /// </summary>
+    public async Task<T> WithRepositoryAsync<T>(Func<IDbAppRepositoryBase<AuthenticatedUser>, Task<T>> action)
+    {
+        using var scope = _app.Services.CreateScope();
+        return await action(scope.ServiceProvider.GetRequiredService<IDbAppRepositoryBase<AuthenticatedUser>>());
+    }
+
+    /// <summary>
+    /// Premier utilisateur : fiche (User_Edit), mot de passe provisoire (ForcePasswordResetAsync), puis définitif (UpdatePasswordForUserAsync).
+    /// </summary>
+    public Task<int> CreateUserAsync(string userName, string password) => WithRepositoryAsync(async repo =>
+    {
+        int id = (await repo.User_Edit(new AppUserToEdit { UserName = userName, FirstName = "Prénom", LastName = "Nom", Email = userName + "@example.org", IsActive = true })).Value;
+        Assert.True(await repo.ForcePasswordResetAsync(id, "provisoire"));
+        Assert.True(await repo.UpdatePasswordForUserAsync(id, "provisoire", password));
+        return id;
+    });
+
+    public async Task<T> ScalarAsync<T>(string sql, int userId)
+    {
+        await using var conn = new NpgsqlConnection(ConnectionString);
+        await conn.OpenAsync();
+        var cmd = new NpgsqlCommand(sql, conn);
+        cmd.Parameters.AddWithValue("id", userId);
+        var value = await cmd.ExecuteScalarAsync();
+        return value is DBNull ? default : (T)value;
+    }
+}
+
+public class ServerTests(ServerFixture server) : IClassFixture<ServerFixture>
+{
+    private HttpClient NewClient() => new() { BaseAddress = server.BaseAddress };
+
+    /// <summary>
+    /// Comme SecurityService : clé RSA publique, identifiants chiffrés, clé renvoyée avec la demande.
+    /// </summary>
+    private static async Task<HttpResponseMessage> LoginAsync(HttpClient http, string userName, string password)
+    {
+        var pubKey = await http.GetFromJsonAsync<string>("security/getrsakey");
+        using var rsa = RSAHelper.BuildFromXmlString(pubKey);
+        return await http.PostAsJsonAsync("security/authenticate", new AuthenticateRequest
+        {
+            UserName = RSAHelper.Encrypt<string>(rsa, userName),
+            Password = RSAHelper.Encrypt<string>(rsa, password),
+            RsaXmlPublicKey = pubKey
+        });
+    }
+
+    [Fact]
+    public async Task UserCreatedThroughRepository_IsStoredEncrypted_AndFoundByUserName()
+    {
+        int id = await server.CreateUserAsync("alice", "Secret-1");
+
+        Assert.NotEqual("alice", await server.ScalarAsync<string>("SELECT user_name FROM app_user WHERE id=@id", id));
+        Assert.NotEqual("alice@example.org", await server.ScalarAsync<string>("SELECT email FROM app_user WHERE id=@id", id));
+        var found = await server.WithRepositoryAsync(repo => repo.Users_Search(new UserSearchRequest { SearchTerm = "alice" }));
+        var user = Assert.Single(found.Items);
+        Assert.Equal((id, "alice", "alice@example.org"), (user.Id, user.UserName, user.Email));
+    }
+
+    [Fact]
+    public async Task Login_WithRightPassword_ReturnsTokenThatOpensAuthorizedRoutes()
+    {
+        int id = await server.CreateUserAsync("bob", "Secret-2");
+        using var http = NewClient();
+
+        var response = await LoginAsync(http, "bob", "Secret-2");
+        Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+        var auth = await response.Content.ReadFromJsonAsync<AuthenticateResponse<AuthenticatedUser>>();
+        Assert.Equal((AuthenticationStatus.Success, id, "bob"), (auth.Status, auth.AuthenticatedUser.Id, auth.AuthenticatedUser.UserName));
+        Assert.False(string.IsNullOrEmpty(auth.RefreshToken));
+
+        var request = new HttpRequestMessage(HttpMethod.Post, "company/companiessearch") { Content = JsonContent.Create(new CompanySearchRequest()) };
+        request.Headers.Authorization = new("Bearer", auth.Token);
+        Assert.Equal(HttpStatusCode.OK, (await http.SendAsync(request)).StatusCode);
+    }
+
+    [Theory]
+    [InlineData("carol", "carol", "mauvais", 1)]
+    [InlineData("frank", "inconnu", "Secret-3", null)]
+    public async Task Login_WithWrongPasswordOrUnknownUser_IsRefused_AndCountsTheFailure(string created, string userName, string password, int? failedAttempts)
+    {
+        int id = await server.CreateUserAsync(created, "Secret-3");
+        using var http = NewClient();
+
+        Assert.Equal(HttpStatusCode.Unauthorized, (await LoginAsync(http, userName, password)).StatusCode);
+        Assert.Equal(failedAttempts ?? 0, await server.ScalarAsync<int>("SELECT login_failed_attempts FROM app_user WHERE id=@id", id));
+    }
+
+    [Fact]
+    public async Task Login_AfterTheConfiguredFailedAttempts_LocksTheUserOut()
+    {
+        int id = await server.CreateUserAsync("dave", "Secret-4");
+        using var http = NewClient();
+
+        for (int i = 0; i < ServerFixture.MaxFailedLoginAttempts; i++)
+            Assert.Equal(HttpStatusCode.Unauthorized, (await LoginAsync(http, "dave", "mauvais")).StatusCode);
+
+        Assert.NotNull(await server.ScalarAsync<DateTime?>("SELECT locked_out_ts FROM app_user WHERE id=@id", id));
+        var locked = await LoginAsync(http, "dave", "Secret-4");
+        Assert.Equal(HttpStatusCode.Unauthorized, locked.StatusCode);
+        Assert.Contains("bloqué", await locked.Content.ReadAsStringAsync());
+    }
+
+    [Fact]
+    public async Task RefreshToken_ReplacesTheOldOne_AndRevokeEndsTheSession()
+    {
+        await server.CreateUserAsync("erin", "Secret-5");
+        using var http = NewClient();
+        var first = await (await LoginAsync(http, "erin", "Secret-5")).Content.ReadFromJsonAsync<AuthenticateResponse<AuthenticatedUser>>();
+
+        // Corps envoyé par SecurityService / AccountStoreBase.
+        var refreshed = await http.PostAsJsonAsync("security/tokenrefresh", new { RefreshToken = first.RefreshToken });
+        Assert.Equal(HttpStatusCode.OK, refreshed.StatusCode);
+        var second = await refreshed.Content.ReadFromJsonAsync<AuthenticateResponse<AuthenticatedUser>>();
+        Assert.NotEqual(first.RefreshToken, second.RefreshToken);
+        Assert.Equal(HttpStatusCode.Unauthorized, (await http.PostAsJsonAsync("security/tokenrefresh", new { RefreshToken = first.RefreshToken })).StatusCode);
+
+        // Comme LogoutAsync : PUT sans corps, le jeton vient du cookie posé par le serveur.
+        Assert.Equal(HttpStatusCode.OK, (await http.PutAsync("security/tokenrevoke", null)).StatusCode);
+        Assert.Equal(HttpStatusCode.Unauthorized, (await http.PostAsJsonAsync("security/tokenrefresh", new { RefreshToken = second.RefreshToken })).StatusCode);
+    }
+}
