@@ -3,10 +3,11 @@ using System.Net.Http.Json;
 using System.Net.Sockets;
 using DRADETO.ERP.Shared.Model;
 using Fenvanex.Example.Server;
-using Fenvanex.Framework.Net.Core.Helpers;
+using Fenvanex.Framework.Net.Core.Logging;
 using Fenvanex.Framework.Net.Core.Model.DTO;
 using Fenvanex.Framework.Net.Core.Model.Service;
 using Fenvanex.Framework.Net.Data.Core;
+using Fenvanex.Framework.Net.UI.Core.Services;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
 using Npgsql;
@@ -91,24 +92,21 @@ public sealed class ServerFixture : IAsyncLifetime
     }
 }
 
+/// <summary>
+/// Le client de sécurité de 008 tel que le poste client le dérive, vers l'hôte d'exemple.
+/// </summary>
+public class TestSecurityService(IHttpClientFactory factory, AccountStoreBase<AuthenticatedUser> store)
+    : SecurityService<AuthenticatedUser>(factory, store, new NLogAdapter("tests"));
+public class TestAccountStore : AccountStoreBase<AuthenticatedUser> { }
+public class TestHttpClientFactory(Uri baseAddress) : IHttpClientFactory
+{
+    public HttpClient CreateClient(string name) => new() { BaseAddress = baseAddress };
+}
+
 public class ServerTests(ServerFixture server) : IClassFixture<ServerFixture>
 {
-    private HttpClient NewClient() => new() { BaseAddress = server.BaseAddress };
-
-    /// <summary>
-    /// Comme SecurityService : clé RSA publique, identifiants chiffrés, clé renvoyée avec la demande.
-    /// </summary>
-    private static async Task<HttpResponseMessage> LoginAsync(HttpClient http, string userName, string password)
-    {
-        var pubKey = await http.GetFromJsonAsync<string>("security/getrsakey");
-        using var rsa = RSAHelper.BuildFromXmlString(pubKey);
-        return await http.PostAsJsonAsync("security/authenticate", new AuthenticateRequest
-        {
-            UserName = RSAHelper.Encrypt<string>(rsa, userName),
-            Password = RSAHelper.Encrypt<string>(rsa, password),
-            RsaXmlPublicKey = pubKey
-        });
-    }
+    private readonly TestAccountStore _store = new();
+    private TestSecurityService NewClient() => new(new TestHttpClientFactory(server.BaseAddress), _store);
 
     [Fact]
     public async Task UserCreatedThroughRepository_IsStoredEncrypted_AndFoundByUserName()
@@ -126,16 +124,15 @@ public class ServerTests(ServerFixture server) : IClassFixture<ServerFixture>
     public async Task Login_WithRightPassword_ReturnsTokenThatOpensAuthorizedRoutes()
     {
         int id = await server.CreateUserAsync("bob", "Secret-2");
-        using var http = NewClient();
 
-        var response = await LoginAsync(http, "bob", "Secret-2");
-        Assert.Equal(HttpStatusCode.OK, response.StatusCode);
-        var auth = await response.Content.ReadFromJsonAsync<AuthenticateResponse<AuthenticatedUser>>();
-        Assert.Equal((AuthenticationStatus.Success, id, "bob"), (auth.Status, auth.AuthenticatedUser.Id, auth.AuthenticatedUser.UserName));
-        Assert.False(string.IsNullOrEmpty(auth.RefreshToken));
+        var result = await NewClient().AuthenticateAsync("bob", "Secret-2");
+        Assert.True(result.IsSuccess, result.ErrorMessage);
+        Assert.Equal((AuthenticationStatus.Success, id, "bob"), (result.Data.Status, _store.CurrentUser.Id, _store.CurrentUser.UserName));
+        Assert.False(string.IsNullOrEmpty(_store.RefreshToken));
 
+        using var http = new HttpClient { BaseAddress = server.BaseAddress };
         var request = new HttpRequestMessage(HttpMethod.Post, "company/companiessearch") { Content = JsonContent.Create(new CompanySearchRequest()) };
-        request.Headers.Authorization = new("Bearer", auth.Token);
+        request.Headers.Authorization = new("Bearer", _store.AccessToken);
         Assert.Equal(HttpStatusCode.OK, (await http.SendAsync(request)).StatusCode);
     }
 
@@ -145,9 +142,10 @@ public class ServerTests(ServerFixture server) : IClassFixture<ServerFixture>
     public async Task Login_WithWrongPasswordOrUnknownUser_IsRefused_AndCountsTheFailure(string created, string userName, string password, int? failedAttempts)
     {
         int id = await server.CreateUserAsync(created, "Secret-3");
-        using var http = NewClient();
 
-        Assert.Equal(HttpStatusCode.Unauthorized, (await LoginAsync(http, userName, password)).StatusCode);
+        var result = await NewClient().AuthenticateAsync(userName, password);
+        Assert.Equal((int)HttpStatusCode.Unauthorized, result.StatusCode);
+        Assert.False(_store.IsLoggedIn);
         Assert.Equal(failedAttempts ?? 0, await server.ScalarAsync<int>("SELECT login_failed_attempts FROM app_user WHERE id=@id", id));
     }
 
@@ -155,33 +153,35 @@ public class ServerTests(ServerFixture server) : IClassFixture<ServerFixture>
     public async Task Login_AfterTheConfiguredFailedAttempts_LocksTheUserOut()
     {
         int id = await server.CreateUserAsync("dave", "Secret-4");
-        using var http = NewClient();
+        var client = NewClient();
 
         for (int i = 0; i < ServerFixture.MaxFailedLoginAttempts; i++)
-            Assert.Equal(HttpStatusCode.Unauthorized, (await LoginAsync(http, "dave", "mauvais")).StatusCode);
+            Assert.Equal((int)HttpStatusCode.Unauthorized, (await client.AuthenticateAsync("dave", "mauvais")).StatusCode);
 
         Assert.NotNull(await server.ScalarAsync<DateTime?>("SELECT locked_out_ts FROM app_user WHERE id=@id", id));
-        var locked = await LoginAsync(http, "dave", "Secret-4");
-        Assert.Equal(HttpStatusCode.Unauthorized, locked.StatusCode);
-        Assert.Contains("bloqué", await locked.Content.ReadAsStringAsync());
+        var locked = await client.AuthenticateAsync("dave", "Secret-4");
+        Assert.Equal((int)HttpStatusCode.Unauthorized, locked.StatusCode);
+        Assert.Contains("bloqué", locked.ErrorMessage);
     }
 
     [Fact]
     public async Task RefreshToken_ReplacesTheOldOne_AndRevokeEndsTheSession()
     {
         await server.CreateUserAsync("erin", "Secret-5");
-        using var http = NewClient();
-        var first = await (await LoginAsync(http, "erin", "Secret-5")).Content.ReadFromJsonAsync<AuthenticateResponse<AuthenticatedUser>>();
+        var client = NewClient();
+        Assert.True((await client.AuthenticateAsync("erin", "Secret-5")).IsSuccess);
+        string first = _store.RefreshToken;
 
-        // Corps envoyé par SecurityService / AccountStoreBase.
-        var refreshed = await http.PostAsJsonAsync("security/tokenrefresh", new { RefreshToken = first.RefreshToken });
-        Assert.Equal(HttpStatusCode.OK, refreshed.StatusCode);
-        var second = await refreshed.Content.ReadFromJsonAsync<AuthenticateResponse<AuthenticatedUser>>();
-        Assert.NotEqual(first.RefreshToken, second.RefreshToken);
-        Assert.Equal(HttpStatusCode.Unauthorized, (await http.PostAsJsonAsync("security/tokenrefresh", new { RefreshToken = first.RefreshToken })).StatusCode);
+        Assert.True(await client.RefreshTokenAsync());
+        string second = _store.RefreshToken;
+        Assert.NotEqual(first, second);
+        _store.RefreshToken = first;
+        Assert.False(await client.RefreshTokenAsync());
 
-        // Comme LogoutAsync : PUT sans corps, le jeton vient du cookie posé par le serveur.
-        Assert.Equal(HttpStatusCode.OK, (await http.PutAsync("security/tokenrevoke", null)).StatusCode);
-        Assert.Equal(HttpStatusCode.Unauthorized, (await http.PostAsJsonAsync("security/tokenrefresh", new { RefreshToken = second.RefreshToken })).StatusCode);
+        // PUT sans corps : le serveur révoque le jeton du cookie posé au rafraîchissement.
+        await client.LogoutAsync();
+        Assert.False(_store.IsLoggedIn);
+        _store.RefreshToken = second;
+        Assert.False(await client.RefreshTokenAsync());
     }
 }
