@@ -22,10 +22,9 @@ namespace DRADETO.ERP.UI.Shared.Mapping
             config.NewConfig<BAppUserGroupToEdit, AppUserGroupToEdit>()
                 .Map(dest => dest.AccessRights, src => RightCategoriesToLong(src.RightCategories));
 
-            config.NewConfig<AppCompanyReportToEdit, BAppCompanyReportToEdit>()
-                .Map(dest => dest.Report_Data, src => src.ReportData);
+            // Une ligne de liste (recherche) n'a pas le contenu de l'état ; la fiche complète l'a.
             config.NewConfig<AppCompanyReportToList, BAppCompanyReportToEdit>()
-                .Ignore(dest => dest.Report_Data);
+                .Map(dest => dest.Report_Data, src => src is AppCompanyReportToEdit ? ((AppCompanyReportToEdit)src).ReportData : null);
             config.NewConfig<BAppCompanyReportToEdit, AppCompanyReportToEdit>()
                 .Map(dest => dest.ReportData, src => src.Report_Data);
         }
