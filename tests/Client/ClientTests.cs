@@ -9,6 +9,7 @@ using Fenvanex.Framework.Net.Core.Model.Service;
 using Fenvanex.Framework.Net.UI.Core.Services;
 using Fenvanex.Framework.Net.UI.Core.Services.Abstractions;
 using Mapster;
+using MapsterMapper;
 using Microsoft.Extensions.DependencyInjection;
 using Tests.Server;
 using Xunit;
@@ -39,6 +40,7 @@ public class ClientTests(ServerFixture server) : IClassFixture<ServerFixture>
     {
         var services = new ServiceCollection();
         services.AddTransient(typeof(IAppLogger<>), typeof(AppLogger<>));
+        services.AddTransient<IAppLogger>(_ => new NLogAdapter("client"));
         services.AddSingleton<ERPAccountStore>();
         services.AddSingleton<AccountStoreBase<BAuthenticatedUser>>(sp => sp.GetRequiredService<ERPAccountStore>());
         var cookies = new CookieContainer();
@@ -51,6 +53,8 @@ public class ClientTests(ServerFixture server) : IClassFixture<ServerFixture>
           .ConfigurePrimaryHttpMessageHandler(() => new HttpClientHandler { CookieContainer = cookies, UseCookies = true });
         services.AddTransient<ISecurityService<BAuthenticatedUser>, ERPSecurityService>();
         services.AddSingleton<IERPService, ERPService>();
+        services.AddSingleton<IMapper, Mapper>();
+        services.AddTransient<IFileService, ERPFileService>();
         return services.BuildServiceProvider();
     }
 
@@ -113,6 +117,31 @@ public class ClientTests(ServerFixture server) : IClassFixture<ServerFixture>
 
         Assert.Equal(DeleteResult.Deleted, (await erp.CompanyReport_DeleteAsync(companyId, DocumentType.Facture)).Data);
         Assert.Null((await erp.CompanyReport_GetForEditAsync(companyId, DocumentType.Facture)).Data);
+    }
+
+    [Fact]
+    public async Task ERPFileService_UploadsCyphered_SavesAndDownloadsCypheredTheSameBytes()
+    {
+        await server.CreateUserAsync("jade", "Secret-9");
+        var client = NewClient();
+        Assert.True((await client.GetRequiredService<ISecurityService<BAuthenticatedUser>>().AuthenticateAsync("jade", "Secret-9")).IsSuccess);
+        var files = client.GetRequiredService<IFileService>();
+        // Dossiers relatifs de l'hôte d'exemple (TempDirectory et répertoire de stockage du schéma).
+        Directory.CreateDirectory("temp");
+        Directory.CreateDirectory("storage");
+        var bytes = new byte[100_000];
+        new Random(7).NextBytes(bytes);
+        var source = Path.GetTempFileName();
+        await File.WriteAllBytesAsync(source, bytes);
+
+        var upload = await files.UploadAsync(source, null, uploadCyphered: true);
+        Assert.True(upload.IsSuccess, upload.ErrorMessage);
+        var saved = await files.AppFile_SaveAsync(new AppFile_SaveRequest { TempFileGUID = upload.Data.FileGUID, FileHash = upload.Data.FileHash, OriginalFileName = "cloche.bin" });
+        Assert.NotNull(saved.Data);
+
+        var target = Path.GetTempFileName();
+        await files.DownloadAsync(saved.Data.Value, true, target, null);
+        Assert.Equal(bytes, await File.ReadAllBytesAsync(target));
     }
 }
 
