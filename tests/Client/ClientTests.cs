@@ -1,10 +1,13 @@
 using System.Net;
 using System.Net.Http.Headers;
+using DRADETO.ERP.Shared.Model;
+using DRADETO.ERP.Shared.Model.Service;
 using DRADETO.ERP.UI.Shared.Mapping;
 using DRADETO.ERP.UI.Shared.Model;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;
 using DRADETO.ERP.UI.Shared.Services;
 using Fenvanex.Framework.Net.Core.Logging;
+using Fenvanex.Framework.Net.Core.Model.DTO;
 using Fenvanex.Framework.Net.Core.Model.Service;
 using Fenvanex.Framework.Net.UI.Core.Services;
 using Fenvanex.Framework.Net.UI.Core.Services.Abstractions;
@@ -147,12 +150,56 @@ public class ClientTests(ServerFixture server) : IClassFixture<ServerFixture>
 
 public class MappingTests
 {
+    /// <summary>
+    /// Comme App.xaml.cs de 006 : toute propriété de destination doit avoir une source ; chaque
+    /// couple DTO / modèle éditable qu'ERPService convertit doit compiler dans les deux sens.
+    /// </summary>
     [Fact]
-    public void ERPMappingProfile_CompilesUnderTheDesktopStrictSettings()
+    public void EveryPairERPServiceMaps_CompilesUnderTheDesktopStrictSettings()
     {
-        // Comme App.xaml.cs de 006 : toute propriété de destination doit avoir une source.
         var config = new TypeAdapterConfig { RequireDestinationMemberSource = true };
         config.Scan(typeof(ERPMappingProfile).Assembly);
-        config.Compile(false);
+        Type[][] pairs =
+        [
+            [typeof(AppCompanyRIBToEdit), typeof(BAppCompanyRIBToEdit)],
+            [typeof(AppCompanyReportToEdit), typeof(BAppCompanyReportToEdit)],
+            [typeof(AppCompanyToEdit), typeof(BAppCompanyToEdit)],
+            [typeof(AppNumberingToEdit), typeof(BAppNumberingToEdit)],
+            [typeof(AppUserGroupToEdit), typeof(BAppUserGroupToEdit)],
+            [typeof(ArticleFamilyToEdit), typeof(BArticleFamilyToEdit)],
+            [typeof(ArticleToEdit), typeof(BArticleToEdit)],
+            [typeof(CadranToEdit), typeof(BCadranToEdit)],
+            [typeof(ClientContactToEdit), typeof(BClientContactToEdit)],
+            [typeof(ClientToEdit), typeof(BClientToEdit)],
+            [typeof(ClocheToEdit), typeof(BClocheToEdit)],
+            [typeof(CompanyAppFileToEdit), typeof(BCompanyAppFileToEdit)],
+            [typeof(CompanyFacturationSettingsToEdit), typeof(BCompanyFacturationSettingsToEdit)],
+            [typeof(ContactToEdit), typeof(BContactToEdit)],
+            [typeof(ContratToEdit), typeof(BContratToEdit)],
+            [typeof(DepartementConfigurationToEdit), typeof(BDepartementConfigurationToEdit)],
+            [typeof(DevisToEdit), typeof(BDevisToEdit)],
+            [typeof(ERPAppFileToEdit), typeof(BERPAppFileToEdit)],
+            [typeof(ERPUserToEdit), typeof(BERPUserToEdit)],
+            [typeof(FactureToEdit), typeof(BFactureToEdit)],
+            [typeof(InterventionParatonnerreToEdit), typeof(BInterventionParatonnerreToEdit)],
+            [typeof(InterventionToEdit), typeof(BInterventionToEdit)],
+            [typeof(InterventionToPlan), typeof(BInterventionToPlan)],
+            [typeof(InterventionToPlanSearchResponse), typeof(BInterventionToPlanSearchResponse)],
+            [typeof(ParatonnerreToEdit), typeof(BParatonnerreToEdit)],
+            [typeof(PlanningObservationToEdit), typeof(BPlanningObservationToEdit)],
+            [typeof(ReglementToEdit), typeof(BReglementToEdit)],
+            [typeof(RelanceToEdit), typeof(BRelanceToEdit)],
+            [typeof(SiteContactToEdit), typeof(BSiteContactToEdit)],
+            [typeof(SiteObservationToEdit), typeof(BSiteObservationToEdit)],
+            [typeof(SiteToEdit), typeof(BSiteToEdit)],
+            [typeof(StockLocationToEdit), typeof(BStockLocationToEdit)],
+            [typeof(StockMovementToEdit), typeof(BStockMovementToEdit)],
+            [typeof(TypeContratToEdit), typeof(BTypeContratToEdit)],
+            [typeof(VatToEdit), typeof(BVatToEdit)]
+        ];
+        var failures = pairs.SelectMany(p => new[] { (p[0], p[1]), (p[1], p[0]) })
+            .Where(p => { try { config.Compile(p.Item1, p.Item2); return false; } catch (Exception) { return true; } })
+            .Select(p => $"{p.Item1.Name} -> {p.Item2.Name}");
+        Assert.Empty(failures);
     }
 }

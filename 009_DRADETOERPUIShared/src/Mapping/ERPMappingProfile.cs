@@ -1,3 +1,4 @@
+using DRADETO.ERP.Shared.Model;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;
 using Fenvanex.Framework.Net.Core.Model.DTO;
 using Fenvanex.Framework.Net.UI.Core.Mapping;
@@ -15,6 +16,21 @@ namespace DRADETO.ERP.UI.Shared.Mapping
         public override void Register(TypeAdapterConfig config)
         {
             base.Register(config);
+
+            // Membres propres à l'écran (calculés ou sélections) : aucune source côté serveur.
+            config.NewConfig<ClientContactToEdit, BClientContactToEdit>().Ignore(dest => dest.Id);
+            config.NewConfig<SiteContactToEdit, BSiteContactToEdit>().Ignore(dest => dest.Id);
+            config.NewConfig<ClientToEdit, BClientToEdit>().Ignore(dest => dest.IsPro, dest => dest.IsParticulier);
+            config.NewConfig<ContactToEdit, BContactToEdit>().Ignore(dest => dest.IsAutre);
+            config.NewConfig<DepartementConfigurationToEdit, BDepartementConfigurationToEdit>().Ignore(dest => dest.HexColorModified);
+            config.NewConfig<DevisToEdit, BDevisToEdit>().Ignore(dest => dest.SelectedClient_Contractant, dest => dest.SelectedClient_Facture, dest => dest.SelectedSite,
+                dest => dest.TotalHT_Options, dest => dest.TotalTVA_Options, dest => dest.TotalTTC_Options,
+                dest => dest.TotalHT_SansOptions, dest => dest.TotalTVA_SansOptions, dest => dest.TotalTTC_SansOptions);
+            config.NewConfig<FactureToEdit, BFactureToEdit>().Ignore(dest => dest.SelectedClient, dest => dest.SelectedContract, dest => dest.SelectedSite);
+            config.NewConfig<BFactureToEdit, FactureToEdit>().Ignore(dest => dest.EbpId, dest => dest.DealId, dest => dest.ChorusDateIntegration);
+            config.NewConfig<InterventionToEdit, BInterventionToEdit>().Ignore(dest => dest.Intervention_Terminee);
+            config.NewConfig<InterventionToPlan, BInterventionToPlan>().Ignore(dest => dest.Intervention_Terminee, dest => dest.HexColorSite, dest => dest.HexColorClient);
+            config.NewConfig<SiteToEdit, BSiteToEdit>().Ignore(dest => dest.SiteOrClientLatitude, dest => dest.SiteOrClientLongitude);
 
             // Groupes : le masque de droits du serveur devient l'arbre de catégories éditable, et inversement.
             config.NewConfig<AppUserGroupToEdit, BAppUserGroupToEdit>()
