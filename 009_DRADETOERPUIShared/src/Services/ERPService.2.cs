@@ -37,8 +37,6 @@ public partial class ERPService : ApiService<BAuthenticatedUser>, IERPService
         // how to tell the user.
         if (!result.IsSuccess)
         {
-            // The message names Rib_DeleteAsync, not Company_DeleteRibAsync, so search the logs
-            // for that text.
             _logger.Warn($"Échec Rib_DeleteAsync (id={id}) : {result.ErrorMessage}");
         }
 
