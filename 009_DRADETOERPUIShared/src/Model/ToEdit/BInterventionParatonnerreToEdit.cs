@@ -1,5 +1,4 @@
 using Fenvanex.Framework.Net.UI.Core.Model;
-using DRADETO.ERP.Shared.Model.Constants.ValidationLibelle;
 using DRADETO.ERP.Shared.Model.Enums;
 using CommunityToolkit.Mvvm.ComponentModel;
 using System.ComponentModel.DataAnnotations;
@@ -172,7 +171,7 @@ namespace DRADETO.ERP.UI.Shared.Model.ToEdit
 		{
 			get
 			{
-				return Type_Verification == TypeVerification.IEPF && (Type_IEPF == TypeIEPF.Par || Type_IEPF == TypeIEPF.Ionisation);
+				return Type_Verification == TypeVerification.Complete && (Type_IEPF == TypeIEPF.NFC_17_102 || Type_IEPF == TypeIEPF.NFC_17_102_2011);
 			}
 		}
 
@@ -185,7 +184,7 @@ namespace DRADETO.ERP.UI.Shared.Model.ToEdit
 		{
 			get
 			{
-				return Type_IEPF == TypeIEPF.Par || Type_IEPF == TypeIEPF.Ionisation ? "PDA" : "Tige simple";
+				return Type_IEPF == TypeIEPF.NFC_17_102 || Type_IEPF == TypeIEPF.NFC_17_102_2011 ? "PDA" : "Tige simple";
 			}
 		}
 	}
