@@ -147,7 +147,7 @@ SELECT C.id, C.company_name, C.is_active, C.raison_sociale,
                     member: "Companies_Search");
 
             // Paging or shaping of the rows is left to FillFromQuery together with the request.
-            response.FillFromQuery(request, data);
+            response.FillFromQuery(request, string.IsNullOrEmpty(request.SearchTerm) ? data : data.FilterWithText(o => o.CompanyName + " " + o.RaisonSociale + " " + o.Ville, request.SearchTerm));
 
             return response;
         }

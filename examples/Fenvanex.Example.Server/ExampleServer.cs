@@ -22,6 +22,7 @@ public static class ExampleServer
 
         builder.Services.AddFenvanexAuth<AuthenticatedUser, ExampleSettings, DbAppRepositoryPostgres<ExampleSettings, AuthenticatedUser>>(builder.Configuration, "ERP");
         builder.Services.AddScoped<AppFileService<AuthenticatedUser, ExampleSettings>>();
+        Directory.CreateDirectory(builder.Configuration["AppSettings:TempDirectory"]); // les envois y attendent leur enregistrement
         builder.Services.AddControllers().AddApplicationPart(typeof(ExampleServer).Assembly); // aussi quand un test démarre l'hôte
 
         var app = builder.Build();

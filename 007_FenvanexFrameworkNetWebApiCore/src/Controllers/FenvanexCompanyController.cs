@@ -93,7 +93,7 @@ namespace Fenvanex.Framework.Net.WebApi.Core.Controllers
             try
             {
                 var result = await _dataRepository.CompanyReports_Search(request);
-                return Ok(result);
+                return Ok(new CompanyReportSearchResponse { Items = result, TotalItemsCount = result?.Count ?? 0 });
             }
             catch (Exception ex)
             {
@@ -191,12 +191,12 @@ namespace Fenvanex.Framework.Net.WebApi.Core.Controllers
             }
         }
 
-        [HttpGet("companyribdelete")] // le client (ERPService.Company_DeleteRibAsync) envoie GET ?id=
-        public virtual async Task<ActionResult<DeleteResult?>> CompanyRIB_Delete(int id)
+        [HttpPost("companyribdelete")]
+        public virtual async Task<ActionResult<DeleteResult?>> CompanyRIB_Delete(DeleteRequest deleteRequest)
         {
             try
             {
-                var result = await _dataRepository.CompanyRIB_Delete(id);
+                var result = await _dataRepository.CompanyRIB_Delete(deleteRequest.ItemIdToDelete);
                 return Ok(result);
             }
             catch (Exception ex)

@@ -24,8 +24,6 @@ namespace DRADETO.ERP.UI.Shared.Mapping
 
             config.NewConfig<AppCompanyReportToEdit, BAppCompanyReportToEdit>()
                 .Map(dest => dest.Report_Data, src => src.ReportData);
-            config.NewConfig<AppCompanyReportToList, BAppCompanyReportToEdit>()
-                .Ignore(dest => dest.Report_Data);
             config.NewConfig<BAppCompanyReportToEdit, AppCompanyReportToEdit>()
                 .Map(dest => dest.ReportData, src => src.Report_Data);
         }

@@ -26,12 +26,7 @@ public partial class ERPService : ApiService<BAuthenticatedUser>, IERPService
     /// </summary>
     public async Task<ApiResult<DeleteResult?>> Rib_DeleteAsync(int id)
     {
-        // Unlike the other deletes, this one sends a GET with the id as a query parameter rather
-        // than posting a DeleteRequest body, so the server route must accept GET.
-        var result = await GetAsync<DeleteResult?>(Routes.Combine("company", "companyribdelete"),
-            new Dictionary<string, object>{
-                { "id", id }
-            });
+        var result = await PostAsync<DeleteResult?>(Routes.Combine("company", "companyribdelete"), new DeleteRequest(id));
 
         // A failed call is only logged here; the ApiResult is still returned so the caller decides
         // how to tell the user.
