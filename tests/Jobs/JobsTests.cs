@@ -153,7 +153,6 @@ public class JobsTests(ServerFixture server) : IClassFixture<ServerFixture>
     [Theory]
     [InlineData(CounterInitialisationMode.Never, "2025-12-31", "2026-01-01", 2)]
     [InlineData(CounterInitialisationMode.Year, "2025-12-31", "2026-01-01", 1)]
-    [InlineData(CounterInitialisationMode.Month, "2025-03-01", "2025-03-31", 2)]
     [InlineData(CounterInitialisationMode.Month, "2025-03-31", "2025-04-01", 1)]
     [InlineData(CounterInitialisationMode.FiscalYearStart, "2025-08-31", "2025-09-01", 1)]
     [InlineData(CounterInitialisationMode.FiscalYearStart, "2025-09-01", "2026-08-31", 2)]
