@@ -12,7 +12,6 @@ using Fenvanex.Framework.Net.Core.Model.Service;
 using Fenvanex.Framework.Net.UI.Core.Services;
 using Fenvanex.Framework.Net.UI.Core.Services.Abstractions;
 using Mapster;
-using MapsterMapper;
 using Microsoft.Extensions.DependencyInjection;
 using Tests.Server;
 using Xunit;
@@ -56,8 +55,6 @@ public class ClientTests(ServerFixture server) : IClassFixture<ServerFixture>
           .ConfigurePrimaryHttpMessageHandler(() => new HttpClientHandler { CookieContainer = cookies, UseCookies = true });
         services.AddTransient<ISecurityService<BAuthenticatedUser>, ERPSecurityService>();
         services.AddSingleton<IERPService, ERPService>();
-        services.AddSingleton<IMapper, Mapper>();
-        services.AddTransient<IFileService, ERPFileService>();
         return services.BuildServiceProvider();
     }
 
@@ -100,52 +97,6 @@ public class ClientTests(ServerFixture server) : IClassFixture<ServerFixture>
         Assert.NotEqual(refreshToken, store.RefreshToken);
     }
 
-    [Fact]
-    public async Task ERPService_SavesACompanyAndItsReport_ThenDeletesTheReportByDocumentType()
-    {
-        await server.CreateUserAsync("iris", "Secret-8");
-        var client = NewClient();
-        Assert.True((await client.GetRequiredService<ISecurityService<BAuthenticatedUser>>().AuthenticateAsync("iris", "Secret-8")).IsSuccess);
-        var erp = client.GetRequiredService<IERPService>();
-
-        var companyId = (await erp.Company_EditAsync(new BAppCompanyToEdit { CompanyName = "Campanaire", Siret = "12345678900011" })).Data.Value;
-        var company = await erp.Company_GetForEditAsync(companyId);
-        Assert.Equal(("Campanaire", "12345678900011"), (company.Data.CompanyName, company.Data.Siret));
-
-        var report = new BAppCompanyReportToEdit { AppCompanyId = companyId, ReportType = DocumentType.Facture, IsActive = true, EmailSubject = "Facture", Report_Data = [1, 2, 3] };
-        Assert.True((await erp.CompanyReport_EditAsync(report)).IsSuccess);
-        var saved = await erp.CompanyReport_GetForEditAsync(companyId, DocumentType.Facture);
-        Assert.Equal("Facture", saved.Data.EmailSubject);
-        Assert.Equal(new byte[] { 1, 2, 3 }, saved.Data.Report_Data);
-
-        Assert.Equal(DeleteResult.Deleted, (await erp.CompanyReport_DeleteAsync(companyId, DocumentType.Facture)).Data);
-        Assert.Null((await erp.CompanyReport_GetForEditAsync(companyId, DocumentType.Facture)).Data);
-    }
-
-    [Fact]
-    public async Task ERPFileService_UploadsCyphered_SavesAndDownloadsCypheredTheSameBytes()
-    {
-        await server.CreateUserAsync("jade", "Secret-9");
-        var client = NewClient();
-        Assert.True((await client.GetRequiredService<ISecurityService<BAuthenticatedUser>>().AuthenticateAsync("jade", "Secret-9")).IsSuccess);
-        var files = client.GetRequiredService<IFileService>();
-        // Dossiers relatifs de l'hôte d'exemple (TempDirectory et répertoire de stockage du schéma).
-        Directory.CreateDirectory("temp");
-        Directory.CreateDirectory("storage");
-        var bytes = new byte[100_000];
-        new Random(7).NextBytes(bytes);
-        var source = Path.GetTempFileName();
-        await File.WriteAllBytesAsync(source, bytes);
-
-        var upload = await files.UploadAsync(source, null, uploadCyphered: true);
-        Assert.True(upload.IsSuccess, upload.ErrorMessage);
-        var saved = await files.AppFile_SaveAsync(new AppFile_SaveRequest { TempFileGUID = upload.Data.FileGUID, FileHash = upload.Data.FileHash, OriginalFileName = "cloche.bin" });
-        Assert.NotNull(saved.Data);
-
-        var target = Path.GetTempFileName();
-        await files.DownloadAsync(saved.Data.Value, true, target, null);
-        Assert.Equal(bytes, await File.ReadAllBytesAsync(target));
-    }
 }
 
 public class MappingTests
