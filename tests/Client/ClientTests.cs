@@ -42,7 +42,6 @@ public class ClientTests(ServerFixture server) : IClassFixture<ServerFixture>
     {
         var services = new ServiceCollection();
         services.AddTransient(typeof(IAppLogger<>), typeof(AppLogger<>));
-        services.AddTransient<IAppLogger>(_ => new NLogAdapter("client"));
         services.AddSingleton<ERPAccountStore>();
         services.AddSingleton<AccountStoreBase<BAuthenticatedUser>>(sp => sp.GetRequiredService<ERPAccountStore>());
         var cookies = new CookieContainer();
@@ -96,7 +95,6 @@ public class ClientTests(ServerFixture server) : IClassFixture<ServerFixture>
         Assert.NotEqual("jeton-expire", store.AccessToken);
         Assert.NotEqual(refreshToken, store.RefreshToken);
     }
-
 }
 
 public class MappingTests
