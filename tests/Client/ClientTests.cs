@@ -97,6 +97,45 @@ public class ClientTests(ServerFixture server) : IClassFixture<ServerFixture>
     }
 }
 
+/// <summary>
+/// L'API de l'ERP n'est pas dans ce code : ERPService y est branché sur un handler qui note la requête.
+/// </summary>
+public class ERPRouteTests
+{
+    private sealed class RecordingHandler : HttpMessageHandler
+    {
+        public List<(string Method, string Url, string Body)> Requests { get; } = [];
+        protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+        {
+            Requests.Add((request.Method.Method, request.RequestUri.PathAndQuery, request.Content == null ? null : await request.Content.ReadAsStringAsync(cancellationToken)));
+            return new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent("true") };
+        }
+    }
+
+    private sealed class Factory(HttpMessageHandler handler) : IHttpClientFactory
+    {
+        public HttpClient CreateClient(string name) => new(handler) { BaseAddress = new Uri("http://127.0.0.1/api/") };
+    }
+
+    [Fact]
+    public async Task ERPService_SendsTheRouteVerbQueryAndBody()
+    {
+        var handler = new RecordingHandler();
+        var erp = new ERPService(new Factory(handler), new ERPAccountStore(), new AppLogger<ERPService>());
+
+        Assert.True((await erp.Client_CheckSiretExists(null, "123 456")).Data);
+        await erp.Cadran_MoveAsync(3, MoveDirection.Down);
+        await erp.Devis_SetStatutAsync(5, StatutDevis.Accepte, new DateTime(2026, 1, 2));
+
+        Assert.Equal(
+        [
+            ("GET", "/api/clientcontroller/client/checksiretexists?siret=123%20456", null),
+            ("POST", "/api/sitecontroller/cadran/move?cadranId=3&moveDirection=Down", null),
+            ("POST", "/api/deviscontroller/devissetstatut", """{"devisId":5,"statut":2,"statutDate":"2026-01-02T00:00:00"}""")
+        ], handler.Requests);
+    }
+}
+
 public class MappingTests
 {
     /// <summary>
