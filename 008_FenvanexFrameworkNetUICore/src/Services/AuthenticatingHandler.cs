@@ -26,9 +26,10 @@ namespace Fenvanex.Framework.Net.UI.Core.Services
             SetToken(request);
             var response = await base.SendAsync(request, cancellationToken);
 
-            // La route de rafraîchissement elle-même n'est jamais rejouée (sinon boucle sur un jeton refusé).
+            // Les routes de sécurité ne sont jamais rejouées : un 401 y dit des identifiants ou un
+            // jeton de rafraîchissement refusés (et rejouer le rafraîchissement bouclerait).
             if (response.StatusCode != HttpStatusCode.Unauthorized
-                || request.RequestUri?.AbsolutePath.EndsWith(Routes.Combine(Routes.SecurityController, Routes.SecurityRefreshToken), StringComparison.OrdinalIgnoreCase) == true)
+                || request.RequestUri?.AbsolutePath.Contains($"/{Routes.SecurityController}/", StringComparison.OrdinalIgnoreCase) == true)
                 return response;
 
             using var client = _factory.CreateClient("FenvanexAPI");
