@@ -93,7 +93,7 @@ namespace Fenvanex.Framework.Net.WebApi.Core.Controllers
             try
             {
                 var result = await _dataRepository.CompanyReports_Search(request);
-                return Ok(result);
+                return Ok(new CompanyReportSearchResponse { Items = result, TotalItemsCount = result?.Count ?? 0 });
             }
             catch (Exception ex)
             {
