@@ -2,6 +2,7 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using DRADETO.ERP.UI.Desktop.Services;
+using DRADETO.ERP.UI.Desktop.ViewModels.Documents;
 using DRADETO.ERP.UI.Shared.Model;
 using Fenvanex.Framework.Net.Core.Logging;
 using Fenvanex.Framework.Net.UI.Core.Messages;
@@ -37,6 +38,16 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
       Subtitle = App.AppVersion;
       MenuEntries =
       [
+        Entry<DashboardViewModel>(DashboardViewModel.ViewTitle, DashboardViewModel.ViewSubtitle, "MonitorDashboard".GetGeometry()),
+        Entry<SitesViewModel>(SitesViewModel.ViewTitle, SitesViewModel.ViewSubtitle, SitesViewModel.ViewGeometry),
+        Entry<InterventionsViewModel>(InterventionsViewModel.ViewTitle, InterventionsViewModel.ViewSubtitle, InterventionsViewModel.ViewGeometry),
+        Entry<DevisViewModel>(DevisViewModel.ViewTitle, DevisViewModel.ViewSubtitle, DevisViewModel.ViewGeometry),
+        Entry<FacturationViewModel>(FacturationViewModel.ViewTitle, FacturationViewModel.ViewSubtitle, FacturationViewModel.ViewGeometry),
+        Entry<ArticlesStocksViewModel>(ArticlesStocksViewModel.ViewTitle, ArticlesStocksViewModel.ViewSubtitle, ArticlesStocksViewModel.ViewGeometry),
+        Entry<CompaniesViewModel>(CompaniesViewModel.ViewTitle, CompaniesViewModel.ViewSubtitle, CompaniesViewModel.ViewGeometry),
+        Entry<UsersViewModel>("Utilisateurs", "Liste des utilisateurs", ErpIcons.Users.GetGeometry()),
+        Entry<UserGroupsViewModel>(UserGroupsViewModel.ViewTitle, UserGroupsViewModel.ViewSubtitle, ErpIcons.UserGroups.GetGeometry()),
+        Entry<VatListViewModel>(VatListViewModel.ViewTitle, VatListViewModel.ViewSubtitle, "TicketPercentOutline".GetGeometry()),
         Entry<UpdateViewModel>(UpdateViewModel.ViewTitle, UpdateViewModel.ViewSubtitle, UpdateViewModel.ViewGeometry),
         Entry<SettingsViewModel>(SettingsViewModel.ViewTitle, SettingsViewModel.ViewSubtitle, SettingsViewModel.ViewGeometry),
         Entry<AboutViewModel>(AboutViewModel.ViewTitle, AboutViewModel.ViewSubtitle, AboutViewModel.ViewGeometry),
