@@ -8,6 +8,7 @@ using DRADETO.ERP.UI.Shared.Model.ToEdit;
 using Fenvanex.Framework.Net.Core.Model.Service;
 using Mapster;
 using System.Diagnostics;
+using System.Net.Http.Json;
 using static DRADETO.ERP.Shared.Model.Enums.Enums;
 using R = DRADETO.ERP.Shared.ERPRoutes;
 
@@ -48,10 +49,25 @@ namespace DRADETO.ERP.UI.Shared.Services
             { ErpAppFile = file.Adapt<ERPAppFileToEdit>(), FileLinkType = fileLinkType, LinkTableId = linkTableId }), d => d.AppFileId);
 
         /// <summary>
-        /// Télécharge le contenu (non chiffré) d'un fichier par le contrôleur de fichiers du framework.
+        /// Télécharge le contenu (non chiffré) d'un fichier par le contrôleur de fichiers du framework,
+        /// qui répond en flux brut (application/octet-stream) et non en JSON.
         /// </summary>
-        public Task<ApiResult<byte[]?>> AppFile_DownloadByIdAsync(int appFileId)
-            => Post<byte[]?>(R.FileController, R.AppFile_Download, new AppFile_DownloadRequest { AppFileId = appFileId });
+        public async Task<ApiResult<byte[]?>> AppFile_DownloadByIdAsync(int appFileId)
+        {
+            try
+            {
+                using var response = await _http.PostAsJsonAsync(Routes.Combine(R.FileController, R.AppFile_Download), new AppFile_DownloadRequest { AppFileId = appFileId });
+                if (response.IsSuccessStatusCode)
+                    return ApiResult<byte[]?>.Ok(await response.Content.ReadAsByteArrayAsync());
+                var failure = ApiResult<byte[]?>.Failure(await response.Content.ReadAsStringAsync(), (int)response.StatusCode);
+                return await WarnOnFailure(Task.FromResult(failure), nameof(AppFile_DownloadByIdAsync));
+            }
+            catch (HttpRequestException ex)
+            {
+                _logger.Error(ex, "Serveur API injoignable.");
+                return ApiResult<byte[]?>.Failure("Le serveur est indisponible.", 503);
+            }
+        }
 
         /// <summary>
         /// Écrit les octets dans le dossier temporaire et les ouvre avec l'application associée du système.
@@ -61,7 +77,7 @@ namespace DRADETO.ERP.UI.Shared.Services
             try
             {
                 var path = Path.Combine(Path.GetTempPath(), Path.GetFileName(fileName));
-                File.WriteAllBytes(path, data);
+                System.IO.File.WriteAllBytes(path, data);
                 Process.Start(new ProcessStartInfo(path) { UseShellExecute = true });
             }
             catch (Exception ex)
