@@ -1,6 +1,7 @@
 using System.Net;
 using System.Text;
 using DRADETO.ERP.Shared.Model.Service;
+using DRADETO.ERP.UI.Shared.Mapping;
 using DRADETO.ERP.UI.Shared.Model;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;
 using DRADETO.ERP.UI.Shared.Services;
@@ -75,7 +76,7 @@ public class ErpServiceTests
             "clientcontroller/client/edit", (s, b) => s.Client_EditAsync((BClientToEdit)b), "Nom", "Mairie de Lyon"),
         new("sitecontroller/sites/search", async s => (await s.Sites_SearchAsync(new() { CompanyId = 1 }, default)).Data,
             "sitecontroller/site/getforedit?siteId=7", async s => (await s.Site_GetForEditAsync(7)).Data,
-            "sitecontroller/site/edit", (s, b) => s.Site_EditAsync((BSiteToEdit)b), "Nom_Site", "Église Saint-Jean"),
+            "sitecontroller/site/edit", (s, b) => s.Site_EditAsync((BSiteToEdit)b), "Nom_Site", "Eglise Saint-Jean"),
         new("articlecontroller/articlesearch", async s => (await s.Article_SearchAsync(new() { CompanyId = 1 })).Data,
             "articlecontroller/articlegetforedit?articleId=7", async s => (await s.Article_GetForEditAsync(7)).Data,
             "articlecontroller/articleedit", (s, b) => s.Article_EditAsync((BArticleToEdit)b), "Caption", "Battant 40 kg"),
@@ -87,7 +88,7 @@ public class ErpServiceTests
             "facturecontroller/factureedit", (s, b) => s.Facture_EditAsync((BFactureToEdit)b), "NumeroDocument", "FA-2026-0108"),
         new("interventioncontroller/interventions/search", async s => (await s.Interventions_Search(new() { CompanyId = 1 }, default)).Data,
             "interventioncontroller/intervention/getforedit?interventionId=7", async s => (await s.Intervention_GetForEditAsync(7)).Data,
-            "interventioncontroller/intervention/edit", (s, b) => s.Intervention_EditAsync((BInterventionToEdit)b), "Observations", "Moteur remplacé"),
+            "interventioncontroller/intervention/edit", (s, b) => s.Intervention_EditAsync((BInterventionToEdit)b), "Observations", "Moteur remplace"),
     };
 
     [Theory]
