@@ -24,7 +24,7 @@ public partial class ERPService : ApiService<BAuthenticatedUser>, IERPService
     /// <summary>
     /// Supprime une RIB (coordonnées bancaires) d'une société.
     /// </summary>
-    public async Task<ApiResult<DeleteResult?>> Company_DeleteRibAsync(int id)
+    public async Task<ApiResult<DeleteResult?>> Rib_DeleteAsync(int id)
     {
         // Unlike the other deletes, this one sends a GET with the id as a query parameter rather
         // than posting a DeleteRequest body, so the server route must accept GET.
@@ -96,7 +96,7 @@ public partial class ERPService : ApiService<BAuthenticatedUser>, IERPService
 	/// <summary>
 	/// Deletes a user group by posting a DeleteRequest that wraps its id.
 	/// </summary>
-	public async Task<ApiResult<DeleteResult?>> UserGroup_DeleteAsync(int userGroupId)
+	public async Task<ApiResult<DeleteResult?>> UserGroup_Delete(int userGroupId)
 
 	{
 		var deleteRequest = new DeleteRequest(userGroupId);
@@ -118,7 +118,7 @@ public partial class ERPService : ApiService<BAuthenticatedUser>, IERPService
 	/// <summary>
 	/// Deletes a user by posting a DeleteRequest that wraps its id.
 	/// </summary>
-	public async Task<ApiResult<DeleteResult?>> User_DeleteAsync(int userId)
+	public async Task<ApiResult<DeleteResult?>> User_Delete(int userId)
 	{
 		var deleteRequest = new DeleteRequest(userId);
 		var result = await PostAsync<DeleteResult?>(Routes.Combine("usercontroller", "userdelete"), deleteRequest);
