@@ -33,7 +33,7 @@ public class ErpServiceTests
         }
     }
 
-    private sealed class ListLogger : IAppLogger
+    private sealed class ListLogger : IAppLogger<ERPService>
     {
         public readonly List<string> Lines = [];
         public void Debug(string message) { }
@@ -52,7 +52,7 @@ public class ErpServiceTests
         var server = new FakeServer();
         var log = new ListLogger();
         var services = new ServiceCollection();
-        services.AddSingleton<IAppLogger>(log);
+        services.AddSingleton<IAppLogger<ERPService>>(log);
         services.AddSingleton<ERPAccountStore>();
         services.AddSingleton<AccountStoreBase<BAuthenticatedUser>>(sp => sp.GetRequiredService<ERPAccountStore>());
         services.AddTransient<AuthenticatingHandler<BAuthenticatedUser>>();

@@ -77,8 +77,5 @@ namespace DRADETO.ERP.UI.Shared.Services
         public async Task<ApiResult<int?>> CompanyAppFile_AddAsync(BCompanyAppFileToEdit file, string tempFileGUID)
             => Select(await Post<CompanyAppFile_AddResponse>(R.CompanyController, R.CompanyAppFile_Add,
                 new CompanyAppFile_AddRequest { CompanyAppFile = file.Adapt<CompanyAppFileToEdit>(), TempFileGUID = tempFileGUID }), d => d.AppFileId);
-
-        public List<BAppCompanyRIBToEdit?> TryMapRibsList(List<Fenvanex.Framework.Net.Core.Model.DTO.AppCompanyRIBToList> ribs)
-            => ribs?.Select(TryMap<BAppCompanyRIBToEdit>).ToList() ?? [];
     }
 }

@@ -59,8 +59,7 @@ namespace DRADETO.ERP.UI.Shared.Services
                 using var response = await _http.PostAsJsonAsync(Routes.Combine(R.FileController, R.AppFile_Download), new AppFile_DownloadRequest { AppFileId = appFileId });
                 if (response.IsSuccessStatusCode)
                     return ApiResult<byte[]?>.Ok(await response.Content.ReadAsByteArrayAsync());
-                var failure = ApiResult<byte[]?>.Failure(await response.Content.ReadAsStringAsync(), (int)response.StatusCode);
-                return await WarnOnFailure(Task.FromResult(failure), nameof(AppFile_DownloadByIdAsync));
+                return LogOnFailure(ApiResult<byte[]?>.Failure(await response.Content.ReadAsStringAsync(), (int)response.StatusCode), nameof(AppFile_DownloadByIdAsync));
             }
             catch (HttpRequestException ex)
             {

@@ -50,7 +50,7 @@ namespace DRADETO.ERP.UI.Shared.Services
         public async Task<List<BInterventionClocheToEdit?>> InterventionCloche_GetAllForEditAsync(int siteId, int? interventionId, CancellationToken cancelToken)
             => (await Post<InterventionCloche_GetAllForEditResponse>(R.InterventionController, R.InterventionCloche_GetAllForEdit,
                 new InterventionCloche_GetAllForEditRequest { SiteId = siteId, InterventionId = interventionId }, cancelToken))
-                .Data?.Items?.Select(TryMap<BInterventionClocheToEdit>).ToList() ?? [];
+                .Data?.Items?.Select(c => TryMap<InterventionClocheToEdit, BInterventionClocheToEdit>(c, nameof(InterventionCloche_GetAllForEditAsync))).ToList() ?? [];
 
         public Task<ApiResult<int?>> InterventionCloche_EditAsync(BInterventionClocheToEdit interventionCloche)
             => Post<int?>(R.InterventionController, R.InterventionCloche_Edit, interventionCloche.Adapt<InterventionClocheToEdit>());
@@ -102,7 +102,7 @@ namespace DRADETO.ERP.UI.Shared.Services
             => Post<int?>(R.ContratController, R.TypeContrat_Edit, typeContrat.Adapt<TypeContratToEdit>());
 
         public List<BTypeContratToEdit?> TryMapTypesContratsList(List<TypeContratToList> ribs)
-            => ribs?.Select(TryMap<BTypeContratToEdit>).ToList() ?? [];
+            => ribs?.Select(t => TryMap<TypeContratToList, BTypeContratToEdit>(t, nameof(TryMapTypesContratsList))).ToList() ?? [];
 
         // ---- Statistiques ----
 
