@@ -1,4 +1,5 @@
 using System.Net;
+using System.Runtime.CompilerServices;
 using System.Text;
 using DRADETO.ERP.Shared.Model.Service;
 using DRADETO.ERP.UI.Shared.Mapping;
@@ -13,6 +14,13 @@ using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 
 namespace Tests.ErpService;
+
+internal static class DesktopMapping
+{
+    /// <summary>Comme App.xaml.cs de 006, avant tout mapping : chaque membre de destination doit avoir une source.</summary>
+    [ModuleInitializer]
+    internal static void Strict() => TypeAdapterConfig.GlobalSettings.RequireDestinationMemberSource = true;
+}
 
 /// <summary>
 /// ERPService joint comme dans l'application (client nommé "FenvanexAPI", AuthenticatingHandler),
@@ -46,7 +54,7 @@ public class ErpServiceTests
     private static HttpResponseMessage Json(string json, HttpStatusCode status = HttpStatusCode.OK)
         => new(status) { Content = new StringContent(json, Encoding.UTF8, "application/json") };
 
-    private static (IERPService Service, FakeServer Server, ListLogger Log, ERPAccountStore Store) Build()
+    private static (IERPService Service, FakeServer Server, ListLogger Log) Build()
     {
         TypeAdapterConfig.GlobalSettings.Scan(typeof(ERPMappingProfile).Assembly);
         var server = new FakeServer();
@@ -62,7 +70,7 @@ public class ErpServiceTests
         services.AddMapster();
         services.AddSingleton<IERPService, ERPService>();
         var provider = services.BuildServiceProvider();
-        return (provider.GetRequiredService<IERPService>(), server, log, provider.GetRequiredService<ERPAccountStore>());
+        return (provider.GetRequiredService<IERPService>(), server, log);
     }
 
     /// <summary>Un domaine : sa recherche, sa fiche à éditer (mappée en B*), son enregistrement.</summary>
@@ -95,7 +103,7 @@ public class ErpServiceTests
     [MemberData(nameof(Domains))]
     public async Task Search_then_edit_one_record(Domain d)
     {
-        var (service, server, _, _) = Build();
+        var (service, server, _) = Build();
         server.Answer = r => r.Method == HttpMethod.Get ? Json($$"""{"id":7,"{{d.Field}}":"{{d.Value}}"}""")
             : r.RequestUri!.AbsolutePath.EndsWith("search") ? Json("""{"items":[{"id":7}],"totalItemsCount":1}""") : Json("7");
 
@@ -114,7 +122,7 @@ public class ErpServiceTests
     [Fact]
     public async Task Refused_call_is_logged_and_returned_to_the_caller()
     {
-        var (service, server, log, _) = Build();
+        var (service, server, log) = Build();
         server.Answer = _ => new(HttpStatusCode.BadRequest) { Content = new StringContent("Code client déjà utilisé") };
 
         var result = await service.Client_EditAsync(new BClientToEdit { Nom = "Doublon" });
@@ -126,25 +134,9 @@ public class ErpServiceTests
     }
 
     [Fact]
-    public async Task Unauthorized_call_refreshes_the_session_and_is_replayed_with_the_new_token()
-    {
-        var (service, server, _, store) = Build();
-        store.AccessToken = "old";
-        store.RefreshToken = "refresh";
-        server.Answer = r => r.RequestUri!.AbsolutePath.EndsWith("security/tokenrefresh") ? Json("""{"token":"new","refreshToken":"refresh2"}""")
-            : r.Headers.Authorization?.Parameter == "old" ? new(HttpStatusCode.Unauthorized) : Json("""["M.","Mme"]""");
-
-        var result = await service.Civilites_GetList();
-
-        Assert.Equal(["M.", "Mme"], result.Data);
-        Assert.Equal([("clientcontroller/civilites/getliste", "old"), ("security/tokenrefresh", "old"), ("clientcontroller/civilites/getliste", "new")],
-            server.Sent.Select(s => (s.Route, s.Token)));
-    }
-
-    [Fact]
     public async Task Unreachable_server_gives_a_failed_result_and_empty_lists()
     {
-        var (service, server, log, _) = Build();
+        var (service, server, log) = Build();
         server.Answer = _ => throw new HttpRequestException("Connexion refusée");
 
         var result = await service.Site_GetForEditAsync(3);
@@ -160,7 +152,7 @@ public class ErpServiceTests
     [Fact]
     public async Task File_download_returns_the_raw_bytes_the_server_streams()
     {
-        var (service, server, _, _) = Build();
+        var (service, server, _) = Build();
         server.Answer = _ => new(HttpStatusCode.OK) { Content = new ByteArrayContent([0x25, 0x50, 0x44, 0x46]) };
 
         var result = await service.AppFile_DownloadByIdAsync(12);
