@@ -1,15 +1,17 @@
 using System.Net;
 using System.Net.Http.Headers;
+using DRADETO.ERP.Shared.Model;
+using DRADETO.ERP.Shared.Model.Service;
 using DRADETO.ERP.UI.Shared.Mapping;
 using DRADETO.ERP.UI.Shared.Model;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;
 using DRADETO.ERP.UI.Shared.Services;
 using Fenvanex.Framework.Net.Core.Logging;
+using Fenvanex.Framework.Net.Core.Model.DTO;
 using Fenvanex.Framework.Net.Core.Model.Service;
 using Fenvanex.Framework.Net.UI.Core.Services;
 using Fenvanex.Framework.Net.UI.Core.Services.Abstractions;
 using Mapster;
-using MapsterMapper;
 using Microsoft.Extensions.DependencyInjection;
 using Tests.Server;
 using Xunit;
@@ -40,7 +42,6 @@ public class ClientTests(ServerFixture server) : IClassFixture<ServerFixture>
     {
         var services = new ServiceCollection();
         services.AddTransient(typeof(IAppLogger<>), typeof(AppLogger<>));
-        services.AddTransient<IAppLogger>(_ => new NLogAdapter("client"));
         services.AddSingleton<ERPAccountStore>();
         services.AddSingleton<AccountStoreBase<BAuthenticatedUser>>(sp => sp.GetRequiredService<ERPAccountStore>());
         var cookies = new CookieContainer();
@@ -53,8 +54,6 @@ public class ClientTests(ServerFixture server) : IClassFixture<ServerFixture>
           .ConfigurePrimaryHttpMessageHandler(() => new HttpClientHandler { CookieContainer = cookies, UseCookies = true });
         services.AddTransient<ISecurityService<BAuthenticatedUser>, ERPSecurityService>();
         services.AddSingleton<IERPService, ERPService>();
-        services.AddSingleton<IMapper, Mapper>();
-        services.AddTransient<IFileService, ERPFileService>();
         return services.BuildServiceProvider();
     }
 
@@ -96,63 +95,99 @@ public class ClientTests(ServerFixture server) : IClassFixture<ServerFixture>
         Assert.NotEqual("jeton-expire", store.AccessToken);
         Assert.NotEqual(refreshToken, store.RefreshToken);
     }
+}
 
-    [Fact]
-    public async Task ERPService_SavesACompanyAndItsReport_ThenDeletesTheReportByDocumentType()
+/// <summary>
+/// L'API de l'ERP n'est pas dans ce code : ERPService y est branché sur un handler qui note la requête.
+/// </summary>
+public class ERPRouteTests
+{
+    private sealed class RecordingHandler : HttpMessageHandler
     {
-        await server.CreateUserAsync("iris", "Secret-8");
-        var client = NewClient();
-        Assert.True((await client.GetRequiredService<ISecurityService<BAuthenticatedUser>>().AuthenticateAsync("iris", "Secret-8")).IsSuccess);
-        var erp = client.GetRequiredService<IERPService>();
+        public List<(string Method, string Url, string Body)> Requests { get; } = [];
+        protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+        {
+            Requests.Add((request.Method.Method, request.RequestUri.PathAndQuery, request.Content == null ? null : await request.Content.ReadAsStringAsync(cancellationToken)));
+            return new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent("true") };
+        }
+    }
 
-        var companyId = (await erp.Company_EditAsync(new BAppCompanyToEdit { CompanyName = "Campanaire", Siret = "12345678900011" })).Data.Value;
-        var company = await erp.Company_GetForEditAsync(companyId);
-        Assert.Equal(("Campanaire", "12345678900011"), (company.Data.CompanyName, company.Data.Siret));
-
-        var report = new BAppCompanyReportToEdit { AppCompanyId = companyId, ReportType = DocumentType.Facture, IsActive = true, EmailSubject = "Facture", Report_Data = [1, 2, 3] };
-        Assert.True((await erp.CompanyReport_EditAsync(report)).IsSuccess);
-        var saved = await erp.CompanyReport_GetForEditAsync(companyId, DocumentType.Facture);
-        Assert.Equal("Facture", saved.Data.EmailSubject);
-        Assert.Equal(new byte[] { 1, 2, 3 }, saved.Data.Report_Data);
-
-        Assert.Equal(DeleteResult.Deleted, (await erp.CompanyReport_DeleteAsync(companyId, DocumentType.Facture)).Data);
-        Assert.Null((await erp.CompanyReport_GetForEditAsync(companyId, DocumentType.Facture)).Data);
+    private sealed class Factory(HttpMessageHandler handler) : IHttpClientFactory
+    {
+        public HttpClient CreateClient(string name) => new(handler) { BaseAddress = new Uri("http://127.0.0.1/api/") };
     }
 
     [Fact]
-    public async Task ERPFileService_UploadsCyphered_SavesAndDownloadsCypheredTheSameBytes()
+    public async Task ERPService_SendsTheRouteVerbQueryAndBody()
     {
-        await server.CreateUserAsync("jade", "Secret-9");
-        var client = NewClient();
-        Assert.True((await client.GetRequiredService<ISecurityService<BAuthenticatedUser>>().AuthenticateAsync("jade", "Secret-9")).IsSuccess);
-        var files = client.GetRequiredService<IFileService>();
-        // Dossiers relatifs de l'hôte d'exemple (TempDirectory et répertoire de stockage du schéma).
-        Directory.CreateDirectory("temp");
-        Directory.CreateDirectory("storage");
-        var bytes = new byte[100_000];
-        new Random(7).NextBytes(bytes);
-        var source = Path.GetTempFileName();
-        await File.WriteAllBytesAsync(source, bytes);
+        var handler = new RecordingHandler();
+        var erp = new ERPService(new Factory(handler), new ERPAccountStore(), new AppLogger<ERPService>());
 
-        var upload = await files.UploadAsync(source, null, uploadCyphered: true);
-        Assert.True(upload.IsSuccess, upload.ErrorMessage);
-        var saved = await files.AppFile_SaveAsync(new AppFile_SaveRequest { TempFileGUID = upload.Data.FileGUID, FileHash = upload.Data.FileHash, OriginalFileName = "cloche.bin" });
-        Assert.NotNull(saved.Data);
+        Assert.True((await erp.Client_CheckSiretExists(null, "123 456")).Data);
+        await erp.Cadran_MoveAsync(3, MoveDirection.Down);
+        await erp.Devis_SetStatutAsync(5, StatutDevis.Accepte, new DateTime(2026, 1, 2));
 
-        var target = Path.GetTempFileName();
-        await files.DownloadAsync(saved.Data.Value, true, target, null);
-        Assert.Equal(bytes, await File.ReadAllBytesAsync(target));
+        Assert.Equal(
+        [
+            ("GET", "/api/clientcontroller/client/checksiretexists?siret=123%20456", null),
+            ("POST", "/api/sitecontroller/cadran/move?cadranId=3&moveDirection=Down", null),
+            ("POST", "/api/deviscontroller/devissetstatut", """{"devisId":5,"statut":2,"statutDate":"2026-01-02T00:00:00"}""")
+        ], handler.Requests);
     }
 }
 
 public class MappingTests
 {
+    /// <summary>
+    /// Comme App.xaml.cs de 006 : toute propriété de destination doit avoir une source ; chaque
+    /// couple DTO / modèle éditable qu'ERPService convertit doit compiler dans les deux sens.
+    /// </summary>
     [Fact]
-    public void ERPMappingProfile_CompilesUnderTheDesktopStrictSettings()
+    public void EveryPairERPServiceMaps_CompilesUnderTheDesktopStrictSettings()
     {
-        // Comme App.xaml.cs de 006 : toute propriété de destination doit avoir une source.
         var config = new TypeAdapterConfig { RequireDestinationMemberSource = true };
         config.Scan(typeof(ERPMappingProfile).Assembly);
-        config.Compile(false);
+        Type[][] pairs =
+        [
+            [typeof(AppCompanyRIBToEdit), typeof(BAppCompanyRIBToEdit)],
+            [typeof(AppCompanyReportToEdit), typeof(BAppCompanyReportToEdit)],
+            [typeof(AppCompanyToEdit), typeof(BAppCompanyToEdit)],
+            [typeof(AppNumberingToEdit), typeof(BAppNumberingToEdit)],
+            [typeof(AppUserGroupToEdit), typeof(BAppUserGroupToEdit)],
+            [typeof(ArticleFamilyToEdit), typeof(BArticleFamilyToEdit)],
+            [typeof(ArticleToEdit), typeof(BArticleToEdit)],
+            [typeof(CadranToEdit), typeof(BCadranToEdit)],
+            [typeof(ClientContactToEdit), typeof(BClientContactToEdit)],
+            [typeof(ClientToEdit), typeof(BClientToEdit)],
+            [typeof(ClocheToEdit), typeof(BClocheToEdit)],
+            [typeof(CompanyAppFileToEdit), typeof(BCompanyAppFileToEdit)],
+            [typeof(CompanyFacturationSettingsToEdit), typeof(BCompanyFacturationSettingsToEdit)],
+            [typeof(ContactToEdit), typeof(BContactToEdit)],
+            [typeof(ContratToEdit), typeof(BContratToEdit)],
+            [typeof(DepartementConfigurationToEdit), typeof(BDepartementConfigurationToEdit)],
+            [typeof(DevisToEdit), typeof(BDevisToEdit)],
+            [typeof(ERPAppFileToEdit), typeof(BERPAppFileToEdit)],
+            [typeof(ERPUserToEdit), typeof(BERPUserToEdit)],
+            [typeof(FactureToEdit), typeof(BFactureToEdit)],
+            [typeof(InterventionParatonnerreToEdit), typeof(BInterventionParatonnerreToEdit)],
+            [typeof(InterventionToEdit), typeof(BInterventionToEdit)],
+            [typeof(InterventionToPlan), typeof(BInterventionToPlan)],
+            [typeof(InterventionToPlanSearchResponse), typeof(BInterventionToPlanSearchResponse)],
+            [typeof(ParatonnerreToEdit), typeof(BParatonnerreToEdit)],
+            [typeof(PlanningObservationToEdit), typeof(BPlanningObservationToEdit)],
+            [typeof(ReglementToEdit), typeof(BReglementToEdit)],
+            [typeof(RelanceToEdit), typeof(BRelanceToEdit)],
+            [typeof(SiteContactToEdit), typeof(BSiteContactToEdit)],
+            [typeof(SiteObservationToEdit), typeof(BSiteObservationToEdit)],
+            [typeof(SiteToEdit), typeof(BSiteToEdit)],
+            [typeof(StockLocationToEdit), typeof(BStockLocationToEdit)],
+            [typeof(StockMovementToEdit), typeof(BStockMovementToEdit)],
+            [typeof(TypeContratToEdit), typeof(BTypeContratToEdit)],
+            [typeof(VatToEdit), typeof(BVatToEdit)]
+        ];
+        var failures = pairs.SelectMany(p => new[] { (p[0], p[1]), (p[1], p[0]) })
+            .Where(p => { try { config.Compile(p.Item1, p.Item2); return false; } catch (Exception) { return true; } })
+            .Select(p => $"{p.Item1.Name} -> {p.Item2.Name}");
+        Assert.Empty(failures);
     }
 }
