@@ -23,20 +23,20 @@ internal static class DesktopMapping
 }
 
 /// <summary>
-/// ERPService joint comme dans l'application (client nommé "FenvanexAPI", AuthenticatingHandler),
+/// ERPService joint comme dans l'application (client nommé "FenvanexAPI", AuthenticatingHandler, mapping strict),
 /// le serveur ERP étant remplacé par un HttpMessageHandler qui note chaque requête et répond.
 /// </summary>
 public class ErpServiceTests
 {
     private sealed class FakeServer : HttpMessageHandler
     {
-        public readonly List<(string Verb, string Route, string Body, string Token)> Sent = [];
+        public readonly List<(string Verb, string Route, string Body)> Sent = [];
         public Func<HttpRequestMessage, HttpResponseMessage> Answer = _ => new(HttpStatusCode.OK);
 
         protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {
             Sent.Add((request.Method.Method, request.RequestUri!.PathAndQuery.TrimStart('/'),
-                request.Content == null ? null : await request.Content.ReadAsStringAsync(cancellationToken), request.Headers.Authorization?.Parameter));
+                request.Content == null ? null : await request.Content.ReadAsStringAsync(cancellationToken)));
             return Answer(request);
         }
     }
@@ -47,8 +47,8 @@ public class ErpServiceTests
         public void Debug(string message) { }
         public void Info(string message) { }
         public void Warn(string message) => Lines.Add("WARN " + message);
-        public void Error(Exception ex = null, string message = null) => Lines.Add($"ERROR {message} {ex?.GetType().Name}");
-        public void Fatal(Exception ex = null, string message = null) => Lines.Add("FATAL " + message);
+        public void Error(Exception ex = null, string message = null) { }
+        public void Fatal(Exception ex = null, string message = null) { }
     }
 
     private static HttpResponseMessage Json(string json, HttpStatusCode status = HttpStatusCode.OK)

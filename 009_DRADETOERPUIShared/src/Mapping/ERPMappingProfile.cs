@@ -1,6 +1,5 @@
 using DRADETO.ERP.Shared.Model;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;
-using DRADETO.ERP.Shared.Model;
 using Fenvanex.Framework.Net.Core.Model.DTO;
 using Fenvanex.Framework.Net.UI.Core.Mapping;
 using Mapster;
@@ -32,6 +31,11 @@ namespace DRADETO.ERP.UI.Shared.Mapping
             config.NewConfig<InterventionToEdit, BInterventionToEdit>().Ignore(dest => dest.Intervention_Terminee);
             config.NewConfig<InterventionToPlan, BInterventionToPlan>().Ignore(dest => dest.Intervention_Terminee, dest => dest.HexColorSite, dest => dest.HexColorClient);
             config.NewConfig<SiteToEdit, BSiteToEdit>().Ignore(dest => dest.SiteOrClientLatitude, dest => dest.SiteOrClientLongitude);
+            // Couples imbriqués (adresses d'un client, lignes de devis et de facture, appartenances d'un utilisateur).
+            config.NewConfig<ClientAdresseToEdit, BClientAdresseToEdit>().Ignore(dest => dest.Id);
+            config.NewConfig<DevisLigneToEdit, BDevisLigneToEdit>().Ignore(dest => dest.SelectedVatRate, dest => dest.IsIncludedInTotal, dest => dest.IsIncludedInOption, dest => dest.IsLineLevelTextOverridden);
+            config.NewConfig<FactureLigneToEdit, BFactureLigneToEdit>().Ignore(dest => dest.SelectedArticle, dest => dest.SelectedVatRate, dest => dest.IsLineLevelTextOverridden);
+            config.NewConfig<AppUserMembershipToEdit, BAppUserMembershipToEdit>().Ignore(dest => dest.Parent);
 
             // Groupes : le masque de droits du serveur devient l'arbre de catégories éditable, et inversement.
             config.NewConfig<AppUserGroupToEdit, BAppUserGroupToEdit>()
@@ -44,25 +48,6 @@ namespace DRADETO.ERP.UI.Shared.Mapping
                 .Map(dest => dest.Report_Data, src => src is AppCompanyReportToEdit ? ((AppCompanyReportToEdit)src).ReportData : null);
             config.NewConfig<BAppCompanyReportToEdit, AppCompanyReportToEdit>()
                 .Map(dest => dest.ReportData, src => src.Report_Data);
-
-            // Membres calculés ou de sélection des modèles éditables, sans source dans les DTO : la desktop
-            // exige une source pour chaque membre de destination (RequireDestinationMemberSource).
-            config.NewConfig<AppUserMembershipToEdit, BAppUserMembershipToEdit>().Ignore(d => d.Parent);
-            config.NewConfig<ClientAdresseToEdit, BClientAdresseToEdit>().Ignore(d => d.Id);
-            config.NewConfig<ClientContactToEdit, BClientContactToEdit>().Ignore(d => d.Id);
-            config.NewConfig<SiteContactToEdit, BSiteContactToEdit>().Ignore(d => d.Id);
-            config.NewConfig<ClientToEdit, BClientToEdit>().Ignore(d => d.IsPro, d => d.IsParticulier);
-            config.NewConfig<ContactToEdit, BContactToEdit>().Ignore(d => d.IsAutre);
-            config.NewConfig<SiteToEdit, BSiteToEdit>().Ignore(d => d.SiteOrClientLatitude, d => d.SiteOrClientLongitude);
-            config.NewConfig<DepartementConfigurationToEdit, BDepartementConfigurationToEdit>().Ignore(d => d.HexColorModified);
-            config.NewConfig<DevisToEdit, BDevisToEdit>().Ignore(d => d.SelectedClient_Contractant, d => d.SelectedClient_Facture, d => d.SelectedSite,
-                d => d.TotalHT_Options, d => d.TotalTVA_Options, d => d.TotalTTC_Options, d => d.TotalHT_SansOptions, d => d.TotalTVA_SansOptions, d => d.TotalTTC_SansOptions);
-            config.NewConfig<DevisLigneToEdit, BDevisLigneToEdit>().Ignore(d => d.SelectedVatRate, d => d.IsIncludedInTotal, d => d.IsIncludedInOption, d => d.IsLineLevelTextOverridden);
-            config.NewConfig<FactureToEdit, BFactureToEdit>().Ignore(d => d.SelectedClient, d => d.SelectedContract, d => d.SelectedSite);
-            config.NewConfig<BFactureToEdit, FactureToEdit>().Ignore(d => d.EbpId, d => d.DealId, d => d.ChorusDateIntegration);
-            config.NewConfig<FactureLigneToEdit, BFactureLigneToEdit>().Ignore(d => d.SelectedArticle, d => d.SelectedVatRate, d => d.IsLineLevelTextOverridden);
-            config.NewConfig<InterventionToEdit, BInterventionToEdit>().Ignore(d => d.Intervention_Terminee);
-            config.NewConfig<InterventionToPlan, BInterventionToPlan>().Ignore(d => d.Intervention_Terminee, d => d.HexColorSite, d => d.HexColorClient);
         }
     }
 }
