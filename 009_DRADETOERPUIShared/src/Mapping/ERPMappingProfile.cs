@@ -31,6 +31,11 @@ namespace DRADETO.ERP.UI.Shared.Mapping
             config.NewConfig<InterventionToEdit, BInterventionToEdit>().Ignore(dest => dest.Intervention_Terminee);
             config.NewConfig<InterventionToPlan, BInterventionToPlan>().Ignore(dest => dest.Intervention_Terminee, dest => dest.HexColorSite, dest => dest.HexColorClient);
             config.NewConfig<SiteToEdit, BSiteToEdit>().Ignore(dest => dest.SiteOrClientLatitude, dest => dest.SiteOrClientLongitude);
+            // Couples imbriqués (adresses d'un client, lignes de devis et de facture, appartenances d'un utilisateur).
+            config.NewConfig<ClientAdresseToEdit, BClientAdresseToEdit>().Ignore(dest => dest.Id);
+            config.NewConfig<DevisLigneToEdit, BDevisLigneToEdit>().Ignore(dest => dest.SelectedVatRate, dest => dest.IsIncludedInTotal, dest => dest.IsIncludedInOption, dest => dest.IsLineLevelTextOverridden);
+            config.NewConfig<FactureLigneToEdit, BFactureLigneToEdit>().Ignore(dest => dest.SelectedArticle, dest => dest.SelectedVatRate, dest => dest.IsLineLevelTextOverridden);
+            config.NewConfig<AppUserMembershipToEdit, BAppUserMembershipToEdit>().Ignore(dest => dest.Parent);
 
             // Groupes : le masque de droits du serveur devient l'arbre de catégories éditable, et inversement.
             config.NewConfig<AppUserGroupToEdit, BAppUserGroupToEdit>()
