@@ -18,7 +18,7 @@ public partial class CompanyFileAddView : Window
     // Appliquer à tous
     private void BulkFileTypeComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
     {
-        var vm = this.DataContext as FileAddViewModel;
+        var vm = this.DataContext as CompanyFileAddViewModel;
         if (vm == null)
             return;
 
