@@ -344,6 +344,58 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             }
         }
 
+        // Version d'origine de LoadSelectedClientAsync (Client_GetByIdAsync et Site_GetByIdAsync absents du service) : hors build, la version construite est ci-dessus
+#if OTHER_VERSION
+        private async Task LoadSelectedClientAsync(BDevisToEdit data)
+        {
+            // Charger le client contractant
+            if (data.ClientId_Contractant.HasValue)
+            {
+                var contractantResult = await _service.Client_GetByIdAsync(data.ClientId_Contractant.Value);
+                if (contractantResult != null && HandleApiResult(contractantResult) && contractantResult.Data != null)
+                {
+                    data.SelectedClient_Contractant = contractantResult.Data;
+                    data.SetClientContractant(contractantResult.Data);
+                }
+            }
+
+            // Charger le client facture
+            if (data.ClientId_Facture.HasValue)
+            {
+                // Même client que contractant → pas de re-appel API
+                if (data.ClientId_Facture == data.ClientId_Contractant && data.SelectedClient_Contractant != null)
+                {
+                    data.SelectedClient_Facture = data.SelectedClient_Contractant;
+                    data.SetClientFacture(data.SelectedClient_Contractant);
+                }
+                else
+                {
+                    var factureResult = await _service.Client_GetByIdAsync(data.ClientId_Facture.Value);
+                    if (factureResult != null && HandleApiResult(factureResult) && factureResult.Data != null)
+                    {
+                        data.SelectedClient_Facture = factureResult.Data;
+                        data.SetClientFacture(factureResult.Data);
+                    }
+                }
+            }
+            else
+            {
+                // Fallback : client facture = client contractant
+                data.SelectedClient_Facture = data.SelectedClient_Contractant;
+                data.SetClientFacture(data.SelectedClient_Contractant);
+            }
+
+
+            // The site is always requested, with no HasValue check, unlike the client ids above.
+            var siteResult = await _service.Site_GetByIdAsync(data.SiteId);
+            if (siteResult != null && HandleApiResult(siteResult) && siteResult.Data != null)
+            {
+                data.SelectedSite = siteResult.Data;
+                data.ReloadSite(siteResult.Data);
+            }
+        }
+#endif
+
         private async Task LoadGeneralAttachmentsAsync(BDevisToEdit devis)
         {
             if (devis != null)

@@ -321,6 +321,85 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
             _lastDateDocument = ItemToEdit?.DateDocument;
         }
 
+        // Version d'origine d'InitializeAsync (Facture_GetLignesAsync et Dropdown_GetVatDefaultValueAsync absents du service) : hors build, la version construite est ci-dessus (LoadEntityAsync)
+#if OTHER_VERSION
+        /// <summary>
+        /// The default VAT rate comes from the loaded billing settings, and only when those are
+        /// missing from the service.
+        /// </summary>
+        protected override async Task InitializeAsync()
+        {
+            if (_accountStore.FacturationSettings is not null)
+            {
+                VatValue = _accountStore.FacturationSettings.DefaultVatValue;
+            }
+            else
+            {
+                VatValue = (await _service.Dropdown_GetVatDefaultValueAsync()).CheckResultAndReturn();
+            }
+
+            if (!string.IsNullOrWhiteSpace(ItemToEdit?.SiteName))
+                SelectedSiteName = ItemToEdit?.SiteName;
+
+            // A new or undated document gets a due date counted from today with the default term,
+            // not from the document date.
+            if (ItemToEdit is not null && ItemToEdit.DateEcheance is null)
+            {
+                var defaultEcheanceDays = _accountStore.FacturationSettings?.FactureEcheanceDefautJours ?? 30;
+                ItemToEdit.DateEcheance = System.DateTime.Now.AddDays(defaultEcheanceDays);
+            }
+
+            // The site and quotation at opening are kept so later code can compare them with the
+            // current values.
+            _initialSiteId = ItemToEdit?.SiteId;
+            _initialContractId = ItemToEdit?.DevisId;
+            _lastDateDocument = ItemToEdit?.DateDocument;
+
+            // A document without an Id has no lines to fetch, so lignesData stays null and only
+            // the totals are worked out.
+            var lignesData = ItemToEdit?.Id is int factureId ? await _service.Facture_GetLignesAsync(factureId) : null;
+            if (lignesData != null)
+            {
+                foreach (var l in lignesData)
+                {
+                    var newLigne = new BFactureLigneToEdit
+                    {
+                        FactureId = l.FactureId,
+                        Ordre = l.Ordre,
+                        Description = l.Description,
+                        Quantite = l.Quantite,
+                        PrixUnitaireHT = l.PrixUnitaireHT,
+                        TauxRemisePrct = l.TauxRemisePrct,
+                        DevisLigneId = l.DevisLigneId,
+                        ArticleId = l.ArticleId,
+                        ArticleRef = l.ArticleRef,
+                        TypeLigne = l.TypeLigne,
+                        TauxTva = l.TauxTva,
+                        CodeTva = l.CodeTva,
+                        Sens = l.Sens,
+                        AffairesSelection = l.AffairesSelection
+                    };
+                    // The Id is set through SetId rather than in the initializer, and the selected
+                    // and merged flags are set after creating the line.
+                    newLigne.SetId(l.Id);
+                    newLigne.IsSelected = l.IsSelected;
+                    newLigne.IsMerged = l.IsMerged;
+                    newLigne.ArticleRef = l.ArticleRef;
+                    newLigne.Commentaire = l.Commentaire;
+
+                    // Each loaded line is watched so that editing it can update the totals; the
+                    // order is renumbered once all lines are in.
+                    newLigne.PropertyChanged += Ligne_PropertyChanged;
+                    Lignes.Add(newLigne);
+                }
+                UpdateLignesOrdre();
+                RecalculateTotals();
+            }
+
+            RecalculateTotals();
+        }
+#endif
+
         private void InitializeProviders()
         {
             // Each lookup returns null without calling the service when a signed-in user lacks the
