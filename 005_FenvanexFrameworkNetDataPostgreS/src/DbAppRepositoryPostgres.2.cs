@@ -6,7 +6,7 @@ using Fenvanex.Framework.Net.Core.Model;
 using Fenvanex.Framework.Net.Core.Model.Base;
 using Fenvanex.Framework.Net.Core.Model.Data;
 using Fenvanex.Framework.Net.Core.Model.DTO;
-using static Fenvanex.Framework.Net.Core.Model.Enums;
+using Fenvanex.Framework.Net.Core.Model.Enums;
 using Fenvanex.Framework.Net.Core.Model.Service;
 using Fenvanex.Framework.Net.Data.Core;
 using Dapper;
@@ -340,6 +340,70 @@ UPDATE app_user_group
 
         #endregion
 
+        public override async Task<int?> AppFile_EditAsync(AppFileToEdit itemToEdit)
+        {
+            if (itemToEdit.Id == null)
+                itemToEdit.Id = await ExecuteScalarAsync<int?>(@"
+INSERT INTO app_file(storage_directory_id, size, checksum, created_date, extension, name, storage_name, comment, encryption_key_size)
+  VALUES (@StorageDirectoryId, @Size, @Checksum, @CreatedDate, @Extension, @Name, @StorageName, @Comment, @EncryptionKeySize)
+  RETURNING id;
+", new
+                {
+                    itemToEdit.StorageDirectoryId,
+                    itemToEdit.Size,
+                    itemToEdit.Checksum,
+                    itemToEdit.CreatedDate,
+                    itemToEdit.Extension,
+                    itemToEdit.Name,
+                    itemToEdit.StorageName,
+                    itemToEdit.Comment,
+                    itemToEdit.EncryptionKeySize
+                });
+            else
+                await ExecuteAsync(@"
+UPDATE app_file
+  SET storage_directory_id=@StorageDirectoryId, 
+      size=@Size,
+      checksum=@Checksum,
+      created_date=@CreatedDate,
+      extension=@Extension,
+      name=@Name,
+      storage_name=@StorageName,
+      comment=@Comment
+  WHERE id = @Id;
+                ", new
+                {
+                    itemToEdit.Id,
+                    itemToEdit.StorageDirectoryId,
+                    itemToEdit.Size,
+                    itemToEdit.Checksum,
+                    itemToEdit.CreatedDate,
+                    itemToEdit.Extension,
+                    itemToEdit.Name,
+                    itemToEdit.StorageName,
+                    itemToEdit.Comment
+                });
+
+            return itemToEdit.Id;
+
+        }
+
+        public override async Task<AppFileToEdit?> AppFile_GetForEdit(int appFileId, DbTransaction? transaction = null)
+        {
+            return await QueryFirstOrDefaultAsync<AppFileToEdit>("SELECT * FROM app_file WHERE id = @AppFileId", new { AppFileId = appFileId }, transaction);
+        }
+
+        public override async Task AuditTrailAddAsync(AuditTrail audit, DbTransaction? transaction = null)
+        {
+            await ExecuteAsync(@"
+        insert into app_audit_trail (
+            user_id, software_version, event_ts, event_type, 
+            old_object, new_object, event_summary
+        ) values (
+            @UserId, @SoftwareVersion, @Event_TS, @Event_Type, 
+            @OldObject::jsonb, @NewObject::jsonb, @Event_Summary
+        )", audit, transaction, "AuditTrailAddAsync", true, true);
+        }
 
         public override async Task<AppSignInResult?> AuthenticatedUserSignInAsync(string userName, string password, DbTransaction? transaction = null)
         {

@@ -5,7 +5,7 @@ using Fenvanex.Framework.Net.Core.Model;
 using Fenvanex.Framework.Net.Core.Model.Base;
 using Fenvanex.Framework.Net.Core.Model.Data;
 using Fenvanex.Framework.Net.Core.Model.DTO;
-using static Fenvanex.Framework.Net.Core.Model.Enums;
+using Fenvanex.Framework.Net.Core.Model.Enums;
 using Fenvanex.Framework.Net.Core.Model.Service;
 using Fenvanex.Framework.Net.Data.Core;
 using Dapper;
@@ -26,6 +26,28 @@ public class DbAppRepositoryPostgres<TSettings, TAuthenticatedUser> : DbAppRepos
     where TSettings : DataSettingsBase
     where TAuthenticatedUser : AuthenticatedUserBase
 {
+    #region constructor
+
+    public DbAppRepositoryPostgres(string connectionString,
+        TSettings settings, IPasswordHasher<TAuthenticatedUser> passwordHasher, IAppLogger logger) : base(connectionString, settings, passwordHasher, logger)
+    {
+    }
+
+    #endregion
+
+    #region Protected Methods
+
+    /// <summary>
+    /// Every data method here opens its connection through this factory, so all queries run against
+    /// the single connection string given to the constructor.
+    /// </summary>
+    protected override DbConnection CreateDbConnection()
+    {
+        return new NpgsqlConnection(_connectionString);
+    }
+
+    #endregion
+
     #region public methods
     /// <see cref="DbAppRepositoryBase{TSettings, TAuthenticatedUser}"/>
     public override async Task AuditTrailAddAsync(AuditTrail audit, DbTransaction transaction = null)
@@ -965,6 +987,23 @@ WHERE
         using var conn = await CreateDbConnectionAsync(transaction);
 
         return (await conn.QueryAsync<long>(sql, new { UserId = userId,  CompanyId = companyId }, transaction)).ToList();
+    }
+    public override async Task<long?> User_GetRights(int userId, int companyId, DbTransaction transaction = null)
+    {
+        var rightsList = await User_GetAllRights( userId,  companyId,  transaction);
+
+        // If the list is empty or null, return 0
+        long rights = 0;
+        // The rights are bitmasks and are combined with bitwise OR. Example: 0b0101 and 0b0011
+        // give 0b0111. No rows give 0, never null.
+        if (rightsList != null && rightsList.Any())
+        {
+            foreach (var right in rightsList)
+            {
+                rights |= right; // Add each right using bitwise OR
+            }
+        }
+        return rights ;
     }
     /// <see cref="DbAppRepositoryBase{TSettings, TAuthenticatedUser}"/>
     public override async Task<AppUserToEdit> User_GetForEdit(int userId, DbTransaction transaction = null)

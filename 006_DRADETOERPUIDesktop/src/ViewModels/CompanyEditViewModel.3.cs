@@ -28,6 +28,17 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
     {
         #region ─── Ajouter ici les déclarations instances supplémentaire pur la vue Detail Edit Report ────────────────────────────
 
+        // Double d'un champ déclaré dans CompanyEditViewModel.cs : hors build, la version construite est celle de CompanyEditViewModel.cs
+#if OTHER_VERSION
+        [ObservableProperty]
+        public List<Tuple<DocumentType, string>> documentTypes;
+
+        [ObservableProperty]
+        public List<BDepartementConfigurationToEdit> departementsConfiguration;
+
+        [ObservableProperty]
+        public List<BAppNumberingToEdit> numberings;
+#endif
         #endregion
 
         #region ─── Relance paramètres ──────────────────────────────────────────────────────────────────────
@@ -64,6 +75,11 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             RefreshCommandsState();
         }
 
+        // Double d'un champ déclaré dans CompanyEditViewModel.cs : hors build, la version construite est celle de CompanyEditViewModel.cs
+#if OTHER_VERSION
+        [ObservableProperty]
+        public bool isEditingRelance;
+#endif
         #endregion
 
         #region ─── Facturation paramètres ────────────────────────────────────────────────────────────────
@@ -83,6 +99,12 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             IsEditingFacturationParametres = true;
             RefreshCommandsState();
         }
+
+        // Double d'un champ déclaré dans CompanyEditViewModel.cs : hors build, la version construite est celle de CompanyEditViewModel.cs
+#if OTHER_VERSION
+        [ObservableProperty]
+        public bool isEditingFacturationParametres;
+#endif
 
         private bool CanSaveFacturationParametre()
         {
@@ -192,6 +214,12 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             }
         }
 
+        // Double d'un champ déclaré dans CompanyEditViewModel.cs : hors build, la version construite est celle de CompanyEditViewModel.cs
+#if OTHER_VERSION
+        [ObservableProperty]
+        ObservableCollection<BTypeContratToEdit>? companyTypeContrats = null;
+#endif
+
         [RelayCommand]
         private void AddTypeContrat()
         {
@@ -255,6 +283,18 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 
         #endregion
         #region ─── Ribs ────────────────────────────────────────────────────────────────────────────────────────────────
+
+        // Double d'un champ déclaré dans CompanyEditViewModel.cs : hors build, la version construite est celle de CompanyEditViewModel.cs
+#if OTHER_VERSION
+        [ObservableProperty]
+        ObservableCollection<BAppCompanyRIBToEdit>? companyRibs = null;
+
+        [ObservableProperty]
+        public bool isEditingNumbering;
+
+        [ObservableProperty]
+        public bool isEditingEmail;
+#endif
 
         /// <summary>
         /// Not a command, unlike the other loaders; it is called after each RIB window closes or a
@@ -341,6 +381,12 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         #endregion
 
         #region ─── Les fichiers ────────────────────────────────────────────────────────────────────────────────────────────────
+
+        // Double d'un champ déclaré dans CompanyEditViewModel.cs : hors build, la version construite est celle de CompanyEditViewModel.cs
+#if OTHER_VERSION
+        [ObservableProperty]
+        ObservableCollection<CompanyAppFileToList>? companyAppFiles = null;
+#endif
 
         [RelayCommand]
         protected async Task LoadCompanyAppFilesAsync()
@@ -460,6 +506,11 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 
         #region ─── Paramétrage chorus ────────────────────────────────────────────────────────────────
 
+        // Double d'un champ déclaré dans CompanyEditViewModel.cs : hors build, la version construite est celle de CompanyEditViewModel.cs
+#if OTHER_VERSION
+        [ObservableProperty]
+        public BCompanyChorusSettingsToEdit chorusSettings;
+#endif
         #endregion
 
     }

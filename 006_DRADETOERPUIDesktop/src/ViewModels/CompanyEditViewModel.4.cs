@@ -1,9 +1,16 @@
 using Fenvanex.Framework.Net.Core;
+using Fenvanex.Framework.Net.Core.CompanyFile;
+using Fenvanex.Framework.Net.UI.Core.Files;
 using Fenvanex.Framework.Net.UI.WPF;
 using Fenvanex.Framework.Net.UI.WPF.Extensions;
-using static DRADETO.ERP.Shared.Enums;
+using DRADETO.ERP.Common;
+using DRADETO.ERP.Shared.Enums;
+using DRADETO.ERP.Shared.Enums.InvoicingSettings;
 using DRADETO.ERP.Shared.Model;
+using DRADETO.ERP.Shared.Services.EDocument;
+using DRADETO.ERP.UI.Desktop.Helpers;
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
+using DRADETO.ERP.UI.Desktop.Views.UserControls;
 using DRADETO.ERP.UI.Shared.Messages;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;
 using CommunityToolkit.Mvvm.ComponentModel;

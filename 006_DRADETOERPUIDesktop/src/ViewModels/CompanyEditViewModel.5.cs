@@ -2,7 +2,7 @@ using DRADETO.ERP.UI.Desktop.ViewModels.Base;
 using Fenvanex.Framework.Net.UI.Core.Model;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using static DRADETO.ERP.Shared.Enums;
+using DRADETO.ERP.Shared.Enums;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;
 using DRADETO.ERP.UI.Shared.Services;
 namespace DRADETO.ERP.UI.Desktop.ViewModels

@@ -1,4 +1,4 @@
-using static DRADETO.ERP.Shared.Enums;
+using DRADETO.ERP.Shared.Enums;
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
 using DRADETO.ERP.UI.Desktop.Views;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;

@@ -1,4 +1,5 @@
 using Fenvanex.Framework.Net.Core;
+using Fenvanex.Framework.Net.Core.Configuration;
 using Fenvanex.Framework.Net.Core.Logging;
 using Fenvanex.Framework.Net.UI.Core;
 using Fenvanex.Framework.Net.UI.Core.Model;

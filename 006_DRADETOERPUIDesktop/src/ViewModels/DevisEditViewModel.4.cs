@@ -1,9 +1,21 @@
 using Fenvanex.Framework.Net.UI.Core.Model;
-using static DRADETO.ERP.Shared.Enums;
+using DRADETO.ERP.Shared.Enums;
 using DRADETO.ERP.Shared.Model;
 using DRADETO.ERP.Shared.Model.Service;
+using DRADETO.ERP.Shared.Model.Service.Base;
+using DRADETO.ERP.Shared.Model.Service.Devis;
+using DRADETO.ERP.Shared.Model.Service.Lot;
+using DRADETO.ERP.UI.Desktop.Model;
+using DRADETO.ERP.UI.Desktop.Model.Pdf;
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
+using DRADETO.ERP.UI.Desktop.ViewModels.Pdf;
+using DRADETO.ERP.UI.Desktop.Views.ToSelect;
+using DRADETO.ERP.UI.Desktop.Views.Windows.Pdf;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;
+using DRADETO.ERP.UI.Shared.Services.Pdf;
+using DRADETO.ERP.UI.Shared.Services.Print;
+using DRADETO.ERP.UI.Shared.Services.WebHooks;
+using DRADETO.ERP.UI.Shared.ViewModels;
 using static DRADETO.ERP.Shared.Model.Enums.Enums;
 
 namespace DRADETO.ERP.UI.Desktop.ViewModels

@@ -1,5 +1,8 @@
 using DRADETO.ERP.UI.Desktop.Views;
+using DRADETO.ERP.Shared.Bases;
+using DRADETO.ERP.Shared.Extensions;
 using DRADETO.ERP.Shared.Model.Service;
+using DRADETO.ERP.UI.Desktop.Helpers;
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;
 using Microsoft.Extensions.DependencyInjection;

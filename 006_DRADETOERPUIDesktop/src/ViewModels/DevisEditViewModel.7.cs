@@ -5,7 +5,9 @@ using DRADETO.ERP.UI.Desktop.Controls;
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
 using DRADETO.ERP.UI.Desktop.Views;
 using DRADETO.ERP.UI.Shared.Model;
+using DRADETO.ERP.UI.Shared.Model.Print;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;
+using DRADETO.ERP.UI.Shared.Service;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.DependencyInjection;
 

@@ -1,5 +1,6 @@
 using DRADETO.ERP.Shared.Model;
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
+using DRADETO.ERP.UI.Desktop.ViewModels.Lists;
 using DRADETO.ERP.UI.Desktop.Views;
 using DRADETO.ERP.UI.Shared.Model;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;

@@ -96,6 +96,57 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             }
         }
 
+        // Autres versions du dépôt d'une intervention sur un jour / une semaine : hors build, la version construite est HandleCalendarDrop (InterventionPlanningViewModel.5.cs)
+#if OTHER_VERSION
+        /// <summary>
+        /// Planning onto a single day sets start and end to the same date, so the intervention
+        /// spans one day.
+        /// </summary>
+        private async Task DropInterventionToPlanAsync(BInterventionToPlan intervention, PlannedDayViewModel day)
+        {
+            try
+            {
+                intervention.Date_Planifiee_Debut = day.Date;
+                intervention.Date_Planifiee_Fin = day.Date;
+                // The list is reloaded only when the edit succeeds, and through
+                // HandleApiResultAsync; the change message below is sent whatever the API result.
+                await _service.InterventionToPlan_EditAsync(intervention)
+                    .HandleApiResultAsync("Date de planification enregistrée",
+                        () => LoadDataCommand.ExecuteAsync(null));
+                WeakReferenceMessenger.Default.Send(new EntityChangedMessage<BInterventionToPlan>());
+            }
+            catch (Exception ex)
+            {
+                _logger.Error(ex);
+                NotifyError(ex.Message ?? "");
+            }
+        }
+
+        private async Task DropInterventionToPlanAsync(BInterventionToPlan intervention, PlannedWeekViewModel interventionWeek)
+        {
+            try
+            {
+                // Picks the last day of the week whose Weekday equals the intervention's preferred
+                // weekday. If none matches, the dates stay as they were and the intervention is
+                // still saved, so the drop then only refreshes the plan.
+                var day = interventionWeek.Days.LastOrDefault(d => d.Weekday == (int) intervention.Date_Preference_Souhaitee);
+                if (day != null)
+                {
+                    intervention.Date_Planifiee_Debut = day.Date;
+                    intervention.Date_Planifiee_Fin = day.Date;
+                }
+                await _service.InterventionToPlan_EditAsync(intervention)
+                    .HandleApiResultAsync("Date de planification enregistrée",
+                        () => LoadDataCommand.ExecuteAsync(null));
+                WeakReferenceMessenger.Default.Send(new EntityChangedMessage<BInterventionToPlan>());
+            }
+            catch (Exception ex)
+            {
+                _logger.Error(ex);
+                NotifyError(ex.Message ?? "");
+            }
+        }
+#endif
 
 
         private async Task DropAppUserAsync(AppUserToList appUser, BInterventionToPlan clickedIntervention)

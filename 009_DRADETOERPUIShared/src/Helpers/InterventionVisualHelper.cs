@@ -47,6 +47,21 @@ public static class InterventionVisualHelper
 
             // Planifiée
             [InterventionEtatPlanification.Plannifiee] = ("Calendar", "event"),
+
+            // États d'une autre version de l'énumération (absents d'InterventionEtatPlanification) : hors build, la version construite n'associe que les états déclarés
+#if OTHER_VERSION
+            // En préparation
+            [InterventionEtatPlanification.En_Attente_Preparation] = ("ClockOutline", "schedule"),
+
+            // En Attente d'Approvisionnement
+            [InterventionEtatPlanification.En_Attente_Approvisionnement] = ("AlertOutline", "warning"),
+
+            // Prête à l'exécution
+            [InterventionEtatPlanification.Prete_Execution] = ("CheckCircleOutline", "check_circle"),
+
+            // Au Dépôt
+            [InterventionEtatPlanification.Au_Depot] = ("ClipboardClockOutline", "pending_actions")
+#endif
         };
 
     /// <summary>

@@ -21,6 +21,29 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
 {
     internal partial class FactureEditViewModel : ERPFormViewModelBase<BFactureToEdit>
     {
+        // Autre version d'InitializeAsync : hors build, la version construite est dans FactureEditViewModel.cs
+#if OTHER_VERSION
+        /// <summary>
+        /// Lookup lists are loaded before the document so its references can be matched, and the
+        /// initial site, contract and date are captured only after loading, as the baseline for
+        /// later change detection.
+        /// </summary>
+        protected override async System.Threading.Tasks.Task InitializeAsync()
+        {
+            InitializeProviders();
+
+            await LoadProvidersAsync();
+
+            await LoadEntityAsync();
+            await LoadRibsAsync();
+
+            _isInitialized = true;
+            _initialSiteId = ItemToEdit?.SiteId;
+            _initialContractId = ItemToEdit?.ContractId;
+            _lastDateDocument = ItemToEdit?.DateDocument;
+        }
+#endif
+
         public async System.Threading.Tasks.Task Facture_GenerateAsync(bool openEmail, bool openPdf)
         {
             if (ItemToEdit == null) return;

@@ -2,12 +2,18 @@ using CommunityToolkit.Mvvm.Messaging;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using static DRADETO.ERP.Shared.Enums;
+using DRADETO.ERP.Shared.Enums;
+using DRADETO.ERP.Shared.Extensions;
 using DRADETO.ERP.Shared.Model;
 using DRADETO.ERP.Shared.Model.Service;
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
+using DRADETO.ERP.UI.Desktop.ViewModels.Employees;
+using DRADETO.ERP.UI.Desktop.ViewModels.Messages;
+using DRADETO.ERP.UI.Desktop.ViewModels.Services.Reporting;
+using DRADETO.ERP.UI.Desktop.ViewModels.Settings;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;
 using DRADETO.ERP.UI.Shared.Services;
+using DRADETO.ERP.UI.Shared.ViewModels;
 using DRADETO.ERP.UI.Shared.Model;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Win32;
@@ -16,6 +22,10 @@ using System.Windows.Controls;
 using DRADETO.ERP.UI.Desktop.Views.Documents;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
+using DRADETO.ERP.UI.Desktop.Views.Settings;
+using DRADETO.ERP.UI.Shared.Model.Toolkit;
+using DRADETO.ERP.UI.Desktop.Views.Base;
+using Fenvanex.Framework.Net.UI.WPF.Model;
 using System.Linq;
 
 namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents;
@@ -134,7 +144,7 @@ internal partial class FactureEditViewModel : ERPFormViewModelBase<BFactureToEdi
                 // Read-only when the invoice is no longer in DRAFT state
                 // OR when the current user lacks edit permission
                 IsReadOnly = facture.Statut != StatutFacture.BROUILLON || !CanUserEditFacture;
-                FactureFilesVM.FileLinkType = DRADETO.ERP.Shared.Model.Enums.Enums.FileLinkType.Facture;
+                FactureFilesVM.FileLinkType = DRADETO.ERP.Shared.Model.Enums.Enums.FileLinkType.FACTURE;
                 // For a copy this is null, because Id was cleared above.
                 FactureFilesVM.FileLinkId = facture.Id;
                 data = facture;
