@@ -4,6 +4,7 @@ using CommunityToolkit.Mvvm.Messaging;
 using DRADETO.ERP.UI.Desktop.Services;
 using DRADETO.ERP.UI.Desktop.ViewModels.Documents;
 using DRADETO.ERP.UI.Shared.Model;
+using DRADETO.ERP.UI.Shared.Services;
 using Fenvanex.Framework.Net.Core.Logging;
 using Fenvanex.Framework.Net.UI.Core.Messages;
 using Fenvanex.Framework.Net.UI.Core.ViewModels;
@@ -30,10 +31,13 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
     [ObservableProperty]
     private bool isLoggedIn;
 
-    public MainViewModel(IAppLogger<MainViewModel> logger, ErpUIService uiService, LoginViewModelBase<BAuthenticatedUser> login)
+    private readonly ERPAccountStore _accountStore;
+
+    public MainViewModel(IAppLogger<MainViewModel> logger, ErpUIService uiService, LoginViewModelBase<BAuthenticatedUser> login, ERPAccountStore accountStore)
         : base(logger, uiService)
     {
       Login = login;
+      _accountStore = accountStore;
       Title = App.AppName;
       Subtitle = App.AppVersion;
       MenuEntries =
@@ -73,7 +77,11 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         entry.OpenCommand.NotifyCanExecuteChanged();
 
       if (IsLoggedIn)
+      {
+        // La société courante est la première de celles que le serveur donne à l'utilisateur.
+        _accountStore.SwitchCompany(message.User?.AvailableCompanies.FirstOrDefault());
         MenuEntries[0].OpenCommand.Execute(null);
+      }
       else
         UI.NavigateTo(Login);
     }
