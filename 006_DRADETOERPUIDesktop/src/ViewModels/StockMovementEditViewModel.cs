@@ -195,7 +195,7 @@ internal partial class StockMovementEditViewModel : DRADETO.ERP.UI.Desktop.ViewM
 				IsDestinationRequired = false;
 				IsAwaitedAllowed = false;
 				ItemToEdit.DestinationLocationId = null;
-				ItemToEdit.Status = StockMovementStatus.Validated;
+				ItemToEdit.ForceStatus(StockMovementStatus.Validated);
 				break;
 			case StockMovementType.Transfer:
 				IsSourceRequired = true;
@@ -207,7 +207,7 @@ internal partial class StockMovementEditViewModel : DRADETO.ERP.UI.Desktop.ViewM
 				IsDestinationRequired = true;
 				IsAwaitedAllowed = false;
 				ItemToEdit.SourceLocationId = null;
-				ItemToEdit.Status = StockMovementStatus.Validated;
+				ItemToEdit.ForceStatus(StockMovementStatus.Validated);
 				break;
 		}
 	}
@@ -300,7 +300,7 @@ internal partial class StockMovementEditViewModel : DRADETO.ERP.UI.Desktop.ViewM
 		// whatever status the user picked.
 		if (!IsAwaitedAllowed)
 		{
-			ItemToEdit.Status = StockMovementStatus.Validated;
+			ItemToEdit.ForceStatus(StockMovementStatus.Validated);
 		}
 
 		var result = await _service.StockMovement_EditAsync(ItemToEdit);

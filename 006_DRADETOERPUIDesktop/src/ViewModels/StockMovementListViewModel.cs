@@ -294,15 +294,15 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         }
 
         /// <summary>
-        /// Only stock entries and transfers that are still Draft or Confirmed can be received. Any
+        /// Only stock entries and transfers that are still Awaited or PartiallyReceived can be received. Any
         /// other type or status disables the command.
         /// </summary>
         private bool CanReceive()
         {
             if (SelectedItem != null)
             {
-                // On peut réceptionner les entrées confirmées ou brouillons, et les transferts confirmés
-                if ((SelectedItem.Status == StockMovementStatus.Awaited || SelectedItem.Status == StockMovementStatus.Awaited))
+                // On peut réceptionner les entrées et les transferts en attente ou partiellement reçus
+                if ((SelectedItem.Status == StockMovementStatus.Awaited || SelectedItem.Status == StockMovementStatus.PartiallyReceived))
                 {
                     return SelectedItem.MovementType == StockMovementType.Entry || SelectedItem.MovementType == StockMovementType.Transfer;
                 }
@@ -327,8 +327,8 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 
         private bool CanCancelMovement()
         {
-            // Only Draft or Confirmed movements can be cancelled.
-            return SelectedItem != null && (SelectedItem.Status == StockMovementStatus.Awaited || SelectedItem.Status == StockMovementStatus.Awaited);
+            // Only Awaited or PartiallyReceived movements can be cancelled.
+            return SelectedItem != null && (SelectedItem.Status == StockMovementStatus.Awaited || SelectedItem.Status == StockMovementStatus.PartiallyReceived);
         }
 
         [RelayCommand(CanExecute = nameof(CanCancelMovement))]

@@ -36,6 +36,8 @@ namespace DRADETO.ERP.UI.Shared.Mapping
             config.NewConfig<DevisLigneToEdit, BDevisLigneToEdit>().Ignore(dest => dest.SelectedVatRate, dest => dest.IsIncludedInTotal, dest => dest.IsIncludedInOption, dest => dest.IsLineLevelTextOverridden);
             config.NewConfig<FactureLigneToEdit, BFactureLigneToEdit>().Ignore(dest => dest.SelectedArticle, dest => dest.SelectedVatRate, dest => dest.IsLineLevelTextOverridden);
             config.NewConfig<AppUserMembershipToEdit, BAppUserMembershipToEdit>().Ignore(dest => dest.Parent);
+            // Mouvement de stock : le statut du serveur est remis en dernier, les lignes mappées avant le type l'ayant recalculé.
+            config.NewConfig<StockMovementToEdit, BStockMovementToEdit>().AfterMapping((src, dest) => dest.ForceStatus(src.Status));
 
             // Groupes : le masque de droits du serveur devient l'arbre de catégories éditable, et inversement.
             config.NewConfig<AppUserGroupToEdit, BAppUserGroupToEdit>()

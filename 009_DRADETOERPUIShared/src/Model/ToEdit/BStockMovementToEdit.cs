@@ -34,9 +34,10 @@ namespace DRADETO.ERP.UI.Shared.Model.ToEdit
         private string? description;
         private StockMovementStatus _status;
         /// <summary>
-        /// Moving to Envoyé or Fermeture from another status does not store the value; it only
-        /// raises ChangeStatusConfirmationRequired, and the handler must call ForceStatus to apply
-        /// it. Any other new status is stored directly.
+        /// Moving to Awaited or Validated from another status, while a screen handles
+        /// ChangeStatusConfirmationRequired, does not store the value; it only raises the event, and
+        /// the handler must call ForceStatus to apply it. Without a handler (mapping, a movement
+        /// built in code), and for any other new status, the value is stored directly.
         /// </summary>
         public StockMovementStatus Status
         {
@@ -45,11 +46,11 @@ namespace DRADETO.ERP.UI.Shared.Model.ToEdit
             {
                 if (_status != value)
                 {
-                    if (value == StockMovementStatus.Awaited && _status != StockMovementStatus.Awaited)
+                    if (value == StockMovementStatus.Awaited && _status != StockMovementStatus.Awaited && ChangeStatusConfirmationRequired != null)
                     {
                         ChangeStatusConfirmationRequired?.Invoke(this, value);
                     }
-                    else if (value == StockMovementStatus.Validated && _status != StockMovementStatus.Validated)
+                    else if (value == StockMovementStatus.Validated && _status != StockMovementStatus.Validated && ChangeStatusConfirmationRequired != null)
                     {
                         ChangeStatusConfirmationRequired?.Invoke(this, value);
                     }
@@ -125,15 +126,16 @@ namespace DRADETO.ERP.UI.Shared.Model.ToEdit
         public delegate void ChangeStatusConfirmationEventHandler(object sender, StockMovementStatus newStatus);
         public event ChangeStatusConfirmationEventHandler? ChangeStatusConfirmationRequired;
         /// <summary>
-        /// Keeps the status in step with receipt progress for sent movements; nothing changes while
-        /// there are no lines. From Envoyé, any received quantity gives Réceptionnement, or
-        /// Fermeture if every line is complete, e.g. ordered 10 and 5 with received 10 and 5. From
-        /// Fermeture or Réceptionnement, receiving nothing on any line goes back to Envoyé.
+        /// Keeps the status in step with receipt progress for movements that are received (entries
+        /// and transfers); nothing changes while there are no lines, and exits and adjustments keep
+        /// their status. From Awaited, any received quantity gives PartiallyReceived, or
+        /// Validated if every line is complete, e.g. ordered 10 and 5 with received 10 and 5. From
+        /// Validated or PartiallyReceived, receiving nothing on any line goes back to Awaited.
         /// ForceStatus is used so these automatic changes skip the confirmation prompt.
         /// </summary>
         private void CheckUpdateStatus()
         {
-            if (Lines != null && Lines.Any())
+            if (Lines != null && Lines.Any() && (MovementType == StockMovementType.Entry || MovementType == StockMovementType.Transfer))
             {
                 if (Status == StockMovementStatus.Awaited)
                 {
