@@ -111,8 +111,8 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
 
                     _availableStatuts = new List<StatutFilterItem<StatutDevis>>();
 
-                    // Default selection is CREE, TRANSMIS, ACCEPTE and VALIDE on, REFUSE and
-                    // ABANDONNE off; a saved tuple for a status overrides its default.
+                    // Default selection is Brouillon, Envoye, Accepte, Facture and Termine on, Perdu
+                    // and Annule off; a saved tuple for a status overrides its default.
                     var statut_00 = new StatutFilterItem<StatutDevis>(StatutDevis.Brouillon, StatutDevis.Brouillon.StatutDevis_GetLabel())
                     {
                         IsSelected = true
@@ -145,6 +145,16 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
                     if (settings_statut_02 != null) statut_02.IsSelected = settings_statut_02.Item2;
 
                     _availableStatuts.Add(statut_02);
+
+                    var statut_06 = new StatutFilterItem<StatutDevis>(StatutDevis.Facture, StatutDevis.Facture.StatutDevis_GetLabel())
+                    {
+                        IsSelected = true
+                    };
+
+                    var settings_statut_06 = CurrentSettings.AvailableStatuts.FirstOrDefault(o => o.Item1 == StatutDevis.Facture);
+                    if (settings_statut_06 != null) statut_06.IsSelected = settings_statut_06.Item2;
+
+                    _availableStatuts.Add(statut_06);
 
                     var statut_03 = new StatutFilterItem<StatutDevis>(StatutDevis.Termine, StatutDevis.Termine.StatutDevis_GetLabel())
                     {
