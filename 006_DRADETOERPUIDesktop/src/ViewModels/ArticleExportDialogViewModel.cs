@@ -58,10 +58,9 @@ internal partial class ArticleExportDialogViewModel : ERPViewModelBase, HandyCon
 
         if (dialog.ShowDialog().GetValueOrDefault())
         {
-            // A missing company id is sent as 0 rather than null. ExportInactives is passed as
-            // IsActive, so its true/false/null value goes straight into the request's active
-            // filter.
-            ApiResult<ArticlesExportCsvResponse>? getFullPackage = await _service.Articles_ExportCsvAsync(new() { CompanyId = _accountStore.CurrentCompanyId.GetValueOrDefault(), IsActive = ExportInactives }, default);
+            // A missing company id is sent as 0 rather than null. ExportInactives goes to the
+            // request's own flag; an unticked (or null) box leaves inactive articles out.
+            ApiResult<ArticlesExportCsvResponse>? getFullPackage = await _service.Articles_ExportCsvAsync(new() { CompanyId = _accountStore.CurrentCompanyId.GetValueOrDefault(), ExportInactives = ExportInactives.GetValueOrDefault() }, default);
             // A null result or an empty line list leaves the dialog open with no file written and
             // no message shown.
             if (getFullPackage?.Data?.CsvLines != null && getFullPackage.Data.CsvLines.Any())
