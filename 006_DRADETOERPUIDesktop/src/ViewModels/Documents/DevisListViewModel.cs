@@ -828,7 +828,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
         }
 
         [RelayCommand(CanExecute = nameof(CanSwitchStates))]
-        private void SwitchStates()
+        private async Task SwitchStates()
         {
             var selectedItems = SelectedItems?.OfType<DevisToList>();
 
@@ -838,6 +838,14 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
                 {
                     Items = new ObservableCollection<BDevisChangementStatut>(selectedItems.Select(o => new BDevisChangementStatut(o)))
                 };
+
+                // Each quote's interventions, so the status change can offer to remove them.
+                var interventions = await _service.Devis_GetInterventionsIds(new DevisGetInterventionsIdsRequest { DevisIds = selectedItems.Select(o => o.Id).ToList() }, default);
+                if (HandleApiResult(interventions))
+                {
+                    foreach (var item in to.Items)
+                        item.InterventionIds = interventions.Data?.Items?.Where(i => i.DevisId == item.Id).Select(i => i.InterventionId).ToList();
+                }
 
                 var vm = ActivatorUtilities.CreateInstance<DevisChangeStatutViewModel>(App.CurrentApp.Services, to);
 
