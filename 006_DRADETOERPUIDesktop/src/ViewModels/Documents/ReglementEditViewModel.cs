@@ -105,17 +105,21 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
 			{
 				// Initialiser la facture de virement
 				this.ItemToEdit.FactureId = this._invoiceToRegulate.Id;
-				this.ItemToEdit.Montant = this._invoiceToRegulate.NetAPayer;		
 				this.ItemToEdit.DateReglement = DateTime.Today;
-				// A net amount of zero or less is treated as a refund of an overpayment, and
-				// Montant keeps the negative value.
-				if (_invoiceToRegulate.NetAPayer > 0)
+				// A payment by credit note keeps the amount and comment SetCreditNote gave it.
+				if (this.ItemToEdit.AvoirId == null)
 				{
-					this.ItemToEdit.Commentaire = $"Paiement de la facture {_invoiceToRegulate.NumeroDocument}";
-				}
-				else 
-				{
-					this.ItemToEdit.Commentaire = $"Remboursement trop versé facture {_invoiceToRegulate.NumeroDocument}";
+					this.ItemToEdit.Montant = this._invoiceToRegulate.NetAPayer;		
+					// A net amount of zero or less is treated as a refund of an overpayment, and
+					// Montant keeps the negative value.
+					if (_invoiceToRegulate.NetAPayer > 0)
+					{
+						this.ItemToEdit.Commentaire = $"Paiement de la facture {_invoiceToRegulate.NumeroDocument}";
+					}
+					else 
+					{
+						this.ItemToEdit.Commentaire = $"Remboursement trop versé facture {_invoiceToRegulate.NumeroDocument}";
+					}
 				}
 				// The bank account is prefilled from the invoice; the user can still choose
 				// another from Ribs.
