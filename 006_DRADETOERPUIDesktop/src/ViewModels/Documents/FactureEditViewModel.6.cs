@@ -2,18 +2,12 @@ using CommunityToolkit.Mvvm.Messaging;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using DRADETO.ERP.Shared.Enums;
-using DRADETO.ERP.Shared.Extensions;
+using static DRADETO.ERP.Shared.Enums;
 using DRADETO.ERP.Shared.Model;
 using DRADETO.ERP.Shared.Model.Service;
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
-using DRADETO.ERP.UI.Desktop.ViewModels.Employees;
-using DRADETO.ERP.UI.Desktop.ViewModels.Messages;
-using DRADETO.ERP.UI.Desktop.ViewModels.Services.Reporting;
-using DRADETO.ERP.UI.Desktop.ViewModels.Settings;
 using DRADETO.ERP.UI.Shared.Model.ToEdit;
 using DRADETO.ERP.UI.Shared.Services;
-using DRADETO.ERP.UI.Shared.ViewModels;
 using DRADETO.ERP.UI.Shared.Model;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Win32;
@@ -22,10 +16,6 @@ using System.Windows.Controls;
 using DRADETO.ERP.UI.Desktop.Views.Documents;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using DRADETO.ERP.UI.Desktop.Views.Settings;
-using DRADETO.ERP.UI.Shared.Model.Toolkit;
-using DRADETO.ERP.UI.Desktop.Views.Base;
-using Fenvanex.Framework.Net.UI.WPF.Model;
 using System.Linq;
 
 namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents;
@@ -33,7 +23,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents;
 /// <summary> ViewModel représentant un formulaire d'édition de facture en cours d'utilisation dans l'UI</summary>
 internal partial class FactureEditViewModel : ERPFormViewModelBase<BFactureToEdit>
 {
-    protected override async Task<BFactureToEdit> OnLoadAsync()
+    private async Task<BFactureToEdit?> OnLoadAsync()
     {
         BFactureToEdit? data = null;
 
@@ -64,7 +54,7 @@ internal partial class FactureEditViewModel : ERPFormViewModelBase<BFactureToEdi
                     // --- Logique spécifique pour la DUPLICATION ---
                     facture.Id = null;
                     facture.NumeroDocument = null;
-                    facture.Statut = StatutFacture.BROUILLON;
+                    facture.Statut = StatutFacture.EnAttente;
                     facture.StatutDate = null;
                     facture.DateDocument = DateTime.Today;
                     // Default due-date offset when no billing settings are loaded: 30 days, so a
@@ -103,10 +93,10 @@ internal partial class FactureEditViewModel : ERPFormViewModelBase<BFactureToEdi
                     // --- Logique spécifique pour CRÉER AVOIR DEPUIS FACTURE ---
                     facture.Id = null;
                     facture.NumeroDocument = null;
-                    facture.DocumentType = DocumentType.AVOIR;
+                    facture.DocumentType = DocumentType.Avoir;
                     facture.DateDocument = DateTime.Today;
                     facture.DateEcheance = DateTime.Today;
-                    facture.Statut = StatutFacture.BROUILLON;
+                    facture.Statut = StatutFacture.EnAttente;
                     facture.StatutDate = null;
                     facture.MontantDejaPaye = 0;
                     facture.ExportId = null;
@@ -143,8 +133,8 @@ internal partial class FactureEditViewModel : ERPFormViewModelBase<BFactureToEdi
                 UpdateSelectedClientName();
                 // Read-only when the invoice is no longer in DRAFT state
                 // OR when the current user lacks edit permission
-                IsReadOnly = facture.Statut != StatutFacture.BROUILLON || !CanUserEditFacture;
-                FactureFilesVM.FileLinkType = DRADETO.ERP.Shared.Model.Enums.Enums.FileLinkType.FACTURE;
+                IsReadOnly = facture.Statut != StatutFacture.EnAttente || !CanUserEditFacture;
+                FactureFilesVM.FileLinkType = DRADETO.ERP.Shared.Model.Enums.Enums.FileLinkType.Facture;
                 // For a copy this is null, because Id was cleared above.
                 FactureFilesVM.FileLinkId = facture.Id;
                 data = facture;
@@ -187,25 +177,26 @@ internal partial class FactureEditViewModel : ERPFormViewModelBase<BFactureToEdi
             await LoadSelectedClientAsync(brandNewFacture);
             UpdateSelectedClientName();
 
-            // Addresses are filled only for an unsaved invoice, from the preset client and site;
-            // SelectAdresseForSiteAsync fills the billing address, so it runs after the client's.
+            // Addresses are filled only for an unsaved invoice, from the preset client and site,
+            // without asking; SelectedSiteChangedAsync fills the billing address only when the
+            // client left none, so it runs after the client's.
             if (!brandNewFacture.Id.HasValue)
             {
                 if (brandNewFacture.ClientId.HasValue)
                 {
-                    var clientRes = await _service.Clients_SearchAsync(new ClientSearchRequest { CompanyId = _accountStore?.CurrentCompanyId, ClientIdsToSearch = new List<int> { brandNewFacture.ClientId.Value } });
+                    var clientRes = await _service.Clients_SearchAsync(new ClientSearchRequest { CompanyId = _accountStore?.CurrentCompanyId, ClientIdsToSearch = new List<int> { brandNewFacture.ClientId.Value } }, default);
                     // An empty search result leaves the addresses untouched rather than failing.
                     if (clientRes?.Data?.Items != null && clientRes.Data.Items.Any())
                     {
-                        await SelectAdresseForClientAsync(clientRes.Data.Items.First(), isForEdit: true);
+                        await SelectedClientIndexChangedAsync(clientRes.Data.Items.First(), forceNoUI: true);
                     }
                 }
                 if (brandNewFacture.SiteId.HasValue)
                 {
-                    var siteRes = await _service.Sites_SearchByIdsAsync(new SiteSearchByIdRequest() { SitesIdsToSearch = new List<int> { brandNewFacture.SiteId.Value } });
+                    var siteRes = await _service.Sites_SearchByIdsAsync(new SiteSearchByIdRequest() { SitesIdsToSearch = new List<int> { brandNewFacture.SiteId.Value } }, default);
                     if (siteRes?.Data?.Items != null && siteRes.Data.Items.Any())
                     {
-                        await SelectAdresseForSiteAsync(siteRes.Data.Items.First(), forAdresseFacturation: true, isForEdit: true);
+                        await SelectedSiteChangedAsync(siteRes.Data.Items.First(), forceNoUI: true);
                     }
                 }
             }

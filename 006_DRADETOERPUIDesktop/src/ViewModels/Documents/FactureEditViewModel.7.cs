@@ -92,7 +92,7 @@ internal partial class FactureEditViewModel : ERPFormViewModelBase<BFactureToEdi
                         {
                             // Only reached with two or more addresses and no unique default;
                             // cancelling the dialog keeps the header and AdresseId unchanged.
-                            AdresseSelectViewModel viewModel = ActivatorUtilities.CreateInstance<AdresseSelectViewModel>(App.CurrentApp.Services, fullClient.Adresses);
+                            AdresseSelectViewModel viewModel = ActivatorUtilities.CreateInstance<AdresseSelectViewModel>(App.CurrentApp.Services, fullClient.Adresses.Select(o => o.Adresse).ToList());
                             BAdresseToEdit? chosenAddr = await UI.ShowDialogAsync<AdresseSelectView, BAdresseToEdit>(viewModel, null, null);
 
                             if (chosenAddr != null)

@@ -62,7 +62,7 @@ internal partial class FactureEditViewModel : ERPFormViewModelBase<BFactureToEdi
             }
             else
             {
-                AdresseSelectViewModel model = ActivatorUtilities.CreateInstance<AdresseSelectViewModel>(App.CurrentApp.Services, list);
+                AdresseSelectViewModel model = ActivatorUtilities.CreateInstance<AdresseSelectViewModel>(App.CurrentApp.Services, list.Select(o => o.Adresse).ToList());
                 // If the dialog is cancelled it can return null, and the client is then kept with
                 // no address.
                 selectedAdresse = await UI.ShowDialogAsync<AdresseSelectView, BAdresseToEdit?>(model);
@@ -184,7 +184,7 @@ internal partial class FactureEditViewModel : ERPFormViewModelBase<BFactureToEdi
                 }
                 else
                 {
-                    AdresseSelectViewModel model = ActivatorUtilities.CreateInstance<AdresseSelectViewModel>(App.CurrentApp.Services, clientAdresses);
+                    AdresseSelectViewModel model = ActivatorUtilities.CreateInstance<AdresseSelectViewModel>(App.CurrentApp.Services, clientAdresses.Select(o => o.Adresse).ToList());
                     selectedAdresse = await UI.ShowDialogAsync<AdresseSelectView, BAdresseToEdit?>(model);
                 }
             }

@@ -192,11 +192,13 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
 
         /// <summary>
         /// Copies the invoice lines and VAT rows into the bound collections and hooks each line for
-        /// property changes. The collection observer is attached only after the lines are added, so
-        /// filling the list does not fire the reorder, recalc and reload chain once per line.
+        /// property changes. The collection observer is detached while the lines are added and
+        /// attached once after, so filling the list does not fire the reorder, recalc and reload
+        /// chain once per line, and a reload does not hook it twice.
         /// </summary>
         private void RefreshSubLists(BFactureToEdit facture)
         {
+            Lignes.CollectionChanged -= OnLignesCollectionChanged;
             Lignes.Clear();
             foreach (var lig in facture.Lignes)
             {
@@ -413,12 +415,13 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
         }
 
         /// <summary>
-        /// Besides the name, this refreshes the CanExecute state of the client and site edit and
-        /// refresh commands, which depend on ClientId and SiteId.
+        /// Besides the client and site names, this refreshes the CanExecute state of the client and
+        /// site edit and refresh commands, which depend on ClientId and SiteId.
         /// </summary>
         private void UpdateSelectedClientName()
         {
             SelectedClientName = ItemToEdit?.SelectedClient?.Nom;
+            SelectedSiteName = ItemToEdit?.SelectedSite?.Nom_Site;
             EditClientCommand.NotifyCanExecuteChanged();
             RefreshClientCommand.NotifyCanExecuteChanged();
             EditSiteCommand.NotifyCanExecuteChanged();

@@ -83,6 +83,22 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
 
 #pragma warning restore MVVMTK0205
 
+        /// <summary>
+        /// Called when SelectedRib changes.
+        /// </summary>
+        partial void OnSelectedRibChanged(Fenvanex.Framework.Net.Core.Model.DTO.AppCompanyRIBToList value)
+        {
+            // A null RIB clears the bank id, IBAN, BIC and bank name together, so the invoice
+            // never keeps bank details from an earlier choice.
+            if (ItemToEdit != null)
+            {
+                ItemToEdit.RibId = value?.Id;
+                ItemToEdit.Iban = value?.IBAN;
+                ItemToEdit.Bic = value?.BicSwift;
+                ItemToEdit.NomBanque = value?.Banque;
+            }
+        }
+
         private bool CanUserEditFacture
         {
             get
@@ -143,6 +159,19 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
         /// </summary>
         [ObservableProperty]
         private BFactureLigneToEdit? selectedLigne;
+
+        /// <summary>
+        /// Called when SelectedLigne changes.
+        /// </summary>
+        partial void OnSelectedLigneChanged(BFactureLigneToEdit? value)
+        {
+            DeleteLigneCommand.NotifyCanExecuteChanged();
+            ToggleSubTotalCommand.NotifyCanExecuteChanged();
+            // The level and transform commands, with the visibility properties computed from
+            // their Can methods, which are not observable by themselves.
+            NotifyHierarchyCommandsState();
+            NotifyMoveCommandsState();
+        }
 
         /// <summary>Site sélectionné pour l'autocomplétion des adresses (chantier).</summary>
         [ObservableProperty]
@@ -258,8 +287,10 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
             }
 
             // The guard flag stops the address lookup from starting again while an address is
-            // already being chosen for the client; the lookup itself is not awaited.
+            // already being chosen for the client; the lookup itself is not awaited. Skipped
+            // until LoadEntityCoreAsync has finished, so loading keeps the stored address.
             if (e.PropertyName == nameof(BFactureToEdit.SelectedClient)
+                && _isInitialized
                 && !_isSelectingAdresse
                 && ItemToEdit is not null)
             {
@@ -269,6 +300,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
             // The same guard is used for the site address, through its own flag, so a site change
             // and a client change do not block each other.
             if (e.PropertyName == nameof(BFactureToEdit.SelectedSite)
+                && _isInitialized
                 && !_isSelectingSiteAdresse
                 && ItemToEdit is not null)
             {
@@ -436,17 +468,18 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
         }
 
         /// <summary>
-        /// _isInitialized stays false while attachments and bank accounts load, which keeps the
-        /// date and document type handlers above from reacting to loading.
+        /// _isInitialized stays false while the document (OnLoadAsync) and bank accounts load,
+        /// which keeps the date, document type, client and site handlers above from reacting to
+        /// loading.
         /// </summary>
         protected override async Task<BFactureToEdit?> LoadEntityCoreAsync()
         {
             _isInitialized = false;
-            await LoadGeneralAttachmentsAsync(ItemToEdit);
+            var data = await OnLoadAsync();
             await LoadRibsAsync();
             _isInitialized = true;
 
-            return ItemToEdit;
+            return data;
         }
 
         /// <summary>
