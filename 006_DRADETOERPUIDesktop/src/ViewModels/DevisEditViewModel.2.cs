@@ -200,6 +200,8 @@ internal partial class DevisEditViewModel : ERPFormViewModelBase<BDevisToEdit>
     private void UpdateSelectedClientName()
     {
         SelectedClientContractantName = ItemToEdit?.SelectedClient_Contractant?.Nom;
+        SelectedClientFactureName = ItemToEdit?.SelectedClient_Facture?.Nom;
+        SelectedSiteName = ItemToEdit?.SelectedSite?.Nom_Site;
     }
 
     protected override bool CanSave()

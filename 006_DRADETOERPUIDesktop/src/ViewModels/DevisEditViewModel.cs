@@ -78,6 +78,9 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         [ObservableProperty]
         private BDevisLigneToEdit? selectedLigne;
 
+        // Les boutons de ligne (supprimer, en titre, en ligne) suivent la ligne sélectionnée
+        partial void OnSelectedLigneChanged(BDevisLigneToEdit? value) => RefreshCommandsState();
+
 
         #endregion
         #region Titre et Sous-titre
@@ -207,9 +210,11 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 
         protected override async Task InitializeAsync()
         {
-            // Sellers and RIBs are loaded one after the other, before the suggestion providers
-            // exist, so typing cannot trigger a suggestion search during this step.
+            // Sellers, the quote and its RIBs are loaded one after the other, before the
+            // suggestion providers exist, so typing cannot trigger a suggestion search during
+            // this step. RIBs come after the quote, whose company and RIB they read.
             await LoadSellersAsync();
+            await LoadEntityAsync();
             await LoadRibsAsync();
             InitializeProviders();
         }
@@ -273,15 +278,25 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 
         protected override async Task<BDevisToEdit?> LoadEntityCoreAsync()
         {
-            // ItemId must be set before this runs, because it is dereferenced with the
-            // null-forgiving operator.
+            // VAT rates are reloaded on every call, so the list is cleared first to avoid
+            // duplicates; a failed search leaves it empty.
+            AvailableVats.Clear();
+            var vats = await _service.Vat_SearchAsync(new VatSearchRequest { CompanyId = _accountStore.CurrentCompanyId });
+            foreach (var vat in vats?.Data?.Items ?? [])
+                AvailableVats.Add(vat);
+
+            // Without an id, the quote given by the caller is a new one.
             if (ItemToEdit?.Id is not int devisId)
-                return ItemToEdit;
+                return await PrepareNewDevisAsync(ItemToEdit!);
             var result = await _service.Devis_GetForEditAsync(devisId);
             if (result != null && HandleApiResult(result))
             {
                 if (result.Data != null)
                 {
+                    // Line amounts are recomputed before any duplication reset, so a copy keeps
+                    // the source's computed amounts.
+                    result.Data.RefreshCalculs();
+
                     // The duplicate flag is consumed on the first load, so a later reload of the
                     // same view model opens the quote as itself, not as a copy.
                     if (_isDuplicate)
@@ -297,22 +312,71 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                         result.Data.SetAsNew();
                     }
 
-                    IsReadOnly = IsReadOnlyMode || _isDuplicate;
+                    // Only drafts are editable, and only with the right, so a copy, reset to draft
+                    // above, opens editable if the user has the right; a consultation stays
+                    // read-only.
+                    IsReadOnly = IsReadOnlyMode || result.Data.Statut != StatutDevis.Brouillon || !CanUserEditDevis;
 
                     // Charger les listes liées
                     await LoadSelectedClientAsync(result.Data);
                     await LoadGeneralAttachmentsAsync(result.Data);
-                    // At this point Lignes still holds whatever it held before RefreshSubLists
-                    // runs below, so article attachments are searched from that content.
+                    // The lines are in Lignes before the article attachments are searched from
+                    // them.
+                    RefreshSubLists(result.Data);
                     await LoadArticleAttachmentsAsync(result.Data);
 
-                    RefreshSubLists(result.Data);
+                    // For a copy this Id is null, so the file list starts unlinked until the quote
+                    // is saved.
+                    DevisFilesVM.FileLinkType = DRADETO.ERP.Shared.Model.Enums.Enums.FileLinkType.Devis;
+                    DevisFilesVM.FileLinkId = result.Data.Id;
 
                     return result.Data;
                 }
             }
 
             return null;
+        }
+
+        /// <summary>
+        /// New quote: the site and clients the caller gave are set with their addresses as if
+        /// chosen, then the validity date and seller get defaults where empty.
+        /// </summary>
+        private async Task<BDevisToEdit> PrepareNewDevisAsync(BDevisToEdit devis)
+        {
+            if (devis.SiteId is int siteId)
+            {
+                // A site search that fails or finds nothing leaves the address unset.
+                var sites = await _service.Sites_SearchByIdsAsync(new SiteSearchByIdRequest { SitesIdsToSearch = [siteId] }, default);
+                if (HandleApiResult(sites) && sites.Data?.Items?.FirstOrDefault() is SiteToList site)
+                    await SelectAdresseForSiteAsync(site);
+            }
+
+            var ids = new[] { devis.ClientId_Contractant, devis.ClientId_Facture }.OfType<int>().Distinct().ToList();
+            if (ids.Count > 0)
+            {
+                var clients = await _service.Clients_SearchByIdsAsync(new ClientSearchByIdRequest { ClientsIdsToSearch = ids }, default);
+                if (clients?.IsSuccess == true)
+                {
+                    if (clients.Data?.Items?.FirstOrDefault(o => o.Id == devis.ClientId_Contractant) is ClientToList contractant)
+                        await SelectAdresseForClientAsync(BDevisToEdit.ClientInfoType.Contractant, contractant);
+                    if (clients.Data?.Items?.FirstOrDefault(o => o.Id == devis.ClientId_Facture) is ClientToList facture)
+                        await SelectAdresseForClientAsync(BDevisToEdit.ClientInfoType.Facture, facture);
+                }
+            }
+
+            devis.DateValidite ??= DateTime.Today.AddDays(_accountStore.FacturationSettings?.DevisValiditeDefautJours ?? 30);
+            devis.SellerUserId ??= _accountStore.CurrentUser?.Id;
+
+            RefreshSubLists(devis);
+            await LoadGeneralAttachmentsAsync(devis);
+            await LoadArticleAttachmentsAsync(devis);
+
+            // Opens site selection when a client is known but no site is; the call is not
+            // awaited, so loading ends meanwhile.
+            if (devis.ClientId_Contractant is not null && devis.SiteId is null)
+                _ = SelectSiteCommand.ExecuteAsync(null);
+
+            return devis;
         }
 
         private async Task LoadSelectedClientAsync(BDevisToEdit data)
@@ -487,10 +551,11 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         private void RefreshSubLists(BDevisToEdit devis)
         {
             // Lignes
+            Lignes.CollectionChanged -= OnLignesCollectionChanged;
             Lignes.Clear();
             // Each line is watched so that edits recalculate totals. The collection handler is
-            // attached after the lines are filled, so this initial fill raises no collection
-            // events.
+            // detached while the lines are filled and attached once after, so this fill raises
+            // no collection events and a reload does not hook it twice.
             foreach (var ligne in devis.Lignes)
             {
                 Lignes.Add(ligne);
