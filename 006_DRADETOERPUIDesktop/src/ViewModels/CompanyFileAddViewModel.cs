@@ -434,6 +434,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             // SingleFileToAdd is computed from the collection, so its bindings are refreshed once
             // all uploads have finished.
             OnPropertyChanged(nameof(SingleFileToAdd));
+            SaveCommand.NotifyCanExecuteChanged();
         }
 
         [ObservableProperty]
