@@ -41,13 +41,21 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         #region Public Methods
 
 
+        /// <summary>
+        /// Technicians dragged: the one dragged alone, or a selection made only of technicians; empty otherwise.
+        /// </summary>
+        private static List<AppUserToList> DraggedTechnicians(IDropInfo dropInfo)
+            => dropInfo.Data is AppUserToList technician ? [technician]
+             : dropInfo.Data is IList<object> data && data.Count > 0 && data.All(o => o is AppUserToList) ? data.Cast<AppUserToList>().ToList()
+             : [];
+
         public void DragOver(IDropInfo dropInfo)
         {
-            // Accepts a day, a week, or a multi-selection made only of technicians. An empty list
-            // also passes the All check. Anything else refuses the drop, so Drop never sees it.
-            if (dropInfo.Data is PlannedDayViewModel ||
-                dropInfo.Data is PlannedWeekViewModel ||
-                (dropInfo.Data is IList<object> data && data.All(o => o is AppUserToList)))
+            // The dragged item is Data, the target under the pointer VisualTargetItem: an intervention
+            // is accepted on a day or a week, one or several technicians on a day. Anything else
+            // refuses the drop, so Drop never sees it.
+            if ((dropInfo.Data is BInterventionToPlan && dropInfo.VisualTargetItem is PlannedDayViewModel or PlannedWeekViewModel) ||
+                (dropInfo.VisualTargetItem is PlannedDayViewModel && DraggedTechnicians(dropInfo).Count > 0))
             {
                 // The built-in insertion adorner is hidden because the calendar cells give their
                 // own feedback.
@@ -67,21 +75,21 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         /// </summary>
         public async void Drop(IDropInfo dropInfo)
         {
-            if (dropInfo.Data is PlannedDayViewModel &&
-                dropInfo.DragInfo.SourceItem is BInterventionToPlan intervention)
+            if (dropInfo.VisualTargetItem is PlannedDayViewModel targetDay &&
+                dropInfo.Data is BInterventionToPlan intervention)
             {
-                await HandleCalendarDrop(intervention, (PlannedDayViewModel)dropInfo.Data, null);
+                await HandleCalendarDrop(intervention, targetDay, null);
             }
-            else if (dropInfo.Data is PlannedWeekViewModel &&
-                dropInfo.DragInfo.SourceItem is BInterventionToPlan interventionToPlanWeek)
+            else if (dropInfo.VisualTargetItem is PlannedWeekViewModel targetWeek &&
+                dropInfo.Data is BInterventionToPlan interventionToPlanWeek)
             {
-                await HandleCalendarDrop(interventionToPlanWeek, null, (PlannedWeekViewModel)dropInfo.Data);
+                await HandleCalendarDrop(interventionToPlanWeek, null, targetWeek);
             }
-            else if (dropInfo.DragInfo.SourceItem is AppUserToList technician)
+            else if (DraggedTechnicians(dropInfo) is { Count: > 0 } technicians)
             {
-                // The drop target is resolved from VisualTargetItem, not dropInfo.Data; any other
-                // target yields an empty set. The technician goes to every intervention of the
-                // week planned over that day.
+                // The drop target is resolved from VisualTargetItem; any other target yields an
+                // empty set. The technicians go to every intervention of the week planned over
+                // that day.
                 var compatibleInterventions = dropInfo.VisualTargetItem is PlannedDayViewModel day
                     ? day.ParentWeek.Interventions.Where(i =>
                         i.Date_Planifiee_Debut <= day.Date && day.Date <= (i.Date_Planifiee_Fin ?? i.Date_Planifiee_Debut)).ToList()
@@ -91,7 +99,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 // and three reloads in sequence.
                 foreach (var dayIntervention in compatibleInterventions)
                 {
-                    await DropAppUserAsync(technician, dayIntervention);
+                    await DropAppUserAsync(technicians, dayIntervention);
                 }
             }
         }

@@ -273,10 +273,11 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 					{
 						// A drop on a week keeps the weekday: the whole interval moves by the
 						// number of days between the two Mondays. If there is no end date, the end
-						// becomes the new start.
-						var monday = this.GetMonday(intervention.Date_Planifiee_Debut!.Value);
+						// becomes the new start. An intervention not yet planned lands on the Monday.
+						var start = intervention.Date_Planifiee_Debut ?? targetWeek.Week.StartDate;
+						var monday = this.GetMonday(start);
 						var offset = targetWeek.Week.StartDate.DayNumber - monday.DayNumber;
-						element.Date_Planifiee_Debut = intervention.Date_Planifiee_Debut!.Value.AddDays(offset);
+						element.Date_Planifiee_Debut = start.AddDays(offset);
 						element.Date_Planifiee_Fin = intervention.Date_Planifiee_Fin?.AddDays(offset) ?? element.Date_Planifiee_Debut;
 					}
 
