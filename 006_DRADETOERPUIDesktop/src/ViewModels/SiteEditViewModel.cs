@@ -397,8 +397,10 @@ internal partial class SiteEditViewModel : ERPFormViewModelBase<BSiteToEdit>
     [RelayCommand]
     private void NavigateToMap()
     {
-        // Index 7 is the map tab in the view's tab order; moving tabs requires updating this.
-        SelectedTabIndex = 7;
+        // Index 14 is the "À proximité" tab (sites around this one's coordinates) in the view's tab
+        // order; moving tabs requires updating this. Showing it loads the nearby sites.
+        SelectedTabIndex = 14;
+        IsShowNearbyEnabled = true;
     }
 
     [RelayCommand]
