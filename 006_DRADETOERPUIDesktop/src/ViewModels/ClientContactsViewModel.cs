@@ -175,12 +175,26 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 && CanUserEditSite;
         }
         /// <summary>
-        /// Supprimer un contact de la liste (Pas la fiche contact de la table CONTACT, juste son lien avec le site)
+        /// Supprimer un contact de la liste (Pas la fiche contact de la table CONTACT, juste son lien avec le client) :
+        /// le lien est désactivé par sa route d'édition, puis la liste est relue.
         /// </summary>
         [RelayCommand(CanExecute = nameof(CanDeleteSelection))]
         private async Task DeleteSelectionAsync()
         {
-
+            var link = SelectedItem;
+            if (link?.Client_Id is null || link.Contact?.Id is null
+                || await UI.ConfirmAsync<ValidationDialogView>("Êtes-vous sûr de vouloir retirer le contact '" + link.Contact.Nom + "' du client ?") != true)
+                return;
+            IsBusy = true;
+            var current = await _service.ClientContact_GetForEditAsync(link.Client_Id.Value, link.Contact.Id.Value);
+            if (HandleApiResult(current) && current.Data is not null)
+            {
+                current.Data.IsActive = false;
+                if (HandleApiResult(await _service.ClientContact_EditAsync(current.Data)))
+                    NotifyInfo("Suppression effectuée !");
+            }
+            IsBusy = false;
+            await SearchCommand.ExecuteAsync(null);
         }
         #endregion
         #region Commandes

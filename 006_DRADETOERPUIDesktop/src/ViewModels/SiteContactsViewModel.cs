@@ -129,9 +129,9 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 		private async Task DeleteSelectionAsync()
 		{
 			var user = this.SelectedItem;
-			if (user != null && user.Contact != null)
+			if (user?.Site_Id != null && user.Contact?.Id != null)
 			{
-				var messageToDisplay = "Êtes-vous sûr de vouloir supprimer l'utilisateur '" + user.Contact.Nom + "' ?";
+				var messageToDisplay = "Êtes-vous sûr de vouloir retirer le contact '" + user.Contact.Nom + "' du site ?";
 				var validationConfirmationResponse = await UI.ConfirmAsync<ValidationDialogView>(messageToDisplay, (vm) =>
 				{
 					vm.IconValidationKey = "DeleteAlertOutline";
@@ -143,11 +143,17 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 				{
 					//Montre l'indicateur d'occupation
 					IsBusy = true;
-					// The list is not searched again after this call, so the deleted row stays
-					// shown until the next search.
-					await _service.User_Delete(user.Contact.Id.Value);
+					// Only the link is removed, not the contact: it is deactivated through its own
+					// edit route, then the list is searched again.
+					var current = await _service.SiteContact_GetForEditAsync(user.Site_Id.Value, user.Contact.Id.Value);
+					if (HandleApiResult(current) && current.Data is not null)
+					{
+						current.Data.IsActive = false;
+						if (HandleApiResult(await _service.SiteContact_EditAsync(current.Data)))
+							NotifyInfo("Suppression effectuée !");
+					}
 					IsBusy = false;
-					NotifyInfo("Suppression effectuée !");
+					await SearchCommand.ExecuteAsync(null);
 				}
 			}
 		}
