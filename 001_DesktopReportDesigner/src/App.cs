@@ -41,6 +41,7 @@ namespace Desktop.ReportDesigner
             if (reportPath != null && !File.Exists(reportPath))
             {
                 var defaultReport = CreateDefaultReport(docType);
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(reportPath))!);
                 defaultReport.SaveLayoutToXml(reportPath);
             }
 
@@ -127,7 +128,7 @@ namespace Desktop.ReportDesigner
         {
             DocumentType.Facture => CreateFactureReport((DRADETO.ERP.Shared.Model.ToPrint.FactureToPrint)GetMockDataForType(docType)),
             DocumentType.Devis => CreateDevisReport((DRADETO.ERP.Shared.Model.ToPrint.DevisToPrint)GetMockDataForType(docType)),
-            DocumentType.Avoir => CreateFactureReport((DRADETO.ERP.Shared.Model.ToPrint.FactureToPrint)GetMockDataForType(docType)), // réutilisation facture
+            DocumentType.Avoir => CreateAvoirReport((DRADETO.ERP.Shared.Model.ToPrint.AvoirToPrint)GetMockDataForType(docType)),
             DocumentType.Relance1 => CreateRelanceReport((DRADETO.ERP.Shared.Model.ToPrint.RelanceToPrint)GetMockDataForType(docType)),
             DocumentType.Relance2 => CreateRelanceReport((DRADETO.ERP.Shared.Model.ToPrint.RelanceToPrint)GetMockDataForType(docType)),
             DocumentType.Relance3 => CreateRelanceReport((DRADETO.ERP.Shared.Model.ToPrint.RelanceToPrint)GetMockDataForType(docType)),

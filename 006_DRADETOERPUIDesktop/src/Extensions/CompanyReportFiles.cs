@@ -25,14 +25,16 @@ namespace DRADETO.ERP.UI.Desktop.Extensions
     }
 
     /// <summary>
-    /// Crée le fichier à partir du modèle enregistré de la société, s'il en existe un.
+    /// Crée le dossier du fichier et y écrit le modèle enregistré de la société ; sans modèle
+    /// enregistré, le fichier est retiré et le concepteur y écrit le modèle par défaut du type.
     /// </summary>
     public static void EnsureDefaultReportFile(string path, BAppCompanyReportToEdit? report)
     {
-      if (report?.Report_Data is not { Length: > 0 } data)
-        return;
       Directory.CreateDirectory(Path.GetDirectoryName(path)!);
-      File.WriteAllBytes(path, data);
+      if (report?.Report_Data is { Length: > 0 } data)
+        File.WriteAllBytes(path, data);
+      else if (File.Exists(path))
+        File.Delete(path);
     }
 
     /// <summary>

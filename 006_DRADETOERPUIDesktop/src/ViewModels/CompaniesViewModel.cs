@@ -125,11 +125,24 @@ internal partial class CompaniesViewModel
         if (result)
         {
             IsBusy = true;
-            // The delay only holds the busy state; nothing is deleted and the list is not searched
-            // again.
-            await Task.Delay(800); // Simule un traitement
+            // One delete per selected company; the service removes it or, when it is still in use,
+            // only deactivates it. A failed call counts as a failure.
+            int nbDeleted = 0, nbDeactivated = 0, nbFailed = 0;
+            foreach (var company in SelectedItems.ToList())
+            {
+                var deleteResult = await _service.Company_DeleteAsync(company.Id!.Value);
+                switch (deleteResult.IsSuccess ? deleteResult.Data : null)
+                {
+                    case Fenvanex.Framework.Net.Core.Model.Enums.DeleteResult.Deleted: nbDeleted++; break;
+                    case Fenvanex.Framework.Net.Core.Model.Enums.DeleteResult.Deactivated: nbDeactivated++; break;
+                    default: nbFailed++; break;
+                }
+            }
             IsBusy = false;
-            NotifyInfo("Suppression effectuée (simulation !)");
+            NotifyInfo($"Sociétés supprimées : {nbDeleted}, désactivées : {nbDeactivated}, en échec : {nbFailed}");
+
+            // Deleted companies leave the list and deactivated ones follow the active filter.
+            await SearchCommand.ExecuteAsync(null);
         }
     }
 

@@ -401,6 +401,9 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             }
         }
 
+        // Autre version du chargement des rapports (devis et facture seulement, sans relances ni
+        // paramètres de facturation) : hors build, la version construite est dans CompanyEditViewModel.7.cs
+#if OTHER_VERSION
         /// <summary>
         /// Charge les rapports de cette entreprise (Devis et Factures)
         /// </summary>
@@ -442,6 +445,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 OnPropertyChanged(nameof(DisplayedFactureFacturationSettings));
             }
         }
+#endif
 
         /// <summary>
         /// Actualise l'état de toutes les commandes des rapports
@@ -494,28 +498,19 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                     companyReport = new()
                     {
                         AppCompanyId = ItemToEdit.Id.Value,
-                        ReportType = DocumentType.Devis,
+                        ReportType = SelectedDocumentType!.Value,
+                        IsActive = true,
                     };
                 }
-                // When no report is displayed a Quote placeholder is used only to build the path;
-                // its ReportType is not shown to the user.
+                // When no report exists yet for the selected type, a new active report of that type
+                // is used: the designer writes that type's default layout to its path.
                 var reportPath = companyReport.GetReportPath(companyName);
 
-                // 2. Si le fichier n'existe pas, en créer une copie réelle du modèle par défaut.
-                if (!File.Exists(reportPath))
-                {
-                    // Creates the file from the default template only when it is missing, so an
-                    // existing customised report is never overwritten here.
-                    CompanyReportFiles.EnsureDefaultReportFile(reportPath, findRepportdocumentType);
-                }
-
-                // Checked again because the default template copy can fail silently, leaving
-                // nothing to open.
-                if (!File.Exists(reportPath))
-                {
-                    NotifyInfo($"Le modèle par défaut de {DocumentType_GetDescription(findRepportdocumentType?.ReportType)} n'a pas pu etre récupéré.");
-                    return;
-                }
+                // 2. La copie locale reprend le modèle enregistré (la liste des rapports ne porte pas
+                // Report_Data) ; sans modèle enregistré, le concepteur écrit le modèle par défaut.
+                var stored = await _service.CompanyReport_GetForEditAsync(ItemToEdit.Id.Value, companyReport.ReportType);
+                CompanyReportFiles.EnsureDefaultReportFile(reportPath, stored?.Data);
+                DateTime? writtenAtUtc = File.Exists(reportPath) ? File.GetLastWriteTimeUtc(reportPath) : null;
 
                 var designerExePath = FindDesignerExePath();
                 if (string.IsNullOrEmpty(designerExePath) || !File.Exists(designerExePath))
@@ -526,6 +521,8 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 
                 // Refreshed before launching so command states reflect IsBusy and the current
                 // report.
+                IsBusy = true;
+                Status = "Le concepteur de rapports est ouvert...";
                 RefreshReportCommandsState();
 
                 var psi = new System.Diagnostics.ProcessStartInfo
@@ -537,11 +534,23 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                     CreateNoWindow = false,
                 };
 
-                // The designer runs detached; nothing is reloaded afterwards because the report
-                // file may still be held open by it.
-                System.Diagnostics.Process.Start(psi);
+                // 5. Attendre la fermeture du concepteur, puis enregistrer le fichier s'il a été écrit
+                // (modèle par défaut créé ou mise en page enregistrée).
+                using (var process = System.Diagnostics.Process.Start(psi))
+                {
+                    await process!.WaitForExitAsync();
+                }
 
-                // 5. Ne pas recharger immédiatement : le RDF est souvent encore ouvert par FastReport.
+                if (File.Exists(reportPath) && (writtenAtUtc is null || File.GetLastWriteTimeUtc(reportPath) > writtenAtUtc.Value))
+                {
+                    var reportToSave = stored?.Data ?? companyReport;
+                    reportToSave.Report_Data = await File.ReadAllBytesAsync(reportPath);
+                    if (HandleApiResult(await _service.CompanyReport_EditAsync(reportToSave)))
+                    {
+                        NotifyInfo("Rapport enregistré avec succès.");
+                        await LoadReportsAsync();
+                    }
+                }
             }
             catch (Exception ex)
             {
@@ -549,6 +558,8 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             }
             finally
             {
+                IsBusy = false;
+                Status = null;
                 RefreshReportCommandsState();
             }
         }
@@ -633,18 +644,12 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                     ItemToEdit.Id.Value,
                     findRepportdocumentType.ReportType);
                 var companyReport = resultCompanyReport?.Data;
-                if (companyReport is null)
+                if (companyReport?.Report_Data is not { Length: > 0 })
                 {
                     NotifyInfo("Aucun rapport à exporter.");
                     return;
                 }
                 var reportPath = companyReport.GetReportPath(companyName);
-
-                if (string.IsNullOrEmpty(reportPath) || !File.Exists(reportPath))
-                {
-                    NotifyInfo("Le fichier du rapport n'existe pas en local.");
-                    return;
-                }
 
                 var dlg = new Microsoft.Win32.SaveFileDialog
                 {
@@ -655,7 +660,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 if (dlg.ShowDialog() != true || string.IsNullOrEmpty(dlg.FileName))
                     return;
 
-                File.Copy(reportPath, dlg.FileName, true);
+                await File.WriteAllBytesAsync(dlg.FileName, companyReport.Report_Data);
                 NotifyInfo("Rapport exporté avec succès.");
             }
             catch (Exception ex)
@@ -799,9 +804,9 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 var result = await _service.CompanyReport_GetForEditAsync(DisplayedReport.AppCompanyId, DisplayedReport.ReportType);
                 if (result.IsSuccess && result.Data is not null)
                 {
-                    // Reports holds at most one entry per document type (built from Quote and
-                    // Invoice in LoadReportsAsync), so matching on ReportType alone finds the slot
-                    // to replace.
+                    // Reports holds at most one entry per document type (the company's reports, keyed
+                    // by company and type), so matching on ReportType alone finds the slot to
+                    // replace.
                     var index = Reports.FindIndex(r => r.ReportType == result.Data.ReportType);
                     if (index >= 0)
                     {

@@ -393,7 +393,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         {
             if (ItemToEdit?.Id is int id)
             {
-                var result = await _service.CompanyAppFile_SearchAsync(new CompanyFileSearchRequest { CompanyId = id });
+                var result = await _service.CompanyAppFile_SearchAsync(new CompanyFileSearchRequest { CompanyId = id, IsActive = FilterOnlyActiveDocuments ? true : null });
                 // The result is not checked for success; a null result leaves the list null, which
                 // clears the shown files.
                 CompanyAppFiles = result?.Data?.Items is { } items ? new ObservableCollection<CompanyAppFileToList>(items) : null;

@@ -59,7 +59,90 @@ internal partial class CompanyEditViewModel : ERPFormViewModelBase<BAppCompanyTo
         IsLoaded = true;
     }
 
-    // Autres versions des chargements (fichiers, numérotations, rapports, RIB) : hors build, les versions construites sont dans CompanyEditViewModel.cs, .2.cs et .3.cs
+    private async Task LoadReportsAsync()
+    {
+        // A company without an id has no reports, reminder rules or invoicing settings loaded
+        // here; those properties keep their previous values.
+        if (ItemToEdit?.Id == null)
+            return;
+
+        // Charger the report
+        var result = await _service.CompanyReports_SearchAsync(new CompanyReportSearchRequest()
+        {
+             CompanyId = ItemToEdit?.Id
+        });
+
+        if (result.IsSuccess && result.Data != null)
+        {
+            Reports = result.Data;
+        }
+        else
+        {
+            // On failure an empty list is set, so the code below and the bindings never see null.
+            Reports = [];
+        }
+
+        // --------------------------
+        // Charger les paramètres de relance
+        var resultRelanceParams = await _service.RelanceParametres_GetAllAsync();
+
+        if (resultRelanceParams.IsSuccess && resultRelanceParams.Data != null)
+        {
+            RelanceParametres = resultRelanceParams.Data;
+        }
+        else
+        {
+            RelanceParametres = [];
+        }
+
+        if (Reports != null)
+        {
+            foreach (var report in Reports.Where(o => o.ReportType == DocumentType.Relance1 || o.ReportType == DocumentType.Relance2 || o.ReportType == DocumentType.Relance3))
+            {
+                // Fills gaps only: each reminder report (levels 1 to 3) without a reminder rule for
+                // the same company and report type gets an empty rule with no delay, so the screen
+                // always has a row to bind to; existing rules are kept as loaded.
+                if (!RelanceParametres.Any(o => o.CompanyId == report.AppCompanyId && o.ReportType == report.ReportType))
+                {
+                    // Si rien --> créer un paramètre de relance vide
+
+                    RelanceParametres.Add(new BRelanceParametresToEdit
+                    {
+                        CompanyId = report.AppCompanyId,
+                        ReportType = report.ReportType,
+                        DelaiJours = null,
+                    });
+                }
+            }
+        }
+
+        // Charger le paramètre de facturation Devis
+        if (ItemToEdit?.Id != null)
+        {
+            var resultDevisFacturationSettings = await _service.CompanyFacturationSettings_GetAsync(ItemToEdit.Id.Value);
+
+            if (resultDevisFacturationSettings.IsSuccess && resultDevisFacturationSettings.Data != null)
+            {
+                FacturationSettings = resultDevisFacturationSettings.Data;
+            }
+            else
+            {
+                // Same fallback as the Chorus settings: a blank object tied to this company.
+                FacturationSettings = new BCompanyFacturationSettingsToEdit { CompanyId = ItemToEdit.Id.Value };
+            }
+        }
+
+        // Raised by hand because every Displayed* value is derived from Reports, RelanceParametres
+        // or FacturationSettings.
+        OnPropertyChanged(nameof(DisplayedReport));
+        OnPropertyChanged(nameof(DisplayedReportExists));
+        OnPropertyChanged(nameof(DisplayedRelanceParametres));
+        OnPropertyChanged(nameof(DisplayedDevisFacturationSettings));
+        OnPropertyChanged(nameof(DisplayedFactureFacturationSettings));
+        RefreshReportCommandsState();
+    }
+
+    // Autres versions des chargements (fichiers, numérotations, RIB) : hors build, les versions construites sont dans CompanyEditViewModel.cs et .3.cs
 #if OTHER_VERSION
     private async Task LoadCompanyAppFilesAsync()
     {
@@ -110,85 +193,6 @@ internal partial class CompanyEditViewModel : ERPFormViewModelBase<BAppCompanyTo
             Numberings = numberings;
             OnPropertyChanged(nameof(DisplayedNumbering));
         }
-    }
-
-    private async Task LoadReportsAsync()
-    {
-        // A company without an id has no reports, reminder rules or invoicing settings loaded
-        // here; those properties keep their previous values.
-        if (ItemToEdit?.Id == null)
-            return;
-
-        // Charger the report
-        var result = await _service.CompanyReports_SearchAsync(new CompanyReportSearchRequest()
-        {
-             CompanyId = ItemToEdit?.Id
-        });
-
-        if (result.IsSuccess && result.Data != null)
-        {
-            Reports = result.Data;
-        }
-        else
-        {
-            // On failure an empty list is set, so the code below and the bindings never see null.
-            Reports = [];
-        }
-
-        // --------------------------
-        // Charger les paramètres de relance
-        var resultRelanceParams = await _service.RelanceParametres_GetAllAsync();
-
-        if (resultRelanceParams.IsSuccess && resultRelanceParams.Data != null)
-        {
-            RelanceParametres = resultRelanceParams.Data;
-        }
-        else
-        {
-            RelanceParametres = [];
-        }
-
-        if (Reports != null)
-        {
-            foreach (var report in Reports.Where(o => o.ReportType == DocumentType.InstructionsDepot || o.ReportType == DocumentType.Devis || o.ReportType == DocumentType.Facture))
-            {
-                // Fills gaps only: each quote, invoice or deposit-instruction report without a
-                // reminder rule for the same company and report type gets an empty rule with no
-                // delay, so the screen always has a row to bind to; existing rules are kept as
-                // loaded.
-                if (!RelanceParametres.Any(o => o.CompanyId == report.AppCompanyId && o.ReportType == report.ReportType))
-                {
-                    // Si rien --> créer un paramètre de relance vide
-
-                    RelanceParametres.Add(new BRelanceParametresToEdit
-                    {
-                        CompanyId = report.AppCompanyId,
-                        ReportType = report.ReportType,
-                        DelaiJours = null,
-                    });
-                }
-            }
-        }
-
-        // Charger le paramètre de facturation Devis
-        if (ItemToEdit?.Id != null)
-        {
-            var resultDevisFacturationSettings = await _service.CompanyFacturationSettings_GetAsync(ItemToEdit.Id.Value);
-
-            if (resultDevisFacturationSettings.IsSuccess && resultDevisFacturationSettings.Data != null)
-            {
-                FacturationSettings = resultDevisFacturationSettings.Data;
-            }
-        }
-
-        // Raised by hand because every Displayed* value is derived from Reports, RelanceParametres
-        // or FacturationSettings.
-        OnPropertyChanged(nameof(DisplayedReport));
-        OnPropertyChanged(nameof(DisplayedReportExists));
-        OnPropertyChanged(nameof(DisplayedRelanceParametres));
-        OnPropertyChanged(nameof(DisplayedDevisFacturationSettings));
-        OnPropertyChanged(nameof(DisplayedFactureFacturationSettings));
-        RefreshReportCommandsState();
     }
 
     private async Task LoadRibsAsync()
