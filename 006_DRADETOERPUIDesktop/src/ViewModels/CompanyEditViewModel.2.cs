@@ -331,7 +331,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         // ========== Paramètres du rapport ==========
 
         /// <summary>
-        /// Renvoie le rapport correspondant au type de document sélectionné (Devis ou Facture)
+        /// Renvoie le rapport de la société correspondant au type de document sélectionné
         /// </summary>
         public BAppCompanyReportToEdit? DisplayedReport
         {
@@ -509,6 +509,8 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 // 2. La copie locale reprend le modèle enregistré (la liste des rapports ne porte pas
                 // Report_Data) ; sans modèle enregistré, le concepteur écrit le modèle par défaut.
                 var stored = await _service.CompanyReport_GetForEditAsync(ItemToEdit.Id.Value, companyReport.ReportType);
+                if (!HandleApiResult(stored))
+                    return;
                 CompanyReportFiles.EnsureDefaultReportFile(reportPath, stored?.Data);
                 DateTime? writtenAtUtc = File.Exists(reportPath) ? File.GetLastWriteTimeUtc(reportPath) : null;
 
