@@ -71,6 +71,8 @@ public partial class ERPAccountStore :
     public override void Logout()
     {
         base.Logout();
+        // La société de la session close n'est pas celle du prochain utilisateur.
+        CurrentCompany = null;
 
         // Notify all UI bindings that user is logged out
         OnPropertyChanged(nameof(CurrentUser));
@@ -109,6 +111,29 @@ public partial class ERPAccountStore :
 
         CurrentCompany = company;
 
+    }
+
+
+    /// <summary>
+    /// Sociétés de l'utilisateur connecté : celles que la connexion donne, sinon celles de la route
+    /// du framework (Routes.CurrentUser_CompaniesSearch) ; la première devient la société courante.
+    /// </summary>
+    public async Task LoadCompaniesAsync(IERPService service)
+    {
+        if (CurrentUser.AvailableCompanies.Count == 0)
+            CurrentUser.AvailableCompanies = (await service.CurrentUser_CompaniesSearchAsync()).Data?.Items ?? [];
+        await SwitchCompanyAsync(CurrentUser.AvailableCompanies.FirstOrDefault(), service);
+    }
+
+    /// <summary>
+    /// Les droits de l'utilisateur dans la société sont lus avant qu'elle devienne la société
+    /// courante, donc avant que les écrans ne les consultent.
+    /// </summary>
+    public async Task SwitchCompanyAsync(AppCompanyToList company, IERPService service)
+    {
+        if (company != null)
+            CurrentUser.AccessRights = await service.Security_GetUserRightsAsync(CurrentUser.Id, company.Id.Value) ?? 0;
+        SwitchCompany(company);
     }
 
 

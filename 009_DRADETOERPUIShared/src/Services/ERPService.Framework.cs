@@ -57,6 +57,12 @@ namespace DRADETO.ERP.UI.Shared.Services
         public async Task<ApiResult<CompanySearchResponse?>> Companies_SearchAsync(CompanySearchRequest searchRequest, CancellationToken cancelToken = default)
             => await PostRouteAsync<CompanySearchResponse?>(Routes.CompanyController, Routes.CompaniesSearch, searchRequest, nameof(Companies_SearchAsync), cancelToken);
 
+        /// <summary>
+        /// Le serveur lit l'utilisateur dans le jeton ; le corps attendu est une UserSearchRequest.
+        /// </summary>
+        public async Task<ApiResult<CompanySearchResponse?>> CurrentUser_CompaniesSearchAsync(CancellationToken cancelToken = default)
+            => await PostRouteAsync<CompanySearchResponse?>(Routes.UserController, Routes.CurrentUser_CompaniesSearch, new UserSearchRequest(), nameof(CurrentUser_CompaniesSearchAsync), cancelToken);
+
         public async Task<ApiResult<BAppCompanyToEdit?>> Company_GetForEditAsync(int companyId)
             => MapResult<AppCompanyToEdit, BAppCompanyToEdit?>(await GetRouteAsync<AppCompanyToEdit>(Routes.CompanyController, Routes.Company_GetForEdit, new Dictionary<string, object> { [nameof(companyId)] = companyId }, $"{nameof(Company_GetForEditAsync)} (id={companyId})"));
 

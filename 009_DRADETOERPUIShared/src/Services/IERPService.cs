@@ -113,6 +113,10 @@ Task<ApiResult<ArticlesExportCsvResponse?>> Articles_ExportCsvAsync(ArticlesExpo
 
 		#region Company
 		Task<ApiResult<Fenvanex.Framework.Net.Core.Model.Service.CompanySearchResponse?>> Companies_SearchAsync(Fenvanex.Framework.Net.Core.Model.Service.CompanySearchRequest searchRequest, CancellationToken cancelToken = default);
+		/// <summary>
+		/// Get the companies of the current user
+		/// </summary>
+		Task<ApiResult<Fenvanex.Framework.Net.Core.Model.Service.CompanySearchResponse?>> CurrentUser_CompaniesSearchAsync(CancellationToken cancelToken = default);
 		Task<ApiResult<BAppCompanyToEdit?>> Company_GetForEditAsync(int companyId);
 		Task<ApiResult<int?>> Company_EditAsync(BAppCompanyToEdit company);
 		Task<ApiResult<Fenvanex.Framework.Net.Core.Model.Enums.DeleteResult?>> Company_DeleteAsync(int companyId);
