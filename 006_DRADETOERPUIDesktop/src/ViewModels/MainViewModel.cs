@@ -6,7 +6,9 @@ using DRADETO.ERP.UI.Desktop.ViewModels.Documents;
 using DRADETO.ERP.UI.Shared.Model;
 using DRADETO.ERP.UI.Shared.Services;
 using Fenvanex.Framework.Net.Core.Logging;
+using Fenvanex.Framework.Net.Core.Model.DTO;
 using Fenvanex.Framework.Net.UI.Core.Messages;
+using Fenvanex.Framework.Net.UI.Core.Services.Abstractions;
 using Fenvanex.Framework.Net.UI.Core.ViewModels;
 using Fenvanex.Framework.Net.UI.WPF.Extensions;
 using System.Windows.Media;
@@ -31,13 +33,27 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
     [ObservableProperty]
     private bool isLoggedIn;
 
-    private readonly ERPAccountStore _accountStore;
+    /// <summary>
+    /// Sociétés de l'utilisateur connecté, au choix dans la coquille.
+    /// </summary>
+    [ObservableProperty]
+    private List<AppCompanyToList> companies = [];
 
-    public MainViewModel(IAppLogger<MainViewModel> logger, ErpUIService uiService, LoginViewModelBase<BAuthenticatedUser> login, ERPAccountStore accountStore)
+    [ObservableProperty]
+    private AppCompanyToList selectedCompany;
+
+    private readonly ERPAccountStore _accountStore;
+    private readonly IERPService _erpService;
+    private readonly ISecurityService<BAuthenticatedUser> _securityService;
+
+    public MainViewModel(IAppLogger<MainViewModel> logger, ErpUIService uiService, LoginViewModelBase<BAuthenticatedUser> login, ERPAccountStore accountStore,
+        IERPService erpService, ISecurityService<BAuthenticatedUser> securityService)
         : base(logger, uiService)
     {
       Login = login;
       _accountStore = accountStore;
+      _erpService = erpService;
+      _securityService = securityService;
       Title = App.AppName;
       Subtitle = App.AppVersion;
       MenuEntries =
@@ -55,6 +71,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         Entry<UpdateViewModel>(UpdateViewModel.ViewTitle, UpdateViewModel.ViewSubtitle, UpdateViewModel.ViewGeometry),
         Entry<SettingsViewModel>(SettingsViewModel.ViewTitle, SettingsViewModel.ViewSubtitle, SettingsViewModel.ViewGeometry),
         Entry<AboutViewModel>(AboutViewModel.ViewTitle, AboutViewModel.ViewSubtitle, AboutViewModel.ViewGeometry),
+        new("Déconnexion", "Fermer la session", ErpIcons.Logout.GetGeometry(), LogoutCommand),
       ];
     }
 
@@ -72,18 +89,49 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 
     public void Receive(AuthenticationChangedMessage<BAuthenticatedUser> message)
     {
-      IsLoggedIn = message.IsLoggedIn;
+      // Tant que le mot de passe provisoire n'est pas changé, la coquille reste sur la connexion
+      // (LoginViewModel passe en mode changement de mot de passe).
+      IsLoggedIn = message.IsLoggedIn && message.User?.MustChangePassword != true;
       foreach (var entry in MenuEntries)
         entry.OpenCommand.NotifyCanExecuteChanged();
 
       if (IsLoggedIn)
-      {
-        // La société courante est la première de celles que le serveur donne à l'utilisateur.
-        _accountStore.SwitchCompany(message.User?.AvailableCompanies.FirstOrDefault());
-        MenuEntries[0].OpenCommand.Execute(null);
-      }
+        OpenSessionCommand.Execute(null);
       else
         UI.NavigateTo(Login);
     }
+
+    /// <summary>
+    /// Sociétés de l'utilisateur, la première courante avec ses droits, puis le premier écran.
+    /// </summary>
+    [RelayCommand]
+    private async Task OpenSessionAsync()
+    {
+      await _accountStore.LoadCompaniesAsync(_erpService);
+      Companies = _accountStore.CurrentUser.AvailableCompanies;
+      SelectedCompany = _accountStore.CurrentCompany;
+      MenuEntries[0].OpenCommand.Execute(null);
+    }
+
+    partial void OnSelectedCompanyChanged(AppCompanyToList value) => SwitchCompanyCommand.Execute(value);
+
+    /// <summary>
+    /// La société choisie devient courante avec les droits de l'utilisateur dans celle-ci ; les
+    /// écrans, qui les lisent à leur ouverture, repartent du premier.
+    /// </summary>
+    [RelayCommand]
+    private async Task SwitchCompanyAsync(AppCompanyToList company)
+    {
+      if (company == null || company.Id == _accountStore.CurrentCompanyId)
+        return;
+      await _accountStore.SwitchCompanyAsync(company, _erpService);
+      MenuEntries[0].OpenCommand.Execute(null);
+    }
+
+    /// <summary>
+    /// Révoque la session ; le retour à la connexion suit le message de déconnexion (Receive).
+    /// </summary>
+    [RelayCommand(CanExecute = nameof(IsLoggedIn))]
+    private Task LogoutAsync() => _securityService.LogoutAsync();
   }
 }
