@@ -85,14 +85,14 @@ namespace GongSolutions.Wpf.DragDrop
         private static void OnIsDropTargetChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             if (d is not UIElement element) return;
-            element.DragEnter -= Target_DragOver;
+            element.DragEnter -= Target_DragEnter;
             element.DragOver -= Target_DragOver;
             element.DragLeave -= Target_DragLeave;
             element.Drop -= Target_Drop;
             element.AllowDrop = (bool)e.NewValue;
             if ((bool)e.NewValue)
             {
-                element.DragEnter += Target_DragOver;
+                element.DragEnter += Target_DragEnter;
                 element.DragOver += Target_DragOver;
                 element.DragLeave += Target_DragLeave;
                 element.Drop += Target_Drop;
@@ -131,6 +131,14 @@ namespace GongSolutions.Wpf.DragDrop
             ShowAdorner(element, dropInfo);
         }
 
+        // DragEnter and Drop stay unhandled, so the target element's own DragEnter/Drop handlers (highlighting) still run.
+        private static void Target_DragEnter(object sender, DragEventArgs e)
+        {
+            var handled = e.Handled;
+            Target_DragOver(sender, e);
+            e.Handled = handled;
+        }
+
         private static void Target_DragLeave(object sender, DragEventArgs e) => RemoveAdorner();
 
         private static void Target_Drop(object sender, DragEventArgs e)
@@ -141,7 +149,6 @@ namespace GongSolutions.Wpf.DragDrop
             if (handler == null) return;
             var dropInfo = CreateDropInfo(element, e);
             handler.Drop(dropInfo);
-            e.Handled = !dropInfo.NotHandled;
         }
         #endregion
 

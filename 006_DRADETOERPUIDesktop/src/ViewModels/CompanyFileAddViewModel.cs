@@ -275,16 +275,10 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                     {
                         fileToAdd.ItemToEdit = new BCompanyAppFileToEdit();
                     }
-                    // With a single file, the default-document flags set on the form item are
-                    // copied onto the uploaded item. The multi-file branch copies only CompanyId.
+                    // The default-document flags are checked on the uploaded item itself (the
+                    // view binds each file's ItemToEdit), so only CompanyId comes from the form item.
                     if (ItemToEdit is not null)
                     {
-                        fileToAdd.ItemToEdit.IsDefaultDevis = ItemToEdit.IsDefaultDevis;
-                        fileToAdd.ItemToEdit.IsDefaultFacture = ItemToEdit.IsDefaultFacture;
-                        fileToAdd.ItemToEdit.IsDefaultAvoir = ItemToEdit.IsDefaultAvoir;
-                        fileToAdd.ItemToEdit.IsMerged = ItemToEdit.IsMerged;
-                        // The form item is null-checked just above, so CompanyId always comes from
-                        // the form item here.
                         fileToAdd.ItemToEdit.CompanyId = ItemToEdit?.CompanyId;
                     }
                     var resultAdd = await _service.CompanyAppFile_AddAsync(fileToAdd.ItemToEdit, fileToAdd.UploadedFileGUID);
