@@ -22,14 +22,18 @@ namespace DRADETO.ERP.UI.Desktop.Extensions
     }
 
     /// <summary>
-    /// Nouveau devis brouillon, sans numéro, daté du jour.
+    /// Nouveau devis brouillon, sans numéro, daté du jour, sans le fichier ni l'identifiant
+    /// d'import du devis source.
     /// </summary>
     public static void SetAsDuplicata(this BDevisToEdit devis)
     {
       devis.SetAsNew();
       devis.NumeroDevis = null;
       devis.Statut = StatutDevis.Brouillon;
+      devis.StatutDate = null;
       devis.DateDevis = DateTime.Today;
+      devis.OriginalAppFileId = null;
+      devis.FB_ID_F_DEVIS = null;
     }
   }
 }

@@ -302,6 +302,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                     if (_isDuplicate)
                     {
                         result.Data.SetAsDuplicata();
+                        result.Data.DateValidite = DateTime.Today.AddDays(_accountStore.FacturationSettings?.DevisValiditeDefautJours ?? 30);
                         _isDuplicate = false; // Reset after use
                     }
                     else if (IsReadOnlyMode)

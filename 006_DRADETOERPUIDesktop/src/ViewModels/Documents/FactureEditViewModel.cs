@@ -89,8 +89,10 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
         partial void OnSelectedRibChanged(Fenvanex.Framework.Net.Core.Model.DTO.AppCompanyRIBToList value)
         {
             // A null RIB clears the bank id, IBAN, BIC and bank name together, so the invoice
-            // never keeps bank details from an earlier choice.
-            if (ItemToEdit != null)
+            // never keeps bank details from an earlier choice. While loading (LoadRibsAsync), a
+            // null (no RIB matches the stored IBAN, or the RIB list is refilled under the combo
+            // box) keeps the invoice's stored bank details.
+            if (ItemToEdit != null && (value != null || _isInitialized))
             {
                 ItemToEdit.RibId = value?.Id;
                 ItemToEdit.Iban = value?.IBAN;
