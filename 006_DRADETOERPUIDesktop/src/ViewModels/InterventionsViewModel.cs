@@ -87,8 +87,8 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels {
                 }
             }
 
-            // On sélectionne le premier onglet.
-            SelectedTab = Tabs.First();
+            // On sélectionne le premier onglet ; sans droit sur les interventions, aucun.
+            SelectedTab = Tabs.FirstOrDefault();
         }
 
         /// <summary>
