@@ -195,6 +195,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 			base.OnItemToEditChanged();
 
 			ShowSiteCommand.NotifyCanExecuteChanged();
+			ShowDevisCommand.NotifyCanExecuteChanged();
 
 			if(ItemToEdit is not null)
 			{

@@ -165,6 +165,7 @@ internal partial class InterventionToPlanEditViewModel : ERPFormViewModelBase<BI
         base.OnItemToEditChanged();
 
         ShowSiteCommand.NotifyCanExecuteChanged();
+        ShowDevisCommand.NotifyCanExecuteChanged();
 
         // The lead shown is taken from the entity each time it is replaced, so a new entity
         // overwrites the current choice.
