@@ -1,5 +1,6 @@
 using DRADETO.ERP.Shared;
 using DRADETO.ERP.Shared.Model;
+using DRADETO.ERP.Shared.Model.Service;
 using DRADETO.ERP.UI.Desktop.Extensions;
 using DRADETO.ERP.UI.Desktop.ViewModels.Base;
 using DRADETO.ERP.UI.Desktop.Views;
@@ -55,8 +56,8 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels {
             // Every site is meant to fit on a single page, so paging never splits the list shown
             // on the map.
             PageSize = int.MaxValue;
-            // The sites come from the caller through the constructor; this list is held as given
-            // and is not filled by a search.
+            // The sites come from the caller through the constructor; the search hands them to the
+            // list (CurrentItems) beside the map.
             SitesToDisplay = sitesToDisplay;
         }
 
@@ -69,11 +70,11 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels {
         }
 
         /// <summary>
-        /// With no search backend, this returns no response; the displayed sites come only from
-        /// SitesToDisplay.
+        /// With no search backend, the response is the sites given by the caller (SitesToDisplay),
+        /// so the list and the map clicks find them in CurrentItems.
         /// </summary>
         protected override async Task<BaseSearchResponse<SiteToList>?> SearchCoreAsync(CancellationToken cancelToken) {
-            return null;
+            return new SiteSearchResponse { Items = SitesToDisplay, TotalItemsCount = SitesToDisplay?.Count ?? 0 };
         }
 
         public override void OnSelectionChanged() {

@@ -62,6 +62,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels {
                     if (apiResult.Data != null) {
                         var response = new InterventionsObservationSearchResponse();
                         response.Items = apiResult.Data;
+                        response.TotalItemsCount = apiResult.Data.Count;
                         return response;
                     }
                 }
