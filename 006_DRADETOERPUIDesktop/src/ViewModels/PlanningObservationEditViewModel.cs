@@ -84,11 +84,11 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                     if (result.Data is not null)
                     {
                         resultId = result.Data.Value;
-                        // The Id is written back before closing, so the caller reading Result gets
-                        // the saved record with its server key.
+                        // The Id is written back and the record returned: the base save keeps it
+                        // as Result and closes, so the caller reading Result gets the saved record
+                        // with its server key.
                         ItemToEdit.Id = resultId;
-                        Result = ItemToEdit;
-                        CloseAction();
+                        return ItemToEdit;
                     }
                 }
             }
