@@ -124,7 +124,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 			if (base.SelectedItem != null)
 			{
 				// Demande de confirmation à l'utilisateur
-				string message = $"Êtes-vous sûr de vouloir supprimer le contrat du type '{base.SelectedItem.TypeContrat}' ?";
+				string message = $"Êtes-vous sûr de vouloir supprimer le contrat du type '{base.SelectedItem.TypeContrat?.Nom}' ?";
 				if (await UI.ConfirmAsync<ValidationDialogView>(message, (vm) =>
 				{
 					vm.IconValidationKey = "DeleteAlertOutline";

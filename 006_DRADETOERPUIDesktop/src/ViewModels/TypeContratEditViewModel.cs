@@ -16,11 +16,17 @@ internal class TypeContratEditViewModel : ERPFormViewModelBase<BTypeContratToEdi
     /// </summary>
     public override string Title => ItemToEdit?.Id is not null and > 0 ? "Modification du type de contrat" : "Nouveau type de contrat";
     public override string IconKey => "FileOutline";
-    public override string Subtitle => ItemToEdit?.Id is not null and > 0 ? $"Modification du type {ItemToEdit?.Nom}" : "Renseignez les informations du nouveau compte bancaire";
+    public override string Subtitle => ItemToEdit?.Id is not null and > 0 ? $"Modification du type {ItemToEdit?.Nom}" : "Renseignez les informations du nouveau type de contrat";
 
     public TypeContratEditViewModel(IAppLogger logger, IDesktopUIService uiService, IERPService service, ERPAccountStore accountStore, BTypeContratToEdit instance)
         : base(logger, uiService, service, accountStore, instance)
     {
+    }
+
+    protected override async Task InitializeAsync()
+    {
+        await base.InitializeAsync();
+        await LoadEntityAsync();
     }
 
     protected override async Task<BTypeContratToEdit?> LoadEntityCoreAsync()
