@@ -93,19 +93,18 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         #region Interface implementations /Override
 
         /// <summary>
-        /// Loads KPIs before the technician list exists, so the first per-user request inside
-        /// LoadKpisAsync goes out with an empty UsersIds list; the selected-user figures only
-        /// arrive after a checkbox change triggers the debounced reload.
+        /// Loads the technician list before the KPIs, so the first per-user request inside
+        /// LoadKpisAsync already carries the preselected signed-in user.
         /// </summary>
         protected override async Task InitializeAsync()
         {
             await base.InitializeAsync();
-            await LoadKpisAsync();
 
             // Resets the list before the reload so a failed user search leaves an empty selection,
             // not stale users.
             AllUsersToSelect = new ObservableCollection<ModelBaseToSelect<AppUserToList>>();
             await LoadUsersAsync();
+            await LoadKpisAsync();
         }
 
         protected override void Cleanup()
@@ -238,8 +237,8 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                     AllUsersToSelect = new ObservableCollection<ModelBaseToSelect<AppUserToList>>();
                     foreach (var user in users.OrderBy(o => o.FullName))
                     {
-                        // The signed-in user starts preselected, so the first debounced reload
-                        // includes their own figures without a click.
+                        // The signed-in user starts preselected, so the first KPI load includes
+                        // their own figures without a click.
                         var ItemToSelect = new ModelBaseToSelect<AppUserToList>(user, user.Id == _accountStore.CurrentUser?.Id ? true : false);
                         AllUsersToSelect.Add(ItemToSelect);
                         // Any property change on the wrapper, not only IsSelected, restarts the
