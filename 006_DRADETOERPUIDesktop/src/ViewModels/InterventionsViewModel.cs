@@ -80,8 +80,9 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels {
             }
 
             if (accountStore.CurrentUser != null) {
-                // Either of the two list-all rights is enough to show the calendar tab.
-                if (accountStore.CurrentUser.HasPermission(AccessRights.Interventions_Read_All)
+                // Either of the two read rights (personal or all) is enough to show the calendar
+                // tab; without the read-all right the calendar keeps to the user's own planning.
+                if (accountStore.CurrentUser.HasPermission(AccessRights.Interventions_Read_Personnal)
                     || accountStore.CurrentUser.HasPermission(AccessRights.Interventions_Read_All)) {
                     Tabs.Add(interCalendarViewModel);
                 }
