@@ -301,7 +301,7 @@ internal partial class RelanceEditViewModel : ERPFormViewModelBase<BRelanceToEdi
 
             // DateTime.Now is read again here, so when DateEnvoi is null the date shown in the
             // email can differ slightly from the one sent with the request.
-            await MailHelper.PrepareAndOpenEmailAsync(
+            var (isSuccess, message) = await MailHelper.PrepareAndOpenEmailAsync(
                     _service,
                     pdfRes.Data.OriginalReportData,
                     SelectedReport,
@@ -309,10 +309,13 @@ internal partial class RelanceEditViewModel : ERPFormViewModelBase<BRelanceToEdi
                     Facture.NumeroDocument ?? "",
                     ItemToEdit.DateEnvoi ?? DateTime.Now,
                     site,
-                    "Votre devis [NUM_DOC]",
-                    "Veuillez trouver ci-joint votre devis du [DATE_DOC].");
+                    "Relance - Facture [NUM_DOC]",
+                    "Bonjour,\n\nVeuillez trouver ci-joint notre relance concernant la facture [NUM_DOC].\n\nCordialement,");
 
-            NotifySuccess("Email de relance préparé avec succès.");
+            if (isSuccess)
+                NotifySuccess("Email de relance préparé avec succès.");
+            else
+                NotifyError(message);
         }
         catch (Exception ex)
         {
