@@ -50,8 +50,8 @@ public partial class UpdateViewModel : ERPViewModelBase
                 });
             await Task.WhenAll(minDelayTask, checkTask);
 
-            // A null response is treated as an unreachable server rather than as up to date.
-            if (updateCheckResult is null)
+            // A null or failed check is treated as an unreachable server rather than as up to date.
+            if (updateCheckResult is null || updateCheckResult.CheckFailed)
             {
                 CurrentState = UpdateState.ServerUnreachable;
                 return;
@@ -175,13 +175,13 @@ public partial class UpdateViewModel : ERPViewModelBase
             else
             {
                 CurrentState = UpdateState.ServerUnreachable;
-                NotifyError("Erreur", "Le téléchargement a échoué.");
+                NotifyError("Le téléchargement a échoué.");
             }
         }
         catch (Exception ex)
         {
             Log.Error(ex, $"Erreur auto-update ! path={path}");
-            NotifyError("Erreur critique", ex.Message);
+            NotifyError("Erreur critique : " + ex.Message);
             CurrentState = UpdateState.ServerUnreachable;
         }
         finally
