@@ -116,11 +116,11 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 {
                     // IsBusy is only reset if the delete call returns without throwing.
                     IsBusy = true;
-                    // The list is not searched again here, so the deleted user stays shown until
-                    // the next search.
                     await _service.User_Delete(SelectedItem.Id);
                     IsBusy = false;
                     NotifyInfo("Suppression effectuée !");
+                    // The list is searched again so the deleted (or deactivated) user follows the filter.
+                    await SearchCommand.ExecuteAsync(null);
                 }
             }
         }
