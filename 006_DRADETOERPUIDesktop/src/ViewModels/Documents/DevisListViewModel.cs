@@ -334,6 +334,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
             OnPropertyChanged(nameof(SelectionTotalTTC));
             OnPropertyChanged(nameof(SelectedItemsSummary));
             OnPropertyChanged(nameof(SelectedItemsTotal));
+            OnPropertyChanged(nameof(ItemsTotal));
             OnPropertyChanged(nameof(ListTotalHT));
             OnPropertyChanged(nameof(ListTotalTTC));
         }
@@ -883,8 +884,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
         [RelayCommand(CanExecute = nameof(CanExecuteOnSelection))]
         private async Task PrepareMailAsync()
         {
-            // Requires a client and a quote number; the site id is read with a null-forgiving
-            // operator further down.
+            // Requires a client and a quote number; a quote without a site searches no site.
             if (SelectedItem is not null && SelectedItem.ClientId.HasValue && !string.IsNullOrWhiteSpace(SelectedItem.NumeroDevis))
             {
                 IsBusy = true;
@@ -894,7 +894,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
                     // failing task's exception propagates before any data is read.
                     var pdfResultTask = _service.Devis_GetMainPdfAsync(SelectedItem.Id, SelectedItem.NumeroDevis);
                     var docTask = _service.Devis_GetForEditAsync(SelectedItem.Id);
-                    var siteTask = _service.Sites_SearchByIdsAsync(new SiteSearchByIdRequest { SitesIdsToSearch = [SelectedItem.SiteId!.Value] }, CancellationToken.None);
+                    var siteTask = _service.Sites_SearchByIdsAsync(new SiteSearchByIdRequest { SitesIdsToSearch = SelectedItem.SiteId.HasValue ? [SelectedItem.SiteId.Value] : [] }, CancellationToken.None);
                     var reportParamsTask = _service.CompanyReport_GetForEditAsync(SelectedItem.CompanyId, DocumentType.Devis);
                     var clientToEditTask = _service.Client_GetForEditAsync(SelectedItem.ClientId.Value);
 
