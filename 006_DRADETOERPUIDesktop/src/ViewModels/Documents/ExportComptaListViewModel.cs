@@ -173,6 +173,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
             // every selection change.
             DownloadExportCommand.NotifyCanExecuteChanged();
             DeleteSelectionCommand.NotifyCanExecuteChanged();
+            OnPropertyChanged(nameof(SelectedItemsSummary));
         }
 
         private async Task LoadInvoicesAsync()

@@ -297,6 +297,11 @@ internal partial class FactureListViewModel : ERPListViewModelBase<FactureToList
         PrepareMailCommand.NotifyCanExecuteChanged();
         DepositToChorusCommand.NotifyCanExecuteChanged();
         UpdateChorusStatusCommand.NotifyCanExecuteChanged();
+        OpenNextRelanceCommand.NotifyCanExecuteChanged();
+        DownloadRelance1Command.NotifyCanExecuteChanged();
+        DownloadRelance2Command.NotifyCanExecuteChanged();
+        DownloadRelance3Command.NotifyCanExecuteChanged();
+        OnPropertyChanged(nameof(SelectedItemsSummary));
 
         // Selection totals are derived properties with no backing field, so the view only
         // refreshes them when told to.

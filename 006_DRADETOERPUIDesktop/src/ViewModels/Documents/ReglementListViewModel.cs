@@ -162,6 +162,7 @@ partial class ReglementListViewModel
         EditCommand.NotifyCanExecuteChanged();
         DeleteSelectionCommand.NotifyCanExecuteChanged();
         OnPropertyChanged(nameof(SelectionTotal));
+        OnPropertyChanged(nameof(SelectedItemsSummary));
     }
     #endregion
 
