@@ -290,6 +290,9 @@ namespace DRADETO.ERP.UI.Desktop
             // Appeler la méthode de base
             base.OnStartup(e);
 
+            // Le thème choisi dans les paramètres (SettingsViewModel) est rétabli au démarrage.
+            DRADETO.ERP.UI.Desktop.Extensions.ThemeExtensions.AppTheme_SetTheme(Services.GetRequiredService<ILocalConfigService<DRADETO.ERP.UI.Desktop.Configuration.ERPUserConfig>>().Get(null).IsDarkMode);
+
             // 2. Lancement Différé
             var mainViewModel = Services.GetRequiredService<MainWindow>();
             // If the window's DataContext is not a MainViewModel, no window is shown and the
