@@ -24,10 +24,10 @@ public class ReglementListViewSettings : DesktopViewSettings
     public DateTime? FiltreDateFrom { get; set; }
     public DateTime? FiltreDateTo { get; set; }
     /// <summary>
-    /// With both flags false the request asks for neither automatic nor manual payments.
+    /// Both on by default, as in ReglementSearchRequest, so a first opening lists every payment.
     /// </summary>
-    public bool ShowAutomatic { get; set; }
-    public bool ShowManual { get; set; }
+    public bool ShowAutomatic { get; set; } = true;
+    public bool ShowManual { get; set; } = true;
     public int? PageSize { get; set; }
 }
 
