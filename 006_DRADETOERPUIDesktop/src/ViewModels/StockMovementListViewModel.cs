@@ -267,7 +267,8 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 CreatedByUserId = _accountStore.CurrentUser?.Id,
                 CreatedByUserName = _accountStore.CurrentUserDisplay,
                 ReferenceDate = DateTime.Now,
-                Status = StockMovementStatus.Awaited
+                Status = StockMovementStatus.Awaited,
+                Lines = new ObservableCollection<BStockMovementLineToEdit>()
             };
 
             // On success the window broadcasts a change message, which reaches this view's handler
