@@ -136,8 +136,8 @@ internal partial class SiteEditViewModel : ERPFormViewModelBase<BSiteToEdit>
             if (ItemToEdit != null && ItemToEdit.Id.HasValue
                 && _accountStore.CurrentUser != null
                 && (_accountStore.CurrentUser.HasPermission(DRADETO.ERP.Shared.Enums.AccessRights.Devis_Read)
-                    || _accountStore.CurrentUser.HasPermission(DRADETO.ERP.Shared.Enums.AccessRights.Devis_Read)
-                    || _accountStore.CurrentUser.HasPermission(DRADETO.ERP.Shared.Enums.AccessRights.Devis_Read)))
+                    || _accountStore.CurrentUser.HasPermission(DRADETO.ERP.Shared.Enums.AccessRights.Devis_ReadSansPrix)
+                    || _accountStore.CurrentUser.HasPermission(DRADETO.ERP.Shared.Enums.AccessRights.Devis_Write)))
             {
                 return true;
             }
@@ -155,7 +155,7 @@ internal partial class SiteEditViewModel : ERPFormViewModelBase<BSiteToEdit>
             if (ItemToEdit != null && ItemToEdit.Id.HasValue
                 && _accountStore.CurrentUser != null
                 && (_accountStore.CurrentUser.HasPermission(DRADETO.ERP.Shared.Enums.AccessRights.Facture_Read)
-                    || _accountStore.CurrentUser.HasPermission(DRADETO.ERP.Shared.Enums.AccessRights.Facture_Read)))
+                    || _accountStore.CurrentUser.HasPermission(DRADETO.ERP.Shared.Enums.AccessRights.Facture_Write)))
             {
                 return true;
             }
@@ -214,6 +214,8 @@ internal partial class SiteEditViewModel : ERPFormViewModelBase<BSiteToEdit>
     {
         base.OnItemToEditChanged();
         OnPropertyChanged(nameof(HasCoordinates));
+        OnPropertyChanged(nameof(IsDevisVMVisible));
+        OnPropertyChanged(nameof(IsFacturesVMVisible));
         PrepareEmailCommand.NotifyCanExecuteChanged();
     }
 
