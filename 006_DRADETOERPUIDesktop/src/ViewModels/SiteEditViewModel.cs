@@ -228,7 +228,8 @@ internal partial class SiteEditViewModel : ERPFormViewModelBase<BSiteToEdit>
     }
 
     /// <summary>
-    /// A new site (no id or id not above zero) is returned as is; an existing one is reloaded from
+    /// A new site (no id or id not above zero) is returned as is, with an empty address when it has
+    /// none; an existing one is reloaded from
     /// the service and every child list gets its site id, or the client id for client contacts, so
     /// the tabs show that site's data.
     /// </summary>
@@ -252,6 +253,9 @@ internal partial class SiteEditViewModel : ERPFormViewModelBase<BSiteToEdit>
                 ContratsVM.SiteId = resulter.Data.Id;
                 DevisVM.SiteId = resulter.Data.Id;
                 FacturesVM.SiteId = resulter.Data.Id;
+                // A site without an address gets an empty one, so the address fields bound to it
+                // have somewhere to store what is typed.
+                resulter.Data.Adresse ??= new BAdresseToEdit { IsActive = true };
                 return resulter.Data;
             }
             else
@@ -260,6 +264,10 @@ internal partial class SiteEditViewModel : ERPFormViewModelBase<BSiteToEdit>
                 // error.
                 return null;
             }
+        }
+        if (ItemToEdit != null)
+        {
+            ItemToEdit.Adresse ??= new BAdresseToEdit { IsActive = true };
         }
         return ItemToEdit;
     }
