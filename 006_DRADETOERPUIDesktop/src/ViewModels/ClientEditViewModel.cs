@@ -92,6 +92,7 @@ internal partial class ClientEditViewModel : ERPFormViewModelBase<BClientToEdit>
     {
         base.OnItemToEditChanged();
         OnPropertyChanged(nameof(ClientTypes));
+        TryGetInfosEntrepriseCommand.NotifyCanExecuteChanged();
     }
 
     private void InitializeSuggestionProvider()
