@@ -136,8 +136,8 @@ internal partial class SiteEditViewModel : ERPFormViewModelBase<BSiteToEdit>
             if (ItemToEdit != null && ItemToEdit.Id.HasValue
                 && _accountStore.CurrentUser != null
                 && (_accountStore.CurrentUser.HasPermission(DRADETO.ERP.Shared.Enums.AccessRights.Devis_Read)
-                    || _accountStore.CurrentUser.HasPermission(DRADETO.ERP.Shared.Enums.AccessRights.Devis_Read)
-                    || _accountStore.CurrentUser.HasPermission(DRADETO.ERP.Shared.Enums.AccessRights.Devis_Read)))
+                    || _accountStore.CurrentUser.HasPermission(DRADETO.ERP.Shared.Enums.AccessRights.Devis_ReadSansPrix)
+                    || _accountStore.CurrentUser.HasPermission(DRADETO.ERP.Shared.Enums.AccessRights.Devis_Write)))
             {
                 return true;
             }
@@ -155,7 +155,7 @@ internal partial class SiteEditViewModel : ERPFormViewModelBase<BSiteToEdit>
             if (ItemToEdit != null && ItemToEdit.Id.HasValue
                 && _accountStore.CurrentUser != null
                 && (_accountStore.CurrentUser.HasPermission(DRADETO.ERP.Shared.Enums.AccessRights.Facture_Read)
-                    || _accountStore.CurrentUser.HasPermission(DRADETO.ERP.Shared.Enums.AccessRights.Facture_Read)))
+                    || _accountStore.CurrentUser.HasPermission(DRADETO.ERP.Shared.Enums.AccessRights.Facture_Write)))
             {
                 return true;
             }
@@ -214,6 +214,8 @@ internal partial class SiteEditViewModel : ERPFormViewModelBase<BSiteToEdit>
     {
         base.OnItemToEditChanged();
         OnPropertyChanged(nameof(HasCoordinates));
+        OnPropertyChanged(nameof(IsDevisVMVisible));
+        OnPropertyChanged(nameof(IsFacturesVMVisible));
         PrepareEmailCommand.NotifyCanExecuteChanged();
     }
 
@@ -226,7 +228,8 @@ internal partial class SiteEditViewModel : ERPFormViewModelBase<BSiteToEdit>
     }
 
     /// <summary>
-    /// A new site (no id or id not above zero) is returned as is; an existing one is reloaded from
+    /// A new site (no id or id not above zero) is returned as is, with an empty address when it has
+    /// none; an existing one is reloaded from
     /// the service and every child list gets its site id, or the client id for client contacts, so
     /// the tabs show that site's data.
     /// </summary>
@@ -250,6 +253,9 @@ internal partial class SiteEditViewModel : ERPFormViewModelBase<BSiteToEdit>
                 ContratsVM.SiteId = resulter.Data.Id;
                 DevisVM.SiteId = resulter.Data.Id;
                 FacturesVM.SiteId = resulter.Data.Id;
+                // A site without an address gets an empty one, so the address fields bound to it
+                // have somewhere to store what is typed.
+                resulter.Data.Adresse ??= new BAdresseToEdit { IsActive = true };
                 return resulter.Data;
             }
             else
@@ -258,6 +264,10 @@ internal partial class SiteEditViewModel : ERPFormViewModelBase<BSiteToEdit>
                 // error.
                 return null;
             }
+        }
+        if (ItemToEdit != null)
+        {
+            ItemToEdit.Adresse ??= new BAdresseToEdit { IsActive = true };
         }
         return ItemToEdit;
     }
