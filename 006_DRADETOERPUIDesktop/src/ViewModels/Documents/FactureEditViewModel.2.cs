@@ -160,8 +160,11 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
 
                 // The numbers are based on the count before insertion, so they do not reflect a
                 // mid-list insertion point.
+                // The article is set first: its setter fills price, unit and texts from the article,
+                // so the values computed above (margin price, "U" unit, caption) are set after it.
                 var newLigne = new BFactureLigneToEdit
                 {
+                    SelectedArticle = result,
                     ArticleId = result.Id,
                     FactureId = ItemToEdit?.Id,
                     NumeroLigne = Lignes.Count + 1,
@@ -178,7 +181,6 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
                     HasSubTotal = false,
                     AvancementPrct = 100m
                 };
-                newLigne.SelectedArticle = result;
                 // Each line is subscribed so that edits to it reach OnLignePropertyChanged.
                 // Removal unsubscribes the same handler.
                 newLigne.PropertyChanged += OnLignePropertyChanged;
