@@ -497,6 +497,9 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
             GenerateAndOpenCommand.NotifyCanExecuteChanged();
             PrepareMailCommand.NotifyCanExecuteChanged();
             PrintPreviewCommand.NotifyCanExecuteChanged();
+            // The quote buttons follow the source quote set by "Choisir un devis" or the load.
+            SelectDevisCommand.NotifyCanExecuteChanged();
+            ShowDevisCommand.NotifyCanExecuteChanged();
 
             // Commandes de l'onglet Entête (Client/Site)
             SelectClientCommand.NotifyCanExecuteChanged();
