@@ -22,6 +22,12 @@ internal class RibEditViewModel : ERPFormViewModelBase<BAppCompanyRIBToEdit>
     {
     }
 
+    protected override async Task InitializeAsync()
+    {
+        await base.InitializeAsync();
+        await LoadEntityAsync();
+    }
+
     protected override async Task<BAppCompanyRIBToEdit?> LoadEntityCoreAsync()
     {
         if (ItemToEdit is not null)
