@@ -193,9 +193,10 @@ namespace Fenvanex.Framework.Net.UI.WPF.Services
             };
 
             // 4. Intégration du contrat universel de fermeture
-            viewModel.CloseAction = () =>
+            bool callbacksDone = false;
+            void RunCallbacks()
             {
-                // The callbacks run before the window closes.
+                callbacksDone = true;
                 if (viewModel.Result != null)
                 {
                     onSuccess?.Invoke();
@@ -204,8 +205,15 @@ namespace Fenvanex.Framework.Net.UI.WPF.Services
                 {
                     onCancel?.Invoke();
                 }
+            }
+            viewModel.CloseAction = () =>
+            {
+                // The callbacks run before the window closes.
+                RunCallbacks();
                 window.Close();
             };
+            // Une fermeture par la fenêtre elle-même (sans le Vm) passe par le même contrat.
+            window.Closed += (s, e) => { if (!callbacksDone) RunCallbacks(); };
 
             // 5. Affichage
             window.Show();
