@@ -376,12 +376,14 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         private BTypeContratToEdit? selectedTypeContrat = null;
 
         [ObservableProperty]
+        [NotifyCanExecuteChangedFor(nameof(EditRibCommand), nameof(DeleteRibCommand))]
         private BAppCompanyRIBToEdit? selectedRib = null;
 
         /// <summary>
         /// Contient le fichier sélectionné dans la liste
         /// </summary>
         [ObservableProperty]
+        [NotifyCanExecuteChangedFor(nameof(OpenFileCommand))]
         private CompanyAppFileToList? selectedCompanyAppFile = null;
 
         /// <summary>
