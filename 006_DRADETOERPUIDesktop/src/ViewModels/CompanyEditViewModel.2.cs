@@ -591,7 +591,14 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 if (dlg.ShowDialog() != true || string.IsNullOrEmpty(dlg.FileName))
                     return;
 
-                var current = findRepportdocumentType;
+                // Without a report for the selected type yet, the import creates an active one of
+                // that type, as the designer does.
+                var current = findRepportdocumentType ?? new()
+                {
+                    AppCompanyId = ItemToEdit.Id.Value,
+                    ReportType = SelectedDocumentType!.Value,
+                    IsActive = true,
+                };
                 if (current is not null)
                 {
                     // The import goes through SetReportFile and WriteReportContentToFileAsync
