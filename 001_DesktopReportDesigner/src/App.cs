@@ -114,6 +114,7 @@ namespace Desktop.ReportDesigner
         {
             DocumentType.Facture => FactureMockProvider.GetMockData(),
             DocumentType.Devis => DevisMockProvider.GetMockData(),
+            DocumentType.DevisSansPrix => DevisMockProvider.GetMockData(),
             DocumentType.Avoir => AvoirMockProvider.GetMockData(),
             DocumentType.Relance1 => RelanceMockProvider.GetMockData(),
             DocumentType.Relance2 => RelanceMockProvider.GetMockData(),
@@ -128,6 +129,7 @@ namespace Desktop.ReportDesigner
         {
             DocumentType.Facture => CreateFactureReport((DRADETO.ERP.Shared.Model.ToPrint.FactureToPrint)GetMockDataForType(docType)),
             DocumentType.Devis => CreateDevisReport((DRADETO.ERP.Shared.Model.ToPrint.DevisToPrint)GetMockDataForType(docType)),
+            DocumentType.DevisSansPrix => CreateDevisReport((DRADETO.ERP.Shared.Model.ToPrint.DevisToPrint)GetMockDataForType(docType)),
             DocumentType.Avoir => CreateAvoirReport((DRADETO.ERP.Shared.Model.ToPrint.AvoirToPrint)GetMockDataForType(docType)),
             DocumentType.Relance1 => CreateRelanceReport((DRADETO.ERP.Shared.Model.ToPrint.RelanceToPrint)GetMockDataForType(docType)),
             DocumentType.Relance2 => CreateRelanceReport((DRADETO.ERP.Shared.Model.ToPrint.RelanceToPrint)GetMockDataForType(docType)),
