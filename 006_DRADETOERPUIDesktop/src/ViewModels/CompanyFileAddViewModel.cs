@@ -366,6 +366,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 {
                     var fileName = Path.GetFileName(fileToAdd.SelectedFilePath);
                     fileToAdd.CancelTokenSrc = new System.Threading.CancellationTokenSource();
+                    CancelUploadCommand.NotifyCanExecuteChanged();
                     try
                     {
                         ////initialiser les propriétés
@@ -422,6 +423,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                         fileToAdd.UploadState = UploadStep.Idle;
                         fileToAdd.CancelTokenSrc.Dispose();
                         fileToAdd.CancelTokenSrc = null;
+                        CancelUploadCommand.NotifyCanExecuteChanged();
                     }
                 }
             }

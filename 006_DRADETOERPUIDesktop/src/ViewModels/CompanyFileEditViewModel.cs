@@ -198,6 +198,7 @@ internal partial class CompanyFileEditViewModel : ERPFormViewModelBase<BCompanyA
         {
             string fileName = Path.GetFileName(SelectedFilePath);
             _cts = new CancellationTokenSource();
+            CancelUploadCommand.NotifyCanExecuteChanged();
             try
             {
                 // The state is set before the await so the UI shows Preparing while the upload
@@ -256,6 +257,7 @@ internal partial class CompanyFileEditViewModel : ERPFormViewModelBase<BCompanyA
                 // upload is running.
                 _cts.Dispose();
                 _cts = null;
+                CancelUploadCommand.NotifyCanExecuteChanged();
             }
         }
     }
