@@ -266,9 +266,9 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         [RelayCommand]
         private async Task DeleteTypeContratAsync(BTypeContratToEdit typeContrat)
         {
-            // An item without Id has never been stored, so there is nothing to delete on the
+            // No selection, or an item without Id (never stored): nothing to delete on the
             // service.
-            if (typeContrat.Id == null) return;
+            if (typeContrat?.Id == null) return;
 
             var confirm = await UI.ConfirmAsync<ValidationDialogView>($"Supprimer le type de contrat '{typeContrat.Nom}' ?");
             if (confirm)
