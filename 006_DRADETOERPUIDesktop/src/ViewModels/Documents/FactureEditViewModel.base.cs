@@ -191,8 +191,8 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
         #region Synchronisation des données
 
         /// <summary>
-        /// Copies the invoice lines and VAT rows into the bound collections and hooks each line for
-        /// property changes. The collection observer is detached while the lines are added and
+        /// Copies the invoice lines and VAT rows into the bound collections and hooks each line once
+        /// for property changes. The collection observer is detached while the lines are added and
         /// attached once after, so filling the list does not fire the reorder, recalc and reload
         /// chain once per line, and a reload does not hook it twice.
         /// </summary>
@@ -203,6 +203,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
             foreach (var lig in facture.Lignes)
             {
                 Lignes.Add(lig);
+                lig.PropertyChanged -= OnLignePropertyChanged;
                 lig.PropertyChanged += OnLignePropertyChanged;
             }
 
@@ -221,14 +222,15 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
         }
 
         /// <summary>
-        /// Keeps the per-line handler in step with the collection. Added lines are hooked and
-        /// removed lines are unhooked, so edits on any current line retrigger totals.
+        /// Keeps the per-line handler in step with the collection. Added lines are hooked once (the
+        /// add commands hook them too) and removed lines are unhooked, so edits on any current line
+        /// retrigger totals.
         /// </summary>
         private void OnLignesCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             if (e.NewItems != null)
             {
-                foreach (BFactureLigneToEdit item in e.NewItems) item.PropertyChanged += OnLignePropertyChanged;
+                foreach (BFactureLigneToEdit item in e.NewItems) { item.PropertyChanged -= OnLignePropertyChanged; item.PropertyChanged += OnLignePropertyChanged; }
             }
             if (e.OldItems != null)
             {
