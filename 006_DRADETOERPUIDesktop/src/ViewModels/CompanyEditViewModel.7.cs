@@ -125,9 +125,10 @@ internal partial class CompanyEditViewModel : ERPFormViewModelBase<BAppCompanyTo
             {
                 FacturationSettings = resultDevisFacturationSettings.Data;
             }
-            else
+            else if (resultDevisFacturationSettings.IsSuccess)
             {
-                // Same fallback as the Chorus settings: a blank object tied to this company.
+                // None stored yet: a blank object tied to this company (as the Chorus settings). A
+                // failed fetch sets nothing, so no blank object can be saved over the real one.
                 FacturationSettings = new BCompanyFacturationSettingsToEdit { CompanyId = ItemToEdit.Id.Value };
             }
         }
