@@ -170,8 +170,10 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                     {
                         if (result.Data.HasValue)
                         {
-                            // Leaves edit mode only when the server returned an id; on failure the
-                            // user stays in edit mode with the entered values.
+                            // Leaves edit mode only when the server returned an id, kept so the next
+                            // save updates this numbering; on failure the user stays in edit mode
+                            // with the entered values.
+                            DisplayedNumbering.Id = result.Data;
                             IsEditingNumbering = false;
                         }
                     }

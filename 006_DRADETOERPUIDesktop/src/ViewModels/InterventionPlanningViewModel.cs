@@ -108,7 +108,6 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             await base.InitializeAsync();
             await LoadUsersAsync();
             await LoadDataAsync();
-            await LoadUnplannedInterventionsAsync();
         }
 
         /// <summary>
@@ -128,7 +127,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         }
 
         /// <summary>
-        /// Charge les interventions planifiées et les observations des semaines affichées.
+        /// Charge les interventions planifiées et les observations des semaines affichées, puis les interventions à planifier.
         /// </summary>
         [RelayCommand]
         private async Task LoadDataAsync()
@@ -162,6 +161,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                     _allPlanningObservations = observations.Data?.Observations;
 
                 RefreshPlanning();
+                await LoadUnplannedInterventionsAsync();
             }
             catch (Exception ex)
             {

@@ -649,6 +649,9 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
                 var result = await this.UI.ShowDialogAsync<DevisSelectView, DevisToList>(viewModel);
                 if(result != null)
                 {
+                    // The lines on screen (added or deleted since the load) are taken first, so
+                    // the quote's follow them.
+                    ItemToEdit.Lignes = Lignes.ToList();
                     var devisResult = await _service.Devis_GetForEditAsync(result.Id);
                     if(devisResult != null && devisResult.IsSuccess && devisResult.Data != null)
                     {

@@ -178,11 +178,12 @@ internal partial class FactureEditViewModel : ERPFormViewModelBase<BFactureToEdi
             UpdateSelectedClientName();
 
             // Addresses are filled only for an unsaved invoice, from the preset client and site,
-            // without asking; SelectedSiteChangedAsync fills the billing address only when the
-            // client left none, so it runs after the client's.
+            // without asking; a billing address already given (an invoice made from a quote) is
+            // kept. SelectedSiteChangedAsync fills the billing address only when the client left
+            // none, so it runs after the client's.
             if (!brandNewFacture.Id.HasValue)
             {
-                if (brandNewFacture.ClientId.HasValue)
+                if (brandNewFacture.ClientId.HasValue && !brandNewFacture.AdresseId.HasValue)
                 {
                     var clientRes = await _service.Clients_SearchAsync(new ClientSearchRequest { CompanyId = _accountStore?.CurrentCompanyId, ClientIdsToSearch = new List<int> { brandNewFacture.ClientId.Value } }, default);
                     // An empty search result leaves the addresses untouched rather than failing.

@@ -228,13 +228,13 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
         /// </summary>
         private void OnLignesCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            if (e.NewItems != null)
-            {
-                foreach (BFactureLigneToEdit item in e.NewItems) { item.PropertyChanged -= OnLignePropertyChanged; item.PropertyChanged += OnLignePropertyChanged; }
-            }
             if (e.OldItems != null)
             {
                 foreach (BFactureLigneToEdit item in e.OldItems) item.PropertyChanged -= OnLignePropertyChanged;
+            }
+            if (e.NewItems != null)
+            {
+                foreach (BFactureLigneToEdit item in e.NewItems) { item.PropertyChanged -= OnLignePropertyChanged; item.PropertyChanged += OnLignePropertyChanged; }
             }
 
             // Order matters: lines are reordered first, then totals are recomputed (which also
