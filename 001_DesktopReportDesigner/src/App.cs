@@ -400,7 +400,8 @@ namespace Desktop.ReportDesigner
                 WordWrap = multiline
             };
 
-            if (binding)
+            // Un champ seul est lié par expression ; un texte mêlant libellé et champs passe par les champs incorporés.
+            if (binding && textOrExpr.StartsWith("[") && textOrExpr.EndsWith("]") && textOrExpr.IndexOf('[', 1) < 0)
                 label.ExpressionBindings.Add(new DevExpress.XtraReports.UI.ExpressionBinding("BeforePrint", "Text", textOrExpr));
             else
                 label.Text = textOrExpr;
