@@ -49,8 +49,8 @@ namespace Fenvanex.Framework.Net.UI.WPF.Controls.Editors
                 {
                     // Setting Value runs ValueChanged, which reformats Text through DisplayValue
                     // before the lines below run.
-                    Value = InputValueTest();
-                    if (Value != null) { DisplayValue(); }
+                    TimeSpan? newValue = InputValueTest();
+                    if (newValue != null) { Value = newValue; DisplayValue(); }
                     else { Text = _inputValue; }
                     // _inputValue keeps the last accepted text, and Escape or a failed parse
                     // restores it.
