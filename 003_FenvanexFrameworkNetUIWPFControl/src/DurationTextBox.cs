@@ -57,6 +57,7 @@ namespace Fenvanex.Framework.Net.UI.WPF.Controls.Editors
                     _inputValue = Text;
                 }
                 catch { Text = _inputValue; }
+                _valueChanged = false;
                 return true;
             }
             return false;

@@ -70,6 +70,7 @@ namespace Fenvanex.Framework.Net.UI.WPF.Controls.Editors
                     _inputValue = Text;
                 }
                 catch { Text = _inputValue; }
+                _valueChanged = false;
                 // True even after a rollback, so callers may raise ValueModified with an unchanged
                 // value.
                 return true;
@@ -176,10 +177,10 @@ namespace Fenvanex.Framework.Net.UI.WPF.Controls.Editors
             if (e.Key == Key.Enter || e.Key == Key.Space)
             {
                 _validationTimer.Stop();
-                // _inputValue is updated before validating, so Escape after Enter brings back the
+                // _inputValue is updated after validating, so Escape after Enter brings back the
                 // committed text.
-                _inputValue = Text;
                 if (Validation()) { ValueModified?.Invoke(this, Value); }
+                _inputValue = Text;
                 e.Handled = true;
             }
             else if (e.Key == Key.Escape)
