@@ -281,7 +281,7 @@ public class TimeTextBox : TextBox
                 switch (SelectionStart)
                 {
                     case 0:
-                        Text = "_" + Text[1..];
+                        Text = "_" + (Text.Length > 0 ? Text[1..] : "");
                         SelectionStart = 1;
                         break;
                     case 1:
@@ -291,11 +291,11 @@ public class TimeTextBox : TextBox
                     case 2:
                         // With the caret right before the colon, the first minute digit is blanked
                         // and the caret skips over the colon.
-                        Text = (Text[..3]+ "_" + Text[4]);
+                        Text = (Text[..3]+ "_" + (Text.Length > 4 ? Text[4].ToString() : ""));
                         SelectionStart = 4;
                         break;
                     case 3:
-                        Text = (Text[..3] + "_" + Text[4]);
+                        Text = (Text[..3] + "_" + (Text.Length > 4 ? Text[4].ToString() : ""));
                         SelectionStart = 4;
                         break;
                     case 4:
@@ -388,7 +388,7 @@ public class TimeTextBox : TextBox
                     SelectionStart = 1;
                     break;
                 case 4:
-                    Text = (Text[..3]+ "_" + Text[4]);
+                    Text = (Text[..3]+ "_" + (Text.Length > 4 ? Text[4].ToString() : ""));
                     SelectionStart = 2;
                     break;
                 case 5:
