@@ -48,10 +48,11 @@ namespace Fenvanex.Framework.Net.UI.WPF.Behaviors
 				// this property in XAML is then already in place to serve as the base. The
 				// implicit application style is used when the column has none.
 				var currentHeaderStyle = column.HeaderStyle
-				?? Application.Current.TryFindResource(typeof(DataGridColumnHeader)) as Style;
+				?? Application.Current.TryFindResource(typeof(DataGridColumnHeader)) as Style
+				?? new Style(typeof(DataGridColumnHeader));
 
-				// With neither an explicit nor an implicit header style, the header is left
-				// unchanged.
+				// With neither an explicit nor an implicit header style, an empty style serves
+				// as the base.
 				if (currentHeaderStyle is not null)
 				{
 					// A derived style is assigned because a style that is in use is sealed and
