@@ -58,6 +58,13 @@ namespace Fenvanex.Framework.Net.UI.WPF.Behaviors
 				? ListSortDirection.Descending
 				: ListSortDirection.Ascending;
 
+			// 他の列の矢印を消す
+			foreach (var other in dataGrid.Columns)
+			{
+				if (other != column)
+					other.SortDirection = null;
+			}
+
 			// 現在列のソート方向を更新（ヘッダ矢印表示）
 			column.SortDirection = direction;
 
