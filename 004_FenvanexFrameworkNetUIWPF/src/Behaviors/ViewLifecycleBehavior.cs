@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 using System.Windows.Input;
 using CommunityToolkit.Mvvm.Input;
@@ -29,11 +30,13 @@ namespace Fenvanex.Framework.Net.UI.WPF.Behaviors
 			{
 				// The command is read when the event fires, so a binding updated after attachment
 				// is used.
-				window.ContentRendered += (s, ev) => ExecuteCommand(GetInitializeCommand(fe));
+				window.ContentRendered -= OnWindowContentRendered;
+				window.ContentRendered += OnWindowContentRendered;
 			}
 			else
 			{
-				fe.Loaded += (s, ev) => ExecuteCommand(GetInitializeCommand(fe));
+				fe.Loaded -= OnElementLoaded;
+				fe.Loaded += OnElementLoaded;
 			}
     }
 
@@ -52,8 +55,18 @@ namespace Fenvanex.Framework.Net.UI.WPF.Behaviors
 		{
 			if (d is not FrameworkElement fe) return;
 			// The command is read at unload time, and a null command at that point does nothing.
-			fe.Unloaded += (s, args) => ExecuteCommand(GetUnloadCommand(fe));
+			fe.Unloaded -= OnElementUnloaded;
+			fe.Unloaded += OnElementUnloaded;
 		}
+
+		private static void OnWindowContentRendered(object sender, EventArgs e)
+			=> ExecuteCommand(GetInitializeCommand((DependencyObject)sender));
+
+		private static void OnElementLoaded(object sender, RoutedEventArgs e)
+			=> ExecuteCommand(GetInitializeCommand((DependencyObject)sender));
+
+		private static void OnElementUnloaded(object sender, RoutedEventArgs e)
+			=> ExecuteCommand(GetUnloadCommand((DependencyObject)sender));
 
 		/// <summary>
 		/// async void means the caller does not wait. An exception from ExecuteAsync is raised on
