@@ -22,11 +22,11 @@ namespace Fenvanex.Framework.Net.UI.WPF.Controls
 			DependencyProperty.Register(nameof(TitlePlacement), typeof(TitlePlacementType), typeof(ColorPickerPopup), new PropertyMetadata(TitlePlacementType.Left));
 
 		public static readonly DependencyProperty IsDropDownOpenProperty =
-			DependencyProperty.Register(nameof(IsDropDownOpen), typeof(bool), typeof(ColorPickerPopup), new PropertyMetadata(false));
+			DependencyProperty.Register(nameof(IsDropDownOpen), typeof(bool), typeof(ColorPickerPopup), new PropertyMetadata(false, OnIsDropDownOpenChanged));
 
 		/// <summary>
 		/// Kept in step with SelectedHexColor both ways, so binding either one is enough to read or
-		/// set the colour.
+		/// set the colour. Brush changes made while the drop-down is open reach the hex value only on confirm.
 		/// </summary>
 		public static readonly DependencyProperty SelectedBrushProperty =
 			DependencyProperty.Register(nameof(SelectedBrush), typeof(System.Windows.Media.SolidColorBrush), typeof(ColorPickerPopup),
@@ -84,10 +84,22 @@ namespace Fenvanex.Framework.Net.UI.WPF.Controls
 			if (d is ColorPickerPopup draftColorPicker)
 			{
 				// Set while the other property is being derived; returning here stops brush -> hex
-				// -> brush ping-pong.
-				if (draftColorPicker._isInternalChange) return;
+				// -> brush ping-pong. While the drop-down is open the brush is a draft that Confirmed
+				// commits or Canceled reverts.
+				if (draftColorPicker._isInternalChange || draftColorPicker.IsDropDownOpen) return;
 				draftColorPicker._isInternalChange = true;
 				draftColorPicker.SelectedHexColor = draftColorPicker.SelectedBrush.ToHexa(true);
+				draftColorPicker._isInternalChange = false;
+			}
+		}
+
+		private static void OnIsDropDownOpenChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+		{
+			// Closing without Confirmed (click outside, toggle button) drops the draft, as Canceled does.
+			if (d is ColorPickerPopup draftColorPicker && !(bool)e.NewValue)
+			{
+				draftColorPicker._isInternalChange = true;
+				draftColorPicker.SelectedBrush = draftColorPicker.SelectedHexColor.ToSolidColorBrush();
 				draftColorPicker._isInternalChange = false;
 			}
 		}
