@@ -66,9 +66,7 @@ namespace Fenvanex.Framework.Net.UI.WPF.Controls
 			/// skip change to FlowDocument
 			if (control._isUpdating) return;
 
-			if (e.NewValue != null)
-				if (e.NewValue is string value)
-					control.LoadRtfIntoEditor(value);
+			control.LoadRtfIntoEditor(e.NewValue as string);
 		}
 			
 		/// <summary>
@@ -103,6 +101,8 @@ namespace Fenvanex.Framework.Net.UI.WPF.Controls
 			{
 				_isUpdating = false;
 			}
+
+			PlainContent = new TextRange(rtbEditor.Document.ContentStart, rtbEditor.Document.ContentEnd).Text.TrimEnd('\r', '\n');
 		}
 			
 		/// <summary>
