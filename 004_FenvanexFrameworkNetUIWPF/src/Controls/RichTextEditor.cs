@@ -52,6 +52,7 @@ namespace Fenvanex.Framework.Net.UI.WPF.Controls
         private Dictionary<string, FontFamily>? _fontFamilyCache;
 
         private bool _isSelectionUpdatePending;
+        private string? _displayedFontSizeText;
 
         #endregion Caches & Helpers
 
@@ -786,6 +787,11 @@ namespace Fenvanex.Framework.Net.UI.WPF.Controls
                 return;
             }
 
+            if (cmbFontSize.Text == _displayedFontSizeText)
+            {
+                return;
+            }
+
             if (TryParseSize(cmbFontSize.Text, out var points))
             {
                 ApplyFontSize(points);
@@ -861,6 +867,7 @@ namespace Fenvanex.Framework.Net.UI.WPF.Controls
                 // points; for example 16 DIP × 72/96 = 12 pt.
                 double sizePoints = sizeDip * DipToPoints;
                 cmbFontSize.Text = sizePoints > 0 ? System.Math.Round(sizePoints).ToString(CultureInfo.InvariantCulture) : string.Empty;
+                _displayedFontSizeText = cmbFontSize.Text;
 
                 if (btnBold != null)
                 {
@@ -945,7 +952,7 @@ namespace Fenvanex.Framework.Net.UI.WPF.Controls
                     var c = scb.Color;
                     // The colour is written as #AARRGGBB, the same format the property's change
                     // callback parses; opaque red gives "#FFFF0000".
-                    SelectionHexForegroundColor = $"#{c.A:X2}{c.R:X2}{c.G:X2}{c.B:X2}";
+                    SetCurrentValue(SelectionHexForegroundColorProperty, $"#{c.A:X2}{c.R:X2}{c.G:X2}{c.B:X2}");
                 }
             }
             catch (Exception) { }
