@@ -84,7 +84,7 @@ public class OutlookMailMessageService : IMailMessageService
         // 1. Configuration de l'expéditeur local
         var sender = new Sender("", "");
 
-        using var message = new Email(sender, subject);
+        using var message = new Email(sender, subject, true);
         message.BodyHtml = bodyHtml;
 
         // 2. Ajout des destinataires
