@@ -306,7 +306,7 @@ UPDATE app_user_group
             #endregion sql generation (when needed) and execution
 
             // handle company memberships
-            var currentMemberships = (from i in await GetCompanyMembershipsCore(false, true, false, userGroup.Id) where i.CreatedDate != null select i).AsList();
+            var currentMemberships = (from i in await GetCompanyMembershipsCore(false, true, false, userGroupId: userGroup.Id) where i.CreatedDate != null select i).AsList();
             (from j in userGroup.UserGroupMemberships where j.IsInGroup && !currentMemberships.Any(cm => cm.CompanyId == j.CompanyId && cm.UserId == j.User.Id) select j).ToList().ForEach(c => c.User = null);
             var candidates = (from t in (await GetCompanyMembershipsCore(false, false, true)) where userGroup.UserGroupMemberships != null select t).ToList();
             candidates.ForEach(cm => UpdateCompanyMembershipsForUserGroup(userGroup, cm));
@@ -431,7 +431,7 @@ UPDATE app_file
                     user.HasDefaultPassword = "1";
                 }
 
-                if (user.IsLocked == 1 && (password == user.TemporaryPasswordHash || Host.SecurityInstance.VerifyPasswordCookie(password, user.TemporaryPasswordHash, (string)Host.Data["SignInUser"]!)))
+                if (user.IsLocked == 1 && Host.SecurityInstance.VerifyPasswordCookie(password, user.TemporaryPasswordHash, (string)Host.Data["SignInUser"]!))
                 {
                     user.TemporaryPasswordIsActive = "1";
                 }
