@@ -67,7 +67,7 @@ INSERT INTO app_user_group (name, description, access_rights, is_active)
             userGroup.Description,
             userGroup.AccessRights,
             userGroup.IsActive
-        }, null, "UserGroup_Edit");
+        }, transaction, "UserGroup_Edit");
     }
     else
     {
@@ -86,7 +86,7 @@ UPDATE app_user_group
             userGroup.Description,
             userGroup.AccessRights,
             userGroup.IsActive
-        }, null, "UserGroup_Edit");
+        }, transaction, "UserGroup_Edit");
     }
     // Membership sync runs only once the group has an id, whether it came from the insert or was
     // already set.
@@ -119,7 +119,7 @@ INSERT INTO app_company_membership(company_id, user_group_id, user_id)
                     CompanyId = membershipToAdd.CompanyId,
                     UserGroupId = userGroup.Id,
                     UserId = membershipToAdd.User.Id
-                }, null, "UserGroup_Edit");
+                }, transaction, "UserGroup_Edit");
             }
         }
         // Every stored row whose company and user pair is not checked in the incoming list is
@@ -141,7 +141,7 @@ DELETE FROM app_company_membership
                     CompanyId = membershipToRemove.CompanyId,
                     UserGroupId = userGroup.Id,
                     UserId = membershipToRemove.UserId
-                }, null, "UserGroup_Edit");
+                }, transaction, "UserGroup_Edit");
             }
         }
     }

@@ -182,6 +182,7 @@ INSERT INTO app_user (first_name, last_name, email, primary_hex_color, security_
                     user.LoginFailedAttempts,
                     user.MustChangePassword
                 },
+                transaction,
                 member: "User_Edit"
             );
         }
@@ -220,6 +221,7 @@ UPDATE app_user
                     user.LoginFailedAttempts,
                     user.MustChangePassword
                 },
+                transaction,
                 member: "User_Edit"
             );
         }
@@ -267,6 +269,7 @@ INSERT INTO app_company_membership(company_id, user_group_id, user_id)
                             UserGroupId = mte.UserGroup.Id,
                             UserId = user.Id
                         },
+                        transaction,
                         member: "User_Edit"
                     );
                 }
@@ -298,6 +301,7 @@ DELETE FROM app_company_membership
                             UserGroupId = mtd.UserGroupId,
                             UserId = user.Id
                         },
+                        transaction,
                         member: "User_Edit"
                     );
                 }
