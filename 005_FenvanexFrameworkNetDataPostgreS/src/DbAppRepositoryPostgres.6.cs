@@ -174,8 +174,11 @@ SELECT CM.*
     {
         UserGroupId = userGroupId
     }, transaction, "UserGroup_GetForEdit");
+    if (transaction is not null) await usergroup_task;
     var companies_task = QueryAsync<int>(sqlCompanies, new { }, transaction, "UserGroup_GetForEdit");
+    if (transaction is not null) await companies_task;
     var users_task = QueryAsync<AppUserToList>(sqlUsers, new { }, transaction, "UserGroup_GetForEdit");
+    if (transaction is not null) await users_task;
     var memberships_task = QueryAsync<CompanyMembershipComplexResult>(sqlMemberships, new
     {
         UserGroupId = userGroupId

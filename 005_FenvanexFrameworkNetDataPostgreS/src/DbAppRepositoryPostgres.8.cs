@@ -29,20 +29,23 @@ SELECT U.id, U.first_name, U.last_name, U.email, U.primary_hex_color, U.security
   WHERE U.id=@UserId
 ";
         var tUser = QueryFirstOrDefaultAsync<AppUserToEdit>(sqlUser, new { UserId = userId }, transaction, "User_GetForEdit", true, true);
+        if (transaction is not null) await tUser;
 
         string sqlCompanies = @"
 SELECT C.id
   FROM app_company C
 ";
-        // The four queries are started before any is awaited and run concurrently; nothing here
-        // orders them relative to one another.
+        // Without a transaction the four queries are started before any is awaited and run concurrently;
+        // nothing here orders them relative to one another. With a transaction they run one after another.
         var tCompanies = QueryAsync<int>(sqlCompanies, new { }, transaction, "User_GetForEdit", true, true);
+        if (transaction is not null) await tCompanies;
 
         string sqlGroups = @"
 SELECT UG.*
   FROM app_user_group UG
 ";
         var tGroups = QueryAsync<AppUserGroupToList>(sqlGroups, new { }, transaction, "User_GetForEdit", true, true);
+        if (transaction is not null) await tGroups;
 
         string sqlMemberships = @"
 SELECT CM.*
