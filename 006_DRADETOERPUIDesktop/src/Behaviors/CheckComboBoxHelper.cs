@@ -73,7 +73,9 @@ public static class CheckComboBoxHelper
         {
             if ((bool)e.NewValue)
             {
+                checkComboBox.Loaded -= CheckComboBox_Loaded;
                 checkComboBox.Loaded += CheckComboBox_Loaded;
+                checkComboBox.Unloaded -= CheckComboBox_Unloaded;
                 checkComboBox.Unloaded += CheckComboBox_Unloaded; // Clean up events
 
                 // Listen for property changes on ItemsSource
@@ -216,19 +218,25 @@ public static class CheckComboBoxHelper
     {
         if (sender is CheckComboBox checkComboBox)
         {
+            if (GetSelectedItemsBindingFix(checkComboBox) && checkComboBox.GetValue(CollectionChangedHandlerProperty) == null)
+            {
+                OnSelectedItemsBindingFixChanged(checkComboBox, new DependencyPropertyChangedEventArgs(SelectedItemsBindingFixProperty, false, true));
+                return;
+            }
             SynchronizeSelection(checkComboBox);
         }
     }
 
     /// <summary>
-    /// CleanUpEvents also removes the Loaded handler, so the wiring returns only when
-    /// SelectedItemsBindingFix is set to true again.
+    /// CleanUpEvents removes the wiring; the Loaded handler is attached again so the wiring
+    /// returns when the control is loaded again.
     /// </summary>
     private static void CheckComboBox_Unloaded(object sender, RoutedEventArgs e)
     {
         if (sender is CheckComboBox checkComboBox)
         {
             CleanUpEvents(checkComboBox);
+            checkComboBox.Loaded += CheckComboBox_Loaded;
         }
     }
 
