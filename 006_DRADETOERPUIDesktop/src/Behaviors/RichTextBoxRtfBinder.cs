@@ -23,7 +23,22 @@ public static class RichTextBoxRtfBinder
             new FrameworkPropertyMetadata(
                 default(string), 
                 FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, 
-                OnRtfSourceChanged));
+                OnRtfSourceChanged,
+                CoerceRtfSource));
+
+    /// <summary>
+    /// Runs whenever the value is set, even if it equals the default, so the handler is attached
+    /// for sources that start as null.
+    /// </summary>
+    private static object CoerceRtfSource(DependencyObject d, object baseValue)
+    {
+        if (d is RichTextBox rtb && !GetIsUpdating(rtb))
+        {
+            rtb.TextChanged -= Rtb_TextChanged;
+            rtb.TextChanged += Rtb_TextChanged;
+        }
+        return baseValue;
+    }
 
     public static void SetRtfSource(DependencyObject element, string value)
     {
@@ -92,9 +107,8 @@ public static class RichTextBoxRtfBinder
                 }
             }
 
-            // Unsubscribing first keeps exactly one handler attached. Edits flow back only after
-            // the source has changed at least once, because this is the only place the handler is
-            // attached.
+            // Unsubscribing first keeps exactly one handler attached. The coerce callback also
+            // attaches it, so edits flow back even when the source never changes.
             rtb.TextChanged -= Rtb_TextChanged;
             rtb.TextChanged += Rtb_TextChanged;
         }
