@@ -54,10 +54,7 @@ public partial class RichTextDisplay : UserControl
         // reloaded from its own output and the caret is not reset.
         if (myControl._isUpdating) return;
 
-        if (e.NewValue is string rtf)
-        {
-            myControl.LoadRtfIntoEditor(rtf);
-        }
+        myControl.LoadRtfIntoEditor(e.NewValue as string);
     }
 
     /// <summary>
@@ -93,6 +90,7 @@ public partial class RichTextDisplay : UserControl
         finally
         {
             _isUpdating = false;
+            PlainContent = new TextRange(rtbEditor.Document.ContentStart, rtbEditor.Document.ContentEnd).Text.TrimEnd('\r', '\n');
         }
     }
 
