@@ -85,8 +85,15 @@ namespace DRADETO.ERP.UI.Desktop.Extensions
       if (pdfFile != null)
       {
         // Préparation du fichier temporaire
-        tempPdfPath = Path.Combine(Path.GetTempPath(), $"{documentNumber}.pdf");
-        await File.WriteAllBytesAsync(tempPdfPath, pdfFile);
+        try
+        {
+          tempPdfPath = Path.Combine(Path.GetTempPath(), $"{documentNumber}.pdf");
+          await File.WriteAllBytesAsync(tempPdfPath, pdfFile);
+        }
+        catch (Exception ex)
+        {
+          return (false, "Erreur lors de la préparation du fichier PDF : " + ex.Message);
+        }
       }
 
       var attachments = new List<string>();
