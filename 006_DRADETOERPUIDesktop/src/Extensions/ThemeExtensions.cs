@@ -15,13 +15,16 @@ namespace DRADETO.ERP.UI.Desktop.Extensions
     {
         public static AppThemeVariant CurrentVariant { get; private set; }
 
+        private static Color? _baseColor;
+
         /// <summary>
-        /// With no custom colour, brushes are rebuilt only when light/dark actually changes,
-        /// reusing the current PrimaryColor resource; otherwise only the theme mode and
-        /// CurrentVariant change.
+        /// With no custom colour, brushes are rebuilt only when light/dark or the variant actually
+        /// changes, reusing the last base colour (or the current PrimaryColor resource); otherwise
+        /// only the theme mode and CurrentVariant change.
         /// </summary>
         public static void AppTheme_SetTheme(bool isDark, Color? customColor = null, AppThemeVariant variant = AppThemeVariant.SoftSlate)
         {
+            var oldVariant = CurrentVariant;
             CurrentVariant = variant;
             // Must be read before ApplicationTheme is assigned below, or the change check always
             // sees the new value.
@@ -34,11 +37,11 @@ namespace DRADETO.ERP.UI.Desktop.Extensions
             {
                 AppTheme_ApplyVariantBrushes(customColor.Value, isDark, variant);
             } 
-            else if (oldDark != targetTheme)
+            else if (oldDark != targetTheme || oldVariant != variant)
             {
-                // In dark mode PrimaryColor holds the lightened variant, so switching back reuses
-                // that lightened colour as the new base.
-                if (Application.Current.Resources["PrimaryColor"] is Color mid)
+                // In dark mode PrimaryColor holds the lightened variant, so the last base colour is
+                // reused when known.
+                if ((_baseColor ?? Application.Current.Resources["PrimaryColor"] as Color?) is Color mid)
                 {
                     AppTheme_ApplyVariantBrushes(mid, isDark, variant);
                 }
@@ -67,6 +70,7 @@ namespace DRADETO.ERP.UI.Desktop.Extensions
         private static void AppTheme_ApplyVariantBrushes(Color mid, bool isDark, AppThemeVariant variant)
         {
             var res = Application.Current.Resources;
+            _baseColor = mid;
             var lightVariant = mid;
 
             if (isDark)
