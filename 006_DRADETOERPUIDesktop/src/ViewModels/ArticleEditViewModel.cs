@@ -303,7 +303,10 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             {
                 var apiResult = await _service.Article_GetForEditAsync(this.ItemToEdit.Id.Value);
 
-                if (apiResult?.Data is not null && HandleApiResult(apiResult))
+                if (apiResult is not null && !HandleApiResult(apiResult))
+                    return null;
+
+                if (apiResult?.Data is not null)
                 {
                     result = apiResult.Data;
 
