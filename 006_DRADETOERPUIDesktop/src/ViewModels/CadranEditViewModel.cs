@@ -170,7 +170,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             if (ItemToEdit != null && ItemToEdit.Id != null)
             {
                 var result = await _service.Cadran_GetForEditAsync(ItemToEdit.Id.Value);
-                if (result != null && result.Data != null && HandleApiResult(result))
+                if (result != null && HandleApiResult(result) && result.Data != null)
                 {
                     // The Id is cleared after loading but the file link above keeps the source Id,
                     // so the copy lists the source files.
