@@ -53,12 +53,13 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                         {
                             await _service.CompanyChorusSettings_EditAsync(ChorusSettings.ToModel());
                         }
-                        // FacturX settings are saved only inside the Chorus branch, so they are
-                        // skipped when ChorusSettings is null.
-                        if (FactureXSetttings is not null)
-                        {
-                            await _service.CompanyFacturXSettings_EditAsync(FactureXSetttings.ToModel());
-                        }
+                    }
+                    // FacturX settings are saved independently of the Chorus settings, with the
+                    // company id from the save result.
+                    if (FactureXSetttings is not null)
+                    {
+                        FactureXSetttings.CompanyId = result.Data.Value;
+                        await _service.CompanyFacturXSettings_EditAsync(FactureXSetttings.ToModel());
                     }
                     // Returning null from this method means the save did not produce an id.
                     return result.Data.Value;
