@@ -205,12 +205,12 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 
         /// <summary>
         /// When the project end-date extension flag is set, only a non-blank Prefix is required,
-        /// and validation errors are ignored. SelectedDocumentNumberingSettings must not be null,
-        /// or this throws.
+        /// and validation errors are ignored. A null SelectedDocumentNumberingSettings makes this
+        /// return false.
         /// </summary>
         public bool CanSaveNumbering() => TempObject.InvoicingProjectExtendEndDateOnNumberingChanged
-                                        ? !string.IsNullOrWhiteSpace(TempObject.SelectedDocumentNumberingSettings!.Prefix)
-                                        : !TempObject.SelectedDocumentNumberingSettings!.HasErrors &&
+                                        ? !string.IsNullOrWhiteSpace(TempObject.SelectedDocumentNumberingSettings?.Prefix)
+                                        : TempObject.SelectedDocumentNumberingSettings?.HasErrors == false &&
                                             !TempObject.InvoicingSettingsMaskType.HasErrors &&
                                             !TempObject.InvoicingSettingsEndOfYearPolicy.HasErrors;
 
@@ -936,7 +936,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             TempObject.CompanyAppFileExplorer.Files ??= [];
 
             // The new placeholder file is inserted at the root, not inside a folder, so the
-            // name-based folder lookup in DeleteCompanyAppFileAsync cannot find it. It has an
+            // folder lookup in DeleteCompanyAppFileAsync cannot find it. It has an
             // empty body and a .txt extension.
             TempObject.CompanyAppFileExplorer.Files.Insert(0, new FileExplorer()
             {
@@ -970,9 +970,9 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             if (CompanyAppFileTempActivity?.Id == selected.Id)
                 CompanyAppFileTempActivity = null;
 
-            // This matches the folder by Name against the file's CategoryCode. The drop and open
-            // paths match CategoryCode against CategoryCode instead.
-            var folder = TempObject.CompanyAppFileExplorer.Files?.FirstOrDefault(f => f.IsDirectory && f.Name == selected.CategoryCode);
+            // This matches the folder by CategoryCode against the file's CategoryCode, as the drop
+            // and open paths do.
+            var folder = TempObject.CompanyAppFileExplorer.Files?.FirstOrDefault(f => f.IsDirectory && f.CategoryCode == selected.CategoryCode);
 
             // IsLoading is set by hand here because this method has no finally block. Every early
             // return must clear it.
