@@ -88,7 +88,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 
         public RelayCommand<TextBox> InsertChampSiteCPCommand => new RelayCommand<TextBox>((TextBox tbx) =>
         {
-            this.InsertText(tbx, "[SITE_NOM]");
+            this.InsertText(tbx, "[SITE_CODEPOSTAL]");
         });
 
         protected override void OnItemToEditPropertyChanged(PropertyChangedEventArgs e)
