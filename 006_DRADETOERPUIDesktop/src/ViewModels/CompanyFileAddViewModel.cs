@@ -241,11 +241,12 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         protected override bool CanSave()
         {
 
-            // The whole && chain is the ternary condition. Saving needs at least one file, and
-            // every file must hold an uploaded GUID. An empty or null collection gives false.
-            return base.CanSave() && FilesToAdd is not null && FilesToAdd.Any()
-                ? !(FilesToAdd.Any(o => string.IsNullOrEmpty(o.UploadedFileGUID)))
-                : false;
+            // An existing item (with an Id) can be saved without files. Otherwise saving needs at
+            // least one uploaded file, and every file still selected must hold an uploaded GUID. An
+            // empty or null collection gives false.
+            return base.CanSave() && (ItemToEdit?.Id.HasValue == true || (FilesToAdd is not null && FilesToAdd.Any(o => !string.IsNullOrEmpty(o.UploadedFileGUID))
+                ? !(FilesToAdd.Any(o => !string.IsNullOrWhiteSpace(o.SelectedFilePath) && string.IsNullOrEmpty(o.UploadedFileGUID)))
+                : false));
         }
 
 
@@ -350,6 +351,10 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         private void ClearSelectedFile(FileToAdd fileToAdd)
         {
             fileToAdd.SelectedFilePath = null;
+            fileToAdd.UploadedFileGUID = null!;
+            fileToAdd.ItemToEdit = null!;
+            fileToAdd.UploadSuccess = false;
+            SaveCommand.NotifyCanExecuteChanged();
         }
 
         /// <summary>
