@@ -17,6 +17,7 @@ using Fenvanex.Framework.Net.UI.WPF.ViewModels;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using System.Windows;
+using System.Runtime.CompilerServices;
 using Fenvanex.Framework.Net.UI.WPF.Services;
 
 namespace DRADETO.ERP.UI.Desktop.ViewModels;
@@ -77,6 +78,8 @@ internal partial class DevisEditViewModel : ERPFormViewModelBase<BDevisToEdit>
         }
     }
 
+    private readonly ConditionalWeakTable<BDevisLigneToEdit, string> _lastAutoLevelTexts = new();
+
     /// <summary>
     /// Numbers each line from its LineLevel, e.g. levels 0,1,1,0 give "1", "1.1", "1.2", "2".
     /// Levels are clamped to 0..9 to fit the fixed ten-slot arrays.
@@ -115,9 +118,10 @@ internal partial class DevisEditViewModel : ERPFormViewModelBase<BDevisToEdit>
             int currentCounter = counters[level] + 1;
             string defaultText = prefix + currentCounter.ToString();
 
-            // An empty text or one equal to the computed default counts as not overridden, so a
-            // line whose text happens to match keeps following later renumbering.
-            if (string.IsNullOrEmpty(l.LineLevelText) || l.LineLevelText == defaultText)
+            // An empty text, one equal to the computed default, or one equal to the text last
+            // assigned here counts as not overridden, so the line keeps following renumbering.
+            if (string.IsNullOrEmpty(l.LineLevelText) || l.LineLevelText == defaultText
+                || (_lastAutoLevelTexts.TryGetValue(l, out var lastAutoText) && l.LineLevelText == lastAutoText))
             {
                 l.IsLineLevelTextOverridden = false;
             }
@@ -135,6 +139,7 @@ internal partial class DevisEditViewModel : ERPFormViewModelBase<BDevisToEdit>
             else
             {
                 l.LineLevelText = defaultText;
+                _lastAutoLevelTexts.AddOrUpdate(l, defaultText);
                 lastTextAtLevel[level] = defaultText;
                 // Only default-numbered lines move the counter forward.
                 counters[level] = currentCounter;
