@@ -53,7 +53,7 @@ internal partial class DevisEditViewModel : ERPFormViewModelBase<BDevisToEdit>
 
                 BClientAdresseToEdit? currentAdresse = null;
                 if (ItemToEdit.AdresseId_Contractant.HasValue && client.Adresses != null)
-                    currentAdresse = client.Adresses.Where(o => o.Id == ItemToEdit.AdresseId_Contractant).First();
+                    currentAdresse = client.Adresses.Where(o => o.Id == ItemToEdit.AdresseId_Contractant).FirstOrDefault();
                 // A stored address id takes precedence. Defaults and the picker are only consulted
                 // when no address was resolved from it.
                 if (currentAdresse == null && client.Adresses?.Any() == true)
@@ -68,8 +68,9 @@ internal partial class DevisEditViewModel : ERPFormViewModelBase<BDevisToEdit>
                     {
                         // The picker is offered only when no default applies and the client has
                         // more than one address.
-                        AdresseSelectViewModel viewModel = ActivatorUtilities.CreateInstance<AdresseSelectViewModel>(App.CurrentApp!.Services, client.Adresses);
-                        await UI.ShowDialogAsync<AdresseSelectView, BAdresseToEdit>(viewModel);
+                        AdresseSelectViewModel viewModel = ActivatorUtilities.CreateInstance<AdresseSelectViewModel>(App.CurrentApp!.Services, client.Adresses.Select(o => o.Adresse).ToList());
+                        BAdresseToEdit? chosenAddr = await UI.ShowDialogAsync<AdresseSelectView, BAdresseToEdit>(viewModel);
+                        currentAdresse = chosenAddr is null ? null : client.Adresses.FirstOrDefault(o => o.Adresse == chosenAddr);
                     }
                 }
 
@@ -114,7 +115,7 @@ internal partial class DevisEditViewModel : ERPFormViewModelBase<BDevisToEdit>
 
                 BClientAdresseToEdit? currentAdresse = null;
                 if (ItemToEdit.AdresseId_Facture.HasValue && (client?.Adresses != null))
-                    currentAdresse = client.Adresses.Where(o => o.Id == ItemToEdit.AdresseId_Facture).First();
+                    currentAdresse = client.Adresses.Where(o => o.Id == ItemToEdit.AdresseId_Facture).FirstOrDefault();
                 if ((currentAdresse == null) && (client?.Adresses?.Any() == true))
                 {
                     // A default applies only when exactly one address is flagged. With zero or
@@ -125,8 +126,9 @@ internal partial class DevisEditViewModel : ERPFormViewModelBase<BDevisToEdit>
                         currentAdresse = client.Adresses.First();
                     else
                     {
-                        AdresseSelectViewModel viewModel = ActivatorUtilities.CreateInstance<AdresseSelectViewModel>(App.CurrentApp!.Services, client.Adresses);
-                        await UI.ShowDialogAsync<AdresseSelectView, BAdresseToEdit>(viewModel);
+                        AdresseSelectViewModel viewModel = ActivatorUtilities.CreateInstance<AdresseSelectViewModel>(App.CurrentApp!.Services, client.Adresses.Select(o => o.Adresse).ToList());
+                        BAdresseToEdit? chosenAddr = await UI.ShowDialogAsync<AdresseSelectView, BAdresseToEdit>(viewModel);
+                        currentAdresse = chosenAddr is null ? null : client.Adresses.FirstOrDefault(o => o.Adresse == chosenAddr);
                     }
                 }
 
