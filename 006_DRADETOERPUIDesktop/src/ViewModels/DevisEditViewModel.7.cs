@@ -51,6 +51,8 @@ internal partial class DevisEditViewModel : ERPFormViewModelBase<BDevisToEdit>
 		// The flag is raised before the first await, so a change that arrives while the lookup or
 		// a dialog is pending is ignored.
 		_isSelectingAdresse = true;
+		try
+		{
 
 		BClientAdresseToEdit? selectedAdresse = null;
 
@@ -84,8 +86,9 @@ internal partial class DevisEditViewModel : ERPFormViewModelBase<BDevisToEdit>
 				}
 				else
 				{
-					var adresseSelectViewModel = ActivatorUtilities.CreateInstance<AdresseSelectViewModel>(App.CurrentApp!.Services, listAdresses);
-					await UI.ShowDialogAsync<AdresseSelectView, BAdresseToEdit>(adresseSelectViewModel);
+					var adresseSelectViewModel = ActivatorUtilities.CreateInstance<AdresseSelectViewModel>(App.CurrentApp!.Services, listAdresses.Select(o => o.Adresse).ToList());
+					BAdresseToEdit? chosenAddr = await UI.ShowDialogAsync<AdresseSelectView, BAdresseToEdit>(adresseSelectViewModel);
+					selectedAdresse = chosenAddr is null ? null : listAdresses.FirstOrDefault(o => o.Adresse == chosenAddr);
 				}
 			}
 		}
@@ -134,8 +137,9 @@ internal partial class DevisEditViewModel : ERPFormViewModelBase<BDevisToEdit>
 						}
 						else
 						{
-							var adresseSelectViewModel = ActivatorUtilities.CreateInstance<AdresseSelectViewModel>(App.CurrentApp!.Services, listAdresses);
-							await UI.ShowDialogAsync<AdresseSelectView, BAdresseToEdit>(adresseSelectViewModel);
+							var adresseSelectViewModel = ActivatorUtilities.CreateInstance<AdresseSelectViewModel>(App.CurrentApp!.Services, listAdresses.Select(o => o.Adresse).ToList());
+							BAdresseToEdit? chosenAddr = await UI.ShowDialogAsync<AdresseSelectView, BAdresseToEdit>(adresseSelectViewModel);
+							selectedFactureAdresse = chosenAddr is null ? null : listAdresses.FirstOrDefault(o => o.Adresse == chosenAddr);
 						}
 					}
 				}
@@ -183,8 +187,9 @@ internal partial class DevisEditViewModel : ERPFormViewModelBase<BDevisToEdit>
 						}
 						else
 						{
-							var adresseSelectViewModel = ActivatorUtilities.CreateInstance<AdresseSelectViewModel>(App.CurrentApp!.Services, listAdresses);
-							await UI.ShowDialogAsync<AdresseSelectView, BAdresseToEdit>(adresseSelectViewModel);
+							var adresseSelectViewModel = ActivatorUtilities.CreateInstance<AdresseSelectViewModel>(App.CurrentApp!.Services, listAdresses.Select(o => o.Adresse).ToList());
+							BAdresseToEdit? chosenAddr = await UI.ShowDialogAsync<AdresseSelectView, BAdresseToEdit>(adresseSelectViewModel);
+							selectedContractantAdresse = chosenAddr is null ? null : listAdresses.FirstOrDefault(o => o.Adresse == chosenAddr);
 						}
 					}
 				}
@@ -218,9 +223,13 @@ internal partial class DevisEditViewModel : ERPFormViewModelBase<BDevisToEdit>
 		RefreshCommandsState();
 		await LoadSelectedClientAsync(ItemToEdit);
 		UpdateSelectedClientName();
+		}
+		finally
+		{
 		// The flag is cleared last, after the refresh, so changes raised during the reload are
 		// also ignored.
 		_isSelectingAdresse = false;
+		}
 	}
 
 }
