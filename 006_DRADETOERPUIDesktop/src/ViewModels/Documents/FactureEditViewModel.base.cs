@@ -284,6 +284,9 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
             }
         }
 
+        // Dernier numéro généré pour chaque ligne
+        private readonly Dictionary<BFactureLigneToEdit, string> _generatedLevelTexts = new();
+
         /// <summary>
         /// Rebuilds the outline numbering of every line in list order, for example "1", "1.1",
         /// "1.2", "2". Each level 0 to 9 has its own counter. A counter restarts at zero whenever a
@@ -332,7 +335,8 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
                 string generatedText = parentPrefix + curr.ToString();
 
                 // Mise à jour de LineLevelText et IsLineLevelTextOverridden
-                if (string.IsNullOrEmpty(ligne.LineLevelText) || ligne.LineLevelText == generatedText)
+                if (string.IsNullOrEmpty(ligne.LineLevelText) || ligne.LineLevelText == generatedText
+                    || (_generatedLevelTexts.TryGetValue(ligne, out string? previousText) && ligne.LineLevelText == previousText))
                 {
                     ligne.IsLineLevelTextOverridden = false;
                 }
@@ -351,6 +355,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
                 }
                 else
                 {
+                    _generatedLevelTexts[ligne] = generatedText;
                     ligne.LineLevelText = generatedText;
                     currentNumbers[level] = generatedText;
                     // The counter is advanced only for generated numbers.
