@@ -577,7 +577,7 @@ internal partial class FactureListViewModel : ERPListViewModelBase<FactureToList
     {
         // Only an invoice that is not fully paid is settled; credit notes and invoices already
         // paid in full are skipped.
-        if (SelectedItem != null && !SelectedItem.IsCredit && SelectedItem.Reglement_MontantTotal < SelectedItem.TotalTTC)
+        if (SelectedItem != null && !SelectedItem.IsCredit && SelectedItem.Reglement_MontantTotal.GetValueOrDefault() < SelectedItem.TotalTTC)
         {
             var newItem = new BReglementToEdit()
             {
