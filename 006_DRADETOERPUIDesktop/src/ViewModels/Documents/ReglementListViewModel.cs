@@ -190,17 +190,18 @@ partial class ReglementListViewModel
 [RelayCommand(CanExecute = nameof(CanDeleteSelection))]
     private async Task DeleteSelectionAsync()
     {
-        if (SelectedItem == null) return;
+        var item = SelectedItem;
+        if (item == null) return;
         var ok = await UI.ConfirmAsync<ValidationDialogView>(
-            $"Supprimer le règlement de {SelectedItem.Amount:C2} du {SelectedItem.DateReglement:d} ?",
+            $"Supprimer le règlement de {item.Amount:C2} du {item.DateReglement:d} ?",
             vm => { vm.IconValidationKey = "DeleteAlertOutline"; vm.LabelForValidation = "Supprimer !"; }
         );
         if (!ok) return;
 
         IsBusy = true;
-        // The selected item is read again after the confirmation await, so the id deleted is the
-        // one selected at that moment.
-        var result = await _service.Reglement_DeleteAsync(SelectedItem.Id);
+        // The item captured before the confirmation is the one deleted, whatever the selection is
+        // now.
+        var result = await _service.Reglement_DeleteAsync(item.Id);
         IsBusy = false;
         // On failure nothing is reported here and the list is left unchanged.
         if (result?.IsSuccess == true)
