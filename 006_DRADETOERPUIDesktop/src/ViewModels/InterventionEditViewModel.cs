@@ -571,9 +571,10 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 					if(ItemToEdit.Site.Client_Id.HasValue)
 					{
 						int companyId = _accountStore.CurrentCompany?.Id ?? 1;
-						// The client result is passed to the mail helper without a check, so its
-						// Data may be null when the call fails.
+						// A failed client lookup is reported; the mail still opens, without a
+						// recipient (MailHelper accepts a null client, as the other mail commands do).
 						var clientResult = await _service.Client_GetForEditAsync(ItemToEdit.Site.Client_Id.Value);
+						HandleApiResult(clientResult);
 
 						var result = await _service.Intervention_PrintAsync(ItemToEdit, companyId);
 
