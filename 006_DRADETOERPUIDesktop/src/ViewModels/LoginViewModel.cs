@@ -241,6 +241,10 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                     // of retyping it.
                     await PerformDirectLoginAsync(Username, NewPassword);
                 }
+                else
+                {
+                    NotifyError("Erreur lors du changement de mot de passe !");
+                }
             }
             catch (Exception ex)
             {
