@@ -106,7 +106,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                             ArticleCode            = l.ArticleCode,
                             QuantityOrdered        = l.QuantityOrdered,
                             QuantityAlreadyReceived = l.QuantityReceived,
-                            QtyToReceive           = l.QuantityOrdered - l.QuantityReceived,
+                            QtyToReceive           = Math.Max(0, l.QuantityOrdered - l.QuantityReceived),
                         })
                     );
                     return result.Data;
@@ -152,7 +152,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 
             // Compared against the remainder, not the ordered quantity: with 10 ordered and 4
             // received, at most 6 can be entered.
-            if (ReceiptItems.Any(i => i.QtyToReceive > i.QuantityRemaining))
+            if (ReceiptItems.Any(i => i.QtyToReceive > 0 && i.QtyToReceive > i.QuantityRemaining))
             {
                 NotifyError("La quantité à réceptionner ne peut pas dépasser le reliquat attendu.");
                 return null;
