@@ -24,6 +24,7 @@ using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using HandyControl.Controls;
 using Microsoft.Extensions.DependencyInjection;
+using static Fenvanex.Framework.Net.Core.Model.Enums;
 
 namespace DRADETO.ERP.UI.Desktop.ViewModels
 {
@@ -116,9 +117,16 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 {
                     // IsBusy is only reset if the delete call returns without throwing.
                     IsBusy = true;
-                    await _service.User_Delete(SelectedItem.Id);
+                    var deleteResult = await _service.User_Delete(SelectedItem.Id);
                     IsBusy = false;
-                    NotifyInfo("Suppression effectuée !");
+                    // A 200 can still carry Failed or NotFound (repository User_Delete).
+                    if (HandleApiResult(deleteResult))
+                    {
+                        if (deleteResult.Data is DeleteResult.Deleted or DeleteResult.Deactivated)
+                            NotifyInfo("Suppression effectuée !");
+                        else
+                            NotifyError("La suppression a échoué.");
+                    }
                     // The list is searched again so the deleted (or deactivated) user follows the filter.
                     await SearchCommand.ExecuteAsync(null);
                 }
