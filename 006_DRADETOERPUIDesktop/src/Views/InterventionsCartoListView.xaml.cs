@@ -196,11 +196,11 @@ namespace DRADETO.ERP.UI.Desktop.Views
                 string centerLon = null;
                 // With no located site the centre stays null, and so does the page's setView call.
                 // When markers exist, fitBounds or setView below replaces this view.
-                if (sitesToDisplay != null)
+                if (sitesToDisplay != null && sitesToDisplay.Count > 0)
                 {
                     var center = GetCenter(sitesToDisplay);
-                    // GetCenter throws ArgumentException on an empty list; the outer catch then
-                    // drops the update and leaves the old page on screen.
+                    // GetCenter throws ArgumentException on an empty list, so it is only called
+                    // when at least one located site exists.
                     if (center != null)
                     {
                         centerLat = center.Item1.ToString(CultureInfo.InvariantCulture);
