@@ -107,8 +107,8 @@ namespace DRADETO.ERP.UI.Desktop.Views
                 {
                     foreach (var site in currentSites)
                     {
-                        var siteName = System.Web.HttpUtility.JavaScriptStringEncode(System.Net.WebUtility.HtmlEncode(site.Nom_Site ?? "Site"));
-                        var clientName = System.Web.HttpUtility.JavaScriptStringEncode(System.Net.WebUtility.HtmlEncode(site.NomClient ?? ""));
+                        var siteName = System.Net.WebUtility.HtmlEncode(site.Nom_Site ?? "Site");
+                        var clientName = System.Net.WebUtility.HtmlEncode(site.NomClient ?? "");
                         var pLat = site.Latitude.Value.ToString(System.Globalization.CultureInfo.InvariantCulture);
                         var pLng = site.Longitude.Value.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
@@ -214,7 +214,7 @@ namespace DRADETO.ERP.UI.Desktop.Views
                         sb.AppendLine($@"
                         var m = L.marker([{pLat}, {pLng}], {{icon: {finalIconVar}}})
                             .addTo(map)
-                            .bindPopup('{siteAlerts}');
+                            .bindPopup('{System.Web.HttpUtility.JavaScriptStringEncode(siteAlerts)}');
                         markers.push(m.getLatLng());
                     ");
                     }
