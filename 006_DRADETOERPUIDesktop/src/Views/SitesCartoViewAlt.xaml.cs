@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Text;
@@ -16,6 +17,7 @@ namespace DRADETO.ERP.UI.Desktop.Views
     public partial class SitesCartoViewAlt : UserControl
     {
         private bool _isMapInitialized = false;
+        private Task? _mapInitTask;
         private SitesCartoViewModel? _viewModel;
         private bool _isUpdatingSelectionFromMap = false;
 
@@ -173,17 +175,13 @@ namespace DRADETO.ERP.UI.Desktop.Views
                 // subscription would handle every click twice.
                 if (!_isMapInitialized)
                 {
-                    var options = new CoreWebView2EnvironmentOptions
-                    {
-                        AdditionalBrowserArguments = "--user-agent=\"DRADETO-ERP-DesktopApp/1.0\""
-                    };
+                    if (_mapInitTask == null || _mapInitTask.IsFaulted)
+                        _mapInitTask = InitializeMapAsync();
+                    await _mapInitTask;
 
-                    var environment = await CoreWebView2Environment.CreateAsync(null, null, options);
-                    await MapWebView.EnsureCoreWebView2Async(environment);
-
-                    MapWebView.WebMessageReceived += OnMapWebMessageReceived;
-
-                    _isMapInitialized = true;
+                    sitesWithCoordinates = _viewModel.CurrentItems?
+                        .Where(s => s.Latitude.HasValue && s.Longitude.HasValue)
+                        .ToList();
                 }
 
                 // Both central-point coordinates must be set; a null here throws, and the catch
@@ -420,6 +418,21 @@ namespace DRADETO.ERP.UI.Desktop.Views
             {
                 // Ignore map initialization and rendering errors
             }
+        }
+
+        private async Task InitializeMapAsync()
+        {
+            var options = new CoreWebView2EnvironmentOptions
+            {
+                AdditionalBrowserArguments = "--user-agent=\"DRADETO-ERP-DesktopApp/1.0\""
+            };
+
+            var environment = await CoreWebView2Environment.CreateAsync(null, null, options);
+            await MapWebView.EnsureCoreWebView2Async(environment);
+
+            MapWebView.WebMessageReceived += OnMapWebMessageReceived;
+
+            _isMapInitialized = true;
         }
 
         /// <summary>
