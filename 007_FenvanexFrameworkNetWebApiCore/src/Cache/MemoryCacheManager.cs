@@ -44,7 +44,7 @@ namespace Fenvanex.Framework.Net.WebApi.Core.Cache
 
         public void Add(string key, object data, TimeSpan? expiry = null)
         {
-            // Null values are never stored, which is why GetOrAdd treats a null read as a miss.
+            // Null values are never stored, so GetOrAdd never finds a cached null.
             if (data == null || !IsActivated)
                 return;
 
@@ -75,11 +75,9 @@ namespace Fenvanex.Framework.Net.WebApi.Core.Cache
 
         public T GetOrAdd<T>(string key, Func<T> factory, TimeSpan? expiry = null)
         {
-            // Fast path without the lock; a value type's default is not null, so for value types
-            // the cached or default result is returned without calling the factory.
-            var value = Get<T>(key);
-
-            if (value != null)
+            // Fast path without the lock; a hit is decided by the entry being present, so value
+            // types are handled the same as reference types.
+            if (IsActivated && _cache.TryGetValue<T>(key, out T value))
                 return value;
 
             var semaphore = GetLock(key);
@@ -89,9 +87,7 @@ namespace Fenvanex.Framework.Net.WebApi.Core.Cache
             {
                 // Checked again under the lock so a caller that waited does not run the factory a
                 // second time after another caller filled the entry.
-                value = Get<T>(key);
-
-                if (value != null)
+                if (IsActivated && _cache.TryGetValue<T>(key, out value))
                     return value;
 
                 // A null result is returned but not cached, so the next call runs the factory
@@ -111,9 +107,7 @@ namespace Fenvanex.Framework.Net.WebApi.Core.Cache
 
         public async Task<T> GetOrAddAsync<T>(string key, Func<Task<T>> factory, TimeSpan? expiry = null)
         {
-            var value = Get<T>(key);
-
-            if (value != null)
+            if (IsActivated && _cache.TryGetValue<T>(key, out T value))
                 return value;
 
             var semaphore = GetLock(key);
@@ -121,9 +115,7 @@ namespace Fenvanex.Framework.Net.WebApi.Core.Cache
 
             try
             {
-                value = Get<T>(key);
-
-                if (value != null)
+                if (IsActivated && _cache.TryGetValue<T>(key, out value))
                     return value;
 
                 // The lock is held across the await, so concurrent callers for the same key queue
