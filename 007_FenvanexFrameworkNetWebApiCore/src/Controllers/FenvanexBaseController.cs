@@ -34,10 +34,11 @@ namespace Fenvanex.Framework.Net.WebApi.Core.Controllers
 
         protected virtual ActionResult HandleExceptionInController(Exception ex)
         {
+            _logger.Error(ex, ex.Message);
             return StatusCode(StatusCodes.Status500InternalServerError,
                 new
                 {
-                    Message = ex.Message
+                    Message = "An internal server error occurred."
                 });
         }
 

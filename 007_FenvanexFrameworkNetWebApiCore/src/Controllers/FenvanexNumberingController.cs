@@ -48,7 +48,7 @@ namespace Fenvanex.Framework.Net.WebApi.Core.Controllers
             }
             catch (Exception ex)
             {
-                return StatusCode(500, new ErrorMessage(ex.Message));
+                return HandleExceptionInController(ex);
             }
         }
 

@@ -86,8 +86,7 @@ namespace Fenvanex.Framework.Net.WebApi.Core.Controllers
             }
             catch (Exception ex)
             {
-                return StatusCode(StatusCodes.Status500InternalServerError,
-                    new { Message = ex.Message });
+                return HandleExceptionInController(ex);
             }
         }
 
