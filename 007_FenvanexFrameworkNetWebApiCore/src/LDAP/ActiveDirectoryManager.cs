@@ -79,14 +79,14 @@ public class ActiveDirectoryManager : ILdapManager
     }
     /// <summary>
     /// Binds with the process's default credentials, because the user's own bind has just failed.
-    /// Matches on userPrincipalName only, so a bare sAMAccountName finds nothing and returns null.
+    /// Matches on sAMAccountName or userPrincipalName, and returns null when nothing is found.
     /// </summary>
     public string SearchUserSidInLdap(string userName)
     {
         using var directoryEntry = new DirectoryEntry(_ldapServer);
         using var directorySearcher = new DirectorySearcher(directoryEntry)
         {
-            Filter = $"(&(objectCategory=person)(objectClass=user)(userPrincipalName={EscapeLdapFilterValue(userName)}))"
+            Filter = $"(&(objectCategory=person)(objectClass=user)(|(sAMAccountName={EscapeLdapFilterValue(userName)})(userPrincipalName={EscapeLdapFilterValue(userName)})))"
         };
         directorySearcher.PropertiesToLoad.Add("objectSid");
 
