@@ -119,7 +119,9 @@ public class AppFileService<TAuthenticatedUser, TSettings>
             using (var sourceStream = new FileStream(tempFilePath, FileMode.Create, FileAccess.Write, FileShare.None, 81920, true))
             {
                 // Si les paramètres de déchiffrement de transit sont fournis, on configure le pipe
-                Stream writerTarget = sourceStream;
+                // Chaîne d'écriture : Flux reçu -> Déchiffrement de transit éventuel -> Hash -> Fichier temporaire
+                using var md5ToSourceStream = new CryptoStream(sourceStream, md5, CryptoStreamMode.Write);
+                Stream writerTarget = md5ToSourceStream;
                 CryptoStream? transitDecryptStream = null;
 
                 // All three transit values must be present; if any one is missing, the bytes are
@@ -130,20 +132,18 @@ public class AppFileService<TAuthenticatedUser, TSettings>
                     var decryptedKeyBytes = RSAHelper.Decrypt<byte[]>(rsa, encryptedAesKey);
                     var ivBytes = Convert.FromBase64String(aesIV);
 
-                    transitDecryptStream = new CryptoStream(sourceStream, aes.CreateDecryptor(decryptedKeyBytes, ivBytes), CryptoStreamMode.Write);
+                    transitDecryptStream = new CryptoStream(md5ToSourceStream, aes.CreateDecryptor(decryptedKeyBytes, ivBytes), CryptoStreamMode.Write);
                     writerTarget = transitDecryptStream;
                 }
 
-                // Chaîne d'écriture : Flux reçu -> Hash -> Déchiffrement de transit éventuel -> Fichier temporaire
-                using var md5ToSourceStream = new CryptoStream(writerTarget, md5, CryptoStreamMode.Write);
-                await inputStream.CopyToAsync(md5ToSourceStream);
-                // Finishing the hash stream first pushes the remaining bytes into the decryptor
-                // before its own final block is flushed.
-                await md5ToSourceStream.FlushFinalBlockAsync();
+                await inputStream.CopyToAsync(writerTarget);
+                // Finishing the decryptor first pushes the remaining plain bytes into the hash
+                // stream before its own final block is flushed.
+                if (transitDecryptStream != null) await transitDecryptStream.FlushFinalBlockAsync();
 
                 // The check avoids flushing twice when finishing the outer stream has already
                 // flushed the inner one.
-                if (transitDecryptStream != null && !transitDecryptStream.HasFlushedFinalBlock) await transitDecryptStream.FlushFinalBlockAsync();
+                if (!md5ToSourceStream.HasFlushedFinalBlock) await md5ToSourceStream.FlushFinalBlockAsync();
             }
 
             string tempFileHash = Hasher.GetHashAsString(md5.Hash!);
