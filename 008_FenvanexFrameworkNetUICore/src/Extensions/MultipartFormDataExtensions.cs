@@ -18,7 +18,7 @@ namespace Fenvanex.Framework.Net.UI.Core.Extensions
             {
                 bool b => b.ToString().ToLower(),
                 DateTime dt => dt.ToString("o"), // ISO 8601
-                _ => value.ToString() ?? string.Empty
+                _ => System.Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture) ?? string.Empty
             };
 
             formData.Add(new StringContent(stringValue), name);
