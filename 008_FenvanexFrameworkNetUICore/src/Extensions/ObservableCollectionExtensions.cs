@@ -18,9 +18,10 @@ namespace Fenvanex.Framework.Net.UI.Core.Extensions
             for (int i = 0; i < sorted.Count; i++)
             {
                 var item = sorted[i];
-                // IndexOf returns the first equal item, so with duplicate values it can pick an
-                // item already placed; each pass costs O(n), making the sort O(n²).
-                int oldIndex = collection.IndexOf(item);
+                // The search starts at i so items already placed are never picked again; each
+                // pass costs O(n), making the sort O(n²).
+                int oldIndex = i;
+                while (!EqualityComparer<T>.Default.Equals(collection[oldIndex], item)) oldIndex++;
 
                 if (oldIndex != i)
                 {
