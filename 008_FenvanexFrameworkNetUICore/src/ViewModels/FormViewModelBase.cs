@@ -59,10 +59,13 @@ namespace Fenvanex.Framework.Net.UI.Core.ViewModels
                 oldItem.PropertyChanged -= ItemToEdit_PropertyChanged;
             if (newValue is INotifyPropertyChanged newItem)
                 newItem.PropertyChanged += ItemToEdit_PropertyChanged;
-            OnPropertyChanged(nameof(CanEditLinkedItems));
         }
 
-        partial void OnItemToEditChanged(TEntity? value) => OnItemToEditChanged();
+        partial void OnItemToEditChanged(TEntity? value)
+        {
+            OnPropertyChanged(nameof(CanEditLinkedItems));
+            OnItemToEditChanged();
+        }
 
         private void ItemToEdit_PropertyChanged(object? sender, PropertyChangedEventArgs e)
         {
@@ -97,6 +100,7 @@ namespace Fenvanex.Framework.Net.UI.Core.ViewModels
         {
             CancelCommand.NotifyCanExecuteChanged();
             SaveCommand.NotifyCanExecuteChanged();
+            SaveAndStayCommand.NotifyCanExecuteChanged();
         }
 
         protected virtual bool CanCancel() => !IsBusy;
@@ -155,8 +159,9 @@ namespace Fenvanex.Framework.Net.UI.Core.ViewModels
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                Log.Error(ex, null);
                 Result = null;
             }
             finally
