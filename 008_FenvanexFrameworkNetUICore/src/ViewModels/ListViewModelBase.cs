@@ -72,7 +72,7 @@ namespace Fenvanex.Framework.Net.UI.Core.ViewModels
         protected async void TriggerDebouncedSearch()
         {
             // Cancelling here only stops a pending delay. A search that is already running uses
-            // the command's own token and keeps going.
+            // the command's own token and is cancelled once the delay has elapsed.
             _searchCts?.Cancel();
             _searchCts = new CancellationTokenSource();
             var token = _searchCts.Token;
@@ -81,7 +81,17 @@ namespace Fenvanex.Framework.Net.UI.Core.ViewModels
             {
                 await Task.Delay(SearchDelayMilliseconds, _searchCts.Token);
                 // By default the async command reports CanExecute false while a search is running,
-                // so a trigger that lands during a search is dropped.
+                // so a running search is cancelled and awaited before the new one starts.
+                while (SearchCommand.IsRunning)
+                {
+                    SearchCommand.Cancel();
+                    try
+                    {
+                        if (SearchCommand.ExecutionTask != null) await SearchCommand.ExecutionTask;
+                    }
+                    catch (Exception) { }
+                    token.ThrowIfCancellationRequested();
+                }
                 if (SearchCommand.CanExecute(null))
                 {
                     await SearchCommand.ExecuteAsync(null);
