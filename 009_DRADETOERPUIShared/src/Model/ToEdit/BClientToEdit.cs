@@ -191,12 +191,16 @@ namespace DRADETO.ERP.UI.Shared.Model.ToEdit
                 var cleanedAddress = fullText;
                 // The postal code and town are removed from the free-text registry address because
                 // they are stored in their own fields. For example, "12 RUE X 75001 PARIS" becomes
-                // "12 RUE X". Replace removes every occurrence, including one inside the street
-                // text.
+                // "12 RUE X". Every occurrence of the postal code is removed, but only the last
+                // occurrence of the town, so a town name inside the street text is kept.
                 if (cp.Length > 0)
                     cleanedAddress = cleanedAddress.Replace(cp, string.Empty);
                 if (ville.Length > 0)
-                    cleanedAddress = cleanedAddress.Replace(ville, string.Empty);
+                {
+                    var villeIndex = cleanedAddress.LastIndexOf(ville, System.StringComparison.Ordinal);
+                    if (villeIndex >= 0)
+                        cleanedAddress = cleanedAddress.Remove(villeIndex, ville.Length);
+                }
                 // After removal the text can end with ", " left over from the separators, so those
                 // characters are trimmed.
                 cleanedAddress = cleanedAddress
