@@ -11,10 +11,11 @@ namespace DRADETO.ERP.UI.Shared.Model.ToEdit
         [ObservableProperty]
         private int? companyId;
         [ObservableProperty]
+        [NotifyPropertyChangedFor(nameof(ReportTypeDescription))]
         private DocumentType? reportType;
         /// <summary>
-        /// Computed from ReportType, and a change to ReportType raises no notification for this
-        /// property, so a bound label can keep showing the old description.
+        /// Computed from ReportType, and a change to ReportType raises a notification for this
+        /// property, so a bound label shows the current description.
         /// </summary>
         public string? ReportTypeDescription
         {
