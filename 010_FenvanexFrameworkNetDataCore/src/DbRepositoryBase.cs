@@ -276,9 +276,16 @@ namespace Fenvanex.Framework.Net.Data.Core
         {
             if (handleInputEncryption && entity != null) ProcessEncrypt(entity);
 
-            return await ExecuteWithTraceAsync(
-                conn => SqlMapper.ExecuteAsync(conn, sql, entity, transaction, commandType: commandType),
-                sql, transaction, entity, member);
+            try
+            {
+                return await ExecuteWithTraceAsync(
+                    conn => SqlMapper.ExecuteAsync(conn, sql, entity, transaction, commandType: commandType),
+                    sql, transaction, entity, member);
+            }
+            finally
+            {
+                if (handleInputEncryption && handleOutputDecryption && entity != null) ProcessDecrypt(entity);
+            }
         }
         /// <summary>
         /// Fonction de debug pour les connexions SQL
