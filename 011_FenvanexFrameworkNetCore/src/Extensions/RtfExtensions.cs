@@ -23,7 +23,7 @@ namespace Fenvanex.Framework.Net.Core.Extensions
         private static readonly HashSet<string> IgnoredDestinations = new(StringComparer.OrdinalIgnoreCase)
         {
             "fonttbl", "colortbl", "stylesheet", "info", "listtable", "listoverridetable",
-            "themedata", "datastore", "xmlopen", "pntxtb", "pntxta"
+            "themedata", "datastore", "xmlopen", "pntxtb", "pntxta", "pict"
         };
 
         static RtfExtensions()
