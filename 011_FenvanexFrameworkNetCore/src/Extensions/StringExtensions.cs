@@ -271,11 +271,11 @@ namespace Fenvanex.Framework.Net.Core.Extensions
 
         public static string GenerateRandomString(int length)
         {
-            // A "N" GUID string has 32 characters, so lengths from 33 to 36 still make Substring
-            // throw; negative lengths throw too.
-            if (length > 36)
+            // A "N" GUID string has 32 characters, so longer lengths are capped at 32; negative
+            // lengths throw.
+            if (length > 32)
             {
-                length = 36;
+                length = 32;
             }
 
             Guid id = Guid.NewGuid();
