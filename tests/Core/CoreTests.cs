@@ -31,9 +31,8 @@ public class CoreTests
         Assert.NotEqual("mot de passe é", cipher);
         Assert.Equal("mot de passe é", RSAHelper.Decrypt<string>(priv, cipher));
         Assert.ThrowsAny<CryptographicException>(() => RSAHelper.Decrypt<string>(pub, cipher));
-        // Too long for OAEP: sent raw behind a marker, and read back the same.
-        var longText = new string('x', 500);
-        Assert.Equal(longText, RSAHelper.Decrypt<string>(priv, RSAHelper.Encrypt<string>(pub, longText)));
+        // Too long for OAEP: refused, never sent in clear.
+        Assert.Throws<CryptographicException>(() => RSAHelper.Encrypt<string>(pub, new string('x', 500)));
     }
 
     [Fact]

@@ -122,23 +122,13 @@ namespace Fenvanex.Framework.Net.Core.Helpers
                 _ => throw new ArgumentException("Seuls les types string et byte[] sont supportés.")
             };
 
-            // Messages trop longs : données renvoyées non chiffrées, précédées du préfixe "\0RAW"
+            // Messages trop longs : rejetés, car ils ne peuvent pas être chiffrés directement avec cette clé
             // Taille maximale selon le layout OAEP-SHA256 (Longueur - 2 * hash - 2)
             int maxDataLength = (rsa.KeySize / 8) - 66;
 
             if (bytes.Length > maxDataLength)
             {
-                byte[] paddedData = new byte[bytes.Length + 4];
-                paddedData[0] = 0x00; // '\0'
-                paddedData[1] = 0x52; // 'R'
-                paddedData[2] = 0x41; // 'A'
-                paddedData[3] = 0x57; // 'W'
-                Array.Copy(bytes, 0, paddedData, 4, bytes.Length);
-
-                if (typeof(T) == typeof(string))
-                    return (T)(object)Convert.ToBase64String(paddedData);
-                if (typeof(T) == typeof(byte[]))
-                    return (T)(object)paddedData;
+                throw new CryptographicException("Message trop long pour la taille de clé RSA.");
             }
 
             byte[] enc = rsa.Encrypt(bytes, Padding);
