@@ -49,6 +49,10 @@ namespace Fenvanex.Framework.Net.Core.Model
                     return element.GetRawText();
                 }
             }
+            else if (reader.TokenType == JsonTokenType.StartObject)
+            {
+                reader.Skip();
+            }
             return null;
         }
 
