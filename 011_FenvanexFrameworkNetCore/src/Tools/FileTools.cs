@@ -487,7 +487,7 @@ namespace Fenvanex.Framework.Net.Core.Tools
                 foreach (var subDir in dirs)
                 {
                     // Subfolders are emptied first so the non-recursive Delete below can succeed.
-                    DeleteFolderAndAllContent(subDir.FullName, false, null, nbRetry);
+                    DeleteFolderAndAllContent(subDir.FullName, false, min, nbRetry);
 
                     var deleted = false;
 
@@ -521,8 +521,9 @@ namespace Fenvanex.Framework.Net.Core.Tools
             {
                 try
                 {
-                    // A recursive delete so anything left over does not block removing the root.
-                    Directory.Delete(baseDirectorypath, true);
+                    // Without min, a recursive delete so anything left over does not block removing
+                    // the root; with min, the young files kept above keep the root too.
+                    Directory.Delete(baseDirectorypath, min == null);
                 }
                 catch
                 {
