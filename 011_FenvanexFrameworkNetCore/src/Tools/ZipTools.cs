@@ -69,8 +69,9 @@ namespace Fenvanex.Framework.Net.Core.Tools
                         Directory.CreateDirectory(dirName);
 
                         // Existing files are overwritten; a directory-only entry (name ending in a
-                        // separator) would target the folder path itself.
-                        entry.ExtractToFile(destinationPath, overwrite: true);
+                        // separator) only creates its folder.
+                        if (!string.IsNullOrEmpty(entry.Name))
+                            entry.ExtractToFile(destinationPath, overwrite: true);
                     }
                 }
             }
