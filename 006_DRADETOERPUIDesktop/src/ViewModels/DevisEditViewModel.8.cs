@@ -34,108 +34,110 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             else
             {
                 _isSelectingAdresse = true;
-
-                // A quote with no site compares against -1, so any real site id counts as a
-                // change.
-                bool isSiteSelectionChanged = selectedSite.Id != (ItemToEdit.SiteId ?? -1);
-
-                ItemToEdit.SiteId = selectedSite.Id;
-                ItemToEdit.SelectedSite = selectedSite;
-
-                // Site header and site infos are rebuilt only on a real change, so reselecting the
-                // same site keeps header edits.
-                if (isSiteSelectionChanged)
+                try
                 {
-                    ItemToEdit.SiteEntete = null;
-                    ItemToEdit.SetSiteInfos(selectedSite);
-                }
+                    // A quote with no site compares against -1, so any real site id counts as a
+                    // change.
+                    bool isSiteSelectionChanged = selectedSite.Id != (ItemToEdit.SiteId ?? -1);
 
-                BClientToEdit? client = null;
-                List<BClientAdresseToEdit>? clientAdresses = null;
-                // A site with no customer, or a failed load, leaves client and clientAdresses
-                // null; both blocks below then store a null address and pass a null client.
-                if (selectedSite.Client_Id != null)
-                {
-                    var apiResult = await _service.Client_GetForEditAsync(selectedSite.Client_Id.Value);
-                    if (apiResult != null && apiResult.Data != null)
+                    ItemToEdit.SiteId = selectedSite.Id;
+                    ItemToEdit.SelectedSite = selectedSite;
+
+                    // Site header and site infos are rebuilt only on a real change, so reselecting the
+                    // same site keeps header edits.
+                    if (isSiteSelectionChanged)
                     {
-                        client = apiResult.Data;
-                        clientAdresses = client.Adresses;
+                        ItemToEdit.SiteEntete = null;
+                        ItemToEdit.SetSiteInfos(selectedSite);
                     }
-                }
 
-                // Contractant
-                if ((ItemToEdit.ClientId_Contractant == null) && (ItemToEdit.AdresseId_Contractant == null))
-                {
-                    ItemToEdit.ClientId_Contractant = selectedSite.Client_Id;
-
-                    BClientAdresseToEdit? adresseContractant = null;
-
-                    if (clientAdresses is not null)
+                    BClientToEdit? client = null;
+                    List<BClientAdresseToEdit>? clientAdresses = null;
+                    // A site with no customer, or a failed load, leaves client and clientAdresses
+                    // null; both blocks below then store a null address and pass a null client.
+                    if (selectedSite.Client_Id != null)
                     {
-                        // One address is taken as is; otherwise exactly one default is needed, and
-                        // zero or several defaults open the picker.
-                        if (clientAdresses.Count() == 1)
+                        var apiResult = await _service.Client_GetForEditAsync(selectedSite.Client_Id.Value);
+                        if (apiResult != null && apiResult.Data != null)
                         {
-                            adresseContractant = clientAdresses.First();
-                        }
-                        else if (clientAdresses.Count(o => o.IsDefautContractant) == 1)
-                        {
-                            adresseContractant = clientAdresses.FirstOrDefault(o => o.IsDefautContractant);
-                        }
-                        else
-                        {
-                            var adresseSelectViewModel = ActivatorUtilities.CreateInstance<AdresseSelectViewModel>(App.CurrentApp.Services, clientAdresses);
-                            // Cancelling the dialog leaves Result null, so the quote keeps a
-                            // customer id with no address.
-                            await UI.ShowDialogAsync<AdresseSelectView, BAdresseToEdit>(adresseSelectViewModel);
-                            adresseContractant = adresseSelectViewModel.Result;
+                            client = apiResult.Data;
+                            clientAdresses = client.Adresses;
                         }
                     }
 
-                    ItemToEdit.AdresseId_Contractant = adresseContractant?.Id;
-                    ItemToEdit.SetClientInfos(BDevisToEdit.ClientInfoType.Contractant, client, adresseContractant);
-                    adresseContractant = null;
-                }
-
-                // Facturé
-                if ((ItemToEdit.ClientId_Facture == null) && (ItemToEdit.AdresseId_Facture == null))
-                {
-                    ItemToEdit.ClientId_Facture = selectedSite.Client_Id;
-
-                    BClientAdresseToEdit? adresseFacture = null;
-
-                    if (clientAdresses is not null)
+                    // Contractant
+                    if ((ItemToEdit.ClientId_Contractant == null) && (ItemToEdit.AdresseId_Contractant == null))
                     {
-                        if (clientAdresses.Count() == 1)
+                        ItemToEdit.ClientId_Contractant = selectedSite.Client_Id;
+
+                        BClientAdresseToEdit? adresseContractant = null;
+
+                        if (clientAdresses is not null)
                         {
-                            adresseFacture = clientAdresses.First();
+                            // One address is taken as is; otherwise exactly one default is needed, and
+                            // zero or several defaults open the picker.
+                            if (clientAdresses.Count() == 1)
+                            {
+                                adresseContractant = clientAdresses.First();
+                            }
+                            else if (clientAdresses.Count(o => o.IsDefautContractant) == 1)
+                            {
+                                adresseContractant = clientAdresses.FirstOrDefault(o => o.IsDefautContractant);
+                            }
+                            else
+                            {
+                                var adresseSelectViewModel = ActivatorUtilities.CreateInstance<AdresseSelectViewModel>(App.CurrentApp.Services, clientAdresses);
+                                // Cancelling the dialog leaves Result null, so the quote keeps a
+                                // customer id with no address.
+                                await UI.ShowDialogAsync<AdresseSelectView, BAdresseToEdit>(adresseSelectViewModel);
+                                adresseContractant = adresseSelectViewModel.Result;
+                            }
                         }
-                        else if (clientAdresses.Count(o => o.IsDefautFacture) == 1)
-                        {
-                            adresseFacture = clientAdresses.FirstOrDefault(o => o.IsDefautFacture);
-                        }
-                        else
-                        {
-                            var adresseSelectViewModel = ActivatorUtilities.CreateInstance<AdresseSelectViewModel>(App.CurrentApp.Services, clientAdresses);
-                            await UI.ShowDialogAsync<AdresseSelectView, BAdresseToEdit>(adresseSelectViewModel);
-                            adresseFacture = adresseSelectViewModel.Result;
-                        }
+
+                        ItemToEdit.AdresseId_Contractant = adresseContractant?.Id;
+                        ItemToEdit.SetClientInfos(BDevisToEdit.ClientInfoType.Contractant, client, adresseContractant);
+                        adresseContractant = null;
                     }
 
-                    ItemToEdit.AdresseId_Facture = adresseFacture?.Id;
-                    ItemToEdit.SetClientInfos(BDevisToEdit.ClientInfoType.Facture, client, adresseFacture);
-                    adresseFacture = null;
+                    // Facturé
+                    if ((ItemToEdit.ClientId_Facture == null) && (ItemToEdit.AdresseId_Facture == null))
+                    {
+                        ItemToEdit.ClientId_Facture = selectedSite.Client_Id;
+
+                        BClientAdresseToEdit? adresseFacture = null;
+
+                        if (clientAdresses is not null)
+                        {
+                            if (clientAdresses.Count() == 1)
+                            {
+                                adresseFacture = clientAdresses.First();
+                            }
+                            else if (clientAdresses.Count(o => o.IsDefautFacture) == 1)
+                            {
+                                adresseFacture = clientAdresses.FirstOrDefault(o => o.IsDefautFacture);
+                            }
+                            else
+                            {
+                                var adresseSelectViewModel = ActivatorUtilities.CreateInstance<AdresseSelectViewModel>(App.CurrentApp.Services, clientAdresses);
+                                await UI.ShowDialogAsync<AdresseSelectView, BAdresseToEdit>(adresseSelectViewModel);
+                                adresseFacture = adresseSelectViewModel.Result;
+                            }
+                        }
+
+                        ItemToEdit.AdresseId_Facture = adresseFacture?.Id;
+                        ItemToEdit.SetClientInfos(BDevisToEdit.ClientInfoType.Facture, client, adresseFacture);
+                        adresseFacture = null;
+                    }
+
+                    RefreshCommandsState();
+                    // Runs after both customer ids are set so the loaded customer matches them.
+                    await LoadSelectedClientAsync(ItemToEdit);
+                    UpdateSelectedClientName();
                 }
-
-                RefreshCommandsState();
-                // Runs after both customer ids are set so the loaded customer matches them.
-                await LoadSelectedClientAsync(ItemToEdit);
-                UpdateSelectedClientName();
-
-                // Not reset if an await above throws, which would leave every later site change
-                // ignored.
-                _isSelectingAdresse = false;
+                finally
+                {
+                    _isSelectingAdresse = false;
+                }
 
                 client = null;
                 clientAdresses = null;
