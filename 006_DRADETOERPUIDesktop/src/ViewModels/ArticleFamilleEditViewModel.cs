@@ -59,7 +59,7 @@ internal class ArticleFamilleEditViewModel : ERPFormViewModelBase<BArticleFamily
             ApiResult<BArticleFamilyToEdit>? response = await _service.ArticleFamily_GetForEditAsync(ItemToEdit.Id.Value);
             // If the fetch fails or returns no data, the previously held ItemToEdit is returned
             // unchanged.
-            if (response?.Data != null && HandleApiResult(response))
+            if (response != null && HandleApiResult(response) && response.Data != null)
                 return response.Data;
         }
         else

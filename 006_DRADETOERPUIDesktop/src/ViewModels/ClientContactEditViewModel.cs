@@ -129,7 +129,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                         ItemToEdit.Contact.Id.Value);
                     // A missing result, missing data or a result rejected by HandleApiResult all
                     // yield null rather than the partial ItemToEdit.
-                    if (apiResult != null && apiResult.Data != null && HandleApiResult(apiResult))
+                    if (apiResult != null && HandleApiResult(apiResult) && apiResult.Data != null)
                     {
                         return apiResult.Data;
                     }

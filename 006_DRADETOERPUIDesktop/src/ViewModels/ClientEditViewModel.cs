@@ -190,7 +190,7 @@ internal partial class ClientEditViewModel : ERPFormViewModelBase<BClientToEdit>
         {
             var apiResult = await _service.Client_GetForEditAsync(clientId);
 
-            if (apiResult is not null && apiResult.Data is not null && HandleApiResult(apiResult))
+            if (apiResult is not null && HandleApiResult(apiResult) && apiResult.Data is not null)
             {
                 return apiResult.Data;
             }

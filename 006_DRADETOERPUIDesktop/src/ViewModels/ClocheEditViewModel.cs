@@ -127,7 +127,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             if (ItemToEdit?.Id is not null)
             {
                 var result = await _service.Cloche_GetForEditAsync(ItemToEdit.Id.Value);
-                if (result?.Data != null && HandleApiResult(result))
+                if (result != null && HandleApiResult(result) && result.Data != null)
                 {
                     // A copy keeps every loaded field but loses its Id, so the next save creates a
                     // new bell instead of overwriting the source, and Title and Subtitle switch to

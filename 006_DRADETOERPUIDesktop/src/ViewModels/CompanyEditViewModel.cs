@@ -109,7 +109,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             // as it is, and the same happens when the call fails or returns no data.
             ApiResult<BAppCompanyToEdit?>? result = this.ItemToEdit?.Id > 0 ? await this._service.Company_GetForEditAsync(this.ItemToEdit.Id!.Value) : null;
 
-            if (result != null && result.Data != null && this.HandleApiResult(result))
+            if (result != null && this.HandleApiResult(result) && result.Data != null)
             {
                 return result.Data;
             }
@@ -134,7 +134,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 {
                     ApiResult<List<BDepartementConfigurationToEdit>?>? departementsConfiguration = await this._service.DepartementConfigurations_GetAllToEdit(this.ItemToEdit.Id.Value, default);
 
-                    if (departementsConfiguration != null && departementsConfiguration.Data != null && this.HandleApiResult(departementsConfiguration))
+                    if (departementsConfiguration != null && this.HandleApiResult(departementsConfiguration) && departementsConfiguration.Data != null)
                     {
                         this.DepartementsConfiguration = departementsConfiguration.Data;
 
@@ -155,7 +155,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 CompanyId = this.ItemToEdit?.Id
             }, default);
 
-            if (numberingSearchResult != null && numberingSearchResult.Data != null && this.HandleApiResult(numberingSearchResult) && numberingSearchResult.Data.Items != null)
+            if (numberingSearchResult != null && this.HandleApiResult(numberingSearchResult) && numberingSearchResult.Data != null && numberingSearchResult.Data.Items != null)
             {
                 List<BAppNumberingToEdit> numberings = new List<BAppNumberingToEdit>();
 
@@ -169,7 +169,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                     {
                         ApiResult<BAppNumberingToEdit?>? result = await this._service.Numbering_GetForEdit(numbering.Id.Value);
 
-                        if (result != null && result.Data != null && this.HandleApiResult(result))
+                        if (result != null && this.HandleApiResult(result) && result.Data != null)
                         {
                             numberings.Add(result.Data);
                         }

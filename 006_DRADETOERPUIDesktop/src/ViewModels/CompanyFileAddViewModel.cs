@@ -179,7 +179,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             if (ItemToEdit is not null && ItemToEdit.Id.HasValue && ItemToEdit.CompanyId.HasValue)
             {
                 var result = await _service.CompanyAppFile_GetForEditAsync(ItemToEdit.CompanyId.Value, ItemToEdit.Id.Value);
-                if (result is not null && result.Data is not null && HandleApiResult(result))
+                if (result is not null && HandleApiResult(result) && result.Data is not null)
                 {
                     IsMultipleFile = false;
                     loadResult = result.Data;

@@ -71,7 +71,7 @@ internal partial class CompanyFileEditViewModel : ERPFormViewModelBase<BCompanyA
         {
             var result = await _service.CompanyAppFile_GetForEditAsync(ItemToEdit.CompanyId.Value, ItemToEdit.Id.Value);
             // This returns null when the call, its data or HandleApiResult fails.
-            return result != null && result.Data != null && HandleApiResult(result) ? result.Data : null;
+            return result != null && HandleApiResult(result) && result.Data != null ? result.Data : null;
         }
         else
         {

@@ -105,7 +105,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 				// An existing contract is always reloaded in full from the server; the passed
 				// instance only carries its Id.
 				var serviceResult = await _service.Contrat_GetForEditAsync((int)ItemToEdit.Id);
-				if (serviceResult != null && serviceResult.Data != null && HandleApiResult(serviceResult))
+				if (serviceResult != null && HandleApiResult(serviceResult) && serviceResult.Data != null)
 					return serviceResult.Data;
 			}
 			else

@@ -49,7 +49,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             if (ItemToEdit?.Id != null)
             {
                 var result = await _service.Devis_GetForEditAsync(ItemToEdit.Id.Value);
-                if (result is not null && result.Data is not null && this.HandleApiResult(result))
+                if (result is not null && this.HandleApiResult(result) && result.Data is not null)
                 {
                     var loaded = result.Data;
                     // Totals are recomputed before any duplication reset, so a copy keeps the

@@ -219,7 +219,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 			{
 				var result = await _service.Intervention_GetForEditAsync((int)ItemToEdit.Id!);
 
-				if(result is not null && result.Data is not null && HandleApiResult(result))
+				if(result is not null && HandleApiResult(result) && result.Data is not null)
 				{
 					InterventionFilesVM.FileLinkType = Enums.FileLinkType.Intervention;
 					InterventionFilesVM.FileLinkId = result.Data?.Id;

@@ -83,7 +83,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 // An existing visit is identified by the intervention and lightning-rod pair, so
                 // both ids are sent and the server copy replaces the passed instance.
                 var result = await _service.InterventionParatonnerre_GetForEditAsync(ItemToEdit.InterventionId, ItemToEdit.ParatonnerreId.Value);
-                if (result != null && result.Data != null && HandleApiResult(result))
+                if (result != null && HandleApiResult(result) && result.Data != null)
                     return result.Data;
                 // A failed or empty response yields null rather than falling back to the passed
                 // instance, so the form never edits stale data after a load error.

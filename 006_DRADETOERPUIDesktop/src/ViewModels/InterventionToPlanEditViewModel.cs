@@ -216,7 +216,7 @@ internal partial class InterventionToPlanEditViewModel : ERPFormViewModelBase<BI
             {
                 var editResult = await _service.InterventionToPlan_GetForEditAsync(ItemToEdit.Id.Value);
 
-                if (editResult is not null && editResult.Data is not null && HandleApiResult(editResult))
+                if (editResult is not null && HandleApiResult(editResult) && editResult.Data is not null)
                 {
                     // Only non-null dates are carried over, so a date cannot be cleared this way.
                     if (ItemToEdit.Date_Planifiee_Debut is not null)

@@ -61,7 +61,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 
                 // The loaded item is replaced only when the call returned data and HandleApiResult
                 // accepts it; otherwise the dialog keeps the item it was given.
-                if (result?.Data is not null && HandleApiResult(result))
+                if (result is not null && HandleApiResult(result) && result.Data is not null)
                 {
                     ItemToEdit = result.Data;
                 }

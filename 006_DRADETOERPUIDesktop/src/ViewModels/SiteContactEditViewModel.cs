@@ -98,7 +98,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 
 				// On a failed or empty answer null is returned rather than the partial instance,
 				// so the form never shows stale data as if loaded.
-				if(result != null && result.Data != null && HandleApiResult(result))
+				if(result != null && HandleApiResult(result) && result.Data != null)
 				{
 					return result.Data;
 				}

@@ -238,7 +238,7 @@ internal partial class SiteEditViewModel : ERPFormViewModelBase<BSiteToEdit>
         if (ItemToEdit != null && ItemToEdit.Id > 0)
         {
             var resulter = await _service.Site_GetForEditAsync(ItemToEdit.Id.Value);
-            if (resulter != null && resulter.Data != null && HandleApiResult(resulter))
+            if (resulter != null && HandleApiResult(resulter) && resulter.Data != null)
             {
                 ClientsContactsVM.ClientId = resulter.Data.Client?.Id;
                 SitesContactsVM.SiteId = resulter.Data.Id;

@@ -40,7 +40,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
       if (ItemToEdit?.Id is not null and > 0)
       {
         var result = await _service.StockLocation_GetForEditAsync(ItemToEdit.Id!.Value);
-        if (result?.Data is not null && HandleApiResult(result))
+        if (result is not null && HandleApiResult(result) && result.Data is not null)
         {
           // The address is always made non-null so address fields can bind without null checks.
           if (result.Data.Adresse is null)

@@ -165,7 +165,7 @@ internal partial class StockMovementEditViewModel : DRADETO.ERP.UI.Desktop.ViewM
 		if (ItemToEdit?.Id > 0)
 		{
 			var result = await _service.StockMovement_GetForEditAsync(ItemToEdit.Id!.Value);
-			if (result?.Data != null && HandleApiResult(result))
+			if (result != null && HandleApiResult(result) && result.Data != null)
 			{
 				return result.Data;
 			}

@@ -89,7 +89,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             if (ItemToEdit?.Id > 0)
             {
                 var result = await _service.StockMovement_GetForEditAsync(ItemToEdit.Id!.Value);
-                if (result?.Data != null && HandleApiResult(result))
+                if (result != null && HandleApiResult(result) && result.Data != null)
                 {
                     // Defaults the date to now so the date check on save passes unless the user
                     // clears it.

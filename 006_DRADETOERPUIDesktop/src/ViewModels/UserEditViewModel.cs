@@ -44,7 +44,7 @@ internal partial class UserEditViewModel : ERPFormViewModelBase<BERPUserToEdit>
 			return ItemToEdit;
 
 		var result = await _service.User_GetForEdit(id);
-		return result != null && result.Data != null && HandleApiResult(result) ? result.Data : null;
+		return result != null && HandleApiResult(result) && result.Data != null ? result.Data : null;
 	}
 
 	protected override bool CanSave()

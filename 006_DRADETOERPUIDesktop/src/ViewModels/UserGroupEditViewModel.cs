@@ -141,7 +141,7 @@ internal partial class UserGroupEditViewModel : ERPFormViewModelBase<BAppUserGro
 			{
 				var result = await _service.UserGroup_GetForEdit(ItemToEdit.Id.Value);
 
-				if (result != null && result.Data != null && HandleApiResult(result))
+				if (result != null && HandleApiResult(result) && result.Data != null)
 				{
 					return result.Data;
 				}
@@ -199,7 +199,7 @@ internal partial class UserGroupEditViewModel : ERPFormViewModelBase<BAppUserGro
 	{
 		var results = await _service.Companies_SearchAsync(new CompanySearchRequest());
 
-		if (results != null && results.Data != null && HandleApiResult(results))
+		if (results != null && HandleApiResult(results) && results.Data != null)
 		{
 			// Active companies come first, then by name; the first one becomes the selected
 			// company.

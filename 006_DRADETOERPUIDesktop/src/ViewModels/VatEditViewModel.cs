@@ -61,7 +61,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             if (ItemToEdit?.Id > 0)
             {
                 var result = await _service.Vat_GetForEditAsync(ItemToEdit.Id!.Value);
-                if (result?.Data != null && HandleApiResult(result))
+                if (result != null && HandleApiResult(result) && result.Data != null)
                     return result.Data;
             }
             // Always returns an entity, creating an empty rate when none was passed in, so the
