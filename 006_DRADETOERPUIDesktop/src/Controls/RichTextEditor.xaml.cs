@@ -330,7 +330,7 @@ public partial class RichTextEditor : UserControl
                 {
                     var color = brush.Color;
                     // Example: opaque red gives "#FFFF0000" as alpha, red, green, blue.
-                    SelectionHexForegroundColor = $"#{color.A:X2}{color.R:X2}{color.G:X2}{color.B:X2}";
+                    SetCurrentValue(SelectionHexForegroundColorProperty, $"#{color.A:X2}{color.R:X2}{color.G:X2}{color.B:X2}");
                 }
             }
         }
