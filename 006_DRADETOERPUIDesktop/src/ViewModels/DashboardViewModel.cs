@@ -268,13 +268,19 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             // the command.
             _searchCts?.Cancel();
             _searchCts = new CancellationTokenSource();
+            var token = _searchCts.Token;
 
             try
             {
-                await Task.Delay(SearchDelayMilliseconds, _searchCts.Token);
+                await Task.Delay(SearchDelayMilliseconds, token);
                 // CanExecute is false while the generated async command is still running (default
-                // toolkit behaviour), so a change arriving during a load is skipped rather than
-                // queued.
+                // toolkit behaviour), so a load still running is awaited before the new selection
+                // is loaded.
+                while (LoadInterventionsUserCommand.ExecutionTask is { IsCompleted: false } running)
+                {
+                    await running;
+                    token.ThrowIfCancellationRequested();
+                }
                 if (LoadInterventionsUserCommand.CanExecute(null))
                 {
                     await LoadInterventionsUserCommand.ExecuteAsync(null); //après le délais
