@@ -1,3 +1,4 @@
+using System.Collections.ObjectModel;
 using System.Net;
 using System.Net.Http.Headers;
 using DRADETO.ERP.Shared.Model;
@@ -9,6 +10,7 @@ using DRADETO.ERP.UI.Shared.Services;
 using Fenvanex.Framework.Net.Core.Logging;
 using Fenvanex.Framework.Net.Core.Model.DTO;
 using Fenvanex.Framework.Net.Core.Model.Service;
+using Fenvanex.Framework.Net.UI.Core.Extensions;
 using Fenvanex.Framework.Net.UI.Core.Services;
 using Fenvanex.Framework.Net.UI.Core.Services.Abstractions;
 using Mapster;
@@ -189,5 +191,16 @@ public class MappingTests
             .Where(p => { try { config.Compile(p.Item1, p.Item2); return false; } catch (Exception) { return true; } })
             .Select(p => $"{p.Item1.Name} -> {p.Item2.Name}");
         Assert.Empty(failures);
+    }
+}
+
+public class UICoreTests
+{
+    [Fact]
+    public void Sort_WithEqualKeys_GivesTheSortedOrder()
+    {
+        var collection = new ObservableCollection<int> { 1, 1, 0, 0 };
+        collection.Sort(v => v);
+        Assert.Equal(new[] { 0, 0, 1, 1 }, collection);
     }
 }

@@ -1,3 +1,4 @@
+using System.IO.Compression;
 using System.Security.Cryptography;
 using System.Text;
 using Fenvanex.Framework.Net.Core.Extensions;
@@ -48,6 +49,16 @@ public class CoreTests
         Assert.Equal("premier", File.ReadAllText(Path.Combine(outDir, "a.txt")));
         Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Path.Combine(outDir, "b.bin")));
         Assert.False(File.Exists(Path.Combine(outDir, "absent.txt")));
+        // A folder entry is created, not written as a file, and the extraction goes on.
+        var folderZip = Path.Combine(dir, "folder.zip");
+        using (var archive = ZipFile.Open(folderZip, ZipArchiveMode.Create))
+        {
+            archive.CreateEntry("dossier/");
+            using var writer = new StreamWriter(archive.CreateEntry("dossier/c.txt").Open());
+            writer.Write("contenu");
+        }
+        ZipTools.ExtractZipFile(folderZip, Path.Combine(dir, "folderOut"));
+        Assert.Equal("contenu", File.ReadAllText(Path.Combine(dir, "folderOut", "dossier", "c.txt")));
     }
 
     [Fact]
@@ -61,6 +72,7 @@ public class CoreTests
         Assert.DoesNotContain("Arial", text);
         Assert.DoesNotContain("Riched20", text);
         Assert.False(RtfExtensions.HasContent(@"{\rtf1\ansi{\fonttbl{\f0 Arial;}}\par }"));
+        Assert.Equal("Texte", @"{\rtf1\ansi{\pict\pngblip 89504e47}Texte}".ToPlainText());
         Assert.Equal("Bonjour le monde\r\nCafé".ReplaceLineEndings(), RtfExtensions.ToPlainTextWithRtfSharp(rtf).ReplaceLineEndings().TrimEnd());
     }
 

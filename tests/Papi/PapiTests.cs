@@ -1,4 +1,6 @@
+using DRADETO.ERP.UI.Shared.Model.ToEdit;
 using Fenvanex.Framework.Net.Core.Extensions;
+using Fenvanex.Framework.Net.Core.Model;
 using Fenvanex.Framework.Net.Core.Logging;
 using Fenvanex.Framework.Net.Core.Services.PAPIs;
 using Microsoft.AspNetCore.Builder;
@@ -80,5 +82,13 @@ public class PapiTests(PapiServerFixture server) : IClassFixture<PapiServerFixtu
         Assert.All(response.Features, f => Assert.Equal("Paris", f.Properties.City));
 
         Assert.Single(await Service<IPAPICompanyService>().SearchAsync("boulangerie", perPage: 1));
+    }
+
+    [Fact]
+    public void Company_address_keeps_a_town_name_inside_the_street()
+    {
+        var client = new BClientToEdit();
+        BClientToEdit.MapPapiToEntity(new PAPICompanyResult { NomRaisonSociale = "X", Siege = new PAPIEstablishment { Adresse = "3 RUE DE NANTES 44000 NANTES", CodePostal = "44000", LibelleCommune = "NANTES" } }, client);
+        Assert.Equal("3 RUE DE NANTES", client.MainAdresse.Adresse.Adresse_Txt);
     }
 }

@@ -8,6 +8,7 @@ using Fenvanex.Framework.Net.Core.Model.DTO;
 using Fenvanex.Framework.Net.Core.Model.Service;
 using Fenvanex.Framework.Net.Data.Core;
 using Fenvanex.Framework.Net.UI.Core.Services;
+using Fenvanex.Framework.Net.WebApi.Core.Model;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
 using Npgsql;
@@ -183,5 +184,9 @@ public class ServerTests(ServerFixture server) : IClassFixture<ServerFixture>
         Assert.False(_store.IsLoggedIn);
         _store.RefreshToken = second;
         Assert.False(await client.RefreshTokenAsync());
+
+        var token = new RefreshToken { Id = 0, Token = "jeton-clair" };
+        await server.WithRepositoryAsync(async repo => { await repo.TokenUpdateAsync(token, null); return 0; });
+        Assert.Equal("jeton-clair", token.Token);
     }
 }
