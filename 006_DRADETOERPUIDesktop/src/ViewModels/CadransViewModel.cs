@@ -151,9 +151,9 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                     IsBusy = true;
                     // The list is searched again after deletion so the removed dial disappears and
                     // the selection is reset.
-                    await _service.Cadran_DeleteAsync(SelectedItem.Id.Value);
+                    var deleteResult = await _service.Cadran_DeleteAsync(SelectedItem.Id.Value);
                     IsBusy = false;
-                    NotifyInfo("Suppression effectuée !");
+                    if (HandleApiResult(deleteResult)) NotifyInfo("Suppression effectuée !");
                     SearchCommand.Execute(null);
                 }
             }

@@ -181,14 +181,14 @@ internal partial class ClochesViewModel : ERPListViewModelBase<ClocheToList, Des
                 vm.LabelForValidation = "Supprimer !";
             }))
             {
-                // The service result is not inspected here; the success notice and refresh follow
-                // whatever the call returns.
+                // The success notice follows only a successful call; the refresh follows whatever
+                // the call returns.
                 IsBusy = true;
-                await _service.Cloche_DeleteAsync(SelectedItem.Id.Value);
+                var deleteResult = await _service.Cloche_DeleteAsync(SelectedItem.Id.Value);
                 IsBusy = false;
                 // The list is reloaded so the deleted bell disappears and the remaining order
                 // reflects the server.
-                NotifyInfo("Suppression effectuée !", null);
+                if (HandleApiResult(deleteResult)) NotifyInfo("Suppression effectuée !", null);
                 SearchCommand.Execute(null);
             }
         }

@@ -283,10 +283,10 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                     IsBusy = true;
                     // Busy is set around the delete call only. The list is refreshed afterwards,
                     // so the deleted row disappears.
-                    await _service.AppFile_DeleteAsync(SelectedItem.Id.Value);
+                    var deleteResult = await _service.AppFile_DeleteAsync(SelectedItem.Id.Value);
                     IsBusy = false;
 
-                    NotifyInfo("Suppression effectuée !");
+                    if (HandleApiResult(deleteResult)) NotifyInfo("Suppression effectuée !");
 
                     // Rafraichir la liste
                     //

@@ -335,9 +335,9 @@ internal partial class InterventionListViewModel : ERPListViewModelBase<Interven
                 // IsBusy is reset only when the delete call returns; an exception from it leaves
                 // the view busy.
                 IsBusy = true;
-                await _service.Intervention_DeleteAsync(SelectedItem.Id.Value);
+                var deleteResult = await _service.Intervention_DeleteAsync(SelectedItem.Id.Value);
                 IsBusy = false;
-                NotifyInfo("Suppression effectuée !");
+                if (HandleApiResult(deleteResult)) NotifyInfo("Suppression effectuée !");
                 // The list is refreshed after the delete so that the removed intervention
                 // disappears.
                 SearchCommand.Execute(null);

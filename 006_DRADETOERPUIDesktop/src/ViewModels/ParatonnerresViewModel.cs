@@ -133,11 +133,11 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                     // true and the reload below is skipped.
                     IsBusy = true;
 
-                    await _service.Paratonnerre_DeleteAsync(SelectedItem.Id.Value);
+                    var deleteResult = await _service.Paratonnerre_DeleteAsync(SelectedItem.Id.Value);
 
                     IsBusy = false;
 
-                    NotifyInfo("Suppression effectuée !");
+                    if (HandleApiResult(deleteResult)) NotifyInfo("Suppression effectuée !");
 
                     // Execute, not ExecuteAsync, so the reload is started without being awaited
                     // and the method returns before the list is refreshed.
