@@ -24,6 +24,7 @@ namespace DRADETO.ERP.UI.Desktop.Views
         /// re-initialisation check it.
         /// </summary>
         private bool _isMapInitialized;
+        private System.Threading.Tasks.Task _mapInitTask;
         private InterventionsCartoListViewModel _viewModel;
         /// <summary>
         /// True only while a map click is pushing its selection into the view model, so the
@@ -176,16 +177,12 @@ namespace DRADETO.ERP.UI.Desktop.Views
             {
                 try
                 {
-                    var options = new Microsoft.Web.WebView2.Core.CoreWebView2EnvironmentOptions
-                    {
-                        AdditionalBrowserArguments = "--user-agent=\"DRADETO-ERP-DesktopApp/1.0\""
-                    };
-                    var env = await Microsoft.Web.WebView2.Core.CoreWebView2Environment.CreateAsync(null, null, options);
-                    await MapWebView.EnsureCoreWebView2Async(env);
-                    // Attached just once, behind the flag, so each click arrives as a single
-                    // message.
-                    MapWebView.WebMessageReceived += OnMapWebMessageReceived;
-                    _isMapInitialized = true;
+                    // One shared start: a second call awaits it instead of failing, and both read
+                    // the sites loaded meanwhile.
+                    if (_mapInitTask == null || _mapInitTask.IsFaulted)
+                        _mapInitTask = InitializeMapAsync();
+                    await _mapInitTask;
+                    sitesToDisplay = _viewModel.SitesToDisplay?.Where(s => s.Latitude.HasValue && s.Longitude.HasValue).ToList();
                 }
                 catch (System.Exception) { }
             }
@@ -429,6 +426,19 @@ namespace DRADETO.ERP.UI.Desktop.Views
             }
             catch (System.Exception) { }
         }
+        private async System.Threading.Tasks.Task InitializeMapAsync()
+        {
+            var options = new Microsoft.Web.WebView2.Core.CoreWebView2EnvironmentOptions
+            {
+                AdditionalBrowserArguments = "--user-agent=\"DRADETO-ERP-DesktopApp/1.0\""
+            };
+            var env = await Microsoft.Web.WebView2.Core.CoreWebView2Environment.CreateAsync(null, null, options);
+            await MapWebView.EnsureCoreWebView2Async(env);
+            // Attached just once, behind the flag, so each click arrives as a single message.
+            MapWebView.WebMessageReceived += OnMapWebMessageReceived;
+            _isMapInitialized = true;
+        }
+
         #region Handling Drag and Drop
         private void UserControl_DragOver(object sender, System.Windows.DragEventArgs e)
         {

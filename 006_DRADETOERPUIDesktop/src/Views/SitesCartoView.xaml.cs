@@ -12,6 +12,7 @@ namespace DRADETO.ERP.UI.Desktop.Views
     public partial class SitesCartoView : UserControl
     {
         private bool _isMapInitialized = false;
+        private System.Threading.Tasks.Task? _mapInitTask;
         private SitesCartoViewModel? _viewModel;
 
         public SitesCartoView()
@@ -66,13 +67,12 @@ namespace DRADETO.ERP.UI.Desktop.Views
             {
                 if (!_isMapInitialized)
                 {
-                    var options = new CoreWebView2EnvironmentOptions(null, null, null, false, null)
-                    {
-                        AdditionalBrowserArguments = "--user-agent=\"DRADETO-ERP-DesktopApp/1.0\""
-                    };
-                    var environment = await CoreWebView2Environment.CreateAsync(null, null, options);
-                    await MapWebView.EnsureCoreWebView2Async(environment);
-                    _isMapInitialized = true;
+                    // One shared start: a second call awaits it instead of failing, and both read
+                    // the sites loaded meanwhile.
+                    if (_mapInitTask == null || _mapInitTask.IsFaulted)
+                        _mapInitTask = InitializeMapAsync();
+                    await _mapInitTask;
+                    currentSites = _viewModel.CurrentItems?.Where(s => s.Latitude.HasValue && s.Longitude.HasValue).ToList();
                 }
 
                 var lat = _viewModel.CentralPointLatitude.Value.ToString(System.Globalization.CultureInfo.InvariantCulture);
@@ -261,6 +261,17 @@ namespace DRADETO.ERP.UI.Desktop.Views
             {
                 // Errors are ignored in designer or on failed initialization
             }
+        }
+
+        private async System.Threading.Tasks.Task InitializeMapAsync()
+        {
+            var options = new CoreWebView2EnvironmentOptions(null, null, null, false, null)
+            {
+                AdditionalBrowserArguments = "--user-agent=\"DRADETO-ERP-DesktopApp/1.0\""
+            };
+            var environment = await CoreWebView2Environment.CreateAsync(null, null, options);
+            await MapWebView.EnsureCoreWebView2Async(environment);
+            _isMapInitialized = true;
         }
 
         private void UserControl_DragOver(object sender, DragEventArgs e)
