@@ -7,6 +7,7 @@ using Fenvanex.Framework.Net.Core;
 using Fenvanex.Framework.Net.Core.Logging;
 using Fenvanex.Framework.Net.Core.Model.DTO;
 using Fenvanex.Framework.Net.Core.Model.Service;
+using Fenvanex.Framework.Net.Core.Tools;
 using Fenvanex.Framework.Net.UI.Core.Services;
 using Mapster;
 using Microsoft.Extensions.DependencyInjection;
@@ -193,6 +194,7 @@ public class JobsTests(ServerFixture server) : IClassFixture<ServerFixture>
 
         var upload = await files.UploadAsync(source, progress, cyphered);
         Assert.True(upload.IsSuccess, upload.ErrorMessage);
+        Assert.Equal(await Hasher.GetMd5HashFromPathAsync(source), upload.Data.FileHash);
         var saved = await files.AppFile_SaveAsync(new AppFile_SaveRequest { TempFileGUID = upload.Data.FileGUID, FileHash = upload.Data.FileHash, OriginalFileName = Path.GetFileName(source) });
         Assert.True(saved.IsSuccess, saved.ErrorMessage);
         await files.DownloadAsync(saved.Data.Value, cyphered, target, null);
