@@ -309,9 +309,10 @@ internal partial class ArticlesListViewModel
     [RelayCommand(CanExecute = nameof(CanDeleteSelection))]
     private async Task DeleteSelectionAsync()
     {
-        if (SelectedItem != null)
+        var item = SelectedItem;
+        if (item != null)
         {
-            bool result = await UI.ConfirmAsync<ValidationDialogView>($"Supprimer l'article '{SelectedItem.DescomClear}' ?", vm =>
+            bool result = await UI.ConfirmAsync<ValidationDialogView>($"Supprimer l'article '{item.DescomClear}' ?", vm =>
             {
                 vm.IconValidationKey = "DeleteAlertOutline";
                 vm.LabelForValidation = "Supprimer !";
@@ -321,7 +322,7 @@ internal partial class ArticlesListViewModel
                 // IsBusy covers only the server call, not the confirmation dialog or the refresh
                 // that follows.
                 IsBusy = true;
-                var addResult = await _service.Article_DeleteAsync(SelectedItem.Id);
+                var addResult = await _service.Article_DeleteAsync(item.Id);
                 IsBusy = false;
                 if (addResult?.IsSuccess == true)
                 {

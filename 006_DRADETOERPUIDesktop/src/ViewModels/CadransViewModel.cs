@@ -135,10 +135,11 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         [RelayCommand(CanExecute = "CanDeleteSelection")]
         private async Task DeleteSelectionAsync()
         {
-            if (SelectedItem != null)
+            var item = SelectedItem;
+            if (item != null)
             {
                 // The number is shown so the user can check which dial is about to be removed.
-                var question = "Êtes-vous sûr de vouloir supprimer le cadran N°'" + this.SelectedItem.Numero + "' ?";
+                var question = "Êtes-vous sûr de vouloir supprimer le cadran N°'" + item.Numero + "' ?";
                 bool isDeleting = await this.UI.ConfirmAsync<ValidationDialogView>(question,
                     vm =>
                     {
@@ -151,7 +152,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                     IsBusy = true;
                     // The list is searched again after deletion so the removed dial disappears and
                     // the selection is reset.
-                    var deleteResult = await _service.Cadran_DeleteAsync(SelectedItem.Id.Value);
+                    var deleteResult = await _service.Cadran_DeleteAsync(item.Id.Value);
                     IsBusy = false;
                     if (HandleApiResult(deleteResult)) NotifyInfo("Suppression effectuée !");
                     SearchCommand.Execute(null);

@@ -244,11 +244,12 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         [RelayCommand(CanExecute = nameof(CanDeleteSelection))]
         private async Task DeleteSelectionAsync()
         {
-            if (SelectedItem != null)
+            var item = SelectedItem;
+            if (item != null)
             {
                 // The server decides between deletion and deactivation. The message warns the user
                 // that a customer with sites or accounting documents is only deactivated.
-                var msg = $"Êtes-vous sûr de vouloir supprimer le client '{SelectedItem.Nom}' ?" + Environment.NewLine + "(Si des sites ou des documents comptables sont associés, le client sera désactivé)";
+                var msg = $"Êtes-vous sûr de vouloir supprimer le client '{item.Nom}' ?" + Environment.NewLine + "(Si des sites ou des documents comptables sont associés, le client sera désactivé)";
 
                 if (await UI.ConfirmAsync<ValidationDialogView>(msg,
                     vm =>
@@ -259,7 +260,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 {
                     IsBusy = true;
 
-                    var Result = await _service.Client_DeleteAsync(SelectedItem.Id.Value);
+                    var Result = await _service.Client_DeleteAsync(item.Id.Value);
 
                     // IsBusy is cleared before the result is handled, so the notification is shown
                     // while the list is usable again.

@@ -169,11 +169,12 @@ internal partial class ClochesViewModel : ERPListViewModelBase<ClocheToList, Des
     [RelayCommand(CanExecute = nameof(CanDeleteSelection))]
     private async Task DeleteSelectionAsync()
     {
-        if (SelectedItem != null)
+        var item = SelectedItem;
+        if (item != null)
         {
-            // SelectedItem is read before the confirmation dialog; the bell deleted is the one
-            // still selected when the user confirms.
-            var message = "Êtes-vous sûr de vouloir supprimer la cloche N°'" + SelectedItem.Numero + "' ?";
+            // The item is captured before the confirmation dialog; the bell deleted is that one,
+            // whatever the selection is when the user confirms.
+            var message = "Êtes-vous sûr de vouloir supprimer la cloche N°'" + item.Numero + "' ?";
 
             if (await this.UI.ConfirmAsync<ValidationDialogView>(message, (vm) =>
             {
@@ -184,7 +185,7 @@ internal partial class ClochesViewModel : ERPListViewModelBase<ClocheToList, Des
                 // The success notice follows only a successful call; the refresh follows whatever
                 // the call returns.
                 IsBusy = true;
-                var deleteResult = await _service.Cloche_DeleteAsync(SelectedItem.Id.Value);
+                var deleteResult = await _service.Cloche_DeleteAsync(item.Id.Value);
                 IsBusy = false;
                 // The list is reloaded so the deleted bell disappears and the remaining order
                 // reflects the server.

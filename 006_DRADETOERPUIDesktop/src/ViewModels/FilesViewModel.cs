@@ -270,9 +270,10 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         [RelayCommand(CanExecute = nameof(CanDeleteSelection))]
         private async Task DeleteSelectionAsync()
         {
-            if (SelectedItem != null)
+            var item = SelectedItem;
+            if (item != null)
             {
-                var messageConfirm = $"Êtes-vous sûr de vouloir supprimer le fichier '{SelectedItem.FullNameDisplay}' ?";
+                var messageConfirm = $"Êtes-vous sûr de vouloir supprimer le fichier '{item.FullNameDisplay}' ?";
 
                 if (await UI!.ConfirmAsync<Views.ValidationDialogView>(messageConfirm, vm =>
                 {
@@ -283,7 +284,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                     IsBusy = true;
                     // Busy is set around the delete call only. The list is refreshed afterwards,
                     // so the deleted row disappears.
-                    var deleteResult = await _service.AppFile_DeleteAsync(SelectedItem.Id.Value);
+                    var deleteResult = await _service.AppFile_DeleteAsync(item.Id.Value);
                     IsBusy = false;
 
                     if (HandleApiResult(deleteResult)) NotifyInfo("Suppression effectuée !");

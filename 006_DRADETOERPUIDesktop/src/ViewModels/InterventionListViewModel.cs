@@ -310,16 +310,17 @@ internal partial class InterventionListViewModel : ERPListViewModelBase<Interven
     [RelayCommand(CanExecute = nameof(CanDeleteSelection))]
     private async Task DeleteSelectionAsync()
     {
-        if (SelectedItem is not null)
+        var item = SelectedItem;
+        if (item is not null)
         {
-            var message = $"Êtes-vous sûr de vouloir supprimer l'intervention du site {SelectedItem.Site?.Nom_Site}?";
-            if (SelectedItem.Date_Intervention.HasValue)
+            var message = $"Êtes-vous sûr de vouloir supprimer l'intervention du site {item.Site?.Nom_Site}?";
+            if (item.Date_Intervention.HasValue)
             {
-                message += $"{Environment.NewLine}(réalisée le {SelectedItem.Date_Intervention.Value.ToShortDateString()})";
+                message += $"{Environment.NewLine}(réalisée le {item.Date_Intervention.Value.ToShortDateString()})";
             }
-            else if (SelectedItem.Date_Planifiee_Debut.HasValue && SelectedItem.Date_Planifiee_Fin.HasValue)
+            else if (item.Date_Planifiee_Debut.HasValue && item.Date_Planifiee_Fin.HasValue)
             {
-                message += $"{Environment.NewLine}(planifiée entre le {SelectedItem.Date_Planifiee_Debut.Value.ToShortDateString()} et le {SelectedItem.Date_Planifiee_Fin.Value.ToShortDateString()})";
+                message += $"{Environment.NewLine}(planifiée entre le {item.Date_Planifiee_Debut.Value.ToShortDateString()} et le {item.Date_Planifiee_Fin.Value.ToShortDateString()})";
             }
             else
             {
@@ -335,7 +336,7 @@ internal partial class InterventionListViewModel : ERPListViewModelBase<Interven
                 // IsBusy is reset only when the delete call returns; an exception from it leaves
                 // the view busy.
                 IsBusy = true;
-                var deleteResult = await _service.Intervention_DeleteAsync(SelectedItem.Id.Value);
+                var deleteResult = await _service.Intervention_DeleteAsync(item.Id.Value);
                 IsBusy = false;
                 if (HandleApiResult(deleteResult)) NotifyInfo("Suppression effectuée !");
                 // The list is refreshed after the delete so that the removed intervention

@@ -119,9 +119,10 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         [RelayCommand(CanExecute = nameof(CanDeleteSelection))]
         private async Task DeleteSelectionAsync()
         {
-            if (SelectedItem is not null)
+            var item = SelectedItem;
+            if (item is not null)
             {
-                var q = "Êtes-vous sûr de vouloir supprimer le paratonnerre N°'" + SelectedItem.Numero + "' ?";
+                var q = "Êtes-vous sûr de vouloir supprimer le paratonnerre N°'" + item.Numero + "' ?";
 
                 if (await UI.ConfirmAsync<ValidationDialogView>(q, (vm) =>
                 {
@@ -133,7 +134,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                     // true and the reload below is skipped.
                     IsBusy = true;
 
-                    var deleteResult = await _service.Paratonnerre_DeleteAsync(SelectedItem.Id.Value);
+                    var deleteResult = await _service.Paratonnerre_DeleteAsync(item.Id.Value);
 
                     IsBusy = false;
 

@@ -140,7 +140,8 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         [RelayCommand(CanExecute = nameof(CanDeleteSelection))]
         private async Task DeleteSelectionAsync()
         {
-            if (SelectedItem != null)
+            var item = SelectedItem;
+            if (item != null)
             {
                 var msg = "Êtes-vous sûr de vouloir supprimer cette observation ?";
                 if (await UI.ConfirmAsync<ValidationDialogView>(msg, (vm) =>
@@ -154,7 +155,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                     // busy.
                     IsBusy = true;
                     // Delete item
-                    var res = await _service.SiteObservation_DeleteAsync(SelectedItem.Id);
+                    var res = await _service.SiteObservation_DeleteAsync(item.Id);
                     IsBusy = false;
                     if (HandleApiResult(res))
                     {

@@ -377,11 +377,12 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         [RelayCommand(CanExecute = nameof(CanDeleteSelection))]
         private async Task DeleteSelectionAsync()
         {
-            if (SelectedItem != null)
+            var item = SelectedItem;
+            if (item != null)
             {
                 // The service decides between deletion and deactivation; the message warns that
                 // linked documents or interventions lead to deactivation.
-                string message = $"Êtes-vous sûr de vouloir supprimer le site '{SelectedItem.Nom_Site}' ?" + Environment.NewLine + "(Si des documents comptables ou des interventions sont associés, le sitesera désactivé)";
+                string message = $"Êtes-vous sûr de vouloir supprimer le site '{item.Nom_Site}' ?" + Environment.NewLine + "(Si des documents comptables ou des interventions sont associés, le sitesera désactivé)";
 
                 if (await UI.ConfirmAsync<ValidationDialogView>(
                     message: message,
@@ -394,7 +395,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 {
                     // IsBusy is not reset if the delete call throws.
                     IsBusy = true;
-                    var result = await _service.Site_DeleteAsync(SelectedItem.Id.Value);
+                    var result = await _service.Site_DeleteAsync(item.Id.Value);
                     IsBusy = false;
 
                     if (HandleApiResult(result))

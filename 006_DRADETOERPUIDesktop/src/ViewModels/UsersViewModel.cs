@@ -102,9 +102,10 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         {
             // Checked again because the command can still be called after the selection was
             // cleared.
-            if (this.SelectedItem != null)
+            var item = this.SelectedItem;
+            if (item != null)
             {
-                var question = "Êtes-vous sûr de vouloir supprimer l'utilisateur '" + this.SelectedItem.LastName + "' ?";
+                var question = "Êtes-vous sûr de vouloir supprimer l'utilisateur '" + item.LastName + "' ?";
                 bool result = await this.UI.ConfirmAsync<ValidationDialogView>(
                     question,
                     configure: vm =>
@@ -117,7 +118,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 {
                     // IsBusy is only reset if the delete call returns without throwing.
                     IsBusy = true;
-                    var deleteResult = await _service.User_Delete(SelectedItem.Id);
+                    var deleteResult = await _service.User_Delete(item.Id);
                     IsBusy = false;
                     // A 200 can still carry Failed or NotFound (repository User_Delete).
                     if (HandleApiResult(deleteResult))

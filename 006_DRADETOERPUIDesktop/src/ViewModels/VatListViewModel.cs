@@ -134,17 +134,18 @@ internal partial class VatListViewModel :
     [RelayCommand(CanExecute = nameof(CanDeleteSelection))]
     private async Task DeleteSelectionAsync()
     {
-        if (SelectedItem is null) return;
+        var item = SelectedItem;
+        if (item is null) return;
 
         if (!await UI.ConfirmAsync<ValidationDialogView>(
-                $"Supprimer le taux TVA '{SelectedItem.Description}' ?",
+                $"Supprimer le taux TVA '{item.Description}' ?",
                 vm => { vm.IconValidationKey = "DeleteAlertOutline"; vm.LabelForValidation = "Supprimer !"; }))
             return;
 
         // IsBusy is not reset in a finally block, so an exception from the delete call leaves it
         // set.
         IsBusy = true;
-        var result = await _service.Vat_DeleteAsync(SelectedItem.Id);
+        var result = await _service.Vat_DeleteAsync(item.Id);
         IsBusy = false;
 
         // A failed call returns without any message here; only a successful call that reports a

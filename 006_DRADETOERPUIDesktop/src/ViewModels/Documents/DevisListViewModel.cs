@@ -718,11 +718,12 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
 		[RelayCommand(CanExecute = nameof(CanDelete))]
 		private async Task DeleteSelectionAsync()
 		{
-			if (SelectedItem is not null)
+			var item = SelectedItem;
+			if (item is not null)
 			{
-				if (await UI.ConfirmAsync<ValidationDialogView>("Supprimer le devis '" + SelectedItem.NumeroDevis + "' ?"))
+				if (await UI.ConfirmAsync<ValidationDialogView>("Supprimer le devis '" + item.NumeroDevis + "' ?"))
 				{
-					var result = await _service.Devis_DeleteAsync(SelectedItem.Id);
+					var result = await _service.Devis_DeleteAsync(item.Id);
 					if (result?.IsSuccess ?? false)
 					{
 						await SearchCommand.ExecuteAsync(null);

@@ -233,11 +233,12 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
         [RelayCommand(CanExecute = nameof(CanDelete))]
         private async Task DeleteSelectionAsync()
         {
-            if (SelectedItem == null)
+            var item = SelectedItem;
+            if (item == null)
                 return;
 
             // 1. Demander confirmation à l'utilisateur
-            string message = $"Voulez-vous vraiment supprimer l'export du {SelectedItem.DateExport:dd/MM/yyyy HH:mm} ?\n" +
+            string message = $"Voulez-vous vraiment supprimer l'export du {item.DateExport:dd/MM/yyyy HH:mm} ?\n" +
                              $"Les factures liées redeviendront exportables.";
 
             // Nothing is deleted unless the user confirms; deletion frees the linked invoices to
@@ -245,7 +246,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
             if (await UI.ConfirmAsync<ValidationDialogView>(message))
             {
                 // 2. Appel du service API
-                var response = await _service.ExportCompta_DeleteAsync(SelectedItem.Id);
+                var response = await _service.ExportCompta_DeleteAsync(item.Id);
 
                 if (HandleApiResult(response))
                 {

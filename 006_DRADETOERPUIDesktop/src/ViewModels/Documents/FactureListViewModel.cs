@@ -411,13 +411,14 @@ internal partial class FactureListViewModel : ERPListViewModelBase<FactureToList
     [RelayCommand(CanExecute = nameof(CanDelete))]
     private async Task DeleteSelectionAsync()
     {
-        if (SelectedItem == null) return;
+        var item = SelectedItem;
+        if (item == null) return;
 
         // The delete happens only on an explicit true; a closed or cancelled dialog returns
         // something else and nothing is deleted.
-        if (await UI.ConfirmAsync<ValidationDialogView>($"Supprimer la facture '{SelectedItem.NumeroDocument}' ?") == true)
+        if (await UI.ConfirmAsync<ValidationDialogView>($"Supprimer la facture '{item.NumeroDocument}' ?") == true)
         {
-            var result = await _service.Facture_DeleteAsync(SelectedItem.Id);
+            var result = await _service.Facture_DeleteAsync(item.Id);
             if (result?.IsSuccess == true) await SearchCommand.ExecuteAsync(null);
         }
     }
