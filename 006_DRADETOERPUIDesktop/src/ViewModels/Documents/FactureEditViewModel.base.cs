@@ -96,7 +96,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
 
         #region Chargement des données
 
-        // Autre version de LoadSelectedClientAsync : hors build, la version construite est dans FactureEditViewModel.7.cs
+        // Autre version de LoadSelectedClientAsync : hors build, la version construite est dans FactureEditViewModel.ClientSiteLoading.cs
 #if OTHER_VERSION
         /// <summary>
         /// Charge le client sélectionné
@@ -553,7 +553,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
         }
 
 
-        // Autre version (sélection de l'adresse client) : hors build, la version construite est SelectedClientIndexChangedAsync (FactureEditViewModel.8.cs)
+        // Autre version (sélection de l'adresse client) : hors build, la version construite est SelectedClientIndexChangedAsync (FactureEditViewModel.ClientSiteSelection.cs)
 #if OTHER_VERSION
         /// <summary>
         /// Gère la sélection de l'adresse pour un client donné.
@@ -727,7 +727,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
             return ItemToEdit?.ClientId != null && !IsReadOnly;
         }
 
-        // Autres versions de RefreshClientAsync et SelectAdresseForSiteAsync : hors build, les versions construites sont LoadSelectedClientByIdAsync (.7) et SelectedSiteChangedAsync (.8)
+        // Autres versions de RefreshClientAsync et SelectAdresseForSiteAsync : hors build, les versions construites sont LoadSelectedClientByIdAsync (.ClientSiteLoading.cs) et SelectedSiteChangedAsync (.ClientSiteSelection.cs)
 #if OTHER_VERSION
         [RelayCommand(CanExecute = nameof(CanRefreshClient))]
         private async Task RefreshClientAsync()
@@ -986,7 +986,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
             return ItemToEdit?.SiteId != null && !IsReadOnly;
         }
 
-        // Autre version de RefreshSiteAsync : hors build, la version construite appelle LoadSelectedSiteByIdAsync (FactureEditViewModel.7.cs)
+        // Autre version de RefreshSiteAsync : hors build, la version construite appelle LoadSelectedSiteByIdAsync (FactureEditViewModel.ClientSiteLoading.cs)
 #if OTHER_VERSION
         [RelayCommand(CanExecute = nameof(CanRefreshSite))]
         private async Task RefreshSiteAsync()
@@ -1106,7 +1106,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
             await Facture_GenerateAsync(false, true);
         }
 
-        // Autre version de la génération : hors build, la version construite est Facture_GenerateAsync (FactureEditViewModel.5.cs)
+        // Autre version de la génération : hors build, la version construite est Facture_GenerateAsync (FactureEditViewModel.Generation.cs)
 #if OTHER_VERSION
         /// <summary>
         /// openEmail takes precedence. When it is set, the PDF comes from the prepared email URL

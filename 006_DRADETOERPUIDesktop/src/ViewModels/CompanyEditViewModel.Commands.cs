@@ -405,7 +405,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         }
 
         // Autre version du chargement des rapports (devis et facture seulement, sans relances ni
-        // paramètres de facturation) : hors build, la version construite est dans CompanyEditViewModel.7.cs
+        // paramètres de facturation) : hors build, la version construite est dans CompanyEditViewModel.Loading.cs
 #if OTHER_VERSION
         /// <summary>
         /// Charge les rapports de cette entreprise (Devis et Factures)

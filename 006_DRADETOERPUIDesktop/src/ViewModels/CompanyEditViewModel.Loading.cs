@@ -143,7 +143,7 @@ internal partial class CompanyEditViewModel : ERPFormViewModelBase<BAppCompanyTo
         RefreshReportCommandsState();
     }
 
-    // Autres versions des chargements (fichiers, numérotations, RIB) : hors build, les versions construites sont dans CompanyEditViewModel.cs et .3.cs
+    // Autres versions des chargements (fichiers, numérotations, RIB) : hors build, les versions construites sont dans CompanyEditViewModel.cs et .Parametres.cs
 #if OTHER_VERSION
     private async Task LoadCompanyAppFilesAsync()
     {

@@ -341,7 +341,7 @@ SELECT DISTINCT UG.access_rights
         return result;
     }
 
-#if OTHER_VERSION // autre version de User_GetForEdit (type AppUser absent) : celle de .8 est construite
+#if OTHER_VERSION // autre version de User_GetForEdit (type AppUser absent) : celle de .UserSearch.cs est construite
     public virtual async Task<AppUserToEdit> User_ForEditAsync(
         int userId,
         DbTransaction? transaction

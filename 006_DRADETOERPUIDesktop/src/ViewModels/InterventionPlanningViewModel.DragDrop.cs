@@ -104,7 +104,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             }
         }
 
-        // Autres versions du dépôt d'une intervention sur un jour / une semaine : hors build, la version construite est HandleCalendarDrop (InterventionPlanningViewModel.5.cs)
+        // Autres versions du dépôt d'une intervention sur un jour / une semaine : hors build, la version construite est HandleCalendarDrop (InterventionPlanningViewModel.Calendar.cs)
 #if OTHER_VERSION
         /// <summary>
         /// Planning onto a single day sets start and end to the same date, so the intervention

@@ -161,7 +161,7 @@ UPDATE app_refresh_token
 
     #region user group edit
 
-#if OTHER_VERSION // autre version de UserGroup_Edit (colonnes code/*_p, StorageProvider, IdRow, Memberships absents) : celle de .6 est construite
+#if OTHER_VERSION // autre version de UserGroup_Edit (colonnes code/*_p, StorageProvider, IdRow, Memberships absents) : celle de .UserGroups.cs est construite
     public override async Task<int?> UserGroup_SaveAsync(Fenvanex.Framework.Net.Core.Model.DTO.AppUserGroupToEdit userGroup, System.Data.Common.DbTransaction? transaction)
     {
         // Upsert du groupe (profil d'autorisation)
