@@ -49,7 +49,7 @@ namespace Fenvanex.Framework.Net.UI.WPF.Controls.Editors
                 {
                     // Setting Value runs ValueChanged, which reformats Text through DisplayValue
                     // before the lines below run.
-                    TimeSpan? newValue = InputValueTest();
+                    TimeSpan? newValue = ParseInput();
                     if (newValue != null) { Value = newValue; DisplayValue(); }
                     else { Text = _inputValue; }
                     // _inputValue keeps the last accepted text, and Escape or a failed parse
@@ -65,7 +65,7 @@ namespace Fenvanex.Framework.Net.UI.WPF.Controls.Editors
         /// <summary>
         ///Validation de la cohérence temporelle
         /// </summary>
-        private TimeSpan? InputValueTest()
+        private TimeSpan? ParseInput()
         {
             //isolation d'une longueur de texte
             string minuteSpanConvert = "";

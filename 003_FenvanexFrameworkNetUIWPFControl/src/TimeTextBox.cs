@@ -109,8 +109,8 @@ public class TimeTextBox : TextBox
     {
         if (_valueChanged)
         {
-            DateTime? tmpdte = InputValueTest();
-            if (tmpdte != null)
+            DateTime? inputTime = ParseInput();
+            if (inputTime != null)
             {
                 if (!Value.HasValue)
                 {
@@ -122,7 +122,7 @@ public class TimeTextBox : TextBox
                 }
 
                 Value =
-                    new DateTime(Value.Value.Year, Value.Value.Month, Value.Value.Day, (tmpdte.Value.Hour), tmpdte.Value.Minute, 0);
+                    new DateTime(Value.Value.Year, Value.Value.Month, Value.Value.Day, (inputTime.Value.Hour), inputTime.Value.Minute, 0);
                 DisplayValue();
             }
             else
@@ -142,7 +142,7 @@ public class TimeTextBox : TextBox
     /// gives 07:00 and "__:3_" gives 00:03. The date 2000-01-01 is only a carrier; the caller reads
     /// just the hour and minute.
     /// </summary>
-    private DateTime? InputValueTest()
+    private DateTime? ParseInput()
     {
         DateTime? resu;
         int pos = Text.IndexOf(':');
@@ -486,8 +486,8 @@ public class TimeTextBox : TextBox
     /// </summary>
     protected override void OnPreviewTextInput(TextCompositionEventArgs e)
     {
-        string tmpStr = e.Text;
-        if ((_changeZoneChars.Contains(tmpStr)))
+        string typedText = e.Text;
+        if ((_changeZoneChars.Contains(typedText)))
         {
             int pos = Text.IndexOf(':');
             InputZone zone = InputZone.Hours;
@@ -510,7 +510,7 @@ public class TimeTextBox : TextBox
             }
             e.Handled = true;
         }
-        else if ((_numericChars.Contains(tmpStr)))
+        else if ((_numericChars.Contains(typedText)))
         {
             string hours = "";
             string minutes = "";

@@ -284,7 +284,7 @@ INSERT INTO app_company_membership(company_id, user_group_id, user_id)
             if (membershipsToDelete != null
                 && membershipsToDelete.Any())
             {
-                foreach (var mtd in membershipsToDelete)
+                foreach (var membership in membershipsToDelete)
                 {
                     const string sqlDeleteMembership =
     @"
@@ -297,8 +297,8 @@ DELETE FROM app_company_membership
                         sqlDeleteMembership,
                         new
                         {
-                            CompanyId = mtd.CompanyId,
-                            UserGroupId = mtd.UserGroupId,
+                            CompanyId = membership.CompanyId,
+                            UserGroupId = membership.UserGroupId,
                             UserId = user.Id
                         },
                         transaction,

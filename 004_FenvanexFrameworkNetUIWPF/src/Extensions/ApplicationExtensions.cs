@@ -178,8 +178,8 @@ public static class ApplicationExtensions
 	{
 		return System.Windows.Application.Current.Windows.OfType<Window>().FirstOrDefault(w =>
 		{
-			var vm1 = w.DataContext as ViewModelBase;
-			return (vm1 != null && (vm1 == vmBase || (vm1.ViewModelKey == vmBase.ViewModelKey)));
+			var windowViewModel = w.DataContext as ViewModelBase;
+			return (windowViewModel != null && (windowViewModel == vmBase || (windowViewModel.ViewModelKey == vmBase.ViewModelKey)));
 		})
 		??
 		TryFindFromUserControl(vmBase);

@@ -45,7 +45,7 @@ internal partial class CompanyEditViewModel : ERPFormViewModelBase<BAppCompanyTo
 
         // Not awaited, so this load may still be running while the awaited loads below proceed and
         // even after IsLoaded is set.
-        LoadDocumentTypesAsync();
+        LoadDocumentTypes();
         await LoadDepartementsConfigurationAsync();
         await LoadNumberingsAsync();
         await LoadReportsAsync();

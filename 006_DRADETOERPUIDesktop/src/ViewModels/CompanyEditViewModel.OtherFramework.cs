@@ -867,7 +867,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 
         private bool CanEditRib() => SelectedLegalEntity != null;
 
-        [RelayCommand(CanExecute = nameof(CanDeletetRib))]
+        [RelayCommand(CanExecute = nameof(CanDeleteRib))]
         private async Task DeleteRibAsync(BAppCompanyRIBToEdit? rib)
         {
             if (rib == null)
@@ -887,7 +887,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             await DeleteResourceAsync(service => service.DeleteCompanyAppRIBAsync(rib.Id), TempObject.RIBs!, rib);
         }
 
-        private bool CanDeletetRib() => SelectedRib != null;
+        private bool CanDeleteRib() => SelectedRib != null;
 
         private async Task LoadRibsAsync()
         {

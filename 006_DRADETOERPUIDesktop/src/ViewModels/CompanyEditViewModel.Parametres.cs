@@ -359,9 +359,9 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 }));
         }
 
-        private bool CanDeletetRib() => SelectedRib is not null;
+        private bool CanDeleteRib() => SelectedRib is not null;
 
-        [RelayCommand(CanExecute = nameof(CanDeletetRib))]
+        [RelayCommand(CanExecute = nameof(CanDeleteRib))]
         private async Task DeleteRibAsync(BAppCompanyRIBToEdit rib)
         {
             // Id est nullable on vérifie que c'est bien renseigné

@@ -117,7 +117,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             return this.ItemToEdit;
         }
 
-        protected void LoadDocumentTypesAsync()
+        protected void LoadDocumentTypes()
         {
             this.DocumentTypes = DocumentType_GetAll();
 

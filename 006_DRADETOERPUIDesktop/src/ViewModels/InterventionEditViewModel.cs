@@ -300,16 +300,16 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 
 					AllUsersToSelect = new ObservableCollection<ModelBaseToSelect<AppUserToList>>();
 
-					foreach(var itemtmp in items.OrderBy(o => o.FullName))
+					foreach(var user in items.OrderBy(o => o.FullName))
 					{
 						bool selected = false;
 
 						if(ItemToEdit is not null && ItemToEdit.SelectedUserIds is not null)
 						{
-							selected = ItemToEdit.SelectedUserIds.Contains(itemtmp.Id);
+							selected = ItemToEdit.SelectedUserIds.Contains(user.Id);
 						}
 
-						var item = new ModelBaseToSelect<AppUserToList>(itemtmp, selected);
+						var item = new ModelBaseToSelect<AppUserToList>(user, selected);
 						AllUsersToSelect.Add(item);
 						// Each entry is watched so that checking or unchecking a technician
 						// refreshes the responsible list and the save state.

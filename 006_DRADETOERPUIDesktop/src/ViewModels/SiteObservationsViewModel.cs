@@ -187,8 +187,8 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         {
             // The observation date defaults to the current local time, and the edit window can
             // change it.
-            var bDb = new BSiteObservationToEdit() { SiteId = SiteId, DateObs = DateTime.Now };
-            var vm = ActivatorUtilities.CreateInstance<SiteObservationEditViewModel>(App.CurrentApp.Services, bDb);
+            var observation = new BSiteObservationToEdit() { SiteId = SiteId, DateObs = DateTime.Now };
+            var vm = ActivatorUtilities.CreateInstance<SiteObservationEditViewModel>(App.CurrentApp.Services, observation);
             // The window is not modal, so this method returns at once. The reload happens in the
             // close callback.
             UI.OpenWindow<SiteObservationEditView, object>(vm, null, false, () => EditSiteObservationClosedAction(vm));
@@ -207,7 +207,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
             {
                 // The edit model is a copy of the list row, so changes made in the window show in
                 // the list only after the reload.
-                var bDb = new BSiteObservationToEdit()
+                var observation = new BSiteObservationToEdit()
                 {
                     Id = SelectedItem.Id,
                     SiteId = SelectedItem.SiteId,
@@ -216,7 +216,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                     Observation = SelectedItem.Observation,
                     DateObs = SelectedItem.DateObs,
                 };
-                var vm = ActivatorUtilities.CreateInstance<SiteObservationEditViewModel>(App.CurrentApp.Services, bDb);
+                var vm = ActivatorUtilities.CreateInstance<SiteObservationEditViewModel>(App.CurrentApp.Services, observation);
                 UI.OpenWindow<SiteObservationEditView, object>(vm, null, false, () => EditSiteObservationClosedAction(vm));
             }
         }

@@ -17,7 +17,7 @@ internal partial class FactureEditViewModel : ERPFormViewModelBase<BFactureToEdi
     /// Fills the billing address from the chosen client and picks its site when exactly one exists.
     /// forceNoUI skips the address dialog and takes the first address instead.
     /// </summary>
-    private async Task SelectedClientIndexChangedAsync(ClientToList? selectedClient, bool forceNoUI = false)
+    private async Task SelectedClientChangedAsync(ClientToList? selectedClient, bool forceNoUI = false)
     {
         // The flag keeps this from running again while it is already in progress, for example when
         // setting SelectedClient triggers another change.

@@ -137,7 +137,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
                             var response2 = await _service.Facture_GetForEditAsync(this.ItemToEdit.Id.Value);
                             if (response2.IsSuccess && response2.Data != null)
                             {
-                                var mvts = new BStockMovementToEdit()
+                                var stockMovement = new BStockMovementToEdit()
                                 {
                                     MovementType = StockMovementType.Exit,
                                     CompanyId = _accountStore.CurrentCompany?.Id ?? 0,
@@ -154,7 +154,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
                                     // become stock lines; text lines, zero and negative quantities
                                     // are left out.
                                     if (l.ArticleId != null && l.Quantite != null && l.Quantite > 0)
-                                        mvts.Lines.Add(new BStockMovementLineToEdit()
+                                        stockMovement.Lines.Add(new BStockMovementLineToEdit()
                                         {
                                             FactureLigneId = l.Id,
                                             ArticleId = l.ArticleId.Value,
@@ -166,7 +166,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
                                 // The stock movement screen is built through the application's
                                 // service provider so its dependencies are injected, with the
                                 // prepared movement passed in as the argument.
-                                var vm = ActivatorUtilities.CreateInstance<StockMovementEditViewModel>(App.CurrentApp.Services, mvts);
+                                var vm = ActivatorUtilities.CreateInstance<StockMovementEditViewModel>(App.CurrentApp.Services, stockMovement);
                                 UI.OpenWindow<StockMovementEditView, object>(vm, null, false
                                     , () =>
                                 {

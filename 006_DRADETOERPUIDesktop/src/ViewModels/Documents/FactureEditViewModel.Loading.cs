@@ -189,7 +189,7 @@ internal partial class FactureEditViewModel : ERPFormViewModelBase<BFactureToEdi
                     // An empty search result leaves the addresses untouched rather than failing.
                     if (clientRes?.Data?.Items != null && clientRes.Data.Items.Any())
                     {
-                        await SelectedClientIndexChangedAsync(clientRes.Data.Items.First(), forceNoUI: true);
+                        await SelectedClientChangedAsync(clientRes.Data.Items.First(), forceNoUI: true);
                     }
                 }
                 if (brandNewFacture.SiteId.HasValue)

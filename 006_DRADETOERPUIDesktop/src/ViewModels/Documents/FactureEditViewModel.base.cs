@@ -548,12 +548,12 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
             ClientToList? selectedClient = await UI.ShowDialogAsync<ClientSelectView, ClientToList>(clientsSelectVm);
             if (selectedClient != null)
             {
-                await SelectedClientIndexChangedAsync(selectedClient);
+                await SelectedClientChangedAsync(selectedClient);
             }
         }
 
 
-        // Autre version (sélection de l'adresse client) : hors build, la version construite est SelectedClientIndexChangedAsync (FactureEditViewModel.ClientSiteSelection.cs)
+        // Autre version (sélection de l'adresse client) : hors build, la version construite est SelectedClientChangedAsync (FactureEditViewModel.ClientSiteSelection.cs)
 #if OTHER_VERSION
         /// <summary>
         /// Gère la sélection de l'adresse pour un client donné.

@@ -296,7 +296,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
                 && !_isSelectingAdresse
                 && ItemToEdit is not null)
             {
-                _ = SelectedClientIndexChangedAsync(ItemToEdit.SelectedClient);
+                _ = SelectedClientChangedAsync(ItemToEdit.SelectedClient);
             }
 
             // The same guard is used for the site address, through its own flag, so a site change

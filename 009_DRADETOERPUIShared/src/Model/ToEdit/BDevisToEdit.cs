@@ -49,8 +49,8 @@ public partial class BDevisToEdit : BObjectWithId
 					// between quote date and validity date stays the same. Example: moving the
 					// quote from the 10th to the 13th moves a validity of the 40th day to the
 					// 43rd.
-					double jrs = (value - dateDevis).TotalDays;
-					DateValidite = DateValidite.Value.AddDays(jrs);
+					double days = (value - dateDevis).TotalDays;
+					DateValidite = DateValidite.Value.AddDays(days);
 				}
 				dateDevis = value;
 
