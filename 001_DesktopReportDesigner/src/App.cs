@@ -67,7 +67,7 @@ namespace Desktop.ReportDesigner
 
                     var designer = tool.DesignRibbonForm;
 
-                    designer.DesignMdiController.SetCommandVisibility((ReportCommand)25, (CommandVisibility)7);
+                    designer.DesignMdiController.SetCommandVisibility((ReportCommand)25, CommandVisibility.All);
 
                     Dispatcher.Invoke(() => splash.Close(TimeSpan.FromMilliseconds(800)));
 
@@ -80,10 +80,10 @@ namespace Desktop.ReportDesigner
                         report.Tag = reportPath;
                         designer.DesignMdiController.DesignPanelLoaded += (s, e) =>
                         {
-                            if (s is DevExpress.XtraReports.UserDesigner.XRDesignPanel panel && isExistingFile)
+                            if (s is XRDesignPanel panel && isExistingFile)
                             {
                                 panel.FileName = reportPath;
-                                panel.ReportState = (DevExpress.XtraReports.UserDesigner.ReportState)2;
+                                panel.ReportState = ReportState.Saved;
                             }
                         };
                     }

@@ -42,8 +42,7 @@ INSERT INTO public.app_refresh_token (user_id, token, expires_at, created_at, cr
   VALUES (@UserId, @Token, @Expires, @Created, @CreatedByIp)
   RETURNING id";
         // RETURNING id gives the generated key, which is written back onto the passed token.
-        var iresult = await this.ExecuteScalarAsync<int>(sqlr, refreshToken, transaction: transaction, member: "TokenAddAsync");
-        refreshToken.Id = iresult;
+        refreshToken.Id = await this.ExecuteScalarAsync<int>(sqlr, refreshToken, transaction: transaction, member: "TokenAddAsync");
     }
 
     public override async Task<WebApi.Core.Model.RefreshToken?> TokenGetByValueAsync(string tokenValue, System.Data.Common.DbTransaction? transaction)

@@ -329,8 +329,7 @@ namespace Fenvanex.Framework.Net.Core.Tools
         public static String ByteArrayToFile(Byte[] data, String baseName, String directory)
         {
             // Always writes with a ".pdf" extension under a unique name in the given directory.
-            var f = ByteArrayToFile(NewFileInDirectory(directory, baseName, ".pdf", out String fileName), data);
-            return f;
+            return ByteArrayToFile(NewFileInDirectory(directory, baseName, ".pdf", out _), data);
         }
 
         /// <summary>

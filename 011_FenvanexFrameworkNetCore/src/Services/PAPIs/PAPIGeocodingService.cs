@@ -63,8 +63,7 @@ namespace Fenvanex.Framework.Net.Core.Services.PAPIs
                     return null;
                 }
 
-                var data = await response.Content.ReadFromJsonAsync<PAPIGeocodingResponse>(cancellationToken: cancellationToken);
-                return data;
+                return await response.Content.ReadFromJsonAsync<PAPIGeocodingResponse>(cancellationToken: cancellationToken);
             }
             catch (OperationCanceledException)
             {
