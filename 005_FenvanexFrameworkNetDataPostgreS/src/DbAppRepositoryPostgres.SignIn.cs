@@ -166,6 +166,7 @@ SELECT C.id, C.company_name, C.is_active, C.raison_sociale,
             var count = await ExecuteScalarAsync<int>(
                 queryCheck,
                 new { Id = companyRIBId },
+                transaction: transaction,
                 member: "CompanyRIB_Delete");
 
             if (count == 0) return DeleteResult.NotFound;
@@ -176,6 +177,7 @@ SELECT C.id, C.company_name, C.is_active, C.raison_sociale,
                 await ExecuteAsync(
                         query1,
                         new { Id = companyRIBId },
+                        transaction: transaction,
                         member: "CompanyRIB_Delete");
 
                 result = DeleteResult.Deleted;
@@ -190,7 +192,8 @@ SELECT C.id, C.company_name, C.is_active, C.raison_sociale,
                     await ExecuteAsync(
                             query2,
                             new { Id = companyRIBId },
-                            member: "CompanyRIB_Delete");
+                            transaction: transaction,
+                        member: "CompanyRIB_Delete");
 
                     result = DeleteResult.Deactivated;
                 }
@@ -242,6 +245,7 @@ INSERT INTO app_company_rib(app_company_id,
                         companyRIB?.IBAN,
                         companyRIB?.BicSwift
                     },
+                    transaction: transaction,
                     member: "CompanyRIB_Edit");
             } else {
                 sql = @"
@@ -277,6 +281,7 @@ UPDATE app_company_rib
                         companyRIB?.IBAN,
                         companyRIB?.BicSwift
                     },
+                    transaction: transaction,
                     member: "CompanyRIB_Edit");
             }
 

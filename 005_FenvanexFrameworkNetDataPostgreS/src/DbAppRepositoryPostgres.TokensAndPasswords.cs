@@ -246,6 +246,15 @@ UPDATE app_refresh_token
                     await this.StorageProvider.Membership_SaveAsync(membership, userGroup.IdRow!.Value, this);
                 }
             }
+            else
+            {
+                // Without a save hook, the new memberships are written to the table here
+                var sqlInsert = @"INSERT INTO app_user_group_membership (user_group_id, company_id, user_id) VALUES (@UserGroupId, @CompanyId, @UserId);";
+                foreach (var membership in userGroup.Memberships.Where(m => m.IdMembership == null))
+                {
+                    await this.ExecuteAsync(sqlInsert, new { UserGroupId = userGroup.IdRow, membership.CompanyId, membership.UserId }, transaction, member: nameof(this.UserGroup_SaveAsync));
+                }
+            }
         }
 
         return iid;

@@ -236,9 +236,8 @@ SELECT CM.*
   FROM app_company_membership CM
   WHERE CM.user_id=@UserId
 ";
-            // Reads with the caller's transaction, while the inserts and deletes below pass none,
-            // so with an open transaction the membership writes can run on a separate connection
-            // from the user row and commit independently of it.
+            // Reads with the caller's transaction, as the user row above and the inserts and
+            // deletes below do.
             IReadOnlyList<CompanyMembershipComplexResult>? currentMemberships =
                 await
                 QueryAsync<CompanyMembershipComplexResult>(sqlMemberships

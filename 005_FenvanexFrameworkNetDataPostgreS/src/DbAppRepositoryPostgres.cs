@@ -683,6 +683,7 @@ SELECT
 	,n.""Prefix""
 	,n.""Counter""
 	,n.""StringFormat""
+	,n.""LastUsedDate""
 
 FROM base.""Numbering"" n
 WHERE ""Id"" = @numberingId";

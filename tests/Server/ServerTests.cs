@@ -166,6 +166,22 @@ public class ServerTests(ServerFixture server) : IClassFixture<ServerFixture>
     }
 
     [Fact]
+    public async Task CompanyRib_EditAndDeleteInARolledBackTransaction_LeaveTheRibsAsTheyWere() => await server.WithRepositoryAsync(async repo =>
+    {
+        int companyId = (await repo.Company_Edit(new AppCompanyToEdit { CompanyName = "Transaction" })).Value;
+        int ribId = (await repo.CompanyRIB_Edit(new AppCompanyRIBToEdit { AppCompanyId = companyId, Name = "Principal" })).Value;
+
+        var transaction = await repo.BeginTransactionAsync();
+        int addedId = (await repo.CompanyRIB_Edit(new AppCompanyRIBToEdit { AppCompanyId = companyId, Name = "Annulé" }, transaction)).Value;
+        Assert.Equal(DeleteResult.Deleted, await repo.CompanyRIB_Delete(ribId, transaction));
+        await repo.RollbackTransactionAsync(transaction);
+
+        Assert.NotNull(await repo.CompanyRIB_GetForEdit(ribId));
+        Assert.Null(await repo.CompanyRIB_GetForEdit(addedId));
+        return 0;
+    });
+
+    [Fact]
     public async Task RefreshToken_ReplacesTheOldOne_AndRevokeEndsTheSession()
     {
         await server.CreateUserAsync("erin", "Secret-5");

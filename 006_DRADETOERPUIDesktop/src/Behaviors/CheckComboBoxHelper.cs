@@ -15,8 +15,8 @@ namespace DRADETO.ERP.UI.Desktop.Behaviors;
 public static class CheckComboBoxHelper
 {
     /// <summary>
-    /// Setting this to true wires up the Loaded and Unloaded handlers, the ItemsSource listener and
-    /// both collection listeners. Setting it to false removes all of them.
+    /// Setting this to true wires up the Loaded and Unloaded handlers, the ItemsSource listener,
+    /// both collection listeners and the items' IsSelected listener. Setting it to false removes all of them.
     /// </summary>
     public static readonly DependencyProperty SelectedItemsBindingFixProperty =
         DependencyProperty.RegisterAttached(
@@ -40,6 +40,13 @@ public static class CheckComboBoxHelper
         DependencyProperty.RegisterAttached(
             "SelectedItemsChangedHandler",
             typeof(NotifyCollectionChangedEventHandler),
+            typeof(CheckComboBoxHelper),
+            new PropertyMetadata(null));
+
+    private static readonly DependencyProperty ItemPropertyChangedHandlerProperty =
+        DependencyProperty.RegisterAttached(
+            "ItemPropertyChangedHandler",
+            typeof(System.ComponentModel.PropertyChangedEventHandler),
             typeof(CheckComboBoxHelper),
             new PropertyMetadata(null));
 
@@ -100,6 +107,17 @@ public static class CheckComboBoxHelper
                     // Unsubscribing first means repeated calls never attach the handler twice.
                     ccItems.CollectionChanged -= ccHandler;
                     ccItems.CollectionChanged += ccHandler;
+                }
+
+                // Listen for IsSelected changes on the items; SynchronizeSelection attaches it to each item
+                if (checkComboBox.GetValue(ItemPropertyChangedHandlerProperty) == null)
+                {
+                    System.ComponentModel.PropertyChangedEventHandler itemHandler = (s, args) =>
+                    {
+                        if (args.PropertyName == "IsSelected" && !GetIsSynchronizing(checkComboBox))
+                            SynchronizeSelection(checkComboBox);
+                    };
+                    checkComboBox.SetValue(ItemPropertyChangedHandlerProperty, itemHandler);
                 }
 
                 // Listen for changes to the SelectedItems collection itself to keep item IsSelected properties updated
@@ -306,6 +324,16 @@ public static class CheckComboBoxHelper
             }
             checkComboBox.ClearValue(SelectedItemsChangedHandlerProperty);
         }
+
+        var itemHandler = (System.ComponentModel.PropertyChangedEventHandler?)checkComboBox.GetValue(ItemPropertyChangedHandlerProperty);
+        if (itemHandler != null)
+        {
+            foreach (var item in checkComboBox.ItemsSource ?? Array.Empty<object>())
+            {
+                if (item is System.ComponentModel.INotifyPropertyChanged npc) npc.PropertyChanged -= itemHandler;
+            }
+            checkComboBox.ClearValue(ItemPropertyChangedHandlerProperty);
+        }
     }
 
     /// <summary>
@@ -331,9 +359,16 @@ public static class CheckComboBoxHelper
 
                 // 1. Determine foundational selected items from ItemsSource
                 var selectedItems = new List<object>();
+                var itemHandler = (System.ComponentModel.PropertyChangedEventHandler?)checkComboBox.GetValue(ItemPropertyChangedHandlerProperty);
                 foreach (var item in checkComboBox.ItemsSource)
                 {
                     if (item == null) continue;
+                    // Each item is listened to once, so a later IsSelected change from the view model syncs again.
+                    if (itemHandler != null && item is System.ComponentModel.INotifyPropertyChanged npc)
+                    {
+                        npc.PropertyChanged -= itemHandler;
+                        npc.PropertyChanged += itemHandler;
+                    }
                     
                     var prop = item.GetType().GetProperty("IsSelected");
                     // Reading only accepts a bool IsSelected, while the writing handler sets any

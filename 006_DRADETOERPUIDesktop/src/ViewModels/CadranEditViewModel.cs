@@ -162,10 +162,10 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
         #region LoadEntityCoreAsync
         protected override async Task<BCadranToEdit?> LoadEntityCoreAsync()
         {
-            // The files are linked to the dial Id; for a new dial the Id is null until it is
-            // saved.
+            // The files are linked to the dial Id; for a new or duplicated dial there is no link
+            // until it is saved.
             CadranFilesVM.FileLinkType = FileLinkType.Cadran;
-            CadranFilesVM.FileLinkId = this.ItemToEdit?.Id;
+            CadranFilesVM.FileLinkId = _duplicate ? null : this.ItemToEdit?.Id;
 
             if (ItemToEdit != null && ItemToEdit.Id != null)
             {

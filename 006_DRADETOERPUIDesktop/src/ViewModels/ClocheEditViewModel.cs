@@ -119,10 +119,10 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 
         protected override async Task<BClocheToEdit> LoadEntityCoreAsync()
         {
-            // The file list is linked to the source Id even when duplicating, because ItemToEdit
-            // still holds the original Id at this point; only the loaded data has its Id cleared.
+            // A copy has no file link until it is saved: ItemToEdit still holds the source Id at
+            // this point, and only the loaded data has its Id cleared.
             ClocheFilesVM.FileLinkType = Enums.FileLinkType.Cloche;
-            ClocheFilesVM.FileLinkId = ItemToEdit?.Id;
+            ClocheFilesVM.FileLinkId = _duplicate ? null : ItemToEdit?.Id;
 
             if (ItemToEdit?.Id is not null)
             {
@@ -155,7 +155,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 
         protected override bool CanSave()
         {
-            // Saving needs both the settings-write permission and the base form checks.
+            // Saving needs both the site-edit permission and the base form checks.
             return CanUserEditSite && base.CanSave();
         }
 

@@ -460,7 +460,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
                 catch (Exception ex)
                 {
                     // The failure is only logged. The preview keeps its title and shows no image.
-                    _logger.Error(ex, $"Error loading preview image {SelectedItem.Id}");
+                    _logger.Error(ex, $"Error loading preview image {SelectedItem?.Id}");
                 }
                 finally
                 {

@@ -186,12 +186,12 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels
 
         /// <summary>
         /// The files panel is pointed at this record before the fetch, using the Id the view model
-        /// was given.
+        /// was given; a copy has no file link until it is saved.
         /// </summary>
         protected override async Task<BParatonnerreToEdit?> LoadEntityCoreAsync()
         {
             ParatonnerreFilesVM.FileLinkType = FileLinkType.Paratonnerre;
-            ParatonnerreFilesVM.FileLinkId = ItemToEdit?.Id;
+            ParatonnerreFilesVM.FileLinkId = _duplicate ? null : ItemToEdit?.Id;
 
             // Only a record that already has an Id is reloaded from the service. Otherwise the
             // given instance is edited as it is, or a blank record is created when none was given.

@@ -174,7 +174,7 @@ namespace DRADETO.ERP.UI.Desktop.Views
                             if (site.SiteAlerte.Alerte_Depannage == DRADETO.ERP.Shared.Enums.NiveauAlerte.Error)
                             {
                                 iErrorCnt++;
-                                finalIconVar = CartoIcons.DepannageNonPlanifie_IconDefinition;
+                                finalIconVar = "DepannageNonPlanifieIcon";
                                 siteAlerts += $"Alerte : <i>{site.SiteAlerte.Alerte_Depannage_Html}</i><br/>";
                             }
                             else if (site.SiteAlerte.Alerte_Depannage == DRADETO.ERP.Shared.Enums.NiveauAlerte.Warning)
@@ -187,7 +187,7 @@ namespace DRADETO.ERP.UI.Desktop.Views
                             if (site.SiteAlerte.Alerte_Travaux == DRADETO.ERP.Shared.Enums.NiveauAlerte.Error)
                             {
                                 iErrorCnt++;
-                                finalIconVar = CartoIcons.TravauxNonPlanifie_IconDefinition;
+                                finalIconVar = "TravauxNonPlanifieIcon";
                                 siteAlerts += $"Alerte : <i>{site.SiteAlerte.Alerte_Travaux_Html}</i><br/>";
                             }
                             else if (site.SiteAlerte.Alerte_Travaux == DRADETO.ERP.Shared.Enums.NiveauAlerte.Warning)

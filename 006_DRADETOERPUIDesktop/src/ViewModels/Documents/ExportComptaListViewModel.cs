@@ -261,7 +261,10 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
         [RelayCommand(CanExecute = nameof(CanDownloadExport))]
         private async Task DownloadExportAsync()
         {
-            if (SelectedItem == null)
+            // The export is captured now, so a selection change during the downloads cannot
+            // switch the content written into the folder.
+            var export = SelectedItem;
+            if (export == null)
                 return;
 
             // 1. Demander le dossier de destination
@@ -276,7 +279,7 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
                 string targetPath = folderDialog.FolderName;
 
                 // 2. Récupérer la liste des documents liés à l'export (via API)
-                var docResult = await _service.ExportCompta_GetDocumentsAsync(SelectedItem.Id);
+                var docResult = await _service.ExportCompta_GetDocumentsAsync(export.Id);
 
                 // A failed document lookup skips the per-document files but still writes the
                 // export content below.
@@ -308,11 +311,11 @@ namespace DRADETO.ERP.UI.Desktop.ViewModels.Documents
 
                 // The export's own content is written only when not empty, as UTF-8 text under its
                 // export file name.
-                if (!string.IsNullOrEmpty(SelectedItem.Contenu))
+                if (!string.IsNullOrEmpty(export.Contenu))
                 {
                     await System.IO.File.WriteAllTextAsync(
-                        System.IO.Path.Combine(targetPath, SelectedItem.ExportFileName),
-                        SelectedItem.Contenu,
+                        System.IO.Path.Combine(targetPath, export.ExportFileName),
+                        export.Contenu,
                         Encoding.UTF8
                     );
                 }

@@ -148,12 +148,17 @@ partial class ReglementListViewModel
         SaveSettings();
         if (HandleApiResult(result))
         {
-            // ListTotal is raised here because CurrentItems is filled from the returned data; it
-            // sums only the items currently held, not the whole result set.
-            OnPropertyChanged(nameof(ListTotal));
             return result.Data;
         }
         return null;
+    }
+
+    protected override void OnSearchCompleted(bool selectionRecovered)
+    {
+        base.OnSearchCompleted(selectionRecovered);
+        // ListTotal is raised once the base has filled CurrentItems from the returned data; it
+        // sums only the items currently held, not the whole result set.
+        OnPropertyChanged(nameof(ListTotal));
     }
 
     #region OnSelectionChanged
